@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CameraBlocker : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

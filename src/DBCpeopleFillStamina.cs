@@ -1,0 +1,60 @@
+/*
+ * Asks the server to refill stamina for the listed people. The extension waits for completion but
+ * returns nothing, and execute only sends the request.
+ */
+using System.Collections;
+using System.Collections.Generic;
+
+using LitJson;
+
+[APItype.InformServerWithoutACK]
+public static class DBCpeopleFillStaminaExt
+{
+    public static IEnumerator peopleFillStamina(this DatabaseManager dbm, List<int> peopleIds)
+    {
+        DBCpeopleFillStamina peopleFillStamina = new DBCpeopleFillStamina(dbm, peopleIds);
+        dbm.commandQueue.push(peopleFillStamina);
+
+        while (peopleFillStamina.executing != DBCommandBase.Status.completed)
+        {
+            yield return null;
+        }
+    }
+}
+
+/// <summary>
+/// 【人口補充體力】
+/// API： peopleFullStamina
+/// </summary>
+public class DBCpeopleFillStamina : DBCommandBase
+{
+    public DBCpeopleFillStamina(DatabaseManager dbm, List<int> peopleIds)
+        : base(dbm)
+    {
+        priority = 100;
+        // The endpoint sits under PeopleAction, unlike the TribalAction commands around it.
+        targetAPI = "PeopleAction/peopleFullStamina";
+        apiDebugCode = "TPFS";
+
+        data["peopleIds"] = new JsonData();
+        // Adds one empty element first, so peopleIds is a JSON array whose slot 0 already exists
+        // before the indexed writes below.
+        data["peopleIds"].Add(new JsonData());
+
+        for (int i = 0; i < peopleIds.Count; i++)
+        {
+            data["peopleIds"][i] = peopleIds[i];
+        } 
+    }
+
+    public override IEnumerator execute()
+    {
+        executing = Status.executing;
+
+        yield return dbm.StartCoroutine(send());
+
+
+        executing = Status.completed;
+    }
+
+}

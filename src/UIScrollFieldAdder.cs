@@ -1,0 +1,54 @@
+using UnityEngine;
+
+[RequireComponent(typeof(UIScrollField))]
+public class UIScrollFieldAdder : MonoBehaviour {
+	protected UIScrollField scrollField;
+	protected UIContent content;
+	
+	public Vector4 margin;
+	public Vector4 padding;
+	
+	public virtual void initializingAdder ()	{
+		scrollField = GetComponent <UIScrollField>();
+		content = scrollField.scrollContent;
+		content.transform.localPosition = Vector3.zero;
+	}
+	
+
+	public virtual void updateScrollFieldElements (){
+		//檢查那些Element是不需要被顯示的，這些物件會被移到很遠去做廢
+		//檢查那些Element是需要被顯示的，如果不存在的話後新建物件
+		//重新調整現有的物件的大小
+	}
+	
+	public virtual void updateInfo (){
+		//update strings, like show amount or something string
+	}
+	
+
+	/// <summary>
+	/// NaN means no snap on that axis. Overrides return a target local position.
+	/// </summary>
+	public virtual Vector2 snapTo (Vector2 currentPos){
+		return new Vector2 (float.NaN, float.NaN);
+	}
+	
+	/// <summary>
+	/// Parks an item at z 50 instead of disabling it. showAnItem puts it back at z -0.1.
+	/// </summary>
+	protected void hideAnItem (Transform i){
+		Vector3 p = i.localPosition;
+		p.z = 50f;
+		i.localPosition = p;
+	}
+	
+	protected void showAnItem (Transform i){
+		Vector3 p = i.localPosition;
+		p.z = -0.1f;
+		i.localPosition = p;
+	}
+	
+	protected virtual void createNewElement (int i){
+		// 當資料量不夠時候調用
+	}
+}
