@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DinoSkillSystem;
 
 public class AttackController_Launcher : AttackController {
 	

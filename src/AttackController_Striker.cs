@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using KnightSkillSystem;
-using DinoSkillSystem;
 
 [System.Serializable]
 public class EffectMakeInfo{

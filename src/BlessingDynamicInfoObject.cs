@@ -1,6 +1,6 @@
 using UnityEngine;
 using LitJson;
-using DatabaseManager;
+using static DatabaseManager;
 
 [System.Serializable]
 public class BlessingDynamicInfoObject

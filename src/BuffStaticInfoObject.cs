@@ -483,6 +483,20 @@ public class BuffStaticInfoObject
 		}
 		
 		/// <summary>
+		/// The order an attack pattern sends by default: damage to the current target, marked
+		/// with the "Attack" category. A new order each time, so changing one changes no other.
+		/// </summary>
+		public static Order OnAttack {
+			get {
+				Order order = new Order();
+				order.type = enumOrder.Damage;
+				order.orderTarget = enumTarget.Current;
+				order.addCategory("Attack");
+				return order;
+			}
+		}
+		
+		/// <summary>
 		/// Runs this() first, so copyFrom fills a list that belongs to the new order.
 		/// </summary>
 		public Order(Order other)

@@ -23,7 +23,8 @@ public class CreatHitFloatTextController : MonoBehaviour {
 		SOLDIER_HIT_ABILITY,
 		HOUSE_HIT_NORMAL,
 		HOUSE_HIT_ABILITY,
-		NONE
+		NONE,
+		DAMAGE
 	};
 	//動態讀取的判定文字 
 	public Transform defenseFloatText;

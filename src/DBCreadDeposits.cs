@@ -1,5 +1,4 @@
 using System.Collections;
-using TapDatabaseManagement;
 
 public class DBCreadDeposits : DBCommandBase
 {

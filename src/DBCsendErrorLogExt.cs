@@ -1,5 +1,4 @@
 using UnityEngine;
-using Com.Line.Common;
 using System.Security.Cryptography;
 using LitJson;
 

@@ -7,7 +7,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Syrinex;
 
 public class IllustrationList{
 	public string illustrationType;

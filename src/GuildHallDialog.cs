@@ -415,7 +415,7 @@ public class GuildHallDialog : UIDialog
 	IEnumerator refreshAnim()
 	{
 		SystemDialog.showConnectingSplash(0.1f);
-		yield return StartCoroutine(guildSceneManager.fetchGuildStatus(refreshMemberList : true));
+		yield return StartCoroutine(guildSceneManager.fetchGuildStatus(force : true));
 		SystemDialog.hideConnectingSplash();
 
 		// The dialog may have been closed during the fetch, so the labels are only rebuilt if it

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using TextEnum;
 
 /// <summary>
 /// One row of the guild member list. GuildMemberScrollAdder reuses rows, so setItem can be called

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using CodeStage.AntiCheat.ObscuredTypes;
 using System.Collections.Generic;
 
 /// <summary>

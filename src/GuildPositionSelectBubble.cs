@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using TextEnum;
 
 /// <summary>
 /// Bubble for granting or removing a guild rank. The chosen rank is held in guildIdentity, and type

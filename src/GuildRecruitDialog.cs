@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CodeStage.AntiCheat.ObscuredTypes;
-using Tweener;
 using System;
 
-using FacebookCut;
 
 /// <summary>
 /// Lists requests to join the guild and accepts or declines them within the population cap.

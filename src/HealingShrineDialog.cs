@@ -11,7 +11,6 @@ using System.Collections;
 using CoroutineUtility;
 using Spine;
 using Spine.Unity;
-using Syrinex;
 
 public class HealingShrineDialog : UIDialog {
 	private DatabaseManager dbManager;

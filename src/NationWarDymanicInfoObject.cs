@@ -10,6 +10,10 @@ using LitJson;
 /// </summary>
 [System.Serializable]
 public class NationWarDymanicInfoObject {
+	/// <summary>Nation index in scores rows and the result arrays.</summary>
+	public enum NationID { china = 0, korea = 1, japan = 2 }
+	/// <summary>Bit of a nation in a station's dominate mask: 1 &lt;&lt; NationID.</summary>
+	public enum Dominate { china = 1 << (int)NationID.china, korea = 1 << (int)NationID.korea, japan = 1 << (int)NationID.japan }
 	public int[][] scores;
 	public int nationWarTimes;
 	public int wins;

@@ -238,17 +238,17 @@ public class ProduceSlotDisplay : UIIcon {
         showEquipment.OnTouchStartDelegateList += onShowEquipmentInfo;
         // Blocking tap and press end keeps presses on the info icons from also triggering the
         // slot's other handlers.
-        showEquipment.OnTapDelegateList += (UIEventListener.VoidDelegate)UIEventListener.blockTapEvent;
-        showEquipment.OnPressEndDelegateList += (UIEventListener.VoidDelegate)UIEventListener.blockPressEndEvent;
+        showEquipment.OnTapDelegateList += (VoidDelegate)UIEventListener.blockTapEvent;
+        showEquipment.OnPressEndDelegateList += (VoidDelegate)UIEventListener.blockPressEndEvent;
 
         UIEventListener showElement = produceInfo.GetComponent<UIEventListener>();
         showElement.OnTouchStartDelegateList += onShowElementInfo;
-        showElement.OnTapDelegateList += (UIEventListener.VoidDelegate)UIEventListener.blockTapEvent;
-        showElement.OnPressEndDelegateList += (UIEventListener.VoidDelegate)UIEventListener.blockPressEndEvent;
+        showElement.OnTapDelegateList += (VoidDelegate)UIEventListener.blockTapEvent;
+        showElement.OnPressEndDelegateList += (VoidDelegate)UIEventListener.blockPressEndEvent;
 
         bonusInfoBtn.OnTouchStartDelegateList += onShowBonusInfo;
-        bonusInfoBtn.OnTapDelegateList += (UIEventListener.VoidDelegate)UIEventListener.blockTapEvent;
-        bonusInfoBtn.OnPressEndDelegateList += (UIEventListener.VoidDelegate)UIEventListener.blockPressEndEvent;
+        bonusInfoBtn.OnTapDelegateList += (VoidDelegate)UIEventListener.blockTapEvent;
+        bonusInfoBtn.OnPressEndDelegateList += (VoidDelegate)UIEventListener.blockPressEndEvent;
 
         hide();
     }

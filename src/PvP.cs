@@ -79,7 +79,7 @@ public class PvPSetInfoObject {
 		nameInfo = new MemberNameInfoObject();
 	}
 
-	public PvPSetInfoObject(int id, int pvpMode, MemberNameInfoObject nameInfo, string img, int atkWinRank, int atkLoseRank, int atkWinExp, int atkLoseExp, int maxCoin, int totemCoin, string memberCountryName, PvPHouseCoinInfoObject[] houseCoin, ItemInfoObject[] extraWinRewards, ItemInfoObject[] winRewards, ItemInfoObject[] extraLossRewards, ItemInfoObject[] lossRewards, bool isPlus, int rankWinChestType, int rankLoseChestType) : this() {
+	public PvPSetInfoObject(int id, int pvpMode, MemberNameInfoObject nameInfo, string img, int atkWinRank, int atkLoseRank, int atkWinExp, int atkLoseExp, int maxCoin, int totemCoin, string memberCountryName, PvPHouseCoinInfoObject[] houseCoin, ItemInfoObject[] extraWinRewards, ItemInfoObject[] winRewards, ItemInfoObject[] extraLossRewards, ItemInfoObject[] lossRewards, bool isPlus = false, int rankWinChestType = 0, int rankLoseChestType = 0) : this() {
 		init(id, pvpMode, nameInfo, img, atkWinRank, atkLoseRank, atkWinExp, atkLoseExp, maxCoin, totemCoin, memberCountryName, houseCoin, extraWinRewards, winRewards, extraLossRewards, lossRewards, isPlus, rankWinChestType, rankLoseChestType);
 	}
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using DVDGameManager;
+using static DVDGameManager;
 
 /// <summary>
 /// Player and character summary on the result screen: name, levels, country mark and HP.

@@ -221,7 +221,7 @@ public class StoreMonthlyPage : UIIcon, IStorePage
             yield return null;
 
         SystemDialog.hideConnectingSplash();
-        if (orderResult == (int)Purchaser.PurchaseResult.OK)
+        if (orderResult == (int)Purchaser.PurchaseResult.Success)
         {
             int poExpandAmount = 0;
             // On success, type 99 gifts are summed and passed to expandHOCpass. Every other gift
@@ -250,7 +250,7 @@ public class StoreMonthlyPage : UIIcon, IStorePage
             // Redraws the store so prices, counters and page state reflect the purchase.
             storeDialog.show(false);
         }
-        else if (orderResult == (int)Purchaser.PurchaseResult.Cancel)
+        else if (orderResult == (int)Purchaser.PurchaseResult.UserCancelled)
         {
             yield return StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString("dialogs", "purchase", "cancel"), string.Empty));
         }

@@ -181,7 +181,7 @@ public class StorePackagePage : UIIcon, IStorePage {
 
         SystemDialog.hideConnectingSplash();
 
-        if (orderResult == (int)Purchaser.PurchaseResult.SUCCEED) {
+        if (orderResult == (int)Purchaser.PurchaseResult.Success) {
             storeDialog.showStoreEventRewardInfo(staticInfo, 0, true);
 
             int peopleCreated = 0;
@@ -215,7 +215,7 @@ public class StorePackagePage : UIIcon, IStorePage {
             dynamicInfo.serverFinishCount++;
             dynamicInfo.personalFinishCount++;
             setLimit();
-        } else if (orderResult == (int)Purchaser.PurchaseResult.Cancelled) {
+        } else if (orderResult == (int)Purchaser.PurchaseResult.UserCancelled) {
             yield return StartCoroutine(SystemDialog.confirmDialog(
                 dbManager.localeString("dialogs", "purchase", "cancel"),
                 string.Empty));

@@ -423,10 +423,10 @@ public class SystemDialog : MonoBehaviour
 				
 				// firstTime takes precedence over forBetter and forWorse.
 				RankLevelDialog.Type type = firstTime
-				                          ? RankLevelDialog.Type.firstTime
+				                          ? RankLevelDialog.Type.Update
 				                          : (forBetter
-				                             ? RankLevelDialog.Type.forBetter
-				                             : RankLevelDialog.Type.forWorse);
+				                             ? RankLevelDialog.Type.LevelUp
+				                             : RankLevelDialog.Type.LevelDown);
 
 				if (rankLevelDialogTransform == null)
 				{

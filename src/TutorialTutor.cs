@@ -658,7 +658,7 @@ v 1004 都市開發計畫 1-3
 		this.instructionText.setText (this.dbManager.localeString ("tutorial", "ins2-c-12"));
 		// Takes the first person in the tower. Step 1003 finishes only once the tower holds at
 		// least one person, so on the normal path this list is not empty.
-		Transform startDragArea = ((Transform)towerEditPage.peopleInTowerScrollAdder.transform.Find ("Content").GetComponent<UIComponent>().children [0]).GetComponent<PeopleInTowerDisplay>().infoDisplay.simpleVillagerEventListener.transform;
+		Transform startDragArea = ((UIComponent)towerEditPage.peopleInTowerScrollAdder.transform.Find ("Content").GetComponent<UIComponent>().children [0]).GetComponent<PeopleInTowerDisplay>().infoDisplay.simpleVillagerEventListener.transform;
 		this.highlight (startDragArea, -8f);
 		while (true) {
 			// Ends as soon as any slot shows an ability icon, whichever ability it is.

@@ -1,0 +1,56 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The game's start, on the first scene's root object: it builds the objects that live through every
+/// scene ("Database", "SFXspeaker", "CameraPivot"), registers the builders of the scenes the code
+/// loads by name, and runs the boot (DatabaseManager.startUp) that ends in the village.
+/// </summary>
+public class Boot : MonoBehaviour
+{
+	public const string sceneName = "Boot";
+
+	static readonly string[] persistentObjects = { "Database", "SFXspeaker", "CameraPivot", "_AssetBundleResources" };
+
+	void Start ()
+	{
+		SceneBuilder.register ();
+		createPersistentObjects ();
+		DatabaseManager dbm = DatabaseManager.getRuntime ();
+		dbm.StartCoroutine (dbm.startUp ());
+	}
+
+	static void createPersistentObjects ()
+	{
+		GameObject database = new GameObject ("Database");
+		DontDestroyOnLoad (database);
+		DatabaseManager dbm = database.AddComponent<DatabaseManager> ();
+		database.AddComponent<MissionCenter> ();
+		database.AddComponent<PeopleAtlasManager> ().initialize ();
+		database.AddComponent<NPCatlasManager> ().initialize ();
+		database.AddComponent<SystemDialog> ().initialize ();
+		dbm.initialize ();
+
+		GameObject sfxSpeaker = new GameObject ("SFXspeaker");
+		DontDestroyOnLoad (sfxSpeaker);
+		sfxSpeaker.AddComponent<SFXspeaker> ().initialize ();
+
+		Transform cameraPivot = (Transform)Instantiate (Resources.Load<Transform> ("Camera/CameraPivot"));
+		cameraPivot.name = "CameraPivot";
+		DontDestroyOnLoad (cameraPivot.gameObject);
+		cameraPivot.GetComponent<CameraControl> ().initialize ();
+	}
+
+	/// <summary>Drops every object kept across scenes and starts from the first scene again.</summary>
+	public static void reboot ()
+	{
+		foreach (string name in persistentObjects) {
+			GameObject go = GameObject.Find (name);
+			if (go != null) {
+				Destroy (go);
+			}
+		}
+		SceneManager.LoadScene (sceneName);
+	}
+}

@@ -1,0 +1,57 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// The battle log dialog: loads the PvP logs from the server and lists the raids the player made
+/// or suffered; a chosen log can be watched as a replay when one was recorded.
+/// </summary>
+public class CombatRecordDialog : UIDialog
+{
+	public PvPRecordPage attackRecordPage;
+	public PvPRecordPage defenseRecordPage;
+
+	public PvPlogSummaryInfoObject selectedLog { get; private set; }
+
+	public override void initialize()
+	{
+		base.initialize();
+		attackRecordPage.initialize(this);
+		if (defenseRecordPage != null) {
+			defenseRecordPage.initialize(this);
+		}
+	}
+
+	public IEnumerator open()
+	{
+		DatabaseManager dbManager = DatabaseManager.getRuntime();
+		yield return dbManager.StartCoroutine(dbManager.readPvpLogList());
+		attackRecordPage.setPvPLog(dbManager.pvpAttackerRaidLogs);
+		attackRecordPage.resetScrollAdder();
+		if (defenseRecordPage != null) {
+			defenseRecordPage.setPvPLog(dbManager.pvpDefenderRaidLogs);
+			defenseRecordPage.resetScrollAdder();
+		}
+		show();
+	}
+
+	/// <summary>
+	/// Loads the replay of the chosen log and, when it loaded correctly, starts watching it.
+	/// </summary>
+	public void selectLog(PvPlogSummaryInfoObject log)
+	{
+		selectedLog = log;
+		if (log.haveReplay) {
+			StartCoroutine(playReplay(log));
+		}
+	}
+
+	private IEnumerator playReplay(PvPlogSummaryInfoObject log)
+	{
+		DatabaseManager dbManager = DatabaseManager.getRuntime();
+		yield return dbManager.StartCoroutine(dbManager.readReplay(log));
+		if (log.isLoadReplayCorrect && dbManager.replayInfo != null) {
+			LoadingScreen.loadNextScene("PVP");
+		}
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Abnormal state a soldier is in after a hit.
+/// </summary>
+public enum DamageType
+{
+	NORMAL,
+	STUNNED,
+	KNOCKED
+}

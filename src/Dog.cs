@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>A village dog that strolls around.</summary>
+public class Dog : WanderingNPC
+{
+	protected override string tapSound
+	{
+		get { return "random_dog"; }
+	}
+}

@@ -1,0 +1,5 @@
+public enum DvdElementAdvantage
+{
+	Increase,
+	Decrease
+}

@@ -1,0 +1,5 @@
+public enum DvdElementTarget
+{
+	Attack,
+	Hit
+}

@@ -1,0 +1,117 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// One exploration zone in the watchtower dialog: its name and level, and either the explore
+/// button or the dino out exploring with the time left. In observe mode (looking at the zones
+/// only) the button is hidden.
+/// </summary>
+public class ExploreDisplay : UIIcon
+{
+	public TextMeshEx nameText;
+	public TextMeshEx levelText;
+	public TextMeshEx timeText;
+	public UIButton exploreBtn;
+	public Transform dinoAnchor;
+	public bool isObserved;
+	public Discovery discovery { get; private set; }
+	WatchtowerDialog watchtowerDialog;
+	ZooManager zooManager;
+	DatabaseManager dbManager;
+	GameObject dinoObj;
+	int shownDinoID = -1;
+
+	public void initialize(WatchtowerDialog watchtowerDialog, Discovery discovery, ZooManager zooManager)
+	{
+		this.watchtowerDialog = watchtowerDialog;
+		this.discovery = discovery;
+		this.zooManager = zooManager;
+		dbManager = DatabaseManager.getRuntime();
+		if (exploreBtn != null)
+		{
+			UIEventListener listener = exploreBtn.GetComponent<UIEventListener>();
+			if (listener != null)
+				listener.OnTapDelegateList += onExploreBtnPressed;
+		}
+	}
+
+	void onExploreBtnPressed(GameObject go)
+	{
+		if (isObserved || discovery.isExploring)
+			return;
+		StartCoroutine(watchtowerDialog.exploreBtnPressed(this));
+	}
+
+	long exploreEndTime
+	{
+		get
+		{
+			DiscoveryStaticInfoObject setting = getSetting();
+			return setting == null ? discovery.startTime : discovery.startTime + setting.exploreTime;
+		}
+	}
+
+	DiscoveryStaticInfoObject getSetting()
+	{
+		System.Collections.Generic.Dictionary<int, DiscoveryStaticInfoObject> levels;
+		DiscoveryStaticInfoObject setting;
+		if (dbManager.discoverStaticInfoObject.TryGetValue(discovery.id, out levels) && levels.TryGetValue(discovery.level, out setting))
+			return setting;
+		return null;
+	}
+
+	public void updateInfo()
+	{
+		if (nameText != null)
+			nameText.setText(dbManager.localeString("dialogs", "watchTower", "zone" + discovery.id));
+		if (levelText != null)
+			levelText.setText("LV" + discovery.level);
+		if (exploreBtn != null)
+		{
+			if (isObserved || discovery.isExploring)
+				exploreBtn.hide();
+			else
+				exploreBtn.show();
+		}
+		updateTime();
+	}
+
+	void updateTime()
+	{
+		if (timeText == null)
+			return;
+		if (!discovery.isExploring)
+		{
+			timeText.setText(string.Empty);
+			return;
+		}
+		long left = exploreEndTime - DatabaseManager.now;
+		timeText.setText(left > 0 ? UILabel.getTimeCostString(left, "HMS") : dbManager.localeString("dialogs", "watchTower", "done"));
+	}
+
+	/// <summary>Shows the dino out exploring the zone (removes the old one when it changed).</summary>
+	public IEnumerator instantiateDino()
+	{
+		if (shownDinoID == discovery.dinoID && (dinoObj != null || discovery.dinoID < 0))
+			yield break;
+		if (dinoObj != null)
+			Destroy(dinoObj);
+		dinoObj = null;
+		shownDinoID = discovery.dinoID;
+		if (!discovery.isExploring)
+			yield break;
+		DinoDynamicInfoObject dino = dbManager.tribeInfo.dinos.Find(x => x.id == discovery.dinoID);
+		if (dino == null)
+			yield break;
+		Transform anchor = dinoAnchor != null ? dinoAnchor : transform;
+		yield return StartCoroutine(AssetBundleResources.createDinoObject(dino.curSkin.ToString("00000"), anchor.position, Quaternion.identity, x => dinoObj = x));
+		if (dinoObj != null)
+			dinoObj.transform.parent = anchor;
+	}
+
+	void Update()
+	{
+		if (discovery != null && !isHiding())
+			updateTime();
+	}
+}

@@ -1,0 +1,560 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Entities;
+
+/// <summary>
+/// Runs the dialogs of the village buildings as flows: WindowManager opens "houseDialogs" with the
+/// building that was tapped, and the dialog of that building is shown until its exit, back or next
+/// trigger. While it shows, the dialog's buttons turn on the triggers below (buy, banish, refill
+/// stamina ...), which the flow carries out for the villager or slot the dialog marked. The house
+/// navigation bar moves between buildings of the village.
+/// </summary>
+public class HouseDialogs : DialogEntries
+{
+	public ChooseBuildingDialog chooseBuildingDlg;
+	public TowerEditDialog towerEditDlg;
+	public TotemEditDialog totemEditDlg;
+	public ZooEditDialog zooEditDlg;
+	public HealingShrineDialog healingShrineDlg;
+	public DinoLabDialog dinoLabDlg;
+	public WatchtowerDialog watchtowerDlg;
+	public VillagerComparisonDialog villagerComparisonDlg;
+	/// <summary>The dialog holding the production page of the production houses.</summary>
+	public UIDialog produceDlg;
+	public ProduceEditPage produceEditPage;
+	public ReadMailDialog readMailDlg;
+	public HouseNaviBar houseNaviBar;
+
+	public CoroutineUtility.Trigger next = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger back = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger exit = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger buy = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger banish = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger recall = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger refillStamina = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger showDetail = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger gotoShop = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger info = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger purchaseGacha = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger changePeopleDisplayType = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger speedupHealing = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger unlockPeopleSlot = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger startExplore = new CoroutineUtility.Trigger();
+
+	WindowManager windowManager;
+	CameraControl cameraCtrl;
+	DatabaseManager dbManager;
+	bool flowControlInAction;
+	object target;
+
+	public void initialize()
+	{
+		windowManager = WindowManager.getRuntime();
+		cameraCtrl = CameraControl.getRuntime();
+		dbManager = DatabaseManager.getRuntime();
+		foreach (UIDialog dialog in new UIDialog[] { chooseBuildingDlg, healingShrineDlg, dinoLabDlg, watchtowerDlg, villagerComparisonDlg, towerEditDlg, totemEditDlg, zooEditDlg, produceDlg, readMailDlg })
+		{
+			if (dialog != null)
+				dialog.initialize();
+		}
+		if (towerEditDlg != null && towerEditDlg.towerEditPage != null)
+			towerEditDlg.towerEditPage.initialize(towerEditDlg, this);
+		if (produceEditPage != null)
+			produceEditPage.initialize(this);
+	}
+
+	TribalManager tribalManager
+	{
+		get { return GameObject.Find("Managers").GetComponent<TribalManager>(); }
+	}
+
+	public override void open(params object[] param)
+	{
+		if (flowControlInAction || param == null || param.Length == 0)
+			return;
+		target = param[0];
+		StartCoroutine(flowControl());
+	}
+
+	void resetTriggers()
+	{
+		foreach (CoroutineUtility.Trigger t in new CoroutineUtility.Trigger[] { next, back, exit, buy, banish, recall, refillStamina, showDetail, gotoShop, info, purchaseGacha, changePeopleDisplayType, speedupHealing, unlockPeopleSlot, startExplore })
+			t.reset();
+	}
+
+	void startControlFlow()
+	{
+		resetTriggers();
+		flowControlInAction = true;
+		windowManager.hideNaviBars();
+		cameraCtrl.showFilter(-5f);
+	}
+
+	void endControlFlow()
+	{
+		flowControlInAction = false;
+		cameraCtrl.hideFilter();
+		windowManager.showNaviBars();
+		if (next.isOn())
+		{
+			windowManager.openLastDialog();
+		}
+		else if (back.isOn())
+		{
+			windowManager.popLastDialog();
+			windowManager.openLastDialog();
+		}
+		else
+		{
+			windowManager.clearStack();
+		}
+	}
+
+	bool leaving
+	{
+		get { return next.isOn() || back.isOn() || exit.isOn(); }
+	}
+
+	IEnumerator flowControl()
+	{
+		startControlFlow();
+		bool animated = windowManager.animationTrigger.isOn();
+		if (target is HealingShrine)
+			yield return StartCoroutine(healingShrineFlow(animated));
+		else if (target is DinoLab)
+			yield return StartCoroutine(dinoLabFlow(animated));
+		else if (target is ExpandSign || target is BuildZooSign || (target is Tower && ((Tower)target).type == (int)HouseType.space))
+			yield return StartCoroutine(chooseBuildingFlow(animated));
+		else if (target is Villager)
+			yield return StartCoroutine(villagerComparisonFlow(animated, (Villager)target));
+		else if (target is Zoo && watchtowerDlg != null && ((Zoo)target).type == Zoo.Type.normal && ((Zoo)target).dino == null)
+			yield return StartCoroutine(watchtowerFlow(animated));
+		else if (target is Totem)
+			yield return StartCoroutine(totemFlow((Totem)target));
+		else if (target is Tower)
+			yield return StartCoroutine(towerFlow((Tower)target));
+		else if (target is House)
+			yield return StartCoroutine(produceFlow((House)target));
+		else if (target is PostOffice)
+			yield return StartCoroutine(mailFlow());
+		else if (target is Zoo && zooEditDlg != null)
+		{
+			zooEditDlg.zoo = (Zoo)target;
+			yield return StartCoroutine(showUntilLeave(zooEditDlg));
+		}
+		else
+			Debug.LogWarning("HouseDialogs: no dialog for " + target);
+		endControlFlow();
+	}
+
+	IEnumerator showUntilLeave(UIDialog dialog)
+	{
+		dialog.show();
+		while (!leaving)
+			yield return null;
+		dialog.hide();
+	}
+
+	// ---- totem, towers, production houses ----------------------------------------
+	IEnumerator totemFlow(Totem totem)
+	{
+		totemEditDlg.totem = totem;
+		yield return StartCoroutine(showUntilLeave(totemEditDlg));
+		totem.updateAvatar();
+	}
+
+	IEnumerator towerFlow(Tower tower)
+	{
+		TowerEditPage page = towerEditDlg.towerEditPage;
+		page.setTower(tower);
+		towerEditDlg.show();
+		page.show();
+		while (!leaving)
+		{
+			People people = page.activatedPeople;
+			if (refillStamina.isOn())
+			{
+				refillStamina.reset();
+				if (people != null)
+					yield return StartCoroutine(refill(people));
+				page.peopleInTowerScrollAdder.updateInfo();
+			}
+			else if (banish.isOn())
+			{
+				banish.reset();
+				if (people != null)
+					yield return StartCoroutine(banishPeople(people));
+				page.peopleInTowerScrollAdder.updateInfo();
+			}
+			else if (showDetail.isOn())
+			{
+				showDetail.reset();
+				if (people != null)
+					yield return StartCoroutine(showPeopleDetail(people));
+			}
+			else if (unlockPeopleSlot.isOn())
+			{
+				unlockPeopleSlot.reset();
+				yield return StartCoroutine(unlockLivingArea(tower));
+				page.peopleInTowerScrollAdder.updateInfo();
+			}
+			else if (gotoShop.isOn())
+			{
+				openShop();
+				break;
+			}
+			yield return null;
+		}
+		yield return StartCoroutine(page.saveDefenseSequence());
+		page.hide();
+		towerEditDlg.hide();
+	}
+
+	IEnumerator produceFlow(House house)
+	{
+		produceEditPage.setHouse(house);
+		produceDlg.show();
+		produceEditPage.show();
+		while (!leaving)
+		{
+			if (gotoShop.isOn())
+			{
+				openShop();
+				break;
+			}
+			if (unlockPeopleSlot.isOn())
+			{
+				unlockPeopleSlot.reset();
+				yield return StartCoroutine(unlockLivingArea(house));
+				produceEditPage.setHouse(house);
+			}
+			yield return null;
+		}
+		produceEditPage.hide();
+		produceDlg.hide();
+	}
+
+	/// <summary>Buys the house's next living place with wood and stone, when the tribe's level allows it.</summary>
+	IEnumerator unlockLivingArea(House house)
+	{
+		Dictionary<int, LivingAreaRequirement> needs;
+		LivingAreaRequirement need;
+		int next = house.dynamicData.livingAreaSize + 1;
+		if (!dbManager.livingAreaRequirements.TryGetValue((HouseType)house.type, out needs) || !needs.TryGetValue(next, out need))
+			yield break;
+		if (dbManager.tribeInfo.tribalLevel < need.requiredTribalLv || dbManager.tribeInfo.wood < need.requiredWood || dbManager.tribeInfo.stone < need.requiredStone)
+		{
+			yield return StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString("dialogs", "notEnoughResource")));
+			yield break;
+		}
+		dbManager.tribeInfo.wood -= need.requiredWood;
+		dbManager.tribeInfo.stone -= need.requiredStone;
+		house.dynamicData.livingAreaSize = next;
+		yield return StartCoroutine(dbManager.upLivingArea(house.id, next));
+		dbManager.missionCenter.updateMissionProgress();
+	}
+
+	// ---- post office -----------------------------------------------------------------
+	/// <summary>Opens the mails one after another until none is left or the player closes one.</summary>
+	IEnumerator mailFlow()
+	{
+		Mailbox mailbox = dbManager.mailbox;
+		mailbox.newMailArrives = false;
+		while (!leaving && mailbox.mails.Count > 0)
+		{
+			int mailID = new List<int>(mailbox.mails.Keys)[0];
+			int result = 0;
+			yield return StartCoroutine(readMailDlg.open(mailID, x => result = x));
+			if (result == 0)
+				break;
+			Mail mail = mailbox.mails[mailID];
+			if (result == 1)
+			{
+				Gift gift = mailbox.gifts.Find(x => x.messageID == mailID);
+				if (gift != null)
+				{
+					foreach (ItemInfoObject item in gift.item)
+						item.addToTribe(dbManager.tribeInfo);
+				}
+				if (mail.type == (int)Mailbox.MailType.helpEvent)
+					dbManager.tribeInfo.addFriendlyPoint(dbManager.friendFinishYourEventFriendPoint);
+			}
+			yield return StartCoroutine(dbManager.receiveMail(mailID, result == 1));
+			mailbox.deleteMail(mailID);
+			dbManager.updateMemberData();
+		}
+		exit.turnOn();
+	}
+
+	// ---- choose building ------------------------------------------------------
+	IEnumerator chooseBuildingFlow(bool animated)
+	{
+		chooseBuildingDlg.open(animated);
+		while (!leaving)
+		{
+			if (buy.isOn())
+			{
+				buy.reset();
+				chooseBuildingDlg.close();
+				if (target is BuildZooSign)
+				{
+					yield return StartCoroutine(tribalManager.zooManager.startBuilding());
+				}
+				else if (target is Tower)
+				{
+					SLGHouseManager slgHouseManager = tribalManager.GetComponent<SLGHouseManager>();
+					slgHouseManager.startBuilding(slgHouseManager.getSLGTower((Tower)target), chooseBuildingDlg.result);
+				}
+				else
+				{
+					yield return StartCoroutine(buySpace());
+				}
+				exit.turnOn();
+				break;
+			}
+			yield return null;
+		}
+		chooseBuildingDlg.close();
+	}
+
+	/// <summary>Pays for the next house slot and reports it; the village gets its new space.</summary>
+	IEnumerator buySpace()
+	{
+		HouseManager houseManager = tribalManager.houseManager;
+		LivingAreaRequirement need;
+		if (!dbManager.spaceRequirement.TryGetValue(houseManager.towers.Count + 1, out need))
+			yield break;
+		if (dbManager.tribeInfo.wood < need.requiredWood || dbManager.tribeInfo.stone < need.requiredStone)
+		{
+			yield return StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString("dialogs", "notEnoughResource")));
+			yield break;
+		}
+		dbManager.tribeInfo.wood -= need.requiredWood;
+		dbManager.tribeInfo.stone -= need.requiredStone;
+		HouseDynamicInfoObject space = new HouseDynamicInfoObject(0, (int)HouseType.space, 1, houseManager.getLastHousePositionID() + 1, (int)HouseProfitType.Space, 1, DatabaseManager.now, 0, 0,
+		                                                          new int[0], new int[0], new int[0], false, -1);
+		dbManager.tribeInfo.houses.Add(space);
+		Tower tower = houseManager.instantiateTower(space);
+		if (tower != null)
+		{
+			tribalManager.GetComponent<SLGHouseManager>().appendSLGTower(tower);
+			tribalManager.GetComponent<SLGpeopleManager>().expandSpace();
+			StartCoroutine(dbManager.startCreateHosue(tower));
+		}
+		dbManager.missionCenter.updateMissionProgress();
+	}
+
+	// ---- healing shrine --------------------------------------------------------
+	IEnumerator healingShrineFlow(bool animated)
+	{
+		healingShrineDlg.open(animated);
+		while (!leaving)
+		{
+			if (banish.isOn())
+			{
+				banish.reset();
+				People people = dbManager.tribeInfo.people.Find(x => x.id == healingShrineDlg.activatedPeopleID);
+				if (people != null)
+					yield return StartCoroutine(banishPeople(people));
+				healingShrineDlg.updateInfo();
+			}
+			else if (changePeopleDisplayType.isOn())
+			{
+				changePeopleDisplayType.reset();
+				yield return StartCoroutine(healingShrineDlg.togglePatientListAnim());
+			}
+			else if (speedupHealing.isOn())
+			{
+				speedupHealing.reset();
+				yield return StartCoroutine(speedUpHealing(healingShrineDlg.activatedSlotDisplay));
+				healingShrineDlg.updateInfo();
+			}
+			else if (unlockPeopleSlot.isOn())
+			{
+				unlockPeopleSlot.reset();
+				yield return StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString("dialogs", "healingShrine", "unlockHint")));
+			}
+			else if (showDetail.isOn())
+			{
+				showDetail.reset();
+				People people = dbManager.tribeInfo.people.Find(x => x.id == healingShrineDlg.activatedPeopleID);
+				if (people != null)
+					yield return StartCoroutine(showPeopleDetail(people));
+			}
+			else if (gotoShop.isOn())
+			{
+				openShop();
+				break;
+			}
+			yield return null;
+		}
+		healingShrineDlg.close();
+	}
+
+	IEnumerator speedUpHealing(HealingShrineSlotDisplay slot)
+	{
+		if (slot == null)
+			yield break;
+		ProduceData data;
+		if (!dbManager.tribeInfo.produceDataList.TryGetValue(slot.produceId, out data))
+			yield break;
+		long end = data.startProduceTime + dbManager.produceSetting[slot.produceId].produceTime;
+		int cost = DatabaseManager.speedUpSoulGemRate(new TimeSpan((end - DatabaseManager.now) * TimeSpan.TicksPerMillisecond));
+		if (cost <= 0)
+			yield break;
+		if (dbManager.tribeInfo.soulGem < cost)
+		{
+			gotoShop.turnOn();
+			yield break;
+		}
+		int ok = -1;
+		yield return StartCoroutine(SystemDialog.confirmSpendSoulgemDialog(dbManager.localeString("dialogs", "healingShrine", "confirmSpeedUpWithSoulgem"), cost, x => ok = x));
+		if (ok != 1)
+			yield break;
+		dbManager.tribeInfo.soulGem -= cost;
+		dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.limitedConsumeSoulgem, cost);
+		SystemDialog.showConnectingSplash(0.1f);
+		yield return StartCoroutine(dbManager.speedUpProduceResource(slot.produceId, cost));
+		SystemDialog.hideConnectingSplash();
+		data.startProduceTime = DatabaseManager.now - dbManager.produceSetting[slot.produceId].produceTime;
+	}
+
+	// ---- villager comparison (a newcomer) ----------------------------------------
+	IEnumerator villagerComparisonFlow(bool animated, Villager newComer)
+	{
+		villagerComparisonDlg.open(animated, newComer);
+		while (!leaving)
+		{
+			People people = villagerComparisonDlg.activatedPeople;
+			if (refillStamina.isOn())
+			{
+				refillStamina.reset();
+				if (people != null)
+					yield return StartCoroutine(refill(people));
+				villagerComparisonDlg.updateInfo();
+			}
+			else if (banish.isOn())
+			{
+				banish.reset();
+				if (people != null)
+					yield return StartCoroutine(banishPeople(people));
+				villagerComparisonDlg.updateInfo();
+			}
+			else if (recall.isOn())
+			{
+				recall.reset();
+				if (people != null)
+					recallToHouse(people);
+				villagerComparisonDlg.updateInfo();
+			}
+			else if (gotoShop.isOn())
+			{
+				openShop();
+				break;
+			}
+			yield return null;
+		}
+		villagerComparisonDlg.close();
+	}
+
+	// ---- dino lab, watchtower ---------------------------------------------------
+	IEnumerator dinoLabFlow(bool animated)
+	{
+		dinoLabDlg.open(animated);
+		while (!leaving)
+		{
+			if (info.isOn())
+			{
+				info.reset();
+				yield return StartCoroutine(SystemDialog.textInfoDialog(dbManager.localeString("dinoSkins", dinoLabDlg.selectedSkinID, "desc")));
+			}
+			yield return null;
+		}
+		dinoLabDlg.close();
+	}
+
+	IEnumerator watchtowerFlow(bool animated)
+	{
+		watchtowerDlg.open(animated);
+		while (!leaving)
+		{
+			if (startExplore.isOn())
+			{
+				startExplore.reset();
+				ExploreDisplay display = watchtowerDlg.curExploreDisplay;
+				if (display != null && display.discovery != null)
+				{
+					Discovery discovery = display.discovery;
+					DinoDynamicInfoObject dino = dbManager.tribeInfo.dinos.Find(x => x.level >= watchtowerDlg.dinoLevel);
+					if (dino != null)
+					{
+						SystemDialog.showConnectingSplash(0.1f);
+						yield return StartCoroutine(dbManager.startExplore(discovery.id, dino.id, 1));
+						SystemDialog.hideConnectingSplash();
+						discovery.dinoID = dino.id;
+						discovery.startTime = DatabaseManager.now;
+						yield return StartCoroutine(watchtowerDlg.instantiateExploreDino());
+					}
+					watchtowerDlg.updateInfo();
+				}
+			}
+			yield return null;
+		}
+		watchtowerDlg.close();
+	}
+
+	// ---- shared actions --------------------------------------------------------------
+	/// <summary>Asks, then sends the villager away: it leaves its house and the tribe.</summary>
+	IEnumerator banishPeople(People people)
+	{
+		int ok = -1;
+		yield return StartCoroutine(SystemDialog.yesNoDialog(string.Format(dbManager.localeString("dialogs", "barrack", "kickOutConfirm"), people.nickname), x => ok = x));
+		if (ok != 1)
+			yield break;
+		SLGHouseManager slgHouseManager = tribalManager.GetComponent<SLGHouseManager>();
+		slgHouseManager.movePeople(people, null);
+	}
+
+	/// <summary>Fills the villager's stamina for honey.</summary>
+	IEnumerator refill(People people)
+	{
+		int cost = dbManager.peopleFullStaminaHoneyCost;
+		if (dbManager.tribeInfo.honey < cost)
+		{
+			yield return StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString("dialogs", "stamina", "notEnoughHoney")));
+			yield break;
+		}
+		dbManager.tribeInfo.honey -= cost;
+		people.refillStamina();
+		yield return StartCoroutine(DBCpeopleFillStaminaExt.peopleFillStamina(dbManager, new List<int> { people.id }));
+	}
+
+	/// <summary>Moves the villager into the first house of its kind with room.</summary>
+	void recallToHouse(People people)
+	{
+		foreach (House house in tribalManager.houseManager.livingPlaces)
+		{
+			if (house.type == (int)people.livesIn && !house.isInConstruction && house.peopleInHouse.Count < house.maxCapacity)
+			{
+				tribalManager.GetComponent<SLGHouseManager>().movePeople(people, house);
+				return;
+			}
+		}
+	}
+
+	IEnumerator showPeopleDetail(People people)
+	{
+		string text = people.nickname + "<p>" + dbManager.localeString("profession", people.profession.ToString(), "name")
+			+ "<p>HP " + people.hp + "  DPS " + people.dps + "<p>" + people.productivity + " / " + people.luck;
+		yield return StartCoroutine(SystemDialog.textInfoDialog(text));
+	}
+
+	void openShop()
+	{
+		gotoShop.reset();
+		windowManager.Add("storeDialogs", new object[] { StoreDialogs.StoreDialogEntry.shop });
+		next.turnOn();
+	}
+}

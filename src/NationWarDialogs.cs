@@ -1,0 +1,167 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// The nation war scene's dialogs: the war's rules and times, and a nation's rankings and rewards.
+/// Each runs as a flow that ends on next, back or exit; endControlFlow then moves the window stack
+/// the way the other dialog groups do. Only one flow runs at a time.
+/// </summary>
+public class NationWarDialogs : DialogEntries
+{
+	public enum NationWarDialogEntry
+	{
+		info,
+		ranking,
+		winBattleReward,
+		selectOpponent
+	}
+
+	private NationWarInfoDialog _nationWarInfoDialog;
+	private NationWarRankingDialog _nationWarRankingDialog;
+
+	/// <summary>Dialogs are created under this object on first use and reused afterwards.</summary>
+	public NationWarInfoDialog nationWarInfoDialog {
+		get {
+			if (_nationWarInfoDialog == null) {
+				_nationWarInfoDialog = UIDialog.create("UI/NationWarDialog/NationWarInfoDialog", this, new Vector3(0f, -0.2f, -0.1f)) as NationWarInfoDialog;
+			}
+			return _nationWarInfoDialog;
+		}
+	}
+
+	public NationWarRankingDialog nationWarRankingDialog {
+		get {
+			if (_nationWarRankingDialog == null) {
+				_nationWarRankingDialog = UIDialog.create("UI/NationWarDialog/NationWarRankingDialog", this, new Vector3(0f, -0.2f, -0.1f)) as NationWarRankingDialog;
+			}
+			return _nationWarRankingDialog;
+		}
+	}
+
+	private DatabaseManager dbManager;
+	private WindowManager windowManager;
+	private CameraControl cameraCtrl;
+
+	private bool flowControlInAction;
+
+	public Collider2D collider2D { get; private set; }
+
+	public CoroutineUtility.Trigger next = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger back = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger exit = new CoroutineUtility.Trigger();
+
+	public void initialize()
+	{
+		dbManager = DatabaseManager.getRuntime();
+		windowManager = WindowManager.getRuntime();
+		cameraCtrl = CameraControl.getRuntime();
+
+		UIEventListener.setToFullScreen(GetComponent<BoxCollider2D>());
+		collider2D = GetComponent<Collider2D>();
+		collider2D.enabled = false;
+		UIEventListener listener = GetComponent<UIEventListener>();
+		listener.OnTapDelegateList += exit.turnOn;
+		listener.OnPressEndDelegateList += exit.turnOn;
+	}
+
+	/// <summary>
+	/// param[0] is the NationWarDialogEntry; ranking takes the zero-based nation id next.
+	/// winBattleReward shows the rewards of the player's own nation.
+	/// </summary>
+	public override void open(params object[] param)
+	{
+		if (flowControlInAction) {
+			return;
+		}
+		if (param == null || param.Length == 0) {
+			return;
+		}
+
+		NationWarDialogEntry entry = (NationWarDialogEntry)param[0];
+		switch (entry) {
+		case NationWarDialogEntry.info:
+			StartCoroutine(infoDialogFlowControl());
+			break;
+		case NationWarDialogEntry.ranking:
+			StartCoroutine(rankingDialogFlowControl((int)param[1]));
+			break;
+		case NationWarDialogEntry.winBattleReward:
+			StartCoroutine(rankingDialogFlowControl(dbManager.tribeInfo.country - 1));
+			break;
+		default:
+			// Picking an opponent at a battle point has no dialog in this group: nothing stays open.
+			Debug.LogWarning("NationWarDialogs: no dialog for " + entry);
+			windowManager.popLastDialog();
+			break;
+		}
+	}
+
+	private void startControlFlow()
+	{
+		next.reset();
+		back.reset();
+		exit.reset();
+		flowControlInAction = true;
+
+		collider2D.enabled = true;
+		windowManager.hideNaviBars();
+		cameraCtrl.showFilter(-5f);
+	}
+
+	private void endControlFlow()
+	{
+		flowControlInAction = false;
+
+		collider2D.enabled = false;
+		cameraCtrl.hideFilter();
+
+		if (next.isOn()) {
+			windowManager.openLastDialog();
+		} else if (back.isOn()) {
+			windowManager.popLastDialog();
+			windowManager.openLastDialog();
+		} else {
+			windowManager.clearStack();
+			if (windowManager.isShowing()) {
+				windowManager.openLastDialog();
+			}
+		}
+
+		if (!windowManager.isShowing()) {
+			windowManager.showNaviBars();
+		}
+	}
+
+	/// <summary>Waits until one of the triggers ends the flow; back stays on for endControlFlow.</summary>
+	private IEnumerator waitForEnd()
+	{
+		while (true) {
+			if (next.isOn() || exit.isOn()) {
+				break;
+			}
+			if (back.isOn()) {
+				back.turnOn();
+				break;
+			}
+			yield return null;
+		}
+	}
+
+	private IEnumerator infoDialogFlowControl()
+	{
+		startControlFlow();
+		nationWarInfoDialog.open(windowManager.animationTrigger.isOn());
+		yield return StartCoroutine(waitForEnd());
+		nationWarInfoDialog.close();
+		endControlFlow();
+	}
+
+	private IEnumerator rankingDialogFlowControl(int countryID)
+	{
+		startControlFlow();
+		nationWarRankingDialog.open(windowManager.animationTrigger.isOn(), countryID);
+		yield return StartCoroutine(waitForEnd());
+		nationWarRankingDialog.close();
+		endControlFlow();
+	}
+}

@@ -1,0 +1,240 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Runs a PvP raid scene. It collects the units, then ticks every actor once per game frame
+/// (gameFrame frames a second) while the step is GamePlay and the game is not paused, runs the
+/// buff events of the frame and checks for the end: the dino down means a loss, every house
+/// down a win, and running out of time a loss. At the end it fills gameResultInfo and shows the
+/// result dialog, which brings the player back to the village through backToSLG.
+/// </summary>
+public class PVPGameManager : MonoBehaviour
+{
+	public enum PVPGameStep
+	{
+		GamePrepare = 0,
+		GameStart = 1,
+		GameCountDown = 2,
+		GamePlay = 3,
+		GameOver = 4,
+		GameOverShow = 5,
+		GameEnd = 6,
+		GameQuit = 7
+	}
+
+	public const float gameFrame = 30f;
+	private static PVPGameManager currentRuntime;
+
+	public PVPGameStep gameStep = PVPGameStep.GamePrepare;
+	public int gamePlayFrame { get; private set; }
+	public bool pause = false;
+	/// <summary>
+	/// Seed of the battle's dice: the replay's seed when watching one, else a new one.
+	/// </summary>
+	private int battleSeed = -1;
+	/// <summary>
+	/// Whether the retreat button may end the battle (the tutorial turns it off).
+	/// </summary>
+	public bool closeButtonUse = true;
+	public float maxPlayGameTime = 180f;
+	public float playGameTime { get; private set; }
+
+	public CameraControl cameraCtrl;
+	public PVPDinoCreateManager pvpDinoCreateManager;
+	public PVPHouseCreateManger pvpHouseCreateManger;
+	public PVPProjectileCreateManager pvpProjectileCreateManager;
+	public PVEScorerController scorer = new PVEScorerController();
+
+	/// <summary>
+	/// The attacker's dino object.
+	/// </summary>
+	public GameObject dino;
+	/// <summary>
+	/// Soldier troops taken into the battle (null when a slot was empty).
+	/// </summary>
+	public SoldierInfoObject soldier_01;
+	public SoldierInfoObject soldier_02;
+
+	public GameResultInfo gameResultInfo = new GameResultInfo();
+	private int robbedCoin;
+	private DatabaseManager dbManager;
+
+	public static PVPGameManager getRuntime()
+	{
+		return currentRuntime;
+	}
+
+	void Awake()
+	{
+		currentRuntime = this;
+	}
+
+	void OnDestroy()
+	{
+		if (currentRuntime == this) {
+			currentRuntime = null;
+		}
+	}
+
+	void Start()
+	{
+		dbManager = DatabaseManager.getRuntime();
+		gamePlayFrame = 0;
+		playGameTime = maxPlayGameTime;
+		GameObject pivot = GameObject.Find("CameraPivot");
+		if (pivot != null) {
+			cameraCtrl = pivot.GetComponent<CameraControl>();
+		}
+		if (pvpDinoCreateManager == null) {
+			pvpDinoCreateManager = gameObject.AddComponent<PVPDinoCreateManager>();
+		}
+		if (pvpHouseCreateManger == null) {
+			pvpHouseCreateManger = gameObject.AddComponent<PVPHouseCreateManger>();
+		}
+		if (pvpProjectileCreateManager == null) {
+			pvpProjectileCreateManager = gameObject.AddComponent<PVPProjectileCreateManager>();
+		}
+		PVPEnvironment.reset(gamePlaySeed(), 0);
+		StartCoroutine(gameStepCheck());
+	}
+
+	IEnumerator gameStepCheck()
+	{
+		gameStep = PVPGameStep.GamePrepare;
+		yield return null;
+		pvpHouseCreateManger.collectHouses();
+		pvpDinoCreateManager.collectDino();
+		PVPEnvironment.reset(gamePlaySeed(), pvpHouseCreateManger.getHouseCount());
+		pvpHouseCreateManger.registerHouses();
+		pvpDinoCreateManager.registerDino();
+		if (pvpDinoCreateManager.pvpDino != null) {
+			dino = pvpDinoCreateManager.pvpDino.gameObject;
+		}
+
+		gameStep = PVPGameStep.GameStart;
+		yield return null;
+		gameStep = PVPGameStep.GameCountDown;
+		yield return null;
+		gameStep = PVPGameStep.GamePlay;
+		while (gameStep == PVPGameStep.GamePlay) {
+			yield return null;
+		}
+		yield return null;
+		gameStep = PVPGameStep.GameOverShow;
+		BattleResultDialog resultDialog = FindObjectOfType<BattleResultDialog>();
+		if (resultDialog != null) {
+			resultDialog.gameStepUse(gameStep);
+		}
+	}
+
+	private int gamePlaySeed()
+	{
+		if (battleSeed < 0) {
+			battleSeed = (dbManager != null && dbManager.replayInfo != null && dbManager.replayInfo.randomSeed >= 0) ?
+				dbManager.replayInfo.randomSeed : Random.Range(0, int.MaxValue);
+		}
+		return battleSeed;
+	}
+
+	void Update()
+	{
+		if (gameStep != PVPGameStep.GamePlay || pause) {
+			return;
+		}
+		List<PVPActor> actors = new List<PVPActor>(PVPEnvironment.getActors());
+		for (int i = 0; i < actors.Count; i++) {
+			if (actors[i] != null) {
+				actors[i].onGamePlayUpDate(gamePlayFrame);
+			}
+		}
+		BtEventManager.getRuntime().excuteEvents();
+		gamePlayFrame++;
+		playGameTime = Mathf.Max(maxPlayGameTime - gamePlayFrame / gameFrame, 0f);
+		checkGameOver();
+	}
+
+	/// <summary>
+	/// The dino down or the time out loses, every house down wins.
+	/// </summary>
+	private void checkGameOver()
+	{
+		PVPDino pvpDino = pvpDinoCreateManager.pvpDino;
+		if (pvpDino != null && (pvpDino.state == PVPDino.AttackerState.dead || pvpDino.state == PVPDino.AttackerState.fail)) {
+			setGameOver(false);
+		} else if (pvpHouseCreateManger.getHouseCount() > 0 && pvpHouseCreateManger.getStandingHouseCount() == 0) {
+			setGameOver(true);
+		} else if (playGameTime <= 0) {
+			setGameOver(false);
+		}
+	}
+
+	/// <summary>
+	/// Ends the battle (also used by the retreat button with a loss).
+	/// </summary>
+	public void setGameOver(bool isWin)
+	{
+		if (gameStep != PVPGameStep.GamePlay) {
+			return;
+		}
+		gameStep = PVPGameStep.GameOver;
+		List<PVPActor> actors = new List<PVPActor>(PVPEnvironment.getActors());
+		for (int i = 0; i < actors.Count; i++) {
+			Soldier soldier = actors[i] as Soldier;
+			if (soldier == null) {
+				continue;
+			}
+			if (isWin) {
+				soldier.setVictory();
+			} else {
+				soldier.setFail();
+			}
+		}
+		setGameResultInfo(isWin);
+	}
+
+	private void setGameResultInfo(bool isWin)
+	{
+		gameResultInfo.gameResult = isWin;
+		gameResultInfo.coin = robbedCoin;
+		PvPSetInfoObject pvpSet = dbManager != null ? dbManager.pvpSetInfoObject : null;
+		if (pvpSet != null) {
+			gameResultInfo.rank = isWin ? pvpSet.winStandingsPoint : pvpSet.loseStandingsPoint;
+			gameResultInfo.exp = isWin ? pvpSet.winExp : pvpSet.loseExp;
+			gameResultInfo.coin = Mathf.Min(robbedCoin, pvpSet.maxCoin);
+			gameResultInfo.isPlus = pvpSet.isPlus;
+			gameResultInfo.passGifts = new List<ItemInfoObject>(isWin ? pvpSet.winRewards : pvpSet.lossRewards);
+			gameResultInfo.plasGifts = new List<ItemInfoObject>(isWin ? pvpSet.extraWinRewards : pvpSet.extraLossRewards);
+			gameResultInfo.houseCoin = new List<PvPHouseCoinInfoObject>(pvpSet.houseCoin);
+		}
+		PVPDino pvpDino = pvpDinoCreateManager.pvpDino;
+		if (pvpDino != null) {
+			gameResultInfo.dinoHP = pvpDino.getHPRatio();
+		}
+	}
+
+	public void addRobbedCoin(int coin)
+	{
+		robbedCoin += Mathf.Max(coin, 0);
+	}
+
+	public void upDaterScoreTarget(PVEScorerController.ChallengeType type, int value)
+	{
+		scorer.addScore(type, value);
+	}
+
+	/// <summary>
+	/// Leaves the battle for the village, handing the rewards to the village scene.
+	/// </summary>
+	public void backToSLG(GameObject go)
+	{
+		gameStep = PVPGameStep.GameEnd;
+		CombatResultInfoObject result = new CombatResultInfoObject();
+		result.result = gameResultInfo.gameResult ? 1 : 2;
+		result.passGifts.AddRange(gameResultInfo.passGifts);
+		result.soulBoneGift.AddRange(gameResultInfo.soulBoneInfos);
+		dbManager.combatResult = result;
+		dbManager.enemyTribeInfo = null;
+		LoadingScreen.loadNextScene("SLG");
+	}
+}

@@ -1,0 +1,189 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Runs the PvP dialogs as flows: choosing the battle mode, choosing an opponent (attack, refresh, give up), the battle
+/// log, and choosing an arena dino. Each flow hides the navigation bars while it runs and, when
+/// it ends, goes back, moves on or clears the window stack.
+/// </summary>
+public class PvPDialogs : DialogEntries
+{
+	public enum PvPDialogEntry
+	{
+		selectMode,
+		opponentSelect,
+		record,
+		selectArenaDino
+	}
+
+	public CombatModeSelectDialog combatModeSelectDialog;
+	public PvPOpponentSelectDialog opponentSelectDialog;
+	public CombatRecordDialog combatRecordDialog;
+
+	public CoroutineUtility.Trigger next = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger back = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger exit = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger attack = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger refresh = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger abort = new CoroutineUtility.Trigger();
+
+	/// <summary>
+	/// Server time (ms) the current opponent was offered at; 0 when there is none. The opponent
+	/// screen counts the give-up time from it.
+	/// </summary>
+	public long lastOpponentCandidatesTime = 0;
+
+	private WindowManager windowManager;
+	private CameraControl cameraCtrl;
+	private DatabaseManager dbManager;
+	private bool flowControlInAction;
+
+	public void initialize()
+	{
+		windowManager = WindowManager.getRuntime();
+		cameraCtrl = CameraControl.getRuntime();
+		dbManager = DatabaseManager.getRuntime();
+		if (opponentSelectDialog != null) {
+			opponentSelectDialog.initialize(windowManager);
+			opponentSelectDialog.hide();
+		}
+		if (combatRecordDialog != null) {
+			combatRecordDialog.initialize();
+			combatRecordDialog.hide();
+		}
+	}
+
+	/// <summary>
+	/// param[0] is the PvPDialogEntry; selectArenaDino takes the ArenaModeSet as param[1].
+	/// </summary>
+	public override void open(params object[] param)
+	{
+		if (flowControlInAction || param == null || param.Length == 0) {
+			return;
+		}
+		PvPDialogEntry entry = (PvPDialogEntry)param[0];
+		switch (entry) {
+		case PvPDialogEntry.selectMode:
+			StartCoroutine(selectModeFlowControl());
+			break;
+		case PvPDialogEntry.opponentSelect:
+			StartCoroutine(opponentSelectFlowControl());
+			break;
+		case PvPDialogEntry.record:
+			StartCoroutine(recordFlowControl());
+			break;
+		case PvPDialogEntry.selectArenaDino:
+			ArenaModeSet mode = param.Length > 1 ? (ArenaModeSet)param[1] : ArenaModeSet.Rank;
+			StartCoroutine(selectArenaDinoFlowControl(mode));
+			break;
+		}
+	}
+
+	void startControlFlow()
+	{
+		next.reset();
+		back.reset();
+		exit.reset();
+		attack.reset();
+		refresh.reset();
+		abort.reset();
+		flowControlInAction = true;
+		windowManager.hideNaviBars();
+		cameraCtrl.showFilter(-5f);
+	}
+
+	void endControlFlow()
+	{
+		flowControlInAction = false;
+		cameraCtrl.hideFilter();
+		windowManager.showNaviBars();
+		if (next.isOn()) {
+			windowManager.openLastDialog();
+		} else if (back.isOn()) {
+			windowManager.popLastDialog();
+			windowManager.openLastDialog();
+		} else {
+			windowManager.clearStack();
+		}
+	}
+
+	/// <summary>
+	/// The battle mode choice (PvE, raid, rank, arena); the mode buttons move on through next.
+	/// </summary>
+	IEnumerator selectModeFlowControl()
+	{
+		startControlFlow();
+		combatModeSelectDialog.gameObject.SetActive(true);
+		while (!next.isOn() && !back.isOn() && !exit.isOn()) {
+			yield return null;
+		}
+		combatModeSelectDialog.gameObject.SetActive(false);
+		endControlFlow();
+	}
+
+	IEnumerator opponentSelectFlowControl()
+	{
+		startControlFlow();
+		lastOpponentCandidatesTime = DatabaseManager.now;
+		opponentSelectDialog.open();
+		while (true) {
+			if (back.isOn() || exit.isOn() || abort.isOn()) {
+				lastOpponentCandidatesTime = 0;
+				break;
+			}
+			if (refresh.isOn()) {
+				refresh.reset();
+				if (dbManager.pvpSetInfoObject != null && dbManager.pvpSetInfoObject.isRaidMode()) {
+					yield return dbManager.StartCoroutine(dbManager.readRaidPvp(0));
+				} else {
+					dbManager.currentDifficulty = 0;
+					yield return dbManager.StartCoroutine(dbManager.readRankPvp(dbManager.currentDifficulty));
+				}
+				lastOpponentCandidatesTime = DatabaseManager.now;
+				opponentSelectDialog.updateInfo();
+			}
+			if (attack.isOn()) {
+				// The battle scene takes over; the window stack is cleared on the way out.
+				lastOpponentCandidatesTime = 0;
+				opponentSelectDialog.close();
+				endControlFlow();
+				LoadingScreen.loadNextScene("PVP");
+				yield break;
+			}
+			yield return null;
+		}
+		opponentSelectDialog.close();
+		endControlFlow();
+	}
+
+	IEnumerator recordFlowControl()
+	{
+		startControlFlow();
+		yield return StartCoroutine(combatRecordDialog.open());
+		while (!back.isOn() && !exit.isOn()) {
+			yield return null;
+		}
+		combatRecordDialog.hide();
+		endControlFlow();
+	}
+
+	/// <summary>
+	/// Loads the arena opponent for a ranked match (revenge and retry have loaded theirs already),
+	/// then goes to the arena scene; without an opponent it goes back.
+	/// </summary>
+	IEnumerator selectArenaDinoFlowControl(ArenaModeSet mode)
+	{
+		startControlFlow();
+		if (mode == ArenaModeSet.Rank) {
+			yield return dbManager.StartCoroutine(dbManager.readArenaMatch());
+		}
+		if (dbManager.arenaSetInfoObject != null) {
+			dbManager.arenaSetInfoObject.arenaMode = mode;
+			endControlFlow();
+			LoadingScreen.loadNextScene("DVD");
+		} else {
+			back.turnOn();
+			endControlFlow();
+		}
+	}
+}

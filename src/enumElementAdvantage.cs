@@ -1,0 +1,5 @@
+public enum enumElementAdvantage
+{
+	Increase,
+	Decrease
+}
