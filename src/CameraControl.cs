@@ -75,6 +75,7 @@ public class CameraControl : MonoBehaviour
 		fader = transform.Find ("CameraFader").GetComponent<CameraFader> ();
 		fader.initialize ();
 		filter = ((Transform)Instantiate (Resources.Load<Transform> ("Camera/CameraFilter"))).GetComponent<CameraFilter> ();
+		DontDestroyOnLoad (filter.gameObject);
 		filter.initialize ();
 	}
 

@@ -192,13 +192,17 @@ public partial class DatabaseManager : MonoBehaviour
 		setProgressStaticData(data);
 	}
 
+	/// <summary>One command at a time: the queue's first waiting command starts once none is executing.</summary>
 	void Update()
 	{
-		DBCommandBase cmd = commandQueue.firstWaitingCommand();
-		if (cmd != null)
+		if (commandQueue.countExecutingCommand() == 0)
 		{
-			cmd.executing = DBCommandBase.Status.executing;
-			StartCoroutine(cmd.execute());
+			DBCommandBase cmd = commandQueue.firstWaitingCommand();
+			if (cmd != null)
+			{
+				cmd.executing = DBCommandBase.Status.executing;
+				StartCoroutine(cmd.execute());
+			}
 		}
 		commandQueue.clearCompletedCommand();
 	}

@@ -7,6 +7,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 namespace PlayerHost
@@ -142,7 +143,7 @@ namespace PlayerHost
             TextMesh tm = go.GetComponent<TextMesh>();
             Renderer r = go.GetComponent<Renderer>();
             bool shown = r == null || r.enabled;
-            if (tm != null && shown && !string.IsNullOrEmpty(tm.text)) sb.Append(" \"").Append(tm.text.Replace("\n", "\\n")).Append('"');
+            if (tm != null && shown && !string.IsNullOrEmpty(tm.text)) sb.Append(" \"").Append(Regex.Replace(tm.text, "<[^>]*>", "").Replace("\n", "\\n")).Append('"');
             SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
             if (sr != null && sr.enabled && sr.sprite != null) sb.Append(" [").Append(sr.sprite.name).Append(']');
             Collider2D c = go.GetComponent<Collider2D>();

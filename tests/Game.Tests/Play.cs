@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -23,6 +25,37 @@ namespace Game.Tests
             pivot.AddComponent<CameraControl>();
             new GameObject("Database").AddComponent<DatabaseManager>();
             return cam;
+        }
+
+        /// <summary>
+        /// Starts the game server stand-in with the default small world (behind any reply folders given) and the
+        /// game pointed at it, on a device with no data unless keepDevice; runs the boot until the village.
+        /// </summary>
+        public static GameServerStandIn.GameServer StartGame(params string[] replyFolders) => StartGame(false, replyFolders);
+
+        public static GameServerStandIn.GameServer StartGame(bool keepDevice, params string[] replyFolders)
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests"));
+            if (!keepDevice) PlayerPrefs.DeleteAll();
+            var folders = new List<string>(replyFolders) { Path.Combine(AppContext.BaseDirectory, "replies") };
+            var server = new GameServerStandIn.GameServer(folders, 0, TextWriter.Null);
+            PlayerPrefs.SetString("proxy", server.Url);
+            PlayerHost.Player.Start();
+            Host.Wait(3);
+            return server;
+        }
+
+        /// <summary>A folder of reply files: (api, reply) pairs.</summary>
+        public static string Replies(params (string api, string reply)[] replies)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "game-replies-" + Guid.NewGuid().ToString("N"));
+            foreach (var (api, reply) in replies)
+            {
+                string file = Path.Combine(dir, api + ".json");
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                File.WriteAllText(file, reply);
+            }
+            return dir;
         }
 
         public static void Tap(GameObject go) => PlayerHost.Player.Tap(go);
