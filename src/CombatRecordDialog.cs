@@ -20,6 +20,14 @@ public class CombatRecordDialog : UIDialog
 		if (defenseRecordPage != null) {
 			defenseRecordPage.initialize(this);
 		}
+		// The cancel button closes the battle log through the dialogs' flow.
+		PvPDialogs pvpDialogs = GetComponentInParent<PvPDialogs>();
+		Transform cancel = transform.Find("ButtonCancel");
+		if (pvpDialogs != null && cancel != null) {
+			UIEventListener el = cancel.GetComponent<UIEventListener>();
+			el.OnTapDelegateList += pvpDialogs.exit.turnOn;
+			el.OnPressEndDelegateList += pvpDialogs.exit.turnOn;
+		}
 	}
 
 	public IEnumerator open()
@@ -51,7 +59,13 @@ public class CombatRecordDialog : UIDialog
 		DatabaseManager dbManager = DatabaseManager.getRuntime();
 		yield return dbManager.StartCoroutine(dbManager.readReplay(log));
 		if (log.isLoadReplayCorrect && dbManager.replayInfo != null) {
-			LoadingScreen.loadNextScene("PVP");
+			// The replay's sides stand in for ours and the enemy's while it plays.
+			dbManager.tribeInfoBackup = dbManager.replayInfo.offensiveInfo;
+			dbManager.backupGuildSummary = dbManager.replayInfo.offensiveGuildSummary;
+			dbManager.enemyTribeInfo = dbManager.replayInfo.defenseInfo;
+			dbManager.enemyGuildSummary = dbManager.replayInfo.defenseGuildSummary;
+			dbManager.backupDinoSkinsList = new List<int>(dbManager.replayInfo.offensDinoSkins);
+			LoadingScreen.loadNextScene("PVPTest");
 		}
 	}
 }

@@ -36,6 +36,8 @@ public class DBCreadTribalInfo : DBCommandBase
 		if (result.isSuccess)
 		{
 			dbm.tribeInfo = new TribalInfoObject(result.data["tribe"]);
+			// The tribe's mails and their gifts ("mails", "gifts") wait at the post office.
+			dbm.mailbox.update(result.data);
 			if (result.data.Contains("guild"))
 			{
 				dbm.guildSummary = new GuildSummaryInfoObject(result.data["guild"]);

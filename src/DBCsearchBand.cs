@@ -51,7 +51,7 @@ public class DBCsearchBand : DBCommandBase{
             }
             else
             {
-                dbm.socialHub.searchResult.Clear();
+                dbm.searchGuildList.Clear();
                 yield return dbm.StartCoroutine(SystemDialog.confirmDialog(string.Format(dbm.localeString("dialogs", "guildRecommand", "guildNoFound"), tagName)));
             }
         }

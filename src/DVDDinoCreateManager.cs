@@ -70,6 +70,12 @@ public class DVDDinoCreateManager : MonoBehaviour
 			dinoObject = new GameObject("DVDDino_" + type);
 			dinoObject.transform.position = startPosition(type);
 		}
+		// The result dialog reads the fighter's kind and skin from its Dino.
+		Dino data = dinoObject.GetComponent<Dino>();
+		if (data == null) {
+			data = dinoObject.AddComponent<Dino>();
+		}
+		data.updateDynamicData(dinoInfo);
 		DVDDino dino = dinoObject.GetComponent<DVDDino>();
 		if (dino == null) {
 			dino = dinoObject.AddComponent<DVDDino>();

@@ -16,8 +16,14 @@ public partial class DatabaseManager
 	public bool hideNewDinoMessage;
 	public bool hideHocEnhanceMessage;
 
-	/// <summary>The next daily reset, in ms since 1970; clovers can be sent again a day after the one before.</summary>
-	public long dailyResetTime;
+	/// <summary>
+	/// The next daily reset, in ms since 1970: the next midnight of server time, as for the house of
+	/// chiefs. A friend can be sent a clover again once the day it was last sent in is over.
+	/// </summary>
+	public long dailyResetTime
+	{
+		get { return now - now % millisecondsPerDay + millisecondsPerDay; }
+	}
 
 	/// <summary>Name colours (hex RGBA) of plus members and of the ranking's rewarded standings; from the static data.</summary>
 	public string plusMemberNameColor = "ff6b02ff";

@@ -42,6 +42,8 @@ public class HouseDialogs : DialogEntries
 	public CoroutineUtility.Trigger speedupHealing = new CoroutineUtility.Trigger();
 	public CoroutineUtility.Trigger unlockPeopleSlot = new CoroutineUtility.Trigger();
 	public CoroutineUtility.Trigger startExplore = new CoroutineUtility.Trigger();
+	/// <summary>The tower dialog's upgrade button.</summary>
+	public CoroutineUtility.Trigger upgrade = new CoroutineUtility.Trigger();
 
 	WindowManager windowManager;
 	CameraControl cameraCtrl;
@@ -80,7 +82,7 @@ public class HouseDialogs : DialogEntries
 
 	void resetTriggers()
 	{
-		foreach (CoroutineUtility.Trigger t in new CoroutineUtility.Trigger[] { next, back, exit, buy, banish, recall, refillStamina, showDetail, gotoShop, info, purchaseGacha, changePeopleDisplayType, speedupHealing, unlockPeopleSlot, startExplore })
+		foreach (CoroutineUtility.Trigger t in new CoroutineUtility.Trigger[] { next, back, exit, buy, banish, recall, refillStamina, showDetail, gotoShop, info, purchaseGacha, changePeopleDisplayType, speedupHealing, unlockPeopleSlot, startExplore, upgrade })
 			t.reset();
 	}
 
@@ -120,6 +122,7 @@ public class HouseDialogs : DialogEntries
 	IEnumerator flowControl()
 	{
 		startControlFlow();
+		showNaviBarFor(target);
 		bool animated = windowManager.animationTrigger.isOn();
 		if (target is HealingShrine)
 			yield return StartCoroutine(healingShrineFlow(animated));
@@ -146,7 +149,46 @@ public class HouseDialogs : DialogEntries
 		}
 		else
 			Debug.LogWarning("HouseDialogs: no dialog for " + target);
+		if (houseNaviBar != null)
+			houseNaviBar.hide();
 		endControlFlow();
+	}
+
+	/// <summary>
+	/// The house navigation bar steps from the building whose dialog is open to its neighbours
+	/// (HouseNaviBar.moveToLeft / moveToRight open their dialog in place of this one).
+	/// </summary>
+	void showNaviBarFor(object building)
+	{
+		if (houseNaviBar == null)
+			return;
+		HouseNaviBar.NaviBuildingSectionID section;
+		if (building is Totem)
+			section = HouseNaviBar.NaviBuildingSectionID.Totem;
+		else if (building is Tower)
+			section = HouseNaviBar.NaviBuildingSectionID.Tower;
+		else if (building is PostOffice)
+			section = HouseNaviBar.NaviBuildingSectionID.Postoffice;
+		else if (building is EvoWorkshop)
+			section = HouseNaviBar.NaviBuildingSectionID.EvoWorkshop;
+		else if (building is GatheringCamp)
+			section = HouseNaviBar.NaviBuildingSectionID.GatheringCamp;
+		else if (building is Farmhouse)
+			section = HouseNaviBar.NaviBuildingSectionID.Farmhouse;
+		else if (building is Apiary)
+			section = HouseNaviBar.NaviBuildingSectionID.Apiary;
+		else if (building is Barrack)
+			section = HouseNaviBar.NaviBuildingSectionID.Barrack;
+		else if (building is HealingShrine)
+			section = HouseNaviBar.NaviBuildingSectionID.HealingShrine;
+		else if (building is DinoLab)
+			section = HouseNaviBar.NaviBuildingSectionID.DinoLab;
+		else if (building is Zoo && (((Zoo)building).dino != null || ((Zoo)building).type == Zoo.Type.arena))
+			section = HouseNaviBar.NaviBuildingSectionID.Zoo;
+		else
+			return;
+		houseNaviBar.setCurNaviSection(section, building);
+		houseNaviBar.show();
 	}
 
 	IEnumerator showUntilLeave(UIDialog dialog)
@@ -200,6 +242,14 @@ public class HouseDialogs : DialogEntries
 				yield return StartCoroutine(unlockLivingArea(tower));
 				page.peopleInTowerScrollAdder.updateInfo();
 			}
+			else if (upgrade.isOn())
+			{
+				upgrade.reset();
+				yield return StartCoroutine(page.saveDefenseSequence());
+				yield return StartCoroutine(upgradeTower(tower));
+				exit.turnOn();
+				break;
+			}
 			else if (gotoShop.isOn())
 			{
 				openShop();
@@ -210,6 +260,27 @@ public class HouseDialogs : DialogEntries
 		yield return StartCoroutine(page.saveDefenseSequence());
 		page.hide();
 		towerEditDlg.hide();
+	}
+
+	/// <summary>
+	/// Raises the tower one level when the tribe's level and resources allow it. The server may
+	/// answer that the tower is damaged (a raid hit it); the village then shows the sync notice.
+	/// </summary>
+	IEnumerator upgradeTower(Tower tower)
+	{
+		SLGHouseManager slgHouseManager = tribalManager.GetComponent<SLGHouseManager>();
+		if (!slgHouseManager.isUpgradable(tower))
+		{
+			yield return StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString("dialogs", "tower", "cannotUpgrade")));
+			yield break;
+		}
+		HouseStaticInfoObject next = dbManager.houseSettings[tower.type][tower.level + 1];
+		if (dbManager.tribeInfo.wood < next.requiredWood || dbManager.tribeInfo.stone < next.requiredStone)
+		{
+			yield return StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString("dialogs", "notEnoughResource")));
+			yield break;
+		}
+		yield return StartCoroutine(slgHouseManager.upgradeHouse(slgHouseManager.getSLGTower(tower), x => { }));
 	}
 
 	IEnumerator produceFlow(House house)

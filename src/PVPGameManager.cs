@@ -111,6 +111,7 @@ public class PVPGameManager : MonoBehaviour
 		if (pvpDinoCreateManager.pvpDino != null) {
 			dino = pvpDinoCreateManager.pvpDino.gameObject;
 		}
+		yield return StartCoroutine(connectServer());
 
 		gameStep = PVPGameStep.GameStart;
 		yield return null;
@@ -125,6 +126,32 @@ public class PVPGameManager : MonoBehaviour
 		BattleResultDialog resultDialog = FindObjectOfType<BattleResultDialog>();
 		if (resultDialog != null) {
 			resultDialog.gameStepUse(gameStep);
+		}
+	}
+
+	/// <summary>
+	/// Tells the server the battle starts: a friend battle, or an attack with the stamina each troop
+	/// spends. A replay, a practice or a battle without a match sends nothing.
+	/// </summary>
+	IEnumerator connectServer()
+	{
+		PvPSetInfoObject pvpSet = dbManager != null ? dbManager.pvpSetInfoObject : null;
+		if (pvpSet == null || pvpSet.pvpMode == PvpModeSet.replay || pvpSet.pvpMode == PvpModeSet.practice) {
+			yield break;
+		}
+		Dino dinoData = dino != null ? dino.GetComponent<Dino>() : null;
+		int dinoID = dinoData != null ? dinoData.id : -1;
+		if (pvpSet.pvpMode == PvpModeSet.vsfriend) {
+			yield return StartCoroutine(dbManager.startFriendPvP(dinoID));
+		} else {
+			List<int> staminaCosts = new List<int>();
+			if (soldier_01 != null && pvpSet.soldier1StaminaChoice != null) {
+				staminaCosts.Add(pvpSet.soldier1StaminaChoice.stamina);
+			}
+			if (soldier_02 != null && pvpSet.soldier2StaminaChoice != null) {
+				staminaCosts.Add(pvpSet.soldier2StaminaChoice.stamina);
+			}
+			yield return StartCoroutine(dbManager.startPvP(dinoID, staminaCosts));
 		}
 	}
 

@@ -118,15 +118,30 @@ public class PeopleListDialog : UIDialog
 		updateInfo();
 	}
 
-	/// <summary>Leaves the menu and moves the camera to the villager.</summary>
+	/// <summary>Leaves the menu and moves the camera to the villager walking in the village.</summary>
 	public void onToHouseBtnPressed(int peopleId)
 	{
 		People people = find(peopleId);
-		if (people == null || people.villager == null) {
+		Villager figure = people == null ? null : walkingFigure(people);
+		if (figure == null) {
 			return;
 		}
 		menuDialogs.exit.turnOn();
-		CameraControl.getRuntime().moveTo(people.villager.transform.position);
+		CameraControl.getRuntime().moveTo(figure.transform.position);
+	}
+
+	/// <summary>The villager's figure in the village (not one on a card); null while none walks there.</summary>
+	static Villager walkingFigure(People people)
+	{
+		if (people.villager != null) {
+			return people.villager;
+		}
+		foreach (Villager v in FindObjectsOfType<Villager>()) {
+			if (!v.isForUI && v.data != null && v.data.id == people.id) {
+				return v;
+			}
+		}
+		return null;
 	}
 
 	public void showProfessionInfo(People.Profession profession, Vector3 position)

@@ -147,7 +147,7 @@ public class PvPDialogs : DialogEntries
 				lastOpponentCandidatesTime = 0;
 				opponentSelectDialog.close();
 				endControlFlow();
-				LoadingScreen.loadNextScene("PVP");
+				LoadingScreen.loadNextScene("PVPTest");
 				yield break;
 			}
 			yield return null;

@@ -364,7 +364,7 @@ public class SLGHouseManager : MonoBehaviour
     {
         long now = DatabaseManager.now;
 #pragma warning disable 219
-        TimeSpan diff = new TimeSpan((now - DatabaseManager.now) * 10000L);
+        TimeSpan diff = new TimeSpan((target.profitStartTime + (target.staticData != null ? target.staticData.buildTime : 0) - now) * 10000L);
 #pragma warning restore 219
         int r = DatabaseManager.speedUpSoulGemRate(diff);
         // The cost is never below one soul gem.

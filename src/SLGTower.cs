@@ -30,6 +30,8 @@ public class SLGTower : MonoBehaviour
 
 	private bool harvestUIShown = true;
 	private bool harvesting;
+	/// <summary>Set once the construction is being finished, so it is finished only once.</summary>
+	private bool finishing;
 
 	public void initialize(Tower tower)
 	{
@@ -79,6 +81,20 @@ public class SLGTower : MonoBehaviour
 	{
 		if (tower != null && harvestUIShown)
 			updateHarvestUI();
+		// A house whose building time has run out is finished once.
+		if (tower != null && tower.isInConstruction && !finishing && getConstructionTimeLeft() <= 0)
+		{
+			finishing = true;
+			GameObject.Find("Managers").GetComponent<SLGHouseManager>().finishBuilding(this);
+		}
+	}
+
+	/// <summary>Milliseconds until the house being built is done: from profitStartTime, its level's build time.</summary>
+	public long getConstructionTimeLeft()
+	{
+		HouseStaticInfoObject s = tower.staticData;
+		long buildTime = s != null ? s.buildTime : 0;
+		return tower.profitStartTime + buildTime - DatabaseManager.now;
 	}
 
 	static void setActive(Transform t, bool active)
@@ -150,9 +166,33 @@ public class SLGTower : MonoBehaviour
 
 	// ---- UI ------------------------------------------------------------------------
 
+	/// <summary>A house being built offers to finish it with soul gems; otherwise its edit dialog opens.</summary>
 	public void openTowerEditDlg(GameObject go)
 	{
+		if (tower.isInConstruction)
+		{
+			if (!finishing)
+				StartCoroutine(askSpeedUp());
+			return;
+		}
 		windowManager.open("houseDialogs", tower);
+	}
+
+	IEnumerator askSpeedUp()
+	{
+		SLGHouseManager slgHouseManager = GameObject.Find("Managers").GetComponent<SLGHouseManager>();
+		int cost = slgHouseManager.getSpeedupBuildingCost(tower);
+		if (dbManager.tribeInfo.soulGem < cost)
+		{
+			yield return StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString("dialogs", "notEnoughSoulgem")));
+			yield break;
+		}
+		int ok = -1;
+		yield return StartCoroutine(SystemDialog.confirmSpendSoulgemDialog(dbManager.localeString("dialogs", "tower", "speedUpConstruction"), cost, x => ok = x));
+		if (ok != 1 || !tower.isInConstruction || finishing)
+			yield break;
+		finishing = true;
+		yield return StartCoroutine(slgHouseManager.speedUpBuilding(this));
 	}
 
 	public void updateHarvestUI()

@@ -32,6 +32,8 @@ public class SLGdrager : MonoBehaviour
 		dragging = true;
 		startPosition = people.villager.transform.position;
 		people.slgWalker.stop();
+		// The camera stays still while a villager is carried.
+		CameraControl.getRuntime().mouseLock = true;
 	}
 
 	float pointerX()
@@ -79,6 +81,7 @@ public class SLGdrager : MonoBehaviour
 		if (!Input.GetMouseButton(0))
 		{
 			dragging = false;
+			CameraControl.getRuntime().mouseLock = false;
 			body.position = new Vector3(x, startPosition.y, startPosition.z);
 			if (slgHouseManager != null)
 			{

@@ -1,12 +1,18 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The village scene's root, on "Managers": it lets the camera fade in on the village and holds the
-/// tutor of the mission tutorials.
+/// The village scene's root, on "Managers": it builds the player's village from the tribe data
+/// (TribeCreator with the SLG option), adds the managers that run it (SLGHouseManager,
+/// SLGpeopleManager, SLGtribalManager) and the event bar, then lets the camera fade in on the village. It also holds
+/// the tutor of the mission tutorials.
 /// </summary>
 public class SLGgameManager : MonoBehaviour
 {
 	public MissionTutorialTutor missionTutorialTutor;
+	public TribalManager tribalManager;
+	/// <summary>On once the village and its managers are in place.</summary>
+	public bool isReady { get; private set; }
 
 	public static SLGgameManager getRuntime ()
 	{
@@ -14,9 +20,47 @@ public class SLGgameManager : MonoBehaviour
 		return managers == null ? null : managers.GetComponent<SLGgameManager> ();
 	}
 
-	void Start ()
+	IEnumerator Start ()
 	{
+		DatabaseManager dbManager = DatabaseManager.getRuntime ();
+		WindowManager windowManager = WindowManager.getRuntime ();
+		if (windowManager != null)
+			windowManager.initialize ();
+
+		TribeCreator creator = gameObject.AddComponent<TribeCreator> ();
+		yield return StartCoroutine (creator.create (dbManager.tribeInfo, dbManager.guildSummary, TribeCreator.InstantiateOption.SLG, dbManager.tribeInfo.photoID_Background, x => tribalManager = x));
+
+		// SLGHouseManager finds SLGpeopleManager on this object, and SLGtribalManager finds both.
+		SLGHouseManager slgHouseManager = gameObject.AddComponent<SLGHouseManager> ();
+		SLGpeopleManager slgPeopleManager = gameObject.AddComponent<SLGpeopleManager> ();
+		SLGtribalManager slgTribalManager = gameObject.AddComponent<SLGtribalManager> ();
+		slgHouseManager.initialize (tribalManager);
+		slgPeopleManager.initialize (tribalManager);
+		slgTribalManager.initialize (tribalManager);
+
+		// The event bar follows the camera at the screen's top right and points at what waits.
+		if (windowManager != null && windowManager.naviBars != null && windowManager.naviBars.eventNaviBar != null) {
+			EventNaviBar eventNaviBar = windowManager.naviBars.eventNaviBar;
+			eventNaviBar.transform.SetParent (windowManager.topRight, false);
+			eventNaviBar.initialize (tribalManager);
+		}
+		if (windowManager != null && windowManager.houseDialogs != null && windowManager.houseDialogs.houseNaviBar != null) {
+			HouseNaviBar houseNaviBar = windowManager.houseDialogs.houseNaviBar;
+			houseNaviBar.initialize (tribalManager, windowManager);
+			// Its buttons stay at the screen's sides, over the house dialogs (z -5) and their filter.
+			foreach (UIScreenButton button in new UIScreenButton[] { houseNaviBar.leftBtn, houseNaviBar.rightBtn }) {
+				Vector3 p = button.transform.position;
+				button.transform.position = new Vector3 (p.x, p.y, -7f);
+				button.transform.SetParent (p.x < 0f ? windowManager.left : windowManager.right, true);
+			}
+		}
+		isReady = true;
+
+		// The camera pans along the village, from the gate to the last building.
 		CameraControl cameraCtrl = CameraControl.getRuntime ();
+		Rect village = tribalManager.tribalBoundary;
+		float halfScreen = CameraControl.screenBoundary.width / 2f;
+		cameraCtrl.mouseBoundary = Rect.MinMaxRect (Mathf.Min (0f, village.xMin + halfScreen), 0f, Mathf.Max (0f, village.xMax - halfScreen), 0f);
 		cameraCtrl.StartCoroutine (cameraCtrl.fadeIn ());
 	}
 }

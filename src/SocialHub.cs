@@ -55,10 +55,14 @@ public class SocialHub : MonoBehaviour
 		return list;
 	}
 
-	/// <summary>The reply of readFriendList: the list ("friendList", or the array itself) and the limit.</summary>
+	/// <summary>
+	/// The reply of readFriendList: the list ("friendList", or the array itself) and the limit. The
+	/// list object stays the same: the friend list page keeps it from its first opening.
+	/// </summary>
 	public void setMyFriendList(JsonData json)
 	{
-		myFriendList = readFriends(json, "friendList");
+		myFriendList.Clear();
+		myFriendList.AddRange(readFriends(json, "friendList"));
 		if (json != null && json.IsObject)
 			gameFriendsUpperLimit = JsonToValue.Int(json, "gameFriendsUpperLimit", gameFriendsUpperLimit);
 	}

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The dialog of a tower: its title (the house's name and level), the number of people living
 /// there and its defense page (towerEditPage). "ButtonCancel" leaves it through the parent
-/// HouseDialogs.
+/// HouseDialogs; "ButtonUpgrade" asks it to raise the tower a level.
 /// </summary>
 public class TowerEditDialog : UIDialog
 {
@@ -25,6 +25,13 @@ public class TowerEditDialog : UIDialog
 			UIEventListener el = cancel.GetComponent<UIEventListener>();
 			el.OnTapDelegateList += houseDialogs.exit.turnOn;
 			el.OnPressEndDelegateList += houseDialogs.exit.turnOn;
+		}
+		Transform upgrade = transform.Find("ButtonUpgrade");
+		if (upgrade != null && houseDialogs != null)
+		{
+			UIEventListener el = upgrade.GetComponent<UIEventListener>();
+			el.OnTapDelegateList += houseDialogs.upgrade.turnOn;
+			el.OnPressEndDelegateList += houseDialogs.upgrade.turnOn;
 		}
 		hide();
 	}

@@ -59,12 +59,14 @@ namespace UnityEngine
         internal static void AddRoot(GameObject g) { if (!roots.Contains(g)) roots.Add(g); }
         internal static void RemoveRoot(GameObject g) => roots.Remove(g);
 
-        /// <summary>Destroys every object of the scene, persistent ones too, and resets the clock: a fresh start.</summary>
+        /// <summary>Destroys every object of the scene, persistent ones too, and resets the clock and the random numbers: a fresh start.</summary>
         public static void Reset()
         {
             foreach (GameObject g in roots.ToArray()) DestroyNow(g);
             roots.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); timedDestroys.Clear(); invokes.Clear();
             Time.Reset(); Input.Reset(); GuiButtons.Clear(); PendingGuiTap = null; mouseTarget = null;
+            // A fresh start plays the same way every time: the random numbers start from one seed.
+            Random.InitState(1);
         }
 
         /// <summary>Loading a scene destroys every root not kept by DontDestroyOnLoad.</summary>

@@ -1,0 +1,288 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>PvP and arena from the start: the battle calls against the server stand-in, the PvP scene to its result.</summary>
+    public class BattleTests : IDisposable
+    {
+        GameServer server;
+
+        public void Dispose() => server?.Dispose();
+
+        string[] Calls() { lock (server.Calls) return server.Calls.ToArray(); }
+
+        /// <summary>Runs a coroutine of the game to its end.</summary>
+        static void Run(System.Collections.IEnumerator routine, int maxFrames = 300)
+        {
+            Play.Flow flow = Play.Start(routine);
+            for (int i = 0; i < maxFrames && !flow.done; i++) Host.Frame();
+            Assert.True(flow.done);
+        }
+
+        /// <summary>
+        /// The default small world where our first dino is a level 5 one of the given element, our arena
+        /// fighter, and the static data has its kind.
+        /// </summary>
+        static string TribeWithDino(int element = 0) => Play.Replies(("StaticAction/readStaticData",
+            DefaultReply("StaticAction", "readStaticData")
+                .Replace("\"data\": {", "\"data\": {\"dinos\": [{\"id\": 1, \"starLevel\": 1, \"maxLevel\": 30, \"baseHP\": 400, \"maxHP\": 1600," +
+                    " \"baseATK\": 40, \"maxATK\": 160, \"atkSpeed\": 1.5, \"dinoZooType\": 1, \"defaultSkinId\": 1}],")),
+            ("TribalAction/readTribalInfo", DefaultReply("TribalAction", "readTribalInfo")
+                .Replace("\"tribe\": {", "\"tribe\": {\"arenaAttackerDinoId\": 41, ")
+                .Replace("\"dinos\": [", "\"dinos\": [{\"id\": 41, \"staticDataID\": 1, \"level\": 5, \"curSkin\": 1, \"element\": " + element + "}, ")));
+
+        static string DefaultReply(string action, string api) =>
+            System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", action, api + ".json"));
+
+        [Fact]
+        public void RaidAndRankOpponentsAreReadAndARankOpponentIsChanged()
+        {
+            server = Play.StartGame();
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+
+            Run(dbm.readRaidPvp(0));
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/readRaidPvp {\"resourceType\":0"));
+            Assert.Equal("Ashfang", dbm.pvpSetInfoObject.memberName);
+            Assert.Equal(PvpModeSet.raid, dbm.pvpSetInfoObject.pvpMode);
+            Assert.Equal(2002, dbm.enemyTribeInfo.memberID);
+            Assert.Equal(2, dbm.enemyTribeInfo.houses.Count);
+            // A raid gives no rank points whatever the server sends.
+            Assert.Equal(0, dbm.pvpSetInfoObject.winStandingsPoint);
+
+            Run(dbm.readRankPvp(1));
+            Assert.Equal("Boulderjaw", dbm.pvpSetInfoObject.memberName);
+            Assert.Equal(PvpModeSet.rank, dbm.pvpSetInfoObject.pvpMode);
+            Assert.Equal(20, dbm.pvpSetInfoObject.winStandingsPoint);
+            // A rank match robs no totem or house coins.
+            Assert.Equal(0, dbm.pvpSetInfoObject.totemCoin);
+            Assert.Empty(dbm.pvpSetInfoObject.houseCoin);
+            Assert.Same(dbm.pvpSetInfoObject, dbm.pvpSetInfoBackup[1]);
+
+            Run(dbm.resetRankPvp(1));
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/reSetRankPvp"));
+            Assert.Equal("Cragtooth", dbm.pvpSetInfoBackup[1].memberName);
+        }
+
+        [Fact]
+        public void ARaidIsFoughtInThePvPSceneToALossWhenTimeRunsOutAndOkGoesBackToTheVillage()
+        {
+            server = Play.StartGame(TribeWithDino());
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            Run(dbm.readRaidPvp(0));
+
+            LoadingScreen.loadNextScene("PVPTest");
+            Host.Frames(10);
+            Assert.Equal("PVPTest", SceneManager.GetActiveScene().name);
+            // The scene tells the server the attack starts, with the attacking dino.
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/startPvp {\"dinoId\":41,\"peopleStaminaCost\":[]"));
+            Assert.Equal(501, dbm.pvpSetInfoObject.id);
+            // Attacking ends the attacker's own raid protection.
+            Assert.True(dbm.tribeInfo.lastRaidDefTime + dbm.pvpRaidProtectionDuration <= DatabaseManager.now);
+            PVPGameManager manager = PVPGameManager.getRuntime();
+            Assert.Equal(PVPGameManager.PVPGameStep.GamePlay, manager.gameStep);
+            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<PVPHouse>().Length);
+            Assert.NotNull(manager.dino);
+
+            Host.Wait(manager.maxPlayGameTime + 1);
+            Assert.False(manager.gameResultInfo.gameResult);
+            Assert.Equal(5, manager.gameResultInfo.exp);
+            Host.Wait(3);
+            Assert.True(GameObject.Find("BattleResultDialog/TitlePanel/Lose").activeInHierarchy);
+
+            PlayerHost.Player.Tap("BattleResultDialog/OkButton");
+            Host.Wait(3);
+            Assert.Equal("SLG", SceneManager.GetActiveScene().name);
+            Assert.Equal(2, dbm.combatResult.result);
+        }
+
+        [Fact]
+        public void TheBattleLogSortsOurAttacksFromRaidsOnUsAndItsEntriesLeadToRevengeAndTryAgain()
+        {
+            server = Play.StartGame();
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            Run(dbm.readPvpLogList());
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/readPvpLog"));
+            PvPlogSummaryInfoObject raidOnUs = Assert.Single(dbm.pvpDefenderRaidLogs);
+            PvPlogSummaryInfoObject ourRaid = Assert.Single(dbm.pvpAttackerRaidLogs);
+            Assert.Equal(701, raidOnUs.pvpID);
+            Assert.Equal(702, ourRaid.pvpID);
+            Assert.Single(dbm.dvdDefenderRankLogs);
+            Assert.Empty(dbm.dvdAttackerRankLogs);
+
+            bool? ok = null;
+            Run(dbm.revenge(raidOnUs, r => ok = r));
+            Assert.True(ok);
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/revenge {\"pvpSet\":{\"id\":701}"));
+            Assert.Equal(PvpModeSet.raidRevenge, dbm.pvpSetInfoObject.pvpMode);
+            Assert.Equal(701, dbm.pvpSetInfoObject.id);
+            Assert.Equal("Red Ridge", dbm.enemyGuildSummary.name);
+
+            Run(dbm.tryAgain(ourRaid, r => ok = r));
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/tryAgain {\"pvpSet\":{\"id\":702}"));
+            Assert.Equal(PvpModeSet.raidTryAgain, dbm.pvpSetInfoObject.pvpMode);
+
+            Run(dbm.showPvpInfo(2002, 31));
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/showPvpInfo {\"memberId\":2002,\"dinoId\":31"));
+        }
+
+        [Fact]
+        public void ArenaOpponentsAreFoundAndRevengeAndTryAgainSetTheirMode()
+        {
+            server = Play.StartGame();
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            Run(dbm.readArenaMatch());
+            Assert.Equal(ArenaModeSet.Rank, dbm.arenaSetInfoObject.arenaMode);
+            Assert.Equal(12, dbm.arenaSetInfoObject.atkWinRank);
+            Assert.Equal(31, dbm.enemyTribeInfo.arenaDefenderDinoId);
+
+            Run(dbm.readPvpLogList());
+            DvDlogSummaryInfoObject arenaOnUs = dbm.dvdDefenderRankLogs[0];
+            bool? ok = null;
+            Run(dbm.revengeArena(arenaOnUs, r => ok = r));
+            Assert.True(ok);
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/revengeArena {\"arenaLogId\":801"));
+            Assert.Equal(ArenaModeSet.Revenge, dbm.arenaSetInfoObject.arenaMode);
+            Run(dbm.tryAgainArena(arenaOnUs, r => ok = r));
+            Assert.Equal(ArenaModeSet.TryAgain, dbm.arenaSetInfoObject.arenaMode);
+            Assert.Equal(2002, dbm.enemyTribeInfo.memberID);
+        }
+
+        [Fact]
+        public void TheCombatMenuOpensFromTheCombatNaviBarAndItsCancelClosesIt()
+        {
+            server = Play.StartGame();
+            // The guild's combat navi bar; the village's opens the same dialogs.
+            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<GuildSign>().gameObject);
+            Host.Wait(3);
+            Assert.Equal("Guild", SceneManager.GetActiveScene().name);
+            PlayerHost.Player.Tap("WindowManager/NaviBars/CombatNaviBar/CombatButton");
+            Host.Frames(3);
+            GameObject menu = GameObject.Find("WindowManager/PvPDialogs/CombatModeSelectDialog");
+            Assert.True(menu.activeInHierarchy);
+            Assert.NotNull(GameObject.Find("WindowManager/PvPDialogs/CombatModeSelectDialog/RaidBtn"));
+
+            PlayerHost.Player.Tap("WindowManager/PvPDialogs/CombatModeSelectDialog/ButtonCancel");
+            Host.Frames(3);
+            Assert.False(menu.activeInHierarchy);
+        }
+
+        [Fact]
+        public void AnArenaDinoFightRunsToItsResultIsSentAndOkLeavesForTheVillage()
+        {
+            server = Play.StartGame(TribeWithDino());
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            // From the combat navi bar: the combat menu's rank button finds an arena opponent and goes to the arena.
+            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<GuildSign>().gameObject);
+            Host.Wait(3);
+            PlayerHost.Player.Tap("WindowManager/NaviBars/CombatNaviBar/CombatButton");
+            Host.Frames(3);
+            PlayerHost.Player.Tap("WindowManager/PvPDialogs/CombatModeSelectDialog/RankBtn");
+            Host.Wait(8);
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/readArenaMatch"));
+            Assert.Equal("DVD", SceneManager.GetActiveScene().name);
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/startArena"));
+            DVDGameManager manager = DVDGameManager.getRuntime();
+            Assert.Equal(DVDGameManager.DVDGameStep.GamePlay, manager.gameStep);
+
+            Host.Wait(manager.maxPlayGameTime + 20);
+            Assert.Equal(DVDGameManager.DVDGameStep.GameEnd, manager.gameStep);
+            Assert.Contains(manager.gameResult, new[] { 1, 2 });
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/endArena {\"result\":" + manager.gameResult));
+            // The rank points and experience of the result are among the rewards shown.
+            Assert.Contains(manager.gameResultInfo.passGifts, g => g.type == 5 && g.amount == (manager.gameResult == 1 ? 25 : 4));
+
+            PlayerHost.Player.Tap("DVDUI/BattleResult/OkButton");
+            Host.Wait(3);
+            Assert.Equal("SLG", SceneManager.GetActiveScene().name);
+            Assert.Null(dbm.arenaSetInfoObject);
+        }
+
+        [Fact]
+        public void ARankBattleResultShowsTheChestsBeforeGoingBackToTheVillage()
+        {
+            server = Play.StartGame(TribeWithDino());
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            Run(dbm.readRankPvp(0));
+            LoadingScreen.loadNextScene("PVPTest");
+            Host.Frames(10);
+            PVPGameManager manager = PVPGameManager.getRuntime();
+            Host.Wait(manager.maxPlayGameTime + 4);
+            Assert.Equal(-8, manager.gameResultInfo.rank);
+
+            PlayerHost.Player.Tap("BattleResultDialog/OkButton");
+            Host.Wait(1);
+            Assert.Equal("PVPTest", SceneManager.GetActiveScene().name);
+            Assert.True(GameObject.Find("BattleResultDialog/Chest").activeInHierarchy);
+            // The result's OK stays pressed for the steps after it: once the chests have opened the battle ends.
+            Host.Wait(8);
+            Assert.Equal("SLG", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void AFriendBattleStartsAsSuchAndGivesNoRewards()
+        {
+            server = Play.StartGame(TribeWithDino());
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            Run(dbm.readRaidPvp(0));
+            dbm.pvpSetInfoObject.pvpMode = PvpModeSet.vsfriend;
+            LoadingScreen.loadNextScene("PVPTest");
+            Host.Frames(10);
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/startFriendPvp {\"dinoId\":41"));
+            Assert.DoesNotContain(Calls(), c => c.StartsWith("PvpAction/startPvp"));
+            Assert.Equal(502, dbm.pvpSetInfoObject.id);
+            Assert.Empty(dbm.pvpSetInfoObject.winRewards);
+            Assert.Equal(PVPGameManager.PVPGameStep.GamePlay, PVPGameManager.getRuntime().gameStep);
+        }
+
+        [Fact]
+        public void TheBattleLogShowsOurAttacksAndTheRaidsOnUsAndARaidOnUsIsWatchedAsAReplay()
+        {
+            server = Play.StartGame();
+            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<GuildSign>().gameObject);
+            Host.Wait(3);
+            PlayerHost.Player.Tap("WindowManager/NaviBars/CombatNaviBar/RecordButton");
+            Host.Frames(10);
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/readPvpLog"));
+            Assert.NotNull(GameObject.Find("WindowManager/PvPDialogs/CombatRecordDialog/AttackPage/ScrollField/Content/Record_702"));
+            GameObject raidOnUs = GameObject.Find("WindowManager/PvPDialogs/CombatRecordDialog/DefensePage/ScrollField/Content/Record_701");
+            Assert.NotNull(raidOnUs);
+
+            // The raid on us cost us the coins the attacker robbed.
+            Assert.Equal("Ashfang", raidOnUs.transform.Find("Opponent").GetComponent<TextMesh>().text);
+            Assert.Equal("-250 / 0", raidOnUs.transform.Find("Gain").GetComponent<TextMesh>().text);
+            PlayerHost.Player.Tap(raidOnUs);
+            Host.Wait(3);
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/readReplay {\"pvpId\":701"));
+            Assert.Equal("PVPTest", SceneManager.GetActiveScene().name);
+            // The replay shows the raid on our village with the seed it was fought with; it starts nothing on the server.
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<PVPHouse>());
+            Assert.Equal(PVPGameManager.PVPGameStep.GamePlay, PVPGameManager.getRuntime().gameStep);
+            Assert.Equal(4242, DatabaseManager.getRuntime().replayInfo.randomSeed);
+            Assert.Equal(PvpModeSet.replay, DatabaseManager.getRuntime().pvpSetInfoObject.pvpMode);
+            Assert.DoesNotContain(Calls(), c => c.StartsWith("PvpAction/startPvp"));
+        }
+
+        [Fact]
+        public void InTheArenaTheStrongerElementWinsBetweenOtherwiseEqualDinos()
+        {
+            // Our water dino against the opponent's fire dino of the same kind and level.
+            server = Play.StartGame(TribeWithDino(element: 2));
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            Run(dbm.readArenaMatch());
+            dbm.enemyTribeInfo.dinos[0].level = 5;
+            LoadingScreen.loadNextScene("DVD");
+            Host.Wait(8);
+            DVDGameManager manager = DVDGameManager.getRuntime();
+            Host.Wait(manager.maxPlayGameTime + 20);
+            Assert.Equal(1, manager.gameResult);
+            // Won by knocking the fire dino out, not on time.
+            Assert.True(manager.playGameTime > 0);
+        }
+    }
+}

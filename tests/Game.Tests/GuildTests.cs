@@ -1,0 +1,275 @@
+using System;
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class GuildTests : IDisposable
+    {
+        GameServer server;
+
+        public void Dispose() => server?.Dispose();
+
+        static string[] Apis(GameServer s) { lock (s.Calls) return s.Calls.Select(c => c.Split(' ')[0]).ToArray(); }
+
+        /// <summary>Boots into the village and taps the guild sign, which reads the guild and loads the guild scene.</summary>
+        GameServer EnterGuild(params string[] replies)
+        {
+            server = Play.StartGame(replies);
+            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<GuildSign>().gameObject);
+            Host.Wait(3);
+            return server;
+        }
+
+        static void Tap(string path) => PlayerHost.Player.Tap(path);
+
+        /// <summary>Taps a guild building and waits while the camera glides to it.</summary>
+        static void Open(string building) { Tap("GuildBuildings/" + building); Host.Wait(1); }
+
+        const string Hall = "WindowManager/GuildDialogs/GuildHallDialog(Clone)/";
+
+        /// <summary>The names on the member rows in the hall, top row first.</summary>
+        static string[] MemberRows() => UnityEngine.Object.FindObjectsOfType<GuildMemberDisplay>()
+            .Where(d => d.transform.localPosition.z < 1).OrderByDescending(d => d.transform.localPosition.y)
+            .Select(d => d.friendNameLabel.text).ToArray();
+
+        int Count(string api) => Apis(server).Count(a => a == api);
+
+        string LastCall(string api) { lock (server.Calls) return server.Calls.Last(c => c.StartsWith(api + " ")); }
+
+        /// <summary>Runs a game coroutine to its end.</summary>
+        static void Run(System.Collections.IEnumerator routine)
+        {
+            Play.Flow flow = Play.Start(routine);
+            for (int i = 0; i < 300 && !flow.done; i++) Host.Frame();
+            Assert.True(flow.done);
+        }
+
+        [Fact]
+        public void EnteringTheGuildReadsItsDataShowsTheSceneAndReturnLeavesToTheVillage()
+        {
+            EnterGuild();
+            Assert.Equal("Guild", SceneManager.GetActiveScene().name);
+            Assert.Subset(Apis(server).ToHashSet(), new[] {
+                "BandAction/readBandDetail", "BandAction/readBandSummary", "BandAction/readApplicants",
+                "BandAction/readAltarDevoteRecord", "BandAction/readNeverReceiveDevoteGifts" }.ToHashSet());
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            Assert.Equal("STC", dbm.guildSummary.initials);
+            Assert.Equal(3, dbm.guildDetail.members.Count);
+            Assert.NotNull(GameObject.Find("GuildBuildings/GuildHall"));
+            // The sign's reads are fresh, so the scene does not read the guild again on entry.
+            Assert.Equal(1, Count("BandAction/readBandSummary"));
+
+            PlayerHost.Player.Tap("WindowManager/NaviBars/GuildMenuNaviBar/ReturnButton");
+            Host.Wait(3);
+            Assert.Equal("SLG", SceneManager.GetActiveScene().name);
+            // Leaving re-reads the guild whatever the data's age.
+            Assert.Equal(2, Count("BandAction/readBandSummary"));
+        }
+
+        [Fact]
+        public void TheHallListsMembersByTheTabsMeasureAndRefreshReReadsTheGuild()
+        {
+            EnterGuild();
+            Open("GuildHall");
+            Assert.False(GameObject.Find("GuildHallDialog(Clone)").GetComponent<GuildHallDialog>().isHiding());
+            Assert.Equal(new[] { "Flintmaw", "Rockfolk", "Ashfern" }, MemberRows());
+            Assert.Equal("3/15", GameObject.Find("GuildHallDialog(Clone)").GetComponent<GuildHallDialog>().guildPopulationLabel.text);
+
+            Tap(Hall + "Tab1");
+            Assert.Equal(new[] { "Ashfern", "Rockfolk", "Flintmaw" }, MemberRows());
+
+            int summaries = Count("BandAction/readBandSummary");
+            Tap(Hall + "RefreshButton");
+            Host.Wait(1);
+            Assert.Equal(summaries + 1, Count("BandAction/readBandSummary"));
+        }
+
+        [Fact]
+        public void TheLeaderEditsTheBulletinAppointsAnElderAndKicksAMember()
+        {
+            EnterGuild();
+            Open("GuildHall");
+            Tap(Hall + "EditBulletinButton");
+            Tap(Hall + "BulletinEditDialog/InnerBulletinButton");
+            PlayerHost.Player.Type("InputDialog(Clone)/InputBox", "Hunt at dusk");
+            Tap("InputDialog(Clone)/YesButton");
+            Tap(Hall + "BulletinEditDialog/BulletinConfirmButton");
+            Host.Wait(1);
+            Assert.Contains("\"bulletin\":\"Hunt at dusk\"", LastCall("BandAction/upBulletin"));
+            Assert.Equal("Hunt at dusk", GameObject.Find(Hall + "TribeBlog/Bulletboard").GetComponent<TextMeshEx>().text);
+
+            // Ashfern (a member) is made an elder from the leader's menu on the row.
+            GuildMemberDisplay ashfern = UnityEngine.Object.FindObjectsOfType<GuildMemberDisplay>().First(d => d.friendNameLabel.text == "Ashfern");
+            PlayerHost.Player.Tap(ashfern.actionBtn.gameObject);
+            Tap(Hall + "GuildListAction/PromoteButton");
+            Tap(Hall + "GuildPositionSelectBubble/ElderBtn");
+            Tap(Hall + "GuildPositionSelectBubble/ConfirmButton");
+            Tap("YesNoDialog(Clone)/YesButton");
+            Host.Wait(1);
+            Assert.Contains("\"memberId\":1003", LastCall("BandAction/changeClansManType"));
+            Assert.Contains("\"type\":3", LastCall("BandAction/changeClansManType"));
+            Assert.Equal((int)GuildIdentity.Elder, DatabaseManager.getRuntime().guildDetail.members.First(m => m.memberId == 1003).type);
+
+            GuildMemberDisplay flintmaw = UnityEngine.Object.FindObjectsOfType<GuildMemberDisplay>().First(d => d.friendNameLabel.text == "Flintmaw");
+            PlayerHost.Player.Tap(flintmaw.actionBtn.gameObject);
+            Tap(Hall + "GuildListAction/KickButton");
+            Tap("YesNoDialog(Clone)/YesButton");
+            Host.Wait(1);
+            Assert.Contains("\"memberId\":1002", LastCall("BandAction/delClansMan"));
+            Assert.Equal(new[] { "Rockfolk", "Ashfern" }, MemberRows());
+        }
+
+        [Fact]
+        public void LeavingTheGuildFromTheHallQuitsItAndReturnsToTheVillage()
+        {
+            EnterGuild();
+            Open("GuildHall");
+            Tap(Hall + "LeaveGuildButton");
+            Tap("YesNoDialog(Clone)/YesButton");
+            Host.Wait(3);
+            Assert.Equal(1, Count("BandAction/quitClansMan"));
+            Assert.Equal(-1, DatabaseManager.getRuntime().guildSummary.id);
+            Assert.Equal("SLG", SceneManager.GetActiveScene().name);
+        }
+    
+        [Fact]
+        public void AnApplicantIsAcceptedIntoTheGuildFromTheRecruitCenter()
+        {
+            EnterGuild();
+            Open("GuildRecruitCenter");
+            GuildRecruitDisplay mossback = UnityEngine.Object.FindObjectsOfType<GuildRecruitDisplay>().Single();
+            Assert.Equal("Mossback", mossback.nameLabel.text);
+            PlayerHost.Player.Tap(mossback.acceptBtn.gameObject);
+            Host.Wait(1);
+            Assert.Contains("\"memberId\":1010", LastCall("BandAction/agreeClansMan"));
+            Assert.Contains("\"agree\":true", LastCall("BandAction/agreeClansMan"));
+            Assert.Equal("4/15", GameObject.Find("WindowManager/GuildDialogs/GuildRecruitDialog(Clone)/PopulationBar/Label").GetComponent<UILabel>().text);
+            Assert.Empty(DatabaseManager.getRuntime().guildCandidates);
+        }
+
+        [Fact]
+        public void TheLeaderboardListsGuildsByRankAndShowsAGuildsBulletin()
+        {
+            EnterGuild();
+            Tap("WindowManager/NaviBars/CombatNaviBar/RankingButton");
+            Tap("WindowManager/GuildDialogs/GuildRankDialog(Clone)/RefreshButton");
+            Host.Wait(1);
+            Assert.Equal(1, Count("BandAction/readBandLeaderboard"));
+            GuildRankDisplay[] rows = UnityEngine.Object.FindObjectsOfType<GuildRankDisplay>().OrderByDescending(d => d.transform.localPosition.y).ToArray();
+            Assert.Equal("1", rows[0].transform.Find("GuildRanking").GetComponent<UILabel>().text);
+            Assert.Equal("THH", rows[0].transform.Find("GuildShortName").GetComponent<TextMeshEx>().text);
+            Assert.Equal("12/20", rows[0].transform.Find("GuildPopulation").GetComponent<UILabel>().text);
+            Assert.Equal("4", rows[0].transform.Find("GuildTotalLV").GetComponent<UILabel>().text);
+
+            PlayerHost.Player.Tap(rows[0].guildBulletinBtn.gameObject);
+            Assert.False(rows[0].rankPageBulletin.isHiding());
+            Assert.Equal("Only the swift", rows[0].rankPublicBulletin.text);
+        }
+    
+        [Fact]
+        public void GuildSkillsReadTheirGroupTakeCoinsForExpAndTheLeaderRecommendsOne()
+        {
+            EnterGuild();
+            Open("GuildSkill");
+            Assert.Contains("\"groupId\":1", LastCall("BandAction/readBandSkillGroup"));
+            GuildSkillDisplay pop = UnityEngine.Object.FindObjectsOfType<GuildSkillDisplay>().Single(d => d.transform.localPosition.z < 1);
+            Assert.Equal("2", pop.levelLabel.text);
+            Assert.Equal("30/400", pop.expLabel.text);
+
+            PlayerHost.Player.Tap(pop.coinBtn.gameObject);
+            Host.Wait(1);
+            Assert.Contains("\"id\":1,\"resourceType\":1,\"amount\":1000", LastCall("BandAction/addBandSkillExp"));
+            Assert.Equal(4000, DatabaseManager.getRuntime().tribeInfo.coin);
+            Assert.Equal("130/400", pop.expLabel.text);
+
+            int reads = Count("BandAction/readBandSkillGroup");
+            PlayerHost.Player.Tap(pop.recommendBtn.gameObject);
+            Host.Wait(1);
+            Assert.Contains("\"id\":1", LastCall("BandAction/changeBandSkillRecommend"));
+            Assert.Equal(reads + 1, Count("BandAction/readBandSkillGroup"));
+        }
+    
+        [Fact]
+        public void TheAltarTakesADinoDrawsFromTheCloseBoxAndReceivesTheGifts()
+        {
+            string tribe = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "TribalAction", "readTribalInfo.json"))
+                .Replace("\"dinos\": [", "\"dinos\": [{\"id\": 2001, \"staticDataID\": 101}, ");
+            EnterGuild(Play.Replies(("TribalAction/readTribalInfo", tribe)));
+            Open("GuildTemple");
+            const string Altar = "WindowManager/GuildDialogs/GuildAltarDialog(Clone)/";
+            Assert.Equal("3", GameObject.Find(Altar + "CloseBox/Label").GetComponent<UILabel>().text);
+            GuildAltarDevoteDisplay item = UnityEngine.Object.FindObjectsOfType<GuildAltarDevoteDisplay>().Single(d => d.transform.localPosition.z < 1);
+            Assert.Equal("5/20", item.guildAmountLabel.text);
+
+            PlayerHost.Player.Tap(item.devoteBtn.gameObject);
+            Tap("YesNoDialog(Clone)/YesButton");
+            Host.Wait(1);
+            Assert.Contains("\"sn\":1,\"dinoId\":2001", LastCall("BandAction/addAltarDevote"));
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            Assert.DoesNotContain(dbm.tribeInfo.dinos, d => d.id == 2001);
+            Assert.Equal("6/20", item.guildAmountLabel.text);
+            Assert.Equal("3", item.myAmountLabel.text);
+
+            Tap(Altar + "CloseBox/OneLotteryButton");
+            Host.Wait(1);
+            Assert.Contains("\"num\":1", LastCall("BandAction/createDinoByCloseBox"));
+            Assert.Contains(dbm.tribeInfo.dinos, d => d.id == 3001 && d.staticDataID == 102);
+            Tap("ConfirmDialog(Clone)/OkButton");
+
+            Tap(Altar + "ReceiveButton");
+            Host.Wait(1);
+            Assert.Equal(1, Count("BandAction/receiveNeverReceiveDevoteGifts"));
+        }
+    
+        [Fact]
+        public void CreatingAGuildChecksItsNamesAndTakesTheNewId()
+        {
+            server = Play.StartGame();
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            bool nameOk = false, shortOk = false, created = false;
+            int id = 0;
+            Run(dbm.checkBandName("Fern Walkers", x => nameOk = x));
+            Run(dbm.checkShortName("FRN", x => shortOk = x));
+            Run(dbm.createBand("Fern Walkers", "FRN", (int)ResourceType.Coin, x => created = x, x => id = x));
+            Assert.True(nameOk && shortOk && created);
+            Assert.Equal(12, id);
+            Assert.Contains("{\"name\":\"Fern Walkers\",\"shortName\":\"FRN\",\"resourceType\":1", LastCall("BandAction/createBand"));
+        }
+
+        [Fact]
+        public void ASearchFindsAGuildByItsShortNameAndTheRecommendedOneIsJoined()
+        {
+            server = Play.StartGame();
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            Run(dbm.searchBand("THH"));
+            Assert.Equal("Thunder Hooves", dbm.searchGuildList.Single().name);
+            Run(dbm.readBandRecommend());
+            Assert.Equal(new[] { "FRN", "THH" }, dbm.recommendGuildList.Select(g => g.initials));
+            bool joined = false;
+            Run(dbm.addBand(dbm.recommendGuildList[0].id, x => joined = x));
+            Assert.True(joined);
+            Assert.Contains("\"bandId\":5", LastCall("BandAction/addBand"));
+        }
+
+        [Fact]
+        public void NoMemberIsKickedWhileTheAltarRoundIsBeingAccounted()
+        {
+            // The round ended a minute ago; its hour of accounting is still running.
+            string statics = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "StaticAction", "readStaticData.json"))
+                .Replace("\"endTime\": {{now+86400000}}", "\"endTime\": {{now-60000}}");
+            EnterGuild(Play.Replies(("StaticAction/readStaticData", statics)));
+            Open("GuildHall");
+            GuildMemberDisplay flintmaw = UnityEngine.Object.FindObjectsOfType<GuildMemberDisplay>().First(d => d.friendNameLabel.text == "Flintmaw");
+            PlayerHost.Player.Tap(flintmaw.actionBtn.gameObject);
+            Tap(Hall + "GuildListAction/KickButton");
+            Assert.Equal(DatabaseManager.getRuntime().localeString("dialogs", "altarDevote", "onAccounting"), GameObject.Find("ConfirmDialog(Clone)").GetComponent<ConfirmDialog>().label.text);
+            Assert.Null(GameObject.Find("YesNoDialog(Clone)"));
+            Assert.Equal(0, Count("BandAction/delClansMan"));
+            Assert.Equal(3, DatabaseManager.getRuntime().guildDetail.members.Count);
+        }
+    }
+}

@@ -1,0 +1,331 @@
+using System;
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class VillageTests : IDisposable
+    {
+        GameServer server;
+
+        public void Dispose() => server?.Dispose();
+
+        static GameObject Find(string path) => GameObject.Find(path);
+
+        [Fact]
+        public void TheVillageShows()
+        {
+            server = Play.StartGame();
+            Host.Wait(17);
+            // The tower on slot 1 and the free plot on slot 2 stand left of the totem, a land width apart.
+            Assert.Equal(-5f, Find("arrowTower_001(Clone)").transform.position.x, 2);
+            Assert.Equal(-8.4f, Find("space_001(Clone)").transform.position.x, 2);
+            Assert.Equal("2/2", Text("arrowTower_001(Clone)/SLGTower(Clone)/PeopleNumberBar/Label"));
+            Assert.NotNull(Find("Totem(Clone)"));
+            Assert.NotNull(Find("Farmhouse(Clone)"));
+            // The zoo holds the tribe's dino; the arena follows the zoos.
+            Assert.NotNull(Find("DinoZoo(Clone)/DinoSkin_00001(Clone)"));
+            Assert.True(Find("Arena").transform.position.x > Find("DinoZoo(Clone)").transform.position.x);
+            // Every villager of the tribe walks out of their house.
+            var walking = UnityEngine.Object.FindObjectsOfType<Villager>().Where(v => v.data != null).Select(v => v.data.nickname).OrderBy(n => n);
+            Assert.Equal(new[] { "Ayla", "Brok", "Ugg", "Zog" }, walking);
+        }
+
+        static string[] Calls(GameServer s, string api) { lock (s.Calls) return s.Calls.Where(c => c.StartsWith(api + " ")).ToArray(); }
+
+        static void Tap(string path) => PlayerHost.Player.Tap(path);
+
+        /// <summary>The player touches a walking villager when nobody walks in front of it.</summary>
+        static void WhenNobodyIsInFrontOf(GameObject go)
+        {
+            Collider2D own = go.GetComponent<Collider2D>();
+            for (int i = 0; i < 600 && GameObject.FindObjectsOfType<Collider2D>().Any(c => c != own && c.enabled
+                && c.transform.position.z < go.transform.position.z && c.OverlapPoint(own.bounds.center)); i++)
+                Host.Frame();
+        }
+
+        /// <summary>An object's text as shown, without its markup.</summary>
+        static string Text(string path) => System.Text.RegularExpressions.Regex.Replace(Find(path).GetComponent<TextMesh>().text, "<[^>]*>", "");
+
+        /// <summary>The game's clock (the server's time) moves on by the seconds; a few frames run.</summary>
+        static void PassTime(int seconds)
+        {
+            DatabaseManager.timeDiff += seconds * 1000L;
+            Host.Frames(5);
+        }
+
+        /// <summary>Taps the free plot and chooses an arrow tower in the building dialog.</summary>
+        void BuildArrowTowerOnTheFreePlot()
+        {
+            Tap("space_001(Clone)/SLGTower(Clone)");
+            Tap("WindowManager/HouseDialogs/ChooseBuildingDialog/arrowTower/BuildButton");
+            Host.Frames(3);
+        }
+
+        [Fact]
+        public void AHouseIsBuiltOnAFreePlotAndFinishesWhenItsTimeIsUp()
+        {
+            server = Play.StartGame();
+            BuildArrowTowerOnTheFreePlot();
+            Assert.Single(Calls(server, "TribalAction/startCreateHouse"));
+            Assert.Contains("\"id\":3,\"type\":2", Calls(server, "TribalAction/startCreateHouse")[0]);
+            Assert.Equal(400 - 60, DatabaseManager.getRuntime().tribeInfo.wood);
+            SLGTower tower = GameObject.FindObjectsOfType<SLGTower>().First(t => t.tower.id == 3);
+            Assert.Equal("arrowTower_001(Clone)", tower.tower.name);
+            Assert.Equal(-8.4f, tower.transform.position.x, 2);
+            Assert.True(tower.transform.Find("Construction").gameObject.activeSelf);
+            Assert.Empty(Calls(server, "TribalAction/finishCreateHouse"));
+
+            PassTime(61);
+            Assert.Single(Calls(server, "TribalAction/finishCreateHouse"));
+            Assert.Null(GameObject.Find("Construction"));
+            Assert.Equal((int)HouseProfitType.Coin, DatabaseManager.getRuntime().tribeInfo.houses.Find(h => h.id == 3).profitType);
+        }
+
+        [Fact]
+        public void AHouseBeingBuiltIsFinishedWithSoulGems()
+        {
+            server = Play.StartGame();
+            BuildArrowTowerOnTheFreePlot();
+            GameObject tower = GameObject.FindObjectsOfType<SLGTower>().First(t => t.tower.id == 3).gameObject;
+            Play.Tap(tower);
+            Tap("ConfirmSpendSoulgemDialog(Clone)/YesButton");
+            Host.Frames(5);
+            // A minute of building left costs one soul gem.
+            Assert.Contains("\"soulGem\":1", Assert.Single(Calls(server, "TribalAction/speedUpCreateHouse")));
+            Assert.Equal(50 - 1, DatabaseManager.getRuntime().tribeInfo.soulGem);
+            Assert.False(tower.GetComponent<SLGTower>().tower.isInConstruction);
+            Assert.Null(GameObject.Find("Construction"));
+        }
+
+        [Fact]
+        public void ADinoZooIsBuiltAtTheSign()
+        {
+            server = Play.StartGame();
+            float arenaX = Find("Arena").transform.position.x;
+            Tap("BuildZooSign(Clone)/Avatar");
+            Tap("WindowManager/HouseDialogs/ChooseBuildingDialog/dinoZoo/BuildButton");
+            Host.Frames(5);
+            Assert.Contains("\"positionID\":2", Assert.Single(Calls(server, "TribalAction/createDinoZoo")));
+            ZooManager zooManager = Find("Managers").GetComponent<ZooManager>();
+            Assert.Equal(2, zooManager.zoos.Count);
+            Assert.Equal(2, zooManager.zoos[1].id);
+            Assert.Equal(68.7f, zooManager.zoos[1].transform.position.x, 2);
+            // The buildings past the zoos move one zoo plot on.
+            Assert.Equal(arenaX + ZooManager.landWidth, Find("Arena").transform.position.x, 2);
+            Assert.Equal(400 - 150, DatabaseManager.getRuntime().tribeInfo.wood);
+        }
+
+        [Fact]
+        public void ATowerIsUpgradedFromItsDialog()
+        {
+            server = Play.StartGame();
+            Tap("arrowTower_001(Clone)/SLGTower(Clone)");
+            Assert.Equal("2/2", Text("WindowManager/HouseDialogs/TowerEditDialog/PeopleCount"));
+            Tap("WindowManager/HouseDialogs/TowerEditDialog/ButtonUpgrade");
+            Host.Frames(5);
+            Assert.Contains("\"id\":2", Assert.Single(Calls(server, "TribalAction/upHouse")));
+            TribalInfoObject tribe = DatabaseManager.getRuntime().tribeInfo;
+            Assert.Equal(2, tribe.houses.Find(h => h.id == 2).level);
+            // Level 2 costs 150 wood and 80 stone; the tower gets its level 2 look.
+            Assert.Equal((400 - 150, 300 - 80), (tribe.wood, tribe.stone));
+            Assert.NotNull(Find("arrowTower_002(Clone)/SLGTower(Clone)"));
+            Assert.Null(GameObject.Find("arrowTower_001(Clone)"));
+        }
+
+        [Fact]
+        public void AnUpgradeOfADamagedTowerIsRefusedAndTheRankIsReadAgain()
+        {
+            server = Play.StartGame(Play.Replies(("TribalAction/upHouse",
+                "{\"isSuccess\": false, \"responseType\": {\"type\": 201, \"message\": \"damaged\"}}")));
+            Tap("arrowTower_001(Clone)/SLGTower(Clone)");
+            Tap("WindowManager/HouseDialogs/TowerEditDialog/ButtonUpgrade");
+            Host.Frames(5);
+            Assert.Single(Calls(server, "TribalAction/readRank"));
+            Assert.Equal(120, DatabaseManager.getRuntime().tribeInfo.rank);
+            Host.Frames(10);
+            Assert.NotNull(GameObject.Find("ConfirmDialog(Clone)"));
+            Tap("ConfirmDialog(Clone)/OkButton");
+            TribalInfoObject tribe = DatabaseManager.getRuntime().tribeInfo;
+            Assert.Equal(1, tribe.houses.Find(h => h.id == 2).level);
+            Assert.Equal(400, tribe.wood);
+        }
+
+        [Fact]
+        public void AVillagerDraggedOntoTheFirstDefenseSlotDefendsFirst()
+        {
+            server = Play.StartGame();
+            Tap("arrowTower_001(Clone)/SLGTower(Clone)");
+            PeopleInTowerDisplay zog = GameObject.FindObjectsOfType<PeopleInTowerDisplay>().First(d => d.getPeople() != null && d.getPeople().id == 4);
+            GameObject card = zog.infoDisplay.simpleVillagerEventListener.gameObject;
+            Vector3 slot = Find("WindowManager/HouseDialogs/TowerEditDialog/TowerEditPage/Slot0").transform.position;
+            Play.Drag(card, slot.x - card.transform.position.x, slot.y - card.transform.position.y);
+            Assert.Equal("Zog", Text("WindowManager/HouseDialogs/TowerEditDialog/TowerEditPage/Slot0/Name"));
+            Assert.Empty(Calls(server, "TribalAction/changeDefendedAreaPeopleSequence"));
+
+            // The order is saved when the dialog closes.
+            Tap("WindowManager/HouseDialogs/TowerEditDialog/ButtonCancel");
+            Host.Frames(5);
+            Assert.Contains("\"defendedAreaPeopleSequence\":[4,1]", Assert.Single(Calls(server, "TribalAction/changeDefendedAreaPeopleSequence")));
+            Assert.Equal(new[] { 4, 1 }, DatabaseManager.getRuntime().tribeInfo.houses.Find(h => h.id == 2).defendedAreaPeopleSequence);
+        }
+
+        [Fact]
+        public void AVillagerWhoseStaminaStaysAtZeroForADayLeaves()
+        {
+            server = Play.StartGame();
+            TribalInfoObject tribe = DatabaseManager.getRuntime().tribeInfo;
+            tribe.people.Find(p => p.id == 4).consumeStamina(100);
+            PassTime(3600);
+            Assert.Empty(Calls(server, "PeopleAction/deleteStaminaExhaustedPeople"));
+
+            PassTime(86400);
+            Assert.Contains("\"peopleIds\":[4]", Assert.Single(Calls(server, "PeopleAction/deleteStaminaExhaustedPeople")));
+            Assert.DoesNotContain(tribe.people, p => p.id == 4);
+            Assert.Equal(new[] { 1 }, tribe.houses.Find(h => h.id == 2).peopleInHouse);
+            Assert.Contains("Zog", Text("WindowManager/NaviBars/ToastNaviBar/Label"));
+        }
+
+        [Fact]
+        public void AVillagersStaminaIsRefilledWithHoneyInTheTowerDialog()
+        {
+            server = Play.StartGame();
+            Tap("arrowTower_001(Clone)/SLGTower(Clone)");
+            PeopleInTowerDisplay zog = GameObject.FindObjectsOfType<PeopleInTowerDisplay>().First(d => d.getPeople() != null && d.getPeople().id == 4);
+            Play.Tap(zog.infoDisplay.simpleAddStaminaBtnEventListener.gameObject);
+            Host.Frames(5);
+            Assert.Contains("\"peopleIds\":[4]", Assert.Single(Calls(server, "PeopleAction/peopleFullStamina")));
+            TribalInfoObject tribe = DatabaseManager.getRuntime().tribeInfo;
+            Assert.Equal(100, tribe.people.Find(p => p.id == 4).stamina);
+            Assert.Equal(40 - 10, tribe.honey);
+        }
+
+        [Fact]
+        public void AVillagerDraggedOntoAHouseOfItsKindMovesIn()
+        {
+            server = Play.StartGame();
+            Host.Wait(17);
+            Villager zog = GameObject.FindObjectsOfType<Villager>().First(v => v.data != null && v.data.id == 4);
+            GameObject body = zog.slgPeople.gameObject;
+            WhenNobodyIsInFrontOf(body);
+            Play.Drag(body, Find("Farmhouse(Clone)").transform.position.x - body.transform.position.x, 0);
+            Host.Frames(5);
+            Assert.Contains("\"peopleId\":4,\"houseId\":5", Assert.Single(Calls(server, "PeopleAction/peopleChangeHouse")));
+            TribalInfoObject tribe = DatabaseManager.getRuntime().tribeInfo;
+            Assert.Equal(new[] { 3, 4 }, tribe.houses.Find(h => h.id == 5).peopleInHouse);
+            Assert.Equal(new[] { 1 }, tribe.houses.Find(h => h.id == 2).peopleInHouse);
+        }
+
+        [Fact]
+        public void ATowersCoinsAreHarvestedFromItsBubble()
+        {
+            server = Play.StartGame();
+            SLGTower tower = GameObject.FindObjectsOfType<SLGTower>().First(t => t.tower.id == 2);
+            int coins = (int)tower.getCurrentProfit();
+            Assert.True(coins >= 1);
+            Tap("arrowTower_001(Clone)/SLGTower(Clone)/HarvestCoinBubble");
+            Host.Frames(5);
+            Assert.Contains("\"houseId\":2,\"harvestCoin\":" + coins, Assert.Single(Calls(server, "TribalAction/harvestCoin")));
+            Assert.Equal(5000 + coins, DatabaseManager.getRuntime().tribeInfo.coin);
+            Assert.Null(GameObject.Find("HarvestCoinBubble"));
+        }
+
+        [Fact]
+        public void TheDailySoulGemsAreCollectedOnceADayAtTheFortuneSculpture()
+        {
+            server = Play.StartGame();
+            Tap("FortuneSculpture(Clone)");
+            Tap("FortuneSculpture(Clone)");
+            Host.Frames(5);
+            Assert.Single(Calls(server, "TribalAction/harvestDailyIncome"));
+            Assert.Equal(50 + 5, DatabaseManager.getRuntime().tribeInfo.soulGem);
+        }
+
+        [Fact]
+        public void AVillagerAsksForHelpAndTheHelpIsRewarded()
+        {
+            server = Play.StartGame();
+            SLGtribalManager events = Find("Managers").GetComponent<SLGtribalManager>();
+            Host.Wait(51);
+            Assert.Single(Calls(server, "TribalAction/startTribalEvent"));
+            SLGpeople issuer = events.eventIssuer;
+            Assert.NotNull(issuer);
+            Assert.IsAssignableFrom<AItribalEvent>(issuer.aiCtrl.getCurrentAI());
+            WhenNobodyIsInFrontOf(issuer.gameObject);
+            Play.Tap(issuer.gameObject);
+            Host.Frames(5);
+            Assert.Contains("\"acceptBuying\":true", Assert.Single(Calls(server, "TribalAction/endTribalEvent")));
+            Assert.Equal(10, DatabaseManager.getRuntime().tribeInfo.friendlyPoint);
+            Assert.Null(events.eventIssuer);
+        }
+
+        [Fact]
+        public void AMailWithAGiftIsReadAtThePostOfficeAndTheGiftTaken()
+        {
+            server = Play.StartGame();
+            Tap("PostOffice(Clone)/Avatar");
+            Assert.Equal("Welcome", Text("WindowManager/HouseDialogs/ReadMailDialog/Title"));
+            Assert.Equal("Chief Council", Text("WindowManager/HouseDialogs/ReadMailDialog/SenderName"));
+            Tap("WindowManager/HouseDialogs/ReadMailDialog/Confirm");
+            Host.Frames(5);
+            Assert.Contains("\"mailId\":11,\"accept\":true", Assert.Single(Calls(server, "MailAction/receiveMail")));
+            Assert.Equal(5000 + 300, DatabaseManager.getRuntime().tribeInfo.coin);
+            Assert.Empty(DatabaseManager.getRuntime().mailbox.mails);
+        }
+
+        [Fact]
+        public void AFinishedEvoItemIsHarvestedAtTheWorkshopAndItsProductionStartsAgain()
+        {
+            server = Play.StartGame();
+            Tap("EvoWorkshop_001(Clone)");
+            Host.Frames(5);
+            Assert.Contains("\"evoItemId\":1", Assert.Single(Calls(server, "TribalAction/harvestEvoItem")));
+            Assert.False(Find("EvoWorkshop_001(Clone)").GetComponent<EvoWorkshop>().isSomethingDone);
+        }
+
+        [Fact]
+        public void TheEventBarTakesTheCameraToTheWorkshopWhenAnEvoItemIsDone()
+        {
+            server = Play.StartGame();
+            Host.Frames(2);
+            Tap("isAnyEvoItemDoneBtn");
+            Host.Wait(2);
+            float workshopX = Find("EvoWorkshop_001(Clone)").transform.position.x;
+            Assert.Equal(workshopX + 1, Camera.main.transform.position.x, 1);
+        }
+
+        [Fact]
+        public void FinishingABuildingCostsASoulGemForEachStartedTenMinutesLeft()
+        {
+            server = Play.StartGame();
+            // A wall takes 25 minutes to build.
+            Tap("space_001(Clone)/SLGTower(Clone)");
+            Tap("WindowManager/HouseDialogs/ChooseBuildingDialog/wall/BuildButton");
+            Host.Frames(3);
+            PassTime(4 * 60);
+            Play.Tap(GameObject.FindObjectsOfType<SLGTower>().First(t => t.tower.id == 3).gameObject);
+            Tap("ConfirmSpendSoulgemDialog(Clone)/YesButton");
+            Host.Frames(5);
+            // 21 minutes left: three started ten-minute spans.
+            Assert.Contains("\"soulGem\":3", Assert.Single(Calls(server, "TribalAction/speedUpCreateHouse")));
+            Assert.Equal(50 - 3, DatabaseManager.getRuntime().tribeInfo.soulGem);
+        }
+
+        [Fact]
+        public void TheHouseNaviBarStepsFromATowerToTheFreePlotBesideIt()
+        {
+            server = Play.StartGame();
+            Tap("arrowTower_001(Clone)/SLGTower(Clone)");
+            var towerDialog = Find("WindowManager/HouseDialogs/TowerEditDialog").GetComponent<TowerEditDialog>();
+            var chooseDialog = Find("WindowManager/HouseDialogs/ChooseBuildingDialog").GetComponent<ChooseBuildingDialog>();
+            Assert.False(towerDialog.isHiding());
+            Tap("CameraPivot/UIAnchors/Left/LeftBtn");
+            Host.Frames(5);
+            // The free plot on slot 2 is left of the tower: its building dialog opens in place of the tower's.
+            Assert.True(towerDialog.isHiding());
+            Assert.False(chooseDialog.isHiding());
+        }
+    }
+}
