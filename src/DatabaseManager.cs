@@ -135,8 +135,11 @@ public partial class DatabaseManager : MonoBehaviour
 			yield break;
 		}
 		loadMemberData();
+		// The mission center reads the mission settings of the static data and checks the rows against the tribe.
+		missionCenter.initiailze(this);
 		yield return StartCoroutine(this.readStaticData(DBCommandBase.API.all));
 		yield return StartCoroutine(this.readTribalInfo());
+		yield return StartCoroutine(this.readTasks(missionCenter));
 	}
 
 	/// <summary>Sends an error report of the client to the server.</summary>

@@ -32,6 +32,8 @@ public class DinoListDialog : UIDialog
 	private DinoListDialogAction action;
 	private DinoFilter filter;
 	private int sortingOption;
+	/// <summary>Set by the OK button; the result follows it when the list closes.</summary>
+	private bool confirmed;
 
 	public override void initialize()
 	{
@@ -72,6 +74,7 @@ public class DinoListDialog : UIDialog
 		this.action = action;
 		this.filter = filter ?? new DinoFilter();
 		result = -1;
+		confirmed = false;
 		dinoInfo = null;
 		selectedDino.Clear();
 		if (selectedDinoIDs != null)
@@ -86,11 +89,14 @@ public class DinoListDialog : UIDialog
 			gameObject.AddComponent<BouncyEffect>().begin(0.4f, 1.5f, 1.5f, 0.05f, -0.1f);
 	}
 
-	/// <summary>Closing an unconfirmed list gives the result 0.</summary>
+	/// <summary>
+	/// The result is given when the list closes (1 when OK was pressed, else 0), so a flow waiting
+	/// for it goes on only once the list's own flow has ended.
+	/// </summary>
 	public void close()
 	{
 		if (result == -1)
-			result = 0;
+			result = confirmed ? 1 : 0;
 		hide();
 	}
 
@@ -165,7 +171,7 @@ public class DinoListDialog : UIDialog
 
 	void confirm(GameObject go)
 	{
-		result = 1;
+		confirmed = true;
 		dinoDialogs.dinoListConfirm.turnOn();
 	}
 }

@@ -24,8 +24,6 @@ public class SLGgameManager : MonoBehaviour
 	{
 		DatabaseManager dbManager = DatabaseManager.getRuntime ();
 		WindowManager windowManager = WindowManager.getRuntime ();
-		if (windowManager != null)
-			windowManager.initialize ();
 
 		TribeCreator creator = gameObject.AddComponent<TribeCreator> ();
 		yield return StartCoroutine (creator.create (dbManager.tribeInfo, dbManager.guildSummary, TribeCreator.InstantiateOption.SLG, dbManager.tribeInfo.photoID_Background, x => tribalManager = x));
@@ -37,6 +35,9 @@ public class SLGgameManager : MonoBehaviour
 		slgHouseManager.initialize (tribalManager);
 		slgPeopleManager.initialize (tribalManager);
 		slgTribalManager.initialize (tribalManager);
+		// The dialog groups find the tribal, house and zoo managers on "Managers" as they initialize.
+		if (windowManager != null)
+			windowManager.initialize ();
 
 		// The event bar follows the camera at the screen's top right and points at what waits.
 		if (windowManager != null && windowManager.naviBars != null && windowManager.naviBars.eventNaviBar != null) {
@@ -54,6 +55,9 @@ public class SLGgameManager : MonoBehaviour
 				button.transform.SetParent (p.x < 0f ? windowManager.left : windowManager.right, true);
 			}
 		}
+		// The mission tutorials follow the first-play tutorial; the mission settings are read by now.
+		missionTutorialTutor = gameObject.AddComponent<MissionTutorialTutor> ();
+		missionTutorialTutor.initialize ();
 		isReady = true;
 
 		// The camera pans along the village, from the gate to the last building.

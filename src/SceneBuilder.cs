@@ -23,9 +23,13 @@ public static class SceneBuilder
 	{
 		// The villagers walk in front of the houses (z 0) and behind the dialogs.
 		new GameObject ("PeopleLayer").transform.position = Vector3.back * 0.5f;
+		GameObject animationLayer = Object.Instantiate (Resources.Load<GameObject> ("UI/AnimationLayer"));
+		animationLayer.name = "AnimationLayer";
+		animationLayer.GetComponent<AnimationManager> ().initialize ();
 		Object.Instantiate (Resources.Load<GameObject> ("UI/WindowManager/SLGWindowManager")).name = "WindowManager";
 		addSocial (GameObject.Find ("WindowManager"));
 		addBattle (GameObject.Find ("WindowManager"));
+		addProgress (GameObject.Find ("WindowManager"));
 		new GameObject ("Managers").AddComponent<SLGgameManager> ();
 	}
 
@@ -145,6 +149,19 @@ public static class SceneBuilder
 			people.transform.SetParent (menuDialogs.transform, false);
 			people.transform.position = new Vector3 (0f, 0f, -6.1f);
 			menuDialogs.peopleListDialog = people.GetComponent<PeopleListDialog> ();
+		}
+	}
+
+	/// <summary>The player rankings in the menu dialogs, in front of the camera filter the menu flows show.</summary>
+	static void addProgress (GameObject windows)
+	{
+		MenuDialogs menuDialogs = windows.GetComponentInChildren<MenuDialogs> (true);
+		if (menuDialogs != null) {
+			GameObject ranking = Object.Instantiate (Resources.Load<GameObject> ("UI/Ranking/RankingDialog"));
+			ranking.name = "RankingDialog";
+			ranking.transform.SetParent (menuDialogs.transform, false);
+			ranking.transform.position = new Vector3 (0f, 0f, -6.1f);
+			menuDialogs.rankingDialog = ranking.GetComponent<UIDialog> ();
 		}
 	}
 }

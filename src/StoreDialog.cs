@@ -136,9 +136,11 @@ public class StoreDialog : UIDialog
 
 	public override void show()
 	{
-		base.show();
+		// Tabs and pages are made before the dialog shows: a tab shown before its event is set has
+		// nothing to show.
 		navigationScrollAdder.updateInfo();
 		storePageField.updateInfo();
+		base.show();
 		if (selectedEventId < 0 && promotionScrollAdder != null) {
 			showPromotions(gameObject);
 		} else {

@@ -23,7 +23,7 @@ namespace Game.Tests
             server = Play.StartGame();
             Assert.Equal(new[] {
                 "MemberAction/versionCheck", "MemberAction/readGameServerInfo", "MemberAction/devRegister",
-                "MemberAction/login", "StaticAction/readStaticData", "TribalAction/readTribalInfo" }, Apis(server));
+                "MemberAction/login", "StaticAction/readStaticData", "TribalAction/readTribalInfo", "TaskAction/readTasks" }, Apis(server));
             Assert.Equal("SLG", SceneManager.GetActiveScene().name);
             Assert.Contains("Managers", PlayerHost.Player.Screen());
             DatabaseManager dbm = DatabaseManager.getRuntime();

@@ -1,0 +1,135 @@
+using System;
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ProgressTests : IDisposable
+    {
+        GameServer server;
+
+        public void Dispose() => server?.Dispose();
+
+        static GameObject Find(string path) => GameObject.Find(path);
+
+        static void Tap(string path) => PlayerHost.Player.Tap(path);
+
+        static string[] Calls(GameServer s, string api) { lock (s.Calls) return s.Calls.Where(c => c.StartsWith(api + " ")).ToArray(); }
+
+        [Fact]
+        public void AMissionIsFinishedByATowerUpgradeInTheVillageAndItsRewardIsClaimed()
+        {
+            server = Play.StartGame();
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            MissionCenter missions = dbm.missionCenter;
+            Assert.Single(Calls(server, "TaskAction/readTasks"));
+            // The guide leads with the lowest recommended order: the daily harvest, then the tower.
+            Assert.Equal(201, missions.getCurrentGuideMission().taskID);
+            Assert.NotNull(SLGgameManager.getRuntime().missionTutorialTutor.missionFSM);
+            MissionDynamicInfoObject tower = missions.missions.Find(m => m.taskID == 101);
+            Assert.False(tower.finished);
+            Assert.False(missions.isAnythingFinished());
+
+            Tap("arrowTower_001(Clone)/SLGTower(Clone)");
+            Tap("WindowManager/HouseDialogs/TowerEditDialog/ButtonUpgrade");
+            Host.Frames(5);
+            Assert.True(tower.finished);
+            Assert.True(missions.isAnythingFinished());
+
+            int coin = dbm.tribeInfo.coin;
+            Play.Flow claim = Play.Start(missions.completeMission(tower));
+            for (int i = 0; i < 300 && !claim.done; i++) Host.Frame();
+            Assert.True(claim.done);
+            Assert.Contains("\"taskId\":101", Assert.Single(Calls(server, "TaskAction/receiveTaskGift")));
+            Assert.Equal(2, Calls(server, "TaskAction/readTasks").Length);
+            Assert.Equal(coin + 100, dbm.tribeInfo.coin);
+        }
+            const string Ranking = "WindowManager/MenuDialogs/RankingDialog/";
+
+        /// <summary>The names on the ranking rows shown, top to bottom.</summary>
+        static string[] RankingRows() =>
+            Find(Ranking + "ScrollField/Content").GetComponentsInChildren<RankingDisplay>()
+                .OrderByDescending(r => r.transform.position.y).Select(r => Shown(r.transform.Find("Name"))).ToArray();
+
+        /// <summary>An object's text as shown, without its markup.</summary>
+        static string Shown(Transform t) => System.Text.RegularExpressions.Regex.Replace(t.GetComponent<TextMesh>().text, "<[^>]*>", "");
+
+        [Fact]
+        public void TheRankingOpensOnTheWorldLeaderboardAndItsTabReadsTheCountrys()
+        {
+            server = Play.StartGame();
+            WindowManager.getRuntime().open("menuDialogs", MenuDialogs.MenuDialogEntry.ranking);
+            Host.Frames(10);
+            Assert.Contains("{\"rankingType\":1}", Assert.Single(Calls(server, "RankAction/readLeaderboard")));
+            UIDialog dialog = Find("WindowManager/MenuDialogs/RankingDialog").GetComponent<UIDialog>();
+            Assert.False(dialog.isHiding());
+            Assert.Equal(new[] { "Thornclaw", "Ashpaw" }, RankingRows());
+            RankingDisplay first = Find(Ranking + "ScrollField/Content").GetComponentsInChildren<RankingDisplay>().OrderByDescending(r => r.transform.position.y).First();
+            Assert.Equal(("1", "9", "[RK]", "1520"), (Shown(first.transform.Find("Standings")), Shown(first.transform.Find("Level")), Shown(first.transform.Find("GuildName")), Shown(first.transform.Find("Score1"))));
+
+            Tap(Ranking + "CountryTab");
+            Host.Frames(10);
+            Assert.Contains("{\"rankingType\":2}", Calls(server, "RankAction/readLeaderboard")[1]);
+            Assert.Equal(2, DatabaseManager.getRuntime().countryRankingList.Count);
+
+            Tap(Ranking + "ButtonCancel");
+            Host.Frames(3);
+            Assert.True(dialog.isHiding());
+        }
+    
+        [Fact]
+        public void TheEventBarShowsTheDailyGiftWhileItWaitsAndItsIconTakesTheCameraThere()
+        {
+            server = Play.StartGame();
+            Host.Frames(5);
+            UIScreenButton icon = WindowManager.getRuntime().naviBars.eventNaviBar.getDailySoulgemBtn;
+            Assert.True(icon.renderer.enabled);
+            HouseManager houses = Find("Managers").GetComponent<SLGgameManager>().tribalManager.houseManager;
+            float target = houses.houseOfChiefs.transform.position.x;
+            Assert.NotEqual(target, CameraControl.getRuntime().transform.position.x, 1);
+
+            Play.Tap(icon.gameObject);
+            Host.Wait(3);
+            Assert.Equal(target, CameraControl.getRuntime().transform.position.x, 1);
+
+            // Once the gift is collected the icon goes.
+            Tap("FortuneSculpture(Clone)");
+            Tap("FortuneSculpture(Clone)");
+            Host.Frames(10);
+            Assert.False(icon.renderer.enabled);
+        }
+    
+        [Fact]
+        public void TheChiefsHouseSitePlaysItsCutsceneStepByStepWithTheNextButtonThenClaimsTheStep()
+        {
+            server = Play.StartGame(Play.Replies(("TaskAction/readTasks",
+                "{\"isSuccess\":true,\"now\":{{now}},\"data\":{\"tasks\":[{\"id\":301,\"groupId\":513,\"count\":0,\"finished\":false}]}}")));
+            HOCconstruction site = UnityEngine.Object.FindObjectOfType<HOCconstruction>();
+            Assert.True(site.isActivating);
+            // The event bar offers the waiting step.
+            Play.Tap(WindowManager.getRuntime().naviBars.eventNaviBar.hocEventBtn.gameObject);
+            Host.Frames(5);
+            CutscenePlayer player = UnityEngine.Object.FindObjectOfType<CutscenePlayer>();
+            Assert.True(player.isPlaying);
+            // The elder is set at the first spot and walks to the third before the first line.
+            Transform elder = player.actors["Elder"].transform;
+            Assert.True(elder.position.x > player.positionAnchors[0].position.x && elder.position.x < player.positionAnchors[2].position.x);
+            Host.Wait(4);
+            Assert.Equal(player.positionAnchors[2].position.x, elder.position.x, 2);
+            Transform bubble = player.transform.Find("TalkBubble");
+            Assert.Equal("The chiefs will meet here.", Shown(bubble.Find("Text")));
+            Assert.NotNull(elder.Find("Head/CutsceneSpeechBubble/Icon/happy(Clone)"));
+            Assert.Empty(Calls(server, "TaskAction/receiveTaskGift"));
+
+            Play.Tap(bubble.Find("NextButton").gameObject);
+            Host.Wait(1);
+            Assert.StartsWith("Bring stone, ", Shown(bubble.Find("Text")));
+            Play.Tap(bubble.Find("NextButton").gameObject);
+            Host.Wait(1);
+            Assert.True(player == null || !player.isPlaying);
+            Assert.Contains("\"taskId\":301", Assert.Single(Calls(server, "TaskAction/receiveTaskGift")));
+        }
+    }
+}
