@@ -56,6 +56,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheSpendSoulGemsDialogShowsTheCostAndHandsOnTheAnswer()
+        {
+            Play.NewScene();
+            int answer = -1;
+            Play.Start(SystemDialog.confirmSpendSoulgemDialog("Finish now?", 3, r => answer = r));
+            Host.Frames(2);
+            Assert.Equal("3", Label("ConfirmSpendSoulgemDialog", "CostLabel").text);
+            Play.Tap(Find("ConfirmSpendSoulgemDialog(Clone)").transform.Find("YesButton").gameObject);
+            Host.Frames(2);
+            Assert.Equal(YesNoDialog.yes, answer);
+        }
+
+        [Fact]
         public void InputDialogReturnsWhatWasTypedOnYesAndTheDefaultOnNo()
         {
             Play.NewScene();
