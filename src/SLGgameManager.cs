@@ -45,6 +45,13 @@ public class SLGgameManager : MonoBehaviour
 			eventNaviBar.transform.SetParent (windowManager.topRight, false);
 			eventNaviBar.initialize (tribalManager);
 		}
+		// The menu bar (menu, missions, store) stays at the screen's bottom right.
+		if (windowManager != null && windowManager.naviBars != null && windowManager.naviBars.menuNaviBar != null) {
+			MenuNaviBar menuNaviBar = windowManager.naviBars.menuNaviBar;
+			menuNaviBar.transform.SetParent (windowManager.bottomRight, false);
+			menuNaviBar.initialize ();
+			menuNaviBar.show ();
+		}
 		if (windowManager != null && windowManager.houseDialogs != null && windowManager.houseDialogs.houseNaviBar != null) {
 			HouseNaviBar houseNaviBar = windowManager.houseDialogs.houseNaviBar;
 			houseNaviBar.initialize (tribalManager, windowManager);
