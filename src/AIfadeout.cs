@@ -19,6 +19,9 @@ public class AIfadeout : AIcontroller.AI
 		if (timer >= fadeTime)
 		{
 			finish();
+			SLGpeopleManager manager = people.tribalManager != null ? people.tribalManager.GetComponent<SLGpeopleManager>() : null;
+			if (manager != null)
+				manager.peopleInTribe.Remove(people.villager);
 			Destroy(people.villager.gameObject);
 		}
 	}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A villager strolls around near its house: it walks to a spot within range, stays a few
-/// seconds, and walks again.
+/// seconds, and walks again. One who has left the tribe fades out.
 /// </summary>
 public class AIwander : AIcontroller.AI
 {
@@ -18,6 +18,11 @@ public class AIwander : AIcontroller.AI
 
 	public override void proceedAI()
 	{
+		if (hasLeftTheTribe())
+		{
+			people.aiCtrl.setAI("AIfadeout");
+			return;
+		}
 		if (!people.slgWalker.isReachTarget)
 			return;
 		waitTimer -= Time.deltaTime;
@@ -29,5 +34,15 @@ public class AIwander : AIcontroller.AI
 			x = manager.getNearestAvailablePosition(x, people.villager.transform.position.x);
 		people.slgWalker.setTarget(x);
 		waitTimer = Random.Range(2f, 5f);
+	}
+
+	/// <summary>A villager of the tribe who was sent away or left exhausted no longer walks the village.</summary>
+	bool hasLeftTheTribe()
+	{
+		SLGpeopleManager manager = people.tribalManager != null ? people.tribalManager.GetComponent<SLGpeopleManager>() : null;
+		if (manager == null || !manager.peopleInTribe.Contains(people.villager) || people.villager.data == null)
+			return false;
+		int id = people.villager.data.id;
+		return !DatabaseManager.getRuntime().tribeInfo.people.Exists(x => x.id == id);
 	}
 }

@@ -4,14 +4,14 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The game's start, on the first scene's root object: it builds the objects that live through every
-/// scene ("Database", "SFXspeaker", "CameraPivot"), registers the builders of the scenes the code
+/// scene ("Database", "SFXspeaker", "CameraPivot", "StatusBar"), registers the builders of the scenes the code
 /// loads by name, and runs the boot (DatabaseManager.startUp) that ends in the village.
 /// </summary>
 public class Boot : MonoBehaviour
 {
 	public const string sceneName = "Boot";
 
-	static readonly string[] persistentObjects = { "Database", "SFXspeaker", "CameraPivot", "_AssetBundleResources" };
+	static readonly string[] persistentObjects = { "Database", "SFXspeaker", "CameraPivot", "StatusBar", "_AssetBundleResources" };
 
 	void Start ()
 	{
@@ -40,6 +40,10 @@ public class Boot : MonoBehaviour
 		cameraPivot.name = "CameraPivot";
 		DontDestroyOnLoad (cameraPivot.gameObject);
 		cameraPivot.GetComponent<CameraControl> ().initialize ();
+
+		Transform statusBar = (Transform)Instantiate (Resources.Load<Transform> ("UI/StatusBar/StatusBar"));
+		statusBar.name = "StatusBar";
+		DontDestroyOnLoad (statusBar.gameObject);
 	}
 
 	/// <summary>Drops every object kept across scenes and starts from the first scene again.</summary>

@@ -483,14 +483,17 @@ public class BuffStaticInfoObject
 		}
 		
 		/// <summary>
-		/// The order an attack pattern sends by default: damage to the current target, marked
-		/// with the "Attack" category. A new order each time, so changing one changes no other.
+		/// The order an attack pattern sends by default: damage of the sender's attack to the
+		/// current target, marked with the "Attack" category. A new order each time, so changing
+		/// one changes no other.
 		/// </summary>
 		public static Order OnAttack {
 			get {
 				Order order = new Order();
 				order.type = enumOrder.Damage;
 				order.orderTarget = enumTarget.Current;
+				order.refArg = enumRefArg.ATK;
+				order.refRate = 1f;
 				order.addCategory("Attack");
 				return order;
 			}

@@ -92,7 +92,7 @@ public class CombatModeSelectDialog : UIDialog
 
 	void onRaid(GameObject go)
 	{
-		windowManager.Add("pvpDialogs", PvPDialogs.PvPDialogEntry.opponentSelect);
+		windowManager.Add("pvpDialogs", PvPDialogs.PvPDialogEntry.opponentSelect, PvpModeSet.raid);
 		pvpDialogs.next.turnOn();
 	}
 

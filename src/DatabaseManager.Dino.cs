@@ -213,6 +213,17 @@ public partial class DatabaseManager
 			dinoExpLimit = JsonToValue.IntArray(p, "dinoExpLimit", dinoExpLimit);
 			dinoSoulExpLimit = JsonToValue.IntArray(p, "dinoSoulExpLimit", dinoSoulExpLimit);
 			dinoBattleStamina = JsonToValue.Int(p, "dinoBattleStamina", dinoBattleStamina);
+			if (hasDinoKey(p, "equipDinoSlotCost"))
+			{
+				JsonData costs = p["equipDinoSlotCost"];
+				equipDinoSlotCost = new int[costs.Count][];
+				for (int i = 0; i < costs.Count; i++)
+				{
+					equipDinoSlotCost[i] = new int[costs[i].Count];
+					for (int j = 0; j < costs[i].Count; j++)
+						equipDinoSlotCost[i][j] = (int)costs[i][j];
+				}
+			}
 		}
 	}
 

@@ -265,12 +265,15 @@ public partial class DatabaseManager
 	/// <summary>When the daily boosts of the house of chiefs are given back (ms since 1970).</summary>
 	public long hocResetTime;
 
-	/// <summary>Gives the daily boosts back once the reset time has passed, and sets the next one.</summary>
+	/// <summary>
+	/// Gives the daily boosts back once the reset time has passed, and sets the next one. The first
+	/// look only sets it: the boosts read from the server count for today.
+	/// </summary>
 	public void inspectResetTime()
 	{
 		if (now < hocResetTime)
 			return;
-		if (tribeInfo.hocMemberInfo != null)
+		if (hocResetTime > 0 && tribeInfo.hocMemberInfo != null)
 			tribeInfo.hocMemberInfo.assistanceNum = 0;
 		long dayStart = now - now % millisecondsPerDay;
 		hocResetTime = dayStart + millisecondsPerDay;

@@ -104,6 +104,8 @@ public partial class DatabaseManager : MonoBehaviour
 		}
 		yield return StartCoroutine(this.readGameServerInfo());
 		yield return StartCoroutine(logIn());
+		// The battle buffs (raid and arena) come in their own data bundle.
+		yield return StartCoroutine(bundles.loadPvpBuffData());
 		LoadingScreen.loadNextScene("SLG");
 	}
 

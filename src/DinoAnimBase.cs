@@ -52,6 +52,9 @@ public class DinoAnimBase : UIIcon
 		titleLabel.setText(title);
 		resultLabel.setText(result);
 
+		// The dino flows show the connecting splash for the server call before the panel; the
+		// panel takes its place.
+		SystemDialog.hideConnectingSplash();
 		tapped = false;
 		show();
 		setTextsVisible(true);

@@ -48,8 +48,9 @@ public class DinoListDialog : UIDialog
 		button("ButtonCancel", dinoDialogs.exit.turnOn);
 		button("ButtonBack", dinoDialogs.back.turnOn);
 		button("OKButton", confirm);
-		button("SellButton", dinoDialogs.sellDino.turnOn);
-		button("LocateButton", dinoDialogs.locateDino.turnOn);
+		// Release and locate act on the first selected dino: with none selected they do nothing.
+		button("SellButton", go => { if (selectedDino.Count > 0) dinoDialogs.sellDino.turnOn(); });
+		button("LocateButton", go => { if (selectedDino.Count > 0) dinoDialogs.locateDino.turnOn(); });
 		button("BuySpaceButton", dinoDialogs.buyDinoPackage.turnOn);
 		for (int i = 0; i < sortingOptionCount; i++)
 		{

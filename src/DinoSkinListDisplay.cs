@@ -33,9 +33,22 @@ public class DinoSkinListDisplay : UIComponent
 		skinID = skin.id;
 		this.series = series;
 		icon.sprite = Resources.Load<Sprite>("Dino/Icons/DinoPick_No" + skin.id.ToString("00000"));
-		icon.color = dbManager.possessDinoSkinsList.Contains(skin.id) ? Color.white : notOwnedColor;
+		updateOwned();
 		if (saleMark != null)
 			saleMark.enabled = skin.discount > 0 && skin.discountEndTime > DatabaseManager.now;
+	}
+
+	/// <summary>A skin the member does not own is greyed; the owned skins may change between showings.</summary>
+	void updateOwned()
+	{
+		icon.color = dbManager.possessDinoSkinsList.Contains(skinID) ? Color.white : notOwnedColor;
+	}
+
+	public override void show()
+	{
+		if (dbManager != null)
+			updateOwned();
+		base.show();
 	}
 
 	void tapped(GameObject go)

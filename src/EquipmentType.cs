@@ -6,5 +6,6 @@ public enum EquipmentType
 {
 	DinoAtk = 100,
 	DinoHp = 110,
-	Relic_1 = 301
+	/// <summary>Relics are the backpack items 11 to 15, as the evolution spends them.</summary>
+	Relic_1 = 11
 }

@@ -440,7 +440,7 @@ public class HealingShrineDialog : UIDialog {
 					houseDialogs.gotoShop.turnOn();
 				}
 			} else if (dbManager.tribeInfo.coin < cost) {
-				yield return StartCoroutine(SystemDialog.confirmSpendSoulgemDialog(dbManager.localeString(new object[]{"dialogs", "healingShrine","confirmSpeedUpWithSoulgem"}),cost, (x) => {ok = x;}));
+				yield return StartCoroutine(SystemDialog.confirmSpendSoulgemDialog(dbManager.localeString(new object[]{"dialogs", "healingShrine","confirmSpeedUpWithSoulgem"}),soulgemCost, (x) => {ok = x;}));
 				if(ok == 1){
 					// resourceType 2 marks a gem payment for both the local deduction and the
 					// server request; 1 means coins.

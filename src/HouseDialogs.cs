@@ -61,10 +61,24 @@ public class HouseDialogs : DialogEntries
 			if (dialog != null)
 				dialog.initialize();
 		}
+		// The dino lab's dialog does not hide itself when it is set up.
+		if (dinoLabDlg != null)
+			dinoLabDlg.close();
 		if (towerEditDlg != null && towerEditDlg.towerEditPage != null)
 			towerEditDlg.towerEditPage.initialize(towerEditDlg, this);
 		if (produceEditPage != null)
 			produceEditPage.initialize(this);
+		if (produceDlg != null)
+		{
+			Transform cancel = produceDlg.transform.Find("ButtonCancel");
+			if (cancel != null)
+			{
+				UIEventListener el = cancel.GetComponent<UIEventListener>();
+				el.OnTapDelegateList += exit.turnOn;
+				el.OnPressEndDelegateList += exit.turnOn;
+			}
+			produceDlg.hide();
+		}
 	}
 
 	TribalManager tribalManager
@@ -203,8 +217,49 @@ public class HouseDialogs : DialogEntries
 	IEnumerator totemFlow(Totem totem)
 	{
 		totemEditDlg.totem = totem;
-		yield return StartCoroutine(showUntilLeave(totemEditDlg));
+		purchaseGacha.reset();
+		totemEditDlg.show();
+		while (!leaving)
+		{
+			if (purchaseGacha.isOn())
+			{
+				purchaseGacha.reset();
+				yield return StartCoroutine(drawFlow(totemEditDlg.gachaPage.drawID, totemEditDlg.gachaPage.drawCount));
+			}
+			yield return null;
+		}
+		totemEditDlg.hide();
 		totem.updateAvatar();
+	}
+
+	/// <summary>
+	/// A summon the gacha page asked for: a soul gem offer confirms its cost in the soul gem
+	/// dialog, others in a yes/no one; the totem dialog hides during the summon and returns
+	/// afterwards, the items drawn shown between.
+	/// </summary>
+	IEnumerator drawFlow(int drawID, int count)
+	{
+		DrawData draw = dbManager.drawSettings[drawID];
+		int cost = count == 1 ? draw.cost : draw.batchCost;
+		string text = string.Format(dbManager.localeString("dialogs", "gacha", "confirm"), count, cost);
+		int ok = -1;
+		if (draw.resourceType == (int)DatabaseManager.ItemType.soulGem)
+			yield return StartCoroutine(SystemDialog.confirmSpendSoulgemDialog(text, cost, x => { ok = x; }));
+		else
+			yield return StartCoroutine(SystemDialog.yesNoDialog(text, x => { ok = x; }));
+		if (ok != 1)
+			yield break;
+		totemEditDlg.hide();
+		List<ItemInfoObject> items = null;
+		SystemDialog.showConnectingSplash();
+		yield return StartCoroutine(dbManager.drawGacha(drawID, count, x => { items = x; }));
+		SystemDialog.hideConnectingSplash();
+		if (items != null)
+		{
+			List<string> got = items.ConvertAll(x => dbManager.getItemName(x.type) + " x" + x.amount);
+			yield return StartCoroutine(SystemDialog.confirmDialog(string.Join("\n", got.ToArray()), string.Empty));
+		}
+		totemEditDlg.show();
 	}
 
 	IEnumerator towerFlow(Tower tower)
@@ -490,6 +545,7 @@ public class HouseDialogs : DialogEntries
 		yield return StartCoroutine(dbManager.speedUpProduceResource(slot.produceId, cost));
 		SystemDialog.hideConnectingSplash();
 		data.startProduceTime = DatabaseManager.now - dbManager.produceSetting[slot.produceId].produceTime;
+		slot.switchToCollect();
 	}
 
 	// ---- villager comparison (a newcomer) ----------------------------------------
@@ -533,13 +589,18 @@ public class HouseDialogs : DialogEntries
 	// ---- dino lab, watchtower ---------------------------------------------------
 	IEnumerator dinoLabFlow(bool animated)
 	{
+		// The skins the member owns are read anew each time the lab opens.
+		yield return StartCoroutine(dbManager.readDinoSkin());
 		dinoLabDlg.open(animated);
 		while (!leaving)
 		{
 			if (info.isOn())
 			{
+				// The tapped skin opens in the skin browser, among the skins of its series.
 				info.reset();
-				yield return StartCoroutine(SystemDialog.textInfoDialog(dbManager.localeString("dinoSkins", dinoLabDlg.selectedSkinID, "desc")));
+				windowManager.Add("dinoDialogs", DinoDialogs.DinoDialogEntry.skinBrowser, dinoLabDlg.selectedSkinID, dinoLabDlg.selectedSeries);
+				next.turnOn();
+				break;
 			}
 			yield return null;
 		}

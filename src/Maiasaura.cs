@@ -11,6 +11,8 @@ public class Maiasaura : MonoBehaviour
 	TribalManager tribalManager;
 	SkeletonAnimation sAnim;
 	Villager rider;
+	/// <summary>The newcomer's own depth among the villagers, given back when it is set down.</summary>
+	float riderZ;
 	float targetX;
 	bool moving;
 	bool leaving;
@@ -29,6 +31,8 @@ public class Maiasaura : MonoBehaviour
 	/// <summary>Starts (or resumes) carrying the newcomer to the stop sign.</summary>
 	public void startMoveInPeopleAnim(Villager newcomer)
 	{
+		if (rider != newcomer)
+			riderZ = newcomer.transform.position.z;
 		rider = newcomer;
 		Vector3 pos = transform.position;
 		if (!moving && !leaving)
@@ -70,7 +74,7 @@ public class Maiasaura : MonoBehaviour
 			{
 				// Sets the newcomer down and turns back.
 				if (rider != null)
-					rider.transform.position = new Vector3(targetX, tribalManager.ground, rider.transform.position.z);
+					rider.transform.position = new Vector3(targetX, tribalManager.ground, riderZ);
 				rider = null;
 				leaving = true;
 				targetX = CameraControl.nearestOffscreenPosition(transform.position + Vector3.left * HouseManager.landWidth * 3f, 3f).x;

@@ -35,12 +35,16 @@ public class MarketDinoExchangeAnimation : UIIcon
         startPieces = totalPieces;
         changeRate = dinoPiecesToDinoRate;
         anim.SetTrigger(goHash);
+        progress = 0f;
         isPlaying = true;
     }
 
     void Update()
     {
         if(!isPlaying) return;
+        // The counter runs for one second and the animation ends with it.
+        progress = Mathf.MoveTowards(progress, 1f, Time.deltaTime);
+        if(progress >= 1f) isPlaying = false;
         // Counts from startPieces minus changeRate up to startPieces. With 45 and 20 the label
         // reads 25/20 at progress 0, 35/20 at 0.5 and 45/20 at 1.
         int curPieces = startPieces - changeRate + Mathf.RoundToInt((float)changeRate * progress);

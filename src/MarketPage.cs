@@ -97,9 +97,10 @@ public class MarketPage : UIIcon
 		}
 	}
 
+	/// <summary>Shown first, so the slots without an item stay hidden.</summary>
 	public override void show()
 	{
-		updateInfo();
 		base.show();
+		updateInfo();
 	}
 }

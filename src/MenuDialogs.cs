@@ -334,6 +334,10 @@ public class MenuDialogs : DialogEntries
 					bool done = false;
 					yield return StartCoroutine(dbManager.exchangeDinoPieces(piece.type, x => { done = x; }));
 					SystemDialog.hideConnectingSplash();
+					if (done && marketDialog.dinoExchangePage.activatedItem != null) {
+						// The exchanged dino's row counts its pieces down while the blocker stays up.
+						yield return StartCoroutine(marketDialog.dinoExchangePage.activatedItem.startExchangeAnimation());
+					}
 					marketDialog.disableBlocker();
 					if (done) {
 						marketDialog.updateInfo();

@@ -333,16 +333,17 @@ public abstract class PVPActor : MonoBehaviour, IBattleActor, BtEvent.ISender, B
 	}
 
 	/// <summary>
-	/// Shows the HP change (negative for damage) and what defended the hit over this actor.
+	/// Shows the hit over this actor (the amount lost, or a heal as a negative amount: the float
+	/// texts take a positive amount for a hit) and what defended the hit.
 	/// </summary>
-	protected void showHitText(BtEvent eventCache, float change)
+	protected void showHitText(BtEvent eventCache, float hit)
 	{
 		CreatHitFloatTextController floatText = GetComponentInChildren<CreatHitFloatTextController>();
 		if (floatText == null) {
 			return;
 		}
-		FloatTextInfo info = new FloatTextInfo((int)change, (int)getMaxHP(), getFloatTextType(eventCache));
-		if (eventCache != null && change < 0) {
+		FloatTextInfo info = new FloatTextInfo((int)hit, (int)getMaxHP(), getFloatTextType(eventCache));
+		if (eventCache != null && hit > 0) {
 			floatText.showFloatText(info, toElement(eventCache.damageAtkElement), eventCache.damageElementRelation);
 			if (eventCache.getAbilityEffectInfo(enumAbility.Resist) != null) {
 				floatText.showDefenseText(CreatHitFloatTextController.DefenseTextType.Resist, transform.position.x);
@@ -360,7 +361,7 @@ public abstract class PVPActor : MonoBehaviour, IBattleActor, BtEvent.ISender, B
 			return;
 		}
 		hpController.damage(damage);
-		showHitText(eventCache, -damage);
+		showHitText(eventCache, damage);
 		onHitActor();
 		IHitTarget[] hitTargets = GetComponents<IHitTarget>();
 		for (int i = 0; i < hitTargets.Length; i++) {
@@ -377,7 +378,7 @@ public abstract class PVPActor : MonoBehaviour, IBattleActor, BtEvent.ISender, B
 			return;
 		}
 		hpController.heal(heal);
-		showHitText(eventCache, heal);
+		showHitText(eventCache, -heal);
 	}
 
 	/// <summary>

@@ -1,9 +1,11 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// The attacker's dino in a PvP raid. It walks to the nearest standing house and attacks it with
-/// its attack controller on the "attack" Spine event, moves on when the house falls, and is down
-/// when its HP runs out; the game manager reads its state to end the battle.
+/// its attack controller once every attackInterval seconds (its kind's attack speed), each hit an
+/// attack order of its attack (dps × attackInterval) through the buff system; it moves on when the
+/// house falls, and is down when its HP runs out; the game manager reads its state to end the battle.
 /// </summary>
 public class PVPDino : PVPActor
 {
@@ -22,10 +24,33 @@ public class PVPDino : PVPActor
 	/// Distance in x the dino keeps from the house it attacks.
 	/// </summary>
 	public float attackDistance = 2f;
+	/// <summary>
+	/// Seconds between two attacks.
+	/// </summary>
+	public float attackInterval = 1f;
+	private int attackCooldownFrames;
 
+	/// <summary>
+	/// Takes its attack and element from the dino data on the same object: dps, the kind's attack
+	/// speed and the dino's element.
+	/// </summary>
 	public override void init(ActorType type)
 	{
 		base.init(type);
+		Dino dinoData = GetComponent<Dino>();
+		DatabaseManager dbManager = DatabaseManager.getRuntime();
+		DinoStaticInfoObject setting;
+		if (dinoData != null && dbManager != null && dbManager.dinoSettings.TryGetValue(dinoData.staticDataID, out setting) && setting.atkSpeed > 0) {
+			dps = dinoData.dps;
+			attackInterval = setting.atkSpeed;
+		}
+		if (dinoData != null && dinoData.dynamicData != null) {
+			element = elementName(dinoData.dynamicData.element);
+		}
+		atkAnimationRate = attackInterval;
+		if (attackController == null) {
+			attackController = gameObject.AddComponent<AttackController_Striker>();
+		}
 		state = AttackerState.action;
 	}
 
@@ -79,7 +104,39 @@ public class PVPDino : PVPActor
 				moveController.moveStop();
 			}
 			sendAnimationType(isStunned ? AttackerAnimationState.idle : AttackerAnimationState.attack);
+			attack();
 		}
+	}
+
+	private static string elementName(Element e)
+	{
+		switch (e) {
+		case Element.fire:
+			return BtConst.ElementFire;
+		case Element.water:
+			return BtConst.ElementWater;
+		case Element.wood:
+			return BtConst.ElementWood;
+		default:
+			return BtConst.ElementNone;
+		}
+	}
+
+	private void attack()
+	{
+		if (attackCooldownFrames > 0) {
+			attackCooldownFrames--;
+			return;
+		}
+		if (isStunned) {
+			return;
+		}
+		attackController.setActor(this);
+		attackController.passOrderList = new List<IBattleOrder> { BuffStaticInfoObject.Order.OnAttack };
+		attackController.distGameObject = attackTarget.transform;
+		attackController.onAttackerToAttack();
+		float rate = getAnimationSpeedRate(1f);
+		attackCooldownFrames = rate > 0 ? Mathf.Max(0, (int)(attackInterval * PVPGameManager.gameFrame / rate) - 1) : int.MaxValue;
 	}
 
 	private PVPActor findNearestHouse()
@@ -98,16 +155,6 @@ public class PVPDino : PVPActor
 			}
 		}
 		return nearest;
-	}
-
-	public override void onSpineEvent(Spine.AnimationState animationState, int trackIndex, Spine.Event e)
-	{
-		if (state == AttackerState.action && attackTarget != null && e.ToString().Contains("attack") && attackController != null) {
-			attackController.setActor(this);
-			attackController.distGameObject = attackTarget.transform;
-			attackController.onAttackerToAttack();
-		}
-		base.onSpineEvent(animationState, trackIndex, e);
 	}
 
 	public override void onHPClearn()

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A floating HP number: shows the hit's amount with its element and critical badges, rises
-/// and fades over lifeTime seconds, then removes itself.
+/// A floating HP number: shows the hit's amount with its element and critical badges (as digit
+/// images, or as plain text on a text mesh), rises and fades over lifeTime seconds, then removes
+/// itself.
 /// </summary>
 public class PVPFloatTextController : MonoBehaviour
 {
@@ -19,6 +20,10 @@ public class PVPFloatTextController : MonoBehaviour
 		floatText = GetComponentInChildren<ImageFloatText>();
 		if (floatText != null) {
 			floatText.setTextInt(info.hitHP, element, elementRelation, isCriticalHit);
+		}
+		TextMesh text = GetComponentInChildren<TextMesh>();
+		if (text != null) {
+			text.text = Mathf.Abs(info.hitHP).ToString();
 		}
 		startPosition = transform.position;
 		timer = 0;

@@ -163,7 +163,7 @@ public class ProduceEditPage : UIIcon
 		}
 		else if (dbManager.tribeInfo.coin < cost)
 		{
-			yield return StartCoroutine(SystemDialog.confirmSpendSoulgemDialog(dbManager.localeString("dialogs", "produceArea", "confirmWithSoulgem"), cost, x => ok = x));
+			yield return StartCoroutine(SystemDialog.confirmSpendSoulgemDialog(dbManager.localeString("dialogs", "produceArea", "confirmWithSoulgem"), soulgemCost, x => ok = x));
 			if (ok == 1)
 			{
 				resourceType = 2;
@@ -225,6 +225,8 @@ public class ProduceEditPage : UIIcon
 		dragging = false;
 		if (draggingVillager != null)
 			draggingVillager.gameObject.SetActive(false);
+		if (scrollAdder != null)
+			scrollAdder.hideSwitchBtn();
 		base.hide();
 	}
 }

@@ -46,6 +46,8 @@ public class PvPDialogs : DialogEntries
 		if (opponentSelectDialog != null) {
 			opponentSelectDialog.initialize(windowManager);
 			opponentSelectDialog.hide();
+			// Its labels show whatever the dialog's state: the dialog stays off while unused.
+			opponentSelectDialog.gameObject.SetActive(false);
 		}
 		if (combatRecordDialog != null) {
 			combatRecordDialog.initialize();
@@ -54,7 +56,9 @@ public class PvPDialogs : DialogEntries
 	}
 
 	/// <summary>
-	/// param[0] is the PvPDialogEntry; selectArenaDino takes the ArenaModeSet as param[1].
+	/// param[0] is the PvPDialogEntry; selectArenaDino takes the ArenaModeSet as param[1];
+	/// opponentSelect takes as param[1] the PvpModeSet of the opponent to find (raid), or nothing
+	/// when the opponent is loaded already (revenge, try again).
 	/// </summary>
 	public override void open(params object[] param)
 	{
@@ -67,7 +71,7 @@ public class PvPDialogs : DialogEntries
 			StartCoroutine(selectModeFlowControl());
 			break;
 		case PvPDialogEntry.opponentSelect:
-			StartCoroutine(opponentSelectFlowControl());
+			StartCoroutine(opponentSelectFlowControl(param.Length > 1 && (PvpModeSet)param[1] == PvpModeSet.raid));
 			break;
 		case PvPDialogEntry.record:
 			StartCoroutine(recordFlowControl());
@@ -79,7 +83,10 @@ public class PvPDialogs : DialogEntries
 		}
 	}
 
-	void startControlFlow()
+	/// <summary>
+	/// The screen filter goes at filterZ, behind the flow's dialog.
+	/// </summary>
+	void startControlFlow(float filterZ = -5f)
 	{
 		next.reset();
 		back.reset();
@@ -89,7 +96,7 @@ public class PvPDialogs : DialogEntries
 		abort.reset();
 		flowControlInAction = true;
 		windowManager.hideNaviBars();
-		cameraCtrl.showFilter(-5f);
+		cameraCtrl.showFilter(filterZ);
 	}
 
 	void endControlFlow()
@@ -121,10 +128,23 @@ public class PvPDialogs : DialogEntries
 		endControlFlow();
 	}
 
-	IEnumerator opponentSelectFlowControl()
+	/// <summary>
+	/// Finds a raid opponent first when asked to, then shows it. The opponent screen's corner groups
+	/// sit at the screen anchors (z -1.1), so the filter goes just behind them.
+	/// </summary>
+	IEnumerator opponentSelectFlowControl(bool findRaid)
 	{
-		startControlFlow();
+		startControlFlow(-0.9f);
+		if (findRaid) {
+			yield return dbManager.StartCoroutine(dbManager.readRaidPvp(0));
+		}
+		if (dbManager.pvpSetInfoObject == null || dbManager.enemyTribeInfo == null) {
+			back.turnOn();
+			endControlFlow();
+			yield break;
+		}
 		lastOpponentCandidatesTime = DatabaseManager.now;
+		opponentSelectDialog.gameObject.SetActive(true);
 		opponentSelectDialog.open();
 		while (true) {
 			if (back.isOn() || exit.isOn() || abort.isOn()) {
@@ -146,6 +166,7 @@ public class PvPDialogs : DialogEntries
 				// The battle scene takes over; the window stack is cleared on the way out.
 				lastOpponentCandidatesTime = 0;
 				opponentSelectDialog.close();
+				opponentSelectDialog.gameObject.SetActive(false);
 				endControlFlow();
 				LoadingScreen.loadNextScene("PVPTest");
 				yield break;
@@ -153,6 +174,7 @@ public class PvPDialogs : DialogEntries
 			yield return null;
 		}
 		opponentSelectDialog.close();
+		opponentSelectDialog.gameObject.SetActive(false);
 		endControlFlow();
 	}
 

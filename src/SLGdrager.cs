@@ -115,6 +115,8 @@ public class SLGdrager : MonoBehaviour
 			return;
 		}
 		slgPeopleManager.addPeople(data);
+		// From now on the newcomer is one of the villagers walking the village.
+		slgPeopleManager.peopleInTribe.Add(people.villager);
 		slgHouseManager.movePeople(data, target, true);
 		DatabaseManager dbm = DatabaseManager.getRuntime();
 		StartCoroutine(dbm.peopleChangeHouse(data, target.id, null));

@@ -52,6 +52,13 @@ public class SLGgameManager : MonoBehaviour
 			menuNaviBar.initialize ();
 			menuNaviBar.show ();
 		}
+		// The combat bar (combat, battle log, ranking) sits above the menu bar at the screen's right side.
+		if (windowManager != null && windowManager.naviBars != null && windowManager.naviBars.slgSliderPanel != null) {
+			SLGSliderPanel sliderPanel = windowManager.naviBars.slgSliderPanel;
+			sliderPanel.transform.SetParent (windowManager.bottomRight, false);
+			sliderPanel.combatNaviBar.initialize ("Tribal");
+			sliderPanel.show ();
+		}
 		if (windowManager != null && windowManager.houseDialogs != null && windowManager.houseDialogs.houseNaviBar != null) {
 			HouseNaviBar houseNaviBar = windowManager.houseDialogs.houseNaviBar;
 			houseNaviBar.initialize (tribalManager, windowManager);
@@ -65,13 +72,22 @@ public class SLGgameManager : MonoBehaviour
 		// The mission tutorials follow the first-play tutorial; the mission settings are read by now.
 		missionTutorialTutor = gameObject.AddComponent<MissionTutorialTutor> ();
 		missionTutorialTutor.initialize ();
+		// Newcomers ride in on the Maiasaura once the first-play tutorial is over (it brings its own).
+		if (dbManager.missionCenter.isTutorialFinished ())
+			slgPeopleManager.resumeMoveInPeople ();
 		isReady = true;
 
 		// The camera pans along the village, from the gate to the last building.
 		CameraControl cameraCtrl = CameraControl.getRuntime ();
 		Rect village = tribalManager.tribalBoundary;
 		float halfScreen = CameraControl.screenBoundary.width / 2f;
-		cameraCtrl.mouseBoundary = Rect.MinMaxRect (Mathf.Min (0f, village.xMin + halfScreen), 0f, Mathf.Max (0f, village.xMax - halfScreen), 0f);
+		// Past the houses lies the entrance: the stop sign, where newcomers wait to be dragged in, and the guild sign.
+		float left = village.xMin;
+		foreach (MonoBehaviour sign in new MonoBehaviour[] { tribalManager.houseManager.stopSign, tribalManager.houseManager.guildSign }) {
+			if (sign != null)
+				left = Mathf.Min (left, sign.transform.position.x - HouseManager.landWidth);
+		}
+		cameraCtrl.mouseBoundary = Rect.MinMaxRect (Mathf.Min (0f, left + halfScreen), 0f, Mathf.Max (0f, village.xMax - halfScreen), 0f);
 		cameraCtrl.StartCoroutine (cameraCtrl.fadeIn ());
 	}
 }

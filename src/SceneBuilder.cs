@@ -14,6 +14,7 @@ public static class SceneBuilder
 		SceneManager.Builders [LoadingScreen.sceneName] = () => new GameObject ("LoadingScreen").AddComponent<LoadingScreen> ();
 		SceneManager.Builders ["SLG"] = buildSLG;
 		SceneManager.Builders ["Guild"] = buildGuild;
+		SceneManager.Builders ["NationWar"] = buildNationWar;
 		SceneManager.Builders ["PVPTest"] = buildPVPTest;
 		SceneManager.Builders ["DVD"] = buildDVD;
 	}
@@ -30,6 +31,8 @@ public static class SceneBuilder
 		addSocial (GameObject.Find ("WindowManager"));
 		addBattle (GameObject.Find ("WindowManager"));
 		addProgress (GameObject.Find ("WindowManager"));
+		addHealingShrine (GameObject.Find ("WindowManager"));
+		addHouseOfChiefs (GameObject.Find ("WindowManager"));
 		new GameObject ("Managers").AddComponent<SLGgameManager> ();
 	}
 
@@ -59,6 +62,30 @@ public static class SceneBuilder
 	}
 
 	/// <summary>
+	/// The nation war: the map of battle points, the title bar above it, the window manager with the
+	/// war's bar, the situation bar (its refresh button re-reads the scores), the war's dialogs and
+	/// the chat, and NationWarSceneManager on "Managers".
+	/// </summary>
+	static void buildNationWar ()
+	{
+		GameObject map = Object.Instantiate (Resources.Load<GameObject> ("NationWar/NationWarMap"));
+		map.name = "NationWarMap";
+		Object.Instantiate (Resources.Load<GameObject> ("NationWar/TitleBar")).name = "TitleBar";
+		GameObject windows = Object.Instantiate (Resources.Load<GameObject> ("UI/WindowManager/NationWarWindowManager"));
+		windows.name = "WindowManager";
+		addSocial (windows);
+		NationWarNaviBar naviBar = windows.GetComponentInChildren<NationWarNaviBar> (true);
+		naviBar.chatNaviBar = windows.GetComponentInChildren<NaviBars> (true).chatNaviBar;
+
+		NationWarSceneManager manager = new GameObject ("Managers").AddComponent<NationWarSceneManager> ();
+		manager.boundary = new Rect (-6f, -2f, 12f, 8f);
+		manager.nationWarMap = map.GetComponent<NationWarMap> ();
+		manager.nationWarNaviBar = naviBar;
+		manager.situationBar = windows.GetComponentInChildren<NationWarBattleSituationBar> (true);
+		manager.situationBar.refreshBtn.GetComponent<UIScreenButton> ().target = manager.transform;
+	}
+
+	/// <summary>
 	/// The PvP raid: PVPGameManager on "PVPManager", the defender's houses (a replay's defender when
 	/// watching one) in a row by position with the hit points of their type and level, the attacker's
 	/// dino before them, the soldiers' layer and the result dialog.
@@ -68,6 +95,8 @@ public static class SceneBuilder
 		DatabaseManager dbm = DatabaseManager.getRuntime ();
 		new GameObject ("PVPManager").AddComponent<PVPGameManager> ();
 		new GameObject ("MeleeSoldierLayer");
+		// The hit numbers float in front of the units.
+		new GameObject ("FloatTextLayer").transform.position = Vector3.back;
 		bool replay = dbm.pvpSetInfoObject != null && dbm.pvpSetInfoObject.pvpMode == PvpModeSet.replay && dbm.replayInfo != null;
 		TribalInfoObject defender = replay ? dbm.replayInfo.defenseInfo : dbm.enemyTribeInfo;
 		TribalInfoObject attacker = replay ? dbm.replayInfo.offensiveInfo : dbm.tribeInfo;
@@ -119,8 +148,8 @@ public static class SceneBuilder
 
 	/// <summary>
 	/// Friends and chat in a scene's window manager: the chat dialogs beside the other groups, the
-	/// chat bar with the navigation bars, and the friend and villager list dialogs in the menu dialogs when
-	/// there are any.
+	/// chat bar with the navigation bars, and the main menu, the friend and villager list dialogs and the
+	/// villager status in the menu dialogs when there are any.
 	/// </summary>
 	static void addSocial (GameObject windows)
 	{
@@ -149,12 +178,38 @@ public static class SceneBuilder
 			people.transform.SetParent (menuDialogs.transform, false);
 			people.transform.position = new Vector3 (0f, 0f, -6.1f);
 			menuDialogs.peopleListDialog = people.GetComponent<PeopleListDialog> ();
+			// The main menu leads to both; a villager's status shows over the list's second filter (-8).
+			GameObject menu = Object.Instantiate (Resources.Load<GameObject> ("UI/Menu/MainMenuDialog"));
+			menu.name = "MainMenuDialog";
+			menu.transform.SetParent (menuDialogs.transform, false);
+			menu.transform.position = new Vector3 (0f, 0f, -6.1f);
+			menuDialogs.mainMenuDialog = menu.GetComponent<UIDialog> ();
+			GameObject status = Object.Instantiate (Resources.Load<GameObject> ("UI/PeopleList/VillagerStatusDialog"));
+			status.name = "VillagerStatusDialog";
+			status.transform.SetParent (menuDialogs.transform, false);
+			status.transform.position = new Vector3 (0f, 0f, -8.1f);
+			menuDialogs.villagerStatusDialog = status.GetComponent<VillagerStatusDialog> ();
 		}
 	}
 
-	/// <summary>The player rankings in the menu dialogs, in front of the camera filter the menu flows show.</summary>
+	/// <summary>
+	/// The ranked battles' chest progress in the combat mode dialog; the player rankings and the time-limited
+	/// missions in the menu dialogs, in front of the camera filter the menu flows show.
+	/// </summary>
 	static void addProgress (GameObject windows)
 	{
+		// The ranked battles' chest progress below the combat modes, its reward table in front of them.
+		CombatModeSelectDialog combatModes = windows.GetComponentInChildren<CombatModeSelectDialog> (true);
+		if (combatModes != null) {
+			GameObject progress = Object.Instantiate (Resources.Load<GameObject> ("UI/PVP/RankRewardProgressDisplay"));
+			progress.transform.SetParent (combatModes.transform, false);
+			progress.transform.localPosition = new Vector3 (0f, -1.8f, -0.1f);
+			combatModes.rankRewardProgressDisplay = progress.GetComponent<RankRewardProgressDisplay> ();
+			GameObject table = Object.Instantiate (Resources.Load<GameObject> ("UI/PVP/RankRewardInfoDisplay"));
+			table.transform.SetParent (combatModes.transform, false);
+			table.transform.localPosition = new Vector3 (0f, 0f, -0.5f);
+			combatModes.rankRewardInfoDisplay = table.GetComponent<RankRewardInfoDisplay> ();
+		}
 		MenuDialogs menuDialogs = windows.GetComponentInChildren<MenuDialogs> (true);
 		if (menuDialogs != null) {
 			GameObject ranking = Object.Instantiate (Resources.Load<GameObject> ("UI/Ranking/RankingDialog"));
@@ -162,6 +217,36 @@ public static class SceneBuilder
 			ranking.transform.SetParent (menuDialogs.transform, false);
 			ranking.transform.position = new Vector3 (0f, 0f, -6.1f);
 			menuDialogs.rankingDialog = ranking.GetComponent<UIDialog> ();
+			GameObject missions = Object.Instantiate (Resources.Load<GameObject> ("UI/Mission/TimeLimitedMissionDialog"));
+			missions.name = "TimeLimitedMissionDialog";
+			missions.transform.SetParent (menuDialogs.transform, false);
+			missions.transform.position = new Vector3 (0f, 0f, -6.1f);
+			menuDialogs.timeLimitedMissionDialog = missions.GetComponent<TimeLimitedMissionDialog> ();
+		}
+	}
+
+	/// <summary>The healing shrine's dialog among the house dialogs, which open it for the shrine.</summary>
+	static void addHealingShrine (GameObject windows)
+	{
+		HouseDialogs houseDialogs = windows.GetComponentInChildren<HouseDialogs> (true);
+		if (houseDialogs != null) {
+			GameObject shrine = Object.Instantiate (Resources.Load<GameObject> ("UI/HouseDialog/HealingShrineDialog"));
+			shrine.name = "HealingShrineDialog";
+			shrine.transform.SetParent (houseDialogs.transform, false);
+			houseDialogs.healingShrineDlg = shrine.GetComponent<HealingShrineDialog> ();
+		}
+	}
+
+	/// <summary>The house of chiefs' dialog among the menu dialogs, in front of the camera filter the menu flows show.</summary>
+	static void addHouseOfChiefs (GameObject windows)
+	{
+		MenuDialogs menuDialogs = windows.GetComponentInChildren<MenuDialogs> (true);
+		if (menuDialogs != null) {
+			GameObject hoc = Object.Instantiate (Resources.Load<GameObject> ("UI/HouseOfChiefs/HouseOfChiefsDialog"));
+			hoc.name = "HouseOfChiefsDialog";
+			hoc.transform.SetParent (menuDialogs.transform, false);
+			hoc.transform.position = new Vector3 (0f, 0f, -6.1f);
+			menuDialogs.houseOfChiefsDialog = hoc.GetComponent<HouseOfChiefsDialog> ();
 		}
 	}
 }

@@ -90,13 +90,33 @@ public class SelectSoulBoneSetDialog : UIDialog
 		}
 		scrollField.scrollContent.width = scrollField.width;
 		scrollField.scrollContent.height = Mathf.Max(scrollField.height, displays.Count > 0 ? sets.Count * (displays[0].height + 0.1f) : 0f);
+		updateButtons();
+	}
+
+	void updateButtons()
+	{
 		editButton.enabled = selectedSet != null;
 		equipButton.enabled = selectedSet != null && selectedSet.dinoID != dbManager.tribeInfo.arenaAttackerDinoId;
 	}
 
+	/// <summary>isSelected is the set's state before the tap: a tap chooses a set, or lets go of the chosen one.</summary>
 	void choose(SoulBoneSet set, bool isSelected, bool isOpened)
 	{
-		selectedSet = isSelected ? set : null;
-		updateInfo();
+		// The tapped display turns its own frame on or off after this; the others let go.
+		selectedSet = isSelected ? null : set;
+		foreach (SoulBoneSetDisplay d in displays)
+		{
+			if (d.data != set && d.isSelected)
+				d.diselectCurrentSet();
+		}
+		updateButtons();
+	}
+
+	/// <summary>The set displays are hidden with the window, so they take no touches meant for the windows over it.</summary>
+	public override void hide()
+	{
+		foreach (SoulBoneSetDisplay d in displays)
+			d.hide();
+		base.hide();
 	}
 }

@@ -235,8 +235,10 @@ public class StoreDialog : UIDialog
 		}
 		selectedEventId = -1;
 		storePageField.onSelectChanged();
-		promotionScrollAdder.GetComponent<UIComponent>().show();
+		// The panels are filled while the list is hidden: a panel shown before it has its event
+		// has nothing to show. Shown then, each opens collapsed.
 		promotionScrollAdder.updateInfo();
+		promotionScrollAdder.GetComponent<UIComponent>().show();
 		if (promotionButton != null) {
 			promotionButton.enabled = false;
 		}

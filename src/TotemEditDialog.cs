@@ -37,6 +37,15 @@ public class TotemEditDialog : UIDialog
 			skinTab.OnTapDelegateList += showSkinPage;
 			skinTab.OnPressEndDelegateList += showSkinPage;
 		}
+		// The cancel button leaves the totem's dialog.
+		Transform cancel = transform.Find("ButtonCancel");
+		HouseDialogs houseDialogs = transform.parent.GetComponent<HouseDialogs>();
+		if (cancel != null && houseDialogs != null)
+		{
+			UIEventListener l = cancel.GetComponent<UIEventListener>();
+			l.OnTapDelegateList += houseDialogs.exit.turnOn;
+			l.OnPressEndDelegateList += houseDialogs.exit.turnOn;
+		}
 		hide();
 	}
 

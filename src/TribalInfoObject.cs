@@ -122,6 +122,8 @@ public class TribalInfoObject
 		arenaAttackerDinoId = JsonToValue.Int(json, "arenaAttackerDinoId", -1);
 		arenaDefenderDinoId = JsonToValue.Int(json, "arenaDefenderDinoId", -1);
 		pveProgress = JsonToValue.IntArray(json, "pveProgress", new int[0]);
+		if (json.Contains("hocMemberInfo"))
+			hocMemberInfo = new HouseOfChiefsMemberInfoObject(json["hocMemberInfo"]);
 
 		foreach (JsonData d in list(json, "dinos"))
 			dinos.Add(new DinoDynamicInfoObject(d));
@@ -209,12 +211,12 @@ public class TribalInfoObject
 		friendlyPoint = Mathf.Max(0, friendlyPoint + amount);
 	}
 
-	/// <summary>Whether a villager is resting in one of the tribe's healing shrines.</summary>
+	/// <summary>Whether a villager is resting in a place of the healing shrine (a production of the shrine's places holds it).</summary>
 	public bool isHealingSomeone(int peopleID)
 	{
-		foreach (HouseDynamicInfoObject h in houses)
+		foreach (KeyValuePair<int, ProduceData> p in produceDataList)
 		{
-			if (h.type == (int)HouseType.HealingShrine && h.peopleInHouse != null && h.peopleInHouse.Contains(peopleID))
+			if (isInHealingShrine(p.Key) && p.Value.peopleID == peopleID)
 				return true;
 		}
 		return false;

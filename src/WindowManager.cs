@@ -116,6 +116,9 @@ public class WindowManager : MonoBehaviour
 		if (growthPointBar == null) {
 			growthPointBar = GetComponentInChildren<GrowthPointBar>(true);
 		}
+		if (growthPointBar != null) {
+			growthPointBar.initialize();
+		}
 
 		foreach (DialogEntries group in GetComponentsInChildren<DialogEntries>(true)) {
 			dialogGroups[group.GetType().Name] = group;
@@ -123,6 +126,22 @@ public class WindowManager : MonoBehaviour
 			MethodInfo init = group.GetType().GetMethod("initialize", Type.EmptyTypes);
 			if (init != null) {
 				init.Invoke(group, null);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The anchors are on the camera rig, which outlives the scene: the bars and dialogs this scene
+	/// put on them leave with it, so they do not lie over the next scene's.
+	/// </summary>
+	void OnDestroy()
+	{
+		foreach (Transform anchor in new Transform[] { top, bottom, left, right, topLeft, topRight, bottomLeft, bottomRight, center }) {
+			if (anchor == null) {
+				continue;
+			}
+			foreach (Transform child in anchor) {
+				Destroy(child.gameObject);
 			}
 		}
 	}

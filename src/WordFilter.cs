@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Checks names the player types: not empty, not longer than maxLength, without control
-/// characters, and without any word of the banned list (Resources "Data/BannedWords", one word a
-/// line, compared without case).
+/// Checks the words of a name the player types: no control characters and no word of the banned
+/// list (Resources "Data/BannedWords", one word a line, compared without case). An empty name holds
+/// no banned word; its caller says so in its own words.
 /// </summary>
 public static class WordFilter
 {
-	public const int maxLength = 16;
 	public const string bannedWordsPath = "Data/BannedWords";
 
 	static List<string> bannedWords;
@@ -30,8 +29,8 @@ public static class WordFilter
 
 	public static bool isValid(string text)
 	{
-		if (string.IsNullOrEmpty(text) || text.Trim().Length == 0 || text.Length > maxLength)
-			return false;
+		if (string.IsNullOrEmpty(text))
+			return true;
 		foreach (char c in text)
 		{
 			if (char.IsControl(c))

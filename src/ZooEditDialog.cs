@@ -13,6 +13,17 @@ public class ZooEditDialog : UIDialog
 	public TextMeshEx dinoNameLabel;
 	public TextMeshEx dinoLevelLabel;
 	public UIButton levelingBtn;
+	/// <summary>The skins of the zoo's dino, its souls, and (for the arena zoo) the soul-bone sets.</summary>
+	public UIButton skinBtn;
+	public UIButton soulBtn;
+	public UIButton soulBoneBtn;
+	/// <summary>The tribe's dino list, and the zoo dino's growth (a higher level cap) and evolution.</summary>
+	public UIButton dinoListBtn;
+	public UIButton growingBtn;
+	public UIButton evoluteBtn;
+	/// <summary>The battle items and the runes the zoo's dino carries.</summary>
+	public UIButton itemBtn;
+	public UIButton runeBtn;
 
 	/// <summary>The zoo shown; set before show.</summary>
 	public Zoo zoo;
@@ -25,6 +36,22 @@ public class ZooEditDialog : UIDialog
 		UIEventListener listener = levelingBtn.GetComponent<UIEventListener>();
 		listener.OnTapDelegateList += onLevelingBtn;
 		listener.OnPressEndDelegateList += onLevelingBtn;
+		if (skinBtn != null)
+			skinBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => StartCoroutine(openSkins());
+		if (soulBtn != null)
+			soulBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openDinoDialog(DinoDialogs.DinoDialogEntry.soulEquip, zoo);
+		if (soulBoneBtn != null)
+			soulBoneBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openDinoDialog(DinoDialogs.DinoDialogEntry.selectSoulBoneSet, true);
+		if (dinoListBtn != null)
+			dinoListBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => windowManager.open("dinoDialogs", DinoDialogs.DinoDialogEntry.dinoList, DinoListDialog.DinoListDialogAction.view, new DinoFilter(), dbManager.localeString("dialogs", "dinoList", "title"), null);
+		if (growingBtn != null)
+			growingBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openDinoDialog(DinoDialogs.DinoDialogEntry.growing, zoo);
+		if (evoluteBtn != null)
+			evoluteBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openDinoDialog(DinoDialogs.DinoDialogEntry.evolute, zoo);
+		if (itemBtn != null)
+			itemBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openDinoDialog(DinoDialogs.DinoDialogEntry.itemEdit, currentDino);
+		if (runeBtn != null)
+			runeBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => { if (currentDino != null) windowManager.open("dinoDialogs", DinoDialogs.DinoDialogEntry.runeEdit, currentDino, new RuneFilter(RuneFilterType.all)); };
 		hide();
 	}
 
@@ -48,6 +75,23 @@ public class ZooEditDialog : UIDialog
 	DinoDynamicInfoObject currentDino
 	{
 		get { return (zoo != null && zoo.dino != null) ? zoo.dino.dynamicData : null; }
+	}
+
+	/// <summary>Opens a dino dialog for the zoo's dino; an empty zoo has none to open.</summary>
+	void openDinoDialog(DinoDialogs.DinoDialogEntry entry, object param)
+	{
+		if (currentDino == null)
+			return;
+		windowManager.open("dinoDialogs", entry, param);
+	}
+
+	/// <summary>The skins the member owns are read before the dino's skins are shown.</summary>
+	System.Collections.IEnumerator openSkins()
+	{
+		if (currentDino == null)
+			yield break;
+		yield return StartCoroutine(dbManager.readDinoSkin());
+		openDinoDialog(DinoDialogs.DinoDialogEntry.skinEquip, zoo);
 	}
 
 	void onLevelingBtn(GameObject go)

@@ -2,12 +2,17 @@
 // that lists the products it is given and never takes a payment. Initialization succeeds a frame
 // later; every purchase fails a frame later with PaymentDeclined (or ExistingPurchasePending while
 // another one is open, or ProductUnavailable), so no product is ever bought and ProcessPurchase is
-// never called. Prices come from an optional catalogue text, Resources/Purchasing/catalog.txt, one
-// product a line: "<id> <price> <ISO currency code>"; products not in it show no price.
+// never called. Only a test can set the store to paid (UnityPurchasing.paid, internal, seen by the
+// tests alone): then a purchase is bought a frame later, with a Google Play receipt, and handed to
+// ProcessPurchase; it stays pending until confirmed. Prices come from an optional catalogue text,
+// Resources/Purchasing/catalog.txt, one product a line: "<id> <price> <ISO currency code>";
+// products not in it show no price.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Game.Tests")]
 
 namespace UnityEngine.Purchasing
 {
@@ -117,6 +122,9 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
+        /// <summary>Unpaid unless a test sets it: with it set, a purchase is bought.</summary>
+        internal static bool paid;
+
         /// <summary>The store answers a frame later: initialized with the builder's products, or NoProductsAvailable without any.</summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
@@ -137,6 +145,7 @@ namespace UnityEngine.Purchasing
         readonly IStoreListener listener;
         readonly ProductCollection collection;
         Product open;
+        int bought;
 
         public UnpaidStoreController(IStoreListener listener, List<ProductDefinition> definitions)
         {
@@ -181,6 +190,17 @@ namespace UnityEngine.Purchasing
             PurchaseFailureReason reason;
             if (known == null || !known.availableToPurchase) reason = PurchaseFailureReason.ProductUnavailable;
             else if (open != null) reason = PurchaseFailureReason.ExistingPurchasePending;
+            else if (UnityPurchasing.paid)
+            {
+                open = known;
+                known.transactionID = "GPA.test-" + (++bought);
+                string json = System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, string> { { "productId", known.definition.id }, { "purchaseToken", "token-" + bought }, { "developerPayload", payload ?? "" } });
+                string googlePayload = System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, string> { { "json", json }, { "signature", "" } });
+                known.receipt = System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, string> { { "Store", "GooglePlay" }, { "TransactionID", known.transactionID }, { "Payload", googlePayload } });
+                Debug.Log("Purchasing: " + known.definition.id + " bought (" + known.transactionID + ")");
+                StoreCallbacks.Later(() => listener.ProcessPurchase(new PurchaseEventArgs(known)));
+                return;
+            }
             else
             {
                 // The payment sheet opens and is declined: nothing is charged, nothing is bought.
@@ -204,9 +224,10 @@ namespace UnityEngine.Purchasing
         public void InitiatePurchase(Product product) => InitiatePurchase(product, string.Empty);
         public void InitiatePurchase(string productId) => InitiatePurchase(productId, string.Empty);
 
-        /// <summary>Nothing is ever pending here, so there is nothing to confirm.</summary>
+        /// <summary>Ends the pending purchase of a paid store; unpaid, nothing is ever pending.</summary>
         public void ConfirmPendingPurchase(Product product)
         {
+            if (product != null && open == product && open.hasReceipt) { open = null; return; }
             Debug.LogWarning("Purchasing: no pending purchase of " + (product == null ? "null" : product.definition.id) + " to confirm");
         }
     }

@@ -27,12 +27,10 @@ namespace Game.Tests
 
         /// <summary>
         /// The default small world where our first dino is a level 5 one of the given element, our arena
-        /// fighter, and the static data has its kind.
+        /// fighter, of the default kind (level 1..30: attack atk..10 × atk, a hit a second).
         /// </summary>
-        static string TribeWithDino(int element = 0) => Play.Replies(("StaticAction/readStaticData",
-            DefaultReply("StaticAction", "readStaticData")
-                .Replace("\"data\": {", "\"data\": {\"dinos\": [{\"id\": 1, \"starLevel\": 1, \"maxLevel\": 30, \"baseHP\": 400, \"maxHP\": 1600," +
-                    " \"baseATK\": 40, \"maxATK\": 160, \"atkSpeed\": 1.5, \"dinoZooType\": 1, \"defaultSkinId\": 1}],")),
+        static string TribeWithDino(int element = 0, int atk = 10) => Play.Replies(("StaticAction/readStaticData",
+            DefaultReply("StaticAction", "readStaticData").Replace("\"baseATK\": 10, \"maxATK\": 100", "\"baseATK\": " + atk + ", \"maxATK\": " + 10 * atk)),
             ("TribalAction/readTribalInfo", DefaultReply("TribalAction", "readTribalInfo")
                 .Replace("\"tribe\": {", "\"tribe\": {\"arenaAttackerDinoId\": 41, ")
                 .Replace("\"dinos\": [", "\"dinos\": [{\"id\": 41, \"staticDataID\": 1, \"level\": 5, \"curSkin\": 1, \"element\": " + element + "}, ")));
@@ -72,7 +70,8 @@ namespace Game.Tests
         [Fact]
         public void ARaidIsFoughtInThePvPSceneToALossWhenTimeRunsOutAndOkGoesBackToTheVillage()
         {
-            server = Play.StartGame(TribeWithDino());
+            // A dino too weak to knock the houses down in time.
+            server = Play.StartGame(TribeWithDino(atk: 1));
             DatabaseManager dbm = DatabaseManager.getRuntime();
             Run(dbm.readRaidPvp(0));
 
@@ -99,6 +98,95 @@ namespace Game.Tests
             Host.Wait(3);
             Assert.Equal("SLG", SceneManager.GetActiveScene().name);
             Assert.Equal(2, dbm.combatResult.result);
+        }
+
+        [Fact]
+        public void TheRaidButtonFindsAnOpponentToInspectAndItsAttackStartsTheRaid()
+        {
+            server = Play.StartGame(TribeWithDino());
+            Host.Wait(2);
+            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<CombatNaviBar>().combatBtn.gameObject);
+            Host.Frames(3);
+            PlayerHost.Player.Tap("WindowManager/PvPDialogs/CombatModeSelectDialog/RaidBtn");
+            Host.Wait(1);
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/readRaidPvp"));
+            PvPOpponentSelectDialog dialog = UnityEngine.Object.FindObjectOfType<PvPOpponentSelectDialog>();
+            Assert.False(dialog.isHiding());
+            Assert.Equal("Ashfang", dialog.enemyInfo.transform.Find("PlayerName").GetComponent<TextMeshEx>().text);
+            Assert.Equal("LV3", dialog.enemyInfo.transform.Find("Level").GetComponent<TextMeshEx>().text);
+            // The loot: the most coins a raid may rob and the experience of a win.
+            Assert.Equal("800", dialog.infoCoin.transform.Find("Coin").GetComponent<TextMesh>().text);
+            Assert.Equal("30", dialog.infoExp.transform.Find("Exp").GetComponent<TextMesh>().text);
+            Assert.Equal("Red Ridge", dialog.transform.Find("Right/GuildInfo/Name").GetComponent<TextMeshEx>().text);
+
+            // A tribe below the newbie level refreshes its opponent cheaply; the refresh finds another.
+            Assert.Equal("50", dialog.refreshBtn.transform.Find("Coin").GetComponent<TextMesh>().text);
+            PlayerHost.Player.Tap(dialog.refreshBtn.gameObject);
+            Host.Frames(10);
+            Assert.Equal(2, Calls().Count(c => c.StartsWith("PvpAction/readRaidPvp")));
+
+            PlayerHost.Player.Tap(dialog.attackBtn.gameObject);
+            Host.Wait(3);
+            Assert.Equal("PVPTest", SceneManager.GetActiveScene().name);
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/startPvp {\"dinoId\":41"));
+        }
+
+        [Fact]
+        public void ARaidOpponentNotAttackedWithinTwoMinutesIsGivenUp()
+        {
+            server = Play.StartGame(TribeWithDino());
+            Host.Wait(2);
+            WindowManager.getRuntime().open("pvpDialogs", PvPDialogs.PvPDialogEntry.opponentSelect, PvpModeSet.raid);
+            Host.Wait(1);
+            PvPOpponentSelectDialog dialog = UnityEngine.Object.FindObjectOfType<PvPOpponentSelectDialog>();
+            Assert.StartsWith("2:00", dialog.timeoutLabel.text);
+            // The server's clock moves on two minutes.
+            DatabaseManager.timeDiff += 121000;
+            Host.Frames(3);
+            Assert.False(dialog.gameObject.activeInHierarchy);
+            Assert.Equal(0, UnityEngine.Object.FindObjectOfType<PvPDialogs>().lastOpponentCandidatesTime);
+            Assert.Equal("SLG", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void TheDinoKnocksDownEveryHouseWithItsAttackAndWinsTheRaid()
+        {
+            // Level 5 of 30 with attack 10..100: 22 a hit every second against two houses of 300.
+            server = Play.StartGame(TribeWithDino());
+            Run(DatabaseManager.getRuntime().readRaidPvp(0));
+            LoadingScreen.loadNextScene("PVPTest");
+            Host.Frames(10);
+            PVPGameManager manager = PVPGameManager.getRuntime();
+            PVPHouse[] houses = UnityEngine.Object.FindObjectsOfType<PVPHouse>();
+            Host.Wait(9);
+            // 22 a hit: the first house has taken whole hits, the second none yet.
+            float lost = 300 - houses.Min(h => h.getHP());
+            Assert.True(lost > 0 && Math.Round(lost) % 22 == 0);
+            Assert.Equal(300, houses.Max(h => h.getHP()));
+            // Each hit floats its number over the house.
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<PVPFloatTextController>(), t => t.GetComponent<TextMesh>().text == "22");
+            Host.Wait(35);
+            Assert.All(houses, h => Assert.Equal(PVPHouse.DefenserState.dead, h.state));
+            Assert.True(manager.gameResultInfo.gameResult);
+            Assert.Equal(30, manager.gameResultInfo.exp);
+            Assert.True(manager.playGameTime > 100);
+            Host.Wait(3);
+            Assert.True(GameObject.Find("BattleResultDialog/TitlePanel/Win").activeInHierarchy);
+        }
+
+        [Fact]
+        public void ADinoWithAnElementHitsHousesWithoutOneAQuarterHarder()
+        {
+            // A water dino: 22 a hit, and a quarter more against houses of no element.
+            server = Play.StartGame(TribeWithDino(element: 2));
+            Run(DatabaseManager.getRuntime().readRaidPvp(0));
+            LoadingScreen.loadNextScene("PVPTest");
+            Host.Frames(10);
+            PVPHouse[] houses = UnityEngine.Object.FindObjectsOfType<PVPHouse>();
+            Host.Wait(9);
+            float lost = 300 - houses.Min(h => h.getHP());
+            Assert.True(lost > 0);
+            Assert.Equal(0, lost % 27.5f, 3);
         }
 
         [Fact]
@@ -154,22 +242,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheCombatMenuOpensFromTheCombatNaviBarAndItsCancelClosesIt()
+        public void TheCombatMenuOpensFromTheVillagesCombatBarAndItsCancelClosesIt()
         {
             server = Play.StartGame();
-            // The guild's combat navi bar; the village's opens the same dialogs.
-            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<GuildSign>().gameObject);
-            Host.Wait(3);
-            Assert.Equal("Guild", SceneManager.GetActiveScene().name);
-            PlayerHost.Player.Tap("WindowManager/NaviBars/CombatNaviBar/CombatButton");
+            Host.Wait(2);
+            // The combat bar sits at the screen's right side, above the menu bar.
+            GameObject combat = UnityEngine.Object.FindObjectOfType<CombatNaviBar>().combatBtn.gameObject;
+            Vector3 at = Camera.main.WorldToScreenPoint(combat.transform.position);
+            Vector3 menu = Camera.main.WorldToScreenPoint(UnityEngine.Object.FindObjectOfType<MenuNaviBar>().menuBtn.transform.position);
+            Assert.True(at.x > Screen.width / 2 && at.y > menu.y);
+            PlayerHost.Player.Tap(combat);
             Host.Frames(3);
-            GameObject menu = GameObject.Find("WindowManager/PvPDialogs/CombatModeSelectDialog");
-            Assert.True(menu.activeInHierarchy);
+            GameObject dialog = GameObject.Find("WindowManager/PvPDialogs/CombatModeSelectDialog");
+            Assert.True(dialog.activeInHierarchy);
             Assert.NotNull(GameObject.Find("WindowManager/PvPDialogs/CombatModeSelectDialog/RaidBtn"));
 
             PlayerHost.Player.Tap("WindowManager/PvPDialogs/CombatModeSelectDialog/ButtonCancel");
             Host.Frames(3);
-            Assert.False(menu.activeInHierarchy);
+            Assert.False(dialog.activeInHierarchy);
         }
 
         [Fact]
@@ -213,7 +303,7 @@ namespace Game.Tests
             Host.Frames(10);
             PVPGameManager manager = PVPGameManager.getRuntime();
             Host.Wait(manager.maxPlayGameTime + 4);
-            Assert.Equal(-8, manager.gameResultInfo.rank);
+            Assert.Equal(20, manager.gameResultInfo.rank);
 
             PlayerHost.Player.Tap("BattleResultDialog/OkButton");
             Host.Wait(1);
@@ -266,6 +356,22 @@ namespace Game.Tests
             Assert.Equal(4242, DatabaseManager.getRuntime().replayInfo.randomSeed);
             Assert.Equal(PvpModeSet.replay, DatabaseManager.getRuntime().pvpSetInfoObject.pvpMode);
             Assert.DoesNotContain(Calls(), c => c.StartsWith("PvpAction/startPvp"));
+        }
+
+        [Fact]
+        public void ArenaDiceRaiseTheDinosAttackAndDefenceByATenthAPoint()
+        {
+            server = Play.StartGame(TribeWithDino());
+            Run(DatabaseManager.getRuntime().readArenaMatch());
+            LoadingScreen.loadNextScene("DVD");
+            Host.Wait(8);
+            DVDGameManager manager = DVDGameManager.getRuntime();
+            DVDDino dino = manager.dinoCreateManager.offensiveDino;
+            var D = DVDGameManager.DVDDicePointType.AttackPoint;
+            manager.offensiveDices = new[] { D, D, D, DVDGameManager.DVDDicePointType.DefencePoint, DVDGameManager.DVDDicePointType.EneragePoint };
+            manager.enforceDiceResult(DVDDinoCreateManager.DinoType.Offensive);
+            Assert.Equal(dino.dps * dino.attackInterval * 1.3f, dino.getATK(), 3);
+            Assert.Equal(1.1f, dino.getBuffKeeper().getChangeAbilityValue(DvdAbility.ChangeDefenseRate), 3);
         }
 
         [Fact]

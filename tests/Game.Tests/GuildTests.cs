@@ -271,5 +271,127 @@ namespace Game.Tests
             Assert.Equal(0, Count("BandAction/delClansMan"));
             Assert.Equal(3, DatabaseManager.getRuntime().guildDetail.members.Count);
         }
+
+        /// <summary>Boots into the village while the war is on (the default world's starts tomorrow), follows the event bar's war button to the tower and taps it.</summary>
+        void EnterNationWar()
+        {
+            string statics = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "StaticAction", "readStaticData.json"))
+                .Replace("\"startTime\": {{now+86400000}}, \"endTime\": {{now+172800000}}", "\"startTime\": {{now-3600000}}, \"endTime\": {{now+86400000}}");
+            server = Play.StartGame(Play.Replies(("StaticAction/readStaticData", statics)));
+            Tap("nationWarStartBtn");
+            // The camera glides along the village to its far end, where the tower stands.
+            for (int i = 0; i < 900; i++)
+            {
+                float x = Camera.main.transform.position.x;
+                Host.Frame();
+                if (i > 5 && Camera.main.transform.position.x == x) break;
+            }
+            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<NationWarTower>().transform.Find("Avatar").gameObject);
+            Host.Wait(3);
+        }
+
+        static string SpriteOf(Transform t) => t.GetComponent<SpriteRenderer>().sprite?.name ?? "";
+
+        [Fact]
+        public void TheNationWarMapShowsEachPointsScoresAndOwnersAndTheNationsByStanding()
+        {
+            EnterNationWar();
+            Assert.Equal("NationWar", SceneManager.GetActiveScene().name);
+            Assert.Equal(1, Count("NationWarAction/readNationWarStatus"));
+            NationWarBattlePoint[] points = UnityEngine.Object.FindObjectsOfType<NationWarBattlePoint>().OrderBy(p => p.id).ToArray();
+            Assert.Equal(new[] { "120", "30", "30" }, points[0].ScoreLabels.Select(l => l.text));
+            Assert.EndsWith("Owner0", SpriteOf(points[0].transform.Find("BattlePointOwner/OwnerIcon")));
+            Assert.True(points[0].transform.Find("BattlePointOwner2").GetComponent<UIIcon>().isHiding());
+            // The second point is tied between the second and third nations: both own it.
+            Assert.EndsWith("Owner1", SpriteOf(points[1].transform.Find("BattlePointOwner/OwnerIcon")));
+            Assert.EndsWith("Owner2", SpriteOf(points[1].transform.Find("BattlePointOwner2/OwnerIcon")));
+            Assert.False(points[1].transform.Find("BattlePointOwner2").GetComponent<UIIcon>().isHiding());
+
+            // The situation bar lists the nations by standing: two points first, then the player's nation by score.
+            NationWarStituationDisplay[] rows = UnityEngine.Object.FindObjectOfType<NationWarBattleSituationBar>().nationWarRankingDisplayList;
+            Assert.Equal(new[] { "1", "2", "3" }, rows.Select(r => r.rankingLabel.text));
+            Assert.Equal(new[] { "Flag2", "Flag0", "Flag1" }, rows.Select(r => SpriteOf(r.nationFlag.transform).Split('/').Last()));
+            Assert.Equal(new[] { "2", "1", "1" }, rows.Select(r => r.battlePointLabel.text));
+        }
+
+        const string WarRanking = "WindowManager/NationWarDialogs/NationWarRankingDialog(Clone)/";
+
+        /// <summary>The labels of a column on the rows shown in a page's list, top row first.</summary>
+        static string[] Column(string page, string column) => GameObject.Find(WarRanking + page + "/ScrollField/Content").transform.Cast<Transform>()
+            .Where(r => r.localPosition.z < 1).OrderByDescending(r => r.localPosition.y)
+            .Select(r => r.Find(column).GetComponent<TextMeshEx>()?.text ?? r.Find(column).GetComponent<TextMesh>().text).ToArray();
+
+        [Fact]
+        public void ThePlayersNationOpensOnItsRewardsAndTogglesToItsRankingAndBack()
+        {
+            EnterNationWar();
+            // The player's nation (the first) stands second: its row is the second on the bar and earns the bonus of the second place.
+            NationWarStituationDisplay own = UnityEngine.Object.FindObjectOfType<NationWarBattleSituationBar>().nationWarRankingDisplayList[1];
+            Assert.False(own.bonusHourMark.isHiding());
+            PlayerHost.Player.Tap(own.rewardBtn.gameObject);
+            NationWarRankingDialog dialog = UnityEngine.Object.FindObjectOfType<NationWarRankingDialog>();
+            Assert.False(dialog.transform.Find("SelfRewardPage").GetComponent<UIIcon>().isHiding());
+            // The rewards of the second place; the player (third in the nation, 250 points) reaches the first tier.
+            Assert.Equal(new[] { "200", "0" }, Column("SelfRewardPage", "RankPoint"));
+            RankingRewardDisplay tier = GameObject.Find(WarRanking + "SelfRewardPage/ScrollField/Content").GetComponentsInChildren<RankingRewardDisplay>()
+                .OrderByDescending(r => r.transform.localPosition.y).First();
+            Assert.EndsWith("RowSelf", tier.GetComponent<SpriteRenderer>().sprite.name);
+
+            Tap(WarRanking + "ShowRewardBtn");
+            Host.Wait(1);
+            Assert.Equal(1, Count("NationWarAction/readNationWarLeaderboard"));
+            Assert.False(dialog.transform.Find("SelfRankingPage").GetComponent<UIIcon>().isHiding());
+            Assert.Equal(new[] { "Ashpaw", "Reedhorn" }, Column("SelfRankingPage", "Name"));
+            Assert.Equal("3", dialog.transform.Find("PlayerRankingDisplay/Standings").GetComponent<TextMesh>().text);
+
+            Tap(WarRanking + "ButtonBack");
+            Assert.False(dialog.transform.Find("SelfRewardPage").GetComponent<UIIcon>().isHiding());
+            Tap(WarRanking + "ButtonBack");
+            Assert.True(dialog.isHiding());
+            Assert.False(WindowManager.getRuntime().isShowing());
+        }
+
+        [Fact]
+        public void AnotherNationsRankingShowsTheRewardsOfItsPlaceAndItsPlayersWithoutThePlayersRow()
+        {
+            EnterNationWar();
+            // The second nation stands third: the last row of the bar.
+            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<NationWarBattleSituationBar>().nationWarRankingDisplayList[2].rewardBtn.gameObject);
+            NationWarRankingDialog dialog = UnityEngine.Object.FindObjectOfType<NationWarRankingDialog>();
+            Assert.False(dialog.transform.Find("OtherRewardPage").GetComponent<UIIcon>().isHiding());
+            Assert.Equal(new[] { "100" }, Column("OtherRewardPage", "RankPoint"));
+            Assert.True(dialog.transform.Find("PlayerRankingDisplay").GetComponent<UIIcon>().isHiding());
+
+            Tap(WarRanking + "ShowRewardBtn");
+            Host.Wait(1);
+            Assert.Equal(new[] { "Thornclaw" }, Column("OtherRankingPage", "Name"));
+            Assert.True(dialog.transform.Find("PlayerRankingDisplay").GetComponent<UIIcon>().isHiding());
+        }
+
+        [Fact]
+        public void ReturnLeavesTheWarForTheVillageAndNeitherScenesBarsStayOnTheOthersScreen()
+        {
+            EnterNationWar();
+            // The village's menu bar sat where the war puts its return button (the screen's anchors outlive a scene).
+            Assert.Null(UnityEngine.Object.FindObjectOfType<MenuNaviBar>());
+            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<NationWarNaviBar>().returnBtn.gameObject);
+            Host.Wait(3);
+            Assert.Equal("SLG", SceneManager.GetActiveScene().name);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<NationWarTimeNaviBar>());
+            Assert.Null(GameObject.Find("CameraPivot/UIAnchors/BottomRight/ReturnButton"));
+        }
+
+        [Fact]
+        public void BeforeTheWarTheVillageHasNoWarButtonAndTheMapCountsDownToTheStart()
+        {
+            server = Play.StartGame();
+            Assert.False(GameObject.Find("nationWarStartBtn").GetComponent<Collider2D>().enabled);
+            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<NationWarTower>().transform.Find("Avatar").gameObject);
+            Host.Wait(3);
+            Assert.Equal("NationWar", SceneManager.GetActiveScene().name);
+            NationWarTimeNaviBar bar = UnityEngine.Object.FindObjectOfType<NationWarTimeNaviBar>();
+            Assert.Equal(DatabaseManager.getRuntime().localeString("dialogs", "nationWar", "timeToStart"), bar.transform.Find("Title").GetComponent<TextMeshEx>().text);
+            Assert.StartsWith("23:59:", bar.transform.Find("Time").GetComponent<TextMesh>().text);
+        }
     }
 }

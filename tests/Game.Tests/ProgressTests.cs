@@ -31,12 +31,17 @@ namespace Game.Tests
             MissionDynamicInfoObject tower = missions.missions.Find(m => m.taskID == 101);
             Assert.False(tower.finished);
             Assert.False(missions.isAnythingFinished());
+            Assert.False(UnityEngine.Object.FindObjectOfType<MenuNaviBar>().missionNotification.enabled);
 
             Tap("arrowTower_001(Clone)/SLGTower(Clone)");
             Tap("WindowManager/HouseDialogs/TowerEditDialog/ButtonUpgrade");
             Host.Frames(5);
             Assert.True(tower.finished);
             Assert.True(missions.isAnythingFinished());
+            // Back in the village, the menu bar's mission button wears the badge.
+            Tap("WindowManager/HouseDialogs/TowerEditDialog/ButtonCancel");
+            Host.Frames(5);
+            Assert.True(UnityEngine.Object.FindObjectOfType<MenuNaviBar>().missionNotification.enabled);
 
             int coin = dbm.tribeInfo.coin;
             Play.Flow claim = Play.Start(missions.completeMission(tower));
@@ -46,6 +51,66 @@ namespace Game.Tests
             Assert.Equal(2, Calls(server, "TaskAction/readTasks").Length);
             Assert.Equal(coin + 100, dbm.tribeInfo.coin);
         }
+        const string Limited = "WindowManager/MenuDialogs/TimeLimitedMissionDialog/";
+
+        static TimeLimitedMissionTabDisplay[] Tabs() =>
+            Find(Limited + "TabField/Content").GetComponentsInChildren<TimeLimitedMissionTabDisplay>().Where(t => !t.isHiding()).ToArray();
+
+        /// <summary>The function buttons of the rows shown.</summary>
+        static GameObject[] RowButtons() =>
+            Find(Limited + "MissionField/Content").GetComponentsInChildren<TimeLimitedMissionDisplay>().Where(r => !r.isHiding())
+                .Select(r => r.transform.Find("NormalType/FunctionButton").gameObject).ToArray();
+
+        [Fact]
+        public void TheMissionButtonOpensTheTimeLimitedMissionsWhereARewardIsClaimedAnExpiredTabDroppedAndAMissionJumpedTo()
+        {
+            // Besides the world's week-long tower event, a harvest event that ends in a few seconds; its harvest mission is done.
+            string world = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies/StaticAction/readStaticData.json"));
+            server = Play.StartGame(Play.Replies(
+                ("StaticAction/readStaticData", world.Replace("\"limitedTimeTasks\": [", "\"limitedTimeTasks\": [{\"id\": 2, \"title\": \"收成日\", \"startTime\": {{now-1000}}, \"endTime\": {{now+6000}}, \"tasks\": [201]}, ")),
+                ("TaskAction/readTasks", "{\"isSuccess\":true,\"now\":{{now}},\"data\":{\"tasks\":[{\"id\":101,\"groupId\":2,\"count\":0,\"finished\":false},{\"id\":201,\"groupId\":410,\"count\":3,\"finished\":true}]}}")));
+            Play.Tap(UnityEngine.Object.FindObjectOfType<MenuNaviBar>().missionBtn.gameObject);
+            Host.Frames(5);
+            Assert.Equal(new[] { "收成日", "築塔週" }, Tabs().OrderByDescending(t => t.transform.position.y).Select(t => t.title.text));
+            int coin = DatabaseManager.getRuntime().tribeInfo.coin;
+            Play.Tap(Assert.Single(RowButtons()));
+            Host.Frames(20);
+            Assert.Contains("\"taskId\":201", Assert.Single(Calls(server, "TaskAction/receiveTaskGift")));
+            Assert.Equal(coin + 50, DatabaseManager.getRuntime().tribeInfo.coin);
+
+            // The harvest event runs out while it is shown: once told, its tab goes.
+            for (int i = 0; i < 500 && GameObject.Find("ConfirmDialog(Clone)") == null; i++) { Host.Frame(); System.Threading.Thread.Sleep(20); }
+            Tap("ConfirmDialog(Clone)/OkButton");
+            Host.Frames(5);
+            Assert.Equal("築塔週", Assert.Single(Tabs()).title.text);
+
+            // The tower mission is not done: its button leaves the menu for the village.
+            Play.Tap(Assert.Single(RowButtons()));
+            Host.Frames(5);
+            Assert.True(Find(Limited.TrimEnd('/')).GetComponent<UIDialog>().isHiding());
+            Assert.False(WindowManager.getRuntime().isShowing());
+        }
+
+        [Fact]
+        public void TheCombatModesShowTheRankedChestProgressAndItsChestTheRewardTable()
+        {
+            server = Play.StartGame();
+            Play.Tap(UnityEngine.Object.FindObjectOfType<CombatNaviBar>().combatBtn.gameObject);
+            Host.Frames(3);
+            const string Modes = "WindowManager/PvPDialogs/CombatModeSelectDialog/";
+            // Five ranked battles on a table whose last chest is at ten.
+            Assert.Equal("4/10", Shown(Find(Modes + "RankRewardProgressDisplay(Clone)/Situation").transform));
+            RankRewardInfoDisplay table = Find(Modes + "RankRewardInfoDisplay(Clone)").GetComponent<RankRewardInfoDisplay>();
+            Assert.True(table.isHiding());
+
+            Tap(Modes + "RankRewardProgressDisplay(Clone)/Chest");
+            Assert.False(table.isHiding());
+            Assert.Equal(new[] { "1-2", "3", "4-5", "6", "7-9", "10" }, table.rewardChestInfoDisplays.Select(r => Shown(r.countLabel.transform)));
+            Assert.Equal((2, 3), (table.rewardChestInfoDisplays[5].chest1, table.rewardChestInfoDisplays[5].chest2));
+            Tap(Modes + "RankRewardInfoDisplay(Clone)/ButtonCancel");
+            Assert.True(table.isHiding());
+        }
+
             const string Ranking = "WindowManager/MenuDialogs/RankingDialog/";
 
         /// <summary>The names on the ranking rows shown, top to bottom.</summary>

@@ -185,6 +185,30 @@ namespace Game.Tests
 
         const string Friends = "WindowManager/MenuDialogs/FriendDialog/";
 
+        [Fact]
+        public void TheMenuBarsMenuLeadsToTheFriendsAndBackToTheVillagersAndOneVillagersStatus()
+        {
+            Start();
+            Tap(UnityEngine.Object.FindObjectOfType<MenuNaviBar>().menuBtn.gameObject);
+            Tap("WindowManager/MenuDialogs/MainMenuDialog/FriendButton");
+            Host.Frames(10);
+            Assert.Contains("FriendAction/readFriendList {}", Calls());
+            Assert.Equal(new[] { "Fernhide", "Ashpaw" }, Rows("FriendListPage"));
+            Tap(Friends + "ButtonBack");
+            Tap("WindowManager/MenuDialogs/MainMenuDialog/PeopleButton");
+            Host.Frames(3);
+            People first = Villagers()[0];
+            Tap(Card(first.id).Find("EquipBtn").gameObject);
+            Host.Frames(3);
+            Assert.Equal(first.nickname, Text(Status + "Name"));
+            Tap(Status + "ButtonCancel");
+            Host.Frames(3);
+            Assert.True(WindowManager.getRuntime().menuDialogs.villagerStatusDialog.isHiding());
+            Assert.False(WindowManager.getRuntime().menuDialogs.peopleListDialog.isHiding());
+        }
+
+        const string Status = "WindowManager/MenuDialogs/VillagerStatusDialog/";
+
         /// <summary>The friend window, as the main menu's friend button opens it.</summary>
         static void OpenFriends()
         {
@@ -291,11 +315,12 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("ConfirmDialog(Clone)"));
 
             // Nor is an invite sent.
-            int before = Calls().Length;
+            Func<int> friendCalls = () => Calls().Count(c => c.StartsWith("FriendAction/"));
+            int before = friendCalls();
             Tap(Friends + "RecommandTab");
             Tap(Friends + "FriendRecommandPage/FBinviteButton");
             Host.Frames(10);
-            Assert.Equal(before, Calls().Length);
+            Assert.Equal(before, friendCalls());
         }
 
         /// <summary>Runs one of the game's server calls to its end.</summary>

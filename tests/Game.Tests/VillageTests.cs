@@ -176,6 +176,8 @@ namespace Game.Tests
         public void AVillagerWhoseStaminaStaysAtZeroForADayLeaves()
         {
             server = Play.StartGame();
+            Host.Wait(17);
+            Assert.Contains(GameObject.FindObjectsOfType<Villager>(), v => v.data != null && v.data.id == 4 && v.slgPeople != null);
             TribalInfoObject tribe = DatabaseManager.getRuntime().tribeInfo;
             tribe.people.Find(p => p.id == 4).consumeStamina(100);
             PassTime(3600);
@@ -186,6 +188,9 @@ namespace Game.Tests
             Assert.DoesNotContain(tribe.people, p => p.id == 4);
             Assert.Equal(new[] { 1 }, tribe.houses.Find(h => h.id == 2).peopleInHouse);
             Assert.Contains("Zog", Text("WindowManager/NaviBars/ToastNaviBar/Label"));
+            // Its figure fades out of the village.
+            Host.Wait(2);
+            Assert.DoesNotContain(GameObject.FindObjectsOfType<Villager>(), v => v.data != null && v.data.id == 4 && v.slgPeople != null);
         }
 
         [Fact]
@@ -216,6 +221,178 @@ namespace Game.Tests
             TribalInfoObject tribe = DatabaseManager.getRuntime().tribeInfo;
             Assert.Equal(new[] { 3, 4 }, tribe.houses.Find(h => h.id == 5).peopleInHouse);
             Assert.Equal(new[] { 1 }, tribe.houses.Find(h => h.id == 2).peopleInHouse);
+        }
+
+        /// <summary>The server's newcomer: a farmer (profession 101) who lives in a farmhouse.</summary>
+        static string Newcomer() => Play.Replies(("PeopleAction/readPeopleCandidate", "{\"isSuccess\":true,\"now\":{{now}},\"data\":"
+            + "{\"people\":{\"id\":9,\"profession\":101,\"maxStamina\":100,\"stamina\":100,\"element\":2},\"avatarID\":1,\"vipSequenceSize\":0}}"));
+
+        /// <summary>Waits until the Maiasaura has set the newcomer down at the stop sign.</summary>
+        static GameObject WaitForTheNewcomer()
+        {
+            SLGpeopleManager people = Find("Managers").GetComponent<SLGpeopleManager>();
+            for (int i = 0; i < 900 && (people.newPeople == null || !people.showNewPeopleNotification); i++)
+                Host.Frame();
+            Assert.NotNull(people.newPeople);
+            GameObject body = people.newPeople.slgPeople.gameObject;
+            Host.Wait(1);
+            WhenNobodyIsInFrontOf(body);
+            return body;
+        }
+
+        static void DragOntoTheFarmhouse(GameObject body)
+        {
+            Play.Drag(body, Find("Farmhouse(Clone)").transform.position.x - body.transform.position.x, 0);
+            Host.Frames(5);
+        }
+
+        [Fact]
+        public void ANewcomerBroughtByTheMaiasauraMovesIntoAHouseOfItsKind()
+        {
+            server = Play.StartGame(Newcomer());
+            GameObject newcomer = WaitForTheNewcomer();
+            Assert.Single(Calls(server, "PeopleAction/readPeopleCandidate"));
+            // The event bar takes the camera to the newcomer, who is pointed at with a drag hint after a while.
+            Tap("newCommerBtn");
+            Host.Wait(8);
+            Assert.True(Find("Managers/PointerDragD(Clone)").activeSelf);
+            DragOntoTheFarmhouse(newcomer);
+            Assert.Contains("\"peopleId\":9,\"houseId\":5", Assert.Single(Calls(server, "PeopleAction/peopleChangeHouse")));
+            TribalInfoObject tribe = DatabaseManager.getRuntime().tribeInfo;
+            Assert.Contains(tribe.people, p => p.id == 9);
+            Assert.Equal(new[] { 3, 9 }, tribe.houses.Find(h => h.id == 5).peopleInHouse);
+            Assert.Null(Find("Managers").GetComponent<SLGpeopleManager>().newPeople);
+        }
+
+        [Fact]
+        public void ANewcomerWhoMovedInWalksTheVillageAsOneFigure()
+        {
+            server = Play.StartGame(Newcomer());
+            DragOntoTheFarmhouse(WaitForTheNewcomer());
+            Host.Wait(12);
+            Assert.Single(GameObject.FindObjectsOfType<Villager>(), v => v.data != null && v.data.id == 9 && v.slgPeople != null);
+        }
+
+        [Fact]
+        public void ANewcomerAtAFullHouseMakesRoomBySendingAVillagerAwayFromTheComparisonDialog()
+        {
+            server = Play.StartGame(Newcomer());
+            Host.Wait(17);
+            GameObject zog = GameObject.FindObjectsOfType<Villager>().First(v => v.data != null && v.data.id == 4).slgPeople.gameObject;
+            WhenNobodyIsInFrontOf(zog);
+            DragOntoTheFarmhouse(zog);
+            DragOntoTheFarmhouse(WaitForTheNewcomer());
+            // The farmhouse is full: the newcomer is set beside the villagers of its kind.
+            var cards = GameObject.FindObjectsOfType<VillagerComparisonDisplay>().Where(c => c.people != null && c.transform.localPosition.z < 1).ToArray();
+            Assert.Equal(new[] { 1, 3, 4 }, cards.Select(c => c.people.id).OrderBy(x => x));
+            Play.Tap(cards.First(c => c.people.id == 3).peopleInfo.functionBtnEventListener.gameObject);
+            Tap("YesNoDialog(Clone)/YesButton");
+            Host.Frames(5);
+            Assert.Contains("\"peopleId\":3", Assert.Single(Calls(server, "PeopleAction/peopleDel")));
+            TribalInfoObject tribe = DatabaseManager.getRuntime().tribeInfo;
+            Assert.DoesNotContain(tribe.people, p => p.id == 3);
+
+            Tap("WindowManager/HouseDialogs/VillagerComparisonDialog/CancelBtn");
+            Host.Frames(5);
+            DragOntoTheFarmhouse(WaitForTheNewcomer());
+            Assert.Equal(new[] { 4, 9 }, tribe.houses.Find(h => h.id == 5).peopleInHouse);
+        }
+
+        const string WorkArea = "WindowManager/HouseDialogs/ProduceDialog/ProduceEditPage/Slot0";
+
+        /// <summary>Opens the farmhouse and drags Brok from its villagers onto the work area.</summary>
+        static ProduceSlotDisplay PutBrokToWorkAtTheFarmhouse()
+        {
+            WhenNobodyIsInFrontOf(Find("Farmhouse(Clone)"));
+            Tap("Farmhouse(Clone)");
+            LaborInfoDisplay brok = GameObject.FindObjectsOfType<LaborInfoDisplay>().First(l => l.getPeople() != null && l.getPeople().id == 3);
+            GameObject card = brok.infoDisplay.simpleVillagerEventListener.gameObject;
+            Vector3 slot = Find(WorkArea).transform.position;
+            Play.Drag(card, slot.x - card.transform.position.x, slot.y - card.transform.position.y);
+            Host.Frames(5);
+            return Find(WorkArea).GetComponent<ProduceSlotDisplay>();
+        }
+
+        [Fact]
+        public void AVillagerDraggedOntoAWorkAreaStartsProducingForCoins()
+        {
+            server = Play.StartGame();
+            ProduceSlotDisplay area = PutBrokToWorkAtTheFarmhouse();
+            Assert.Contains("\"produceId\":111,\"peopleId\":3,\"resourceType\":1", Assert.Single(Calls(server, "TribalAction/startProduceResource")));
+            Assert.Equal(5000 - 100, DatabaseManager.getRuntime().tribeInfo.coin);
+            Assert.True(area.isProcessing());
+            Assert.Equal(3, DatabaseManager.getRuntime().tribeInfo.produceDataList[111].peopleID);
+        }
+
+        [Fact]
+        public void AFinishedProductionIsHarvestedAndCostsTheWorkerStamina()
+        {
+            server = Play.StartGame();
+            ProduceSlotDisplay area = PutBrokToWorkAtTheFarmhouse();
+            PassTime(601);
+            Assert.True(area.isCollecting());
+            Tap(WorkArea + "/CollectingPanel/CollectCollider");
+            Host.Wait(3);
+            Assert.Contains("\"produceId\":111", Assert.Single(Calls(server, "TribalAction/harvestProduceResource")));
+            TribalInfoObject tribe = DatabaseManager.getRuntime().tribeInfo;
+            Assert.Equal(80 + 12, tribe.grass);
+            // The worker's stamina drops once the harvest is shown and confirmed.
+            Host.Wait(10);
+            Tap(WorkArea + "/ConfirmPanel/ConfirmCollider");
+            Assert.Equal(100 - 15, tribe.people.Find(p => p.id == 3).stamina);
+            Assert.False(tribe.produceDataList.ContainsKey(111));
+            Assert.True(area.isIdling());
+        }
+
+        [Fact]
+        public void AProductionIsFinishedWithSoulGems()
+        {
+            server = Play.StartGame();
+            ProduceSlotDisplay area = PutBrokToWorkAtTheFarmhouse();
+            Tap(WorkArea + "/ProcessingPanel/SpeedUpBtn");
+            Tap("ConfirmSpendSoulgemDialog(Clone)/YesButton");
+            Host.Frames(5);
+            // Ten minutes left cost one soul gem.
+            Assert.Contains("\"produceId\":111,\"soulGem\":1", Assert.Single(Calls(server, "TribalAction/speedUpHarvestProduceResource")));
+            Assert.Equal(50 - 1, DatabaseManager.getRuntime().tribeInfo.soulGem);
+            Assert.True(area.isCollecting());
+        }
+
+        [Fact]
+        public void AHarvestIntoAFullStorageIsWarnedOfFirst()
+        {
+            server = Play.StartGame();
+            PutBrokToWorkAtTheFarmhouse();
+            PassTime(601);
+            TribalInfoObject tribe = DatabaseManager.getRuntime().tribeInfo;
+            // A tribe of level 3 stores 3000 grass.
+            tribe.grass = 3000;
+            Tap(WorkArea + "/CollectingPanel/CollectCollider");
+            Tap("YesNoDialog(Clone)/NoButton");
+            Host.Frames(5);
+            Assert.Empty(Calls(server, "TribalAction/harvestProduceResource"));
+
+            // Harvested all the same, nothing more fits.
+            Tap(WorkArea + "/CollectingPanel/CollectCollider");
+            Tap("YesNoDialog(Clone)/YesButton");
+            Host.Wait(3);
+            Assert.Single(Calls(server, "TribalAction/harvestProduceResource"));
+            Assert.Equal(3000, tribe.grass);
+        }
+
+        [Fact]
+        public void AWorkAreaIsPaidWithSoulGemsWhenCoinsAreShortAndTheDialogAsksForThoseGems()
+        {
+            server = Play.StartGame();
+            TribalInfoObject tribe = DatabaseManager.getRuntime().tribeInfo;
+            tribe.coin = 50;
+            PutBrokToWorkAtTheFarmhouse();
+            // 100 coins stand for one soul gem.
+            Assert.Equal("1", Text("ConfirmSpendSoulgemDialog(Clone)/CostLabel"));
+            Tap("ConfirmSpendSoulgemDialog(Clone)/YesButton");
+            Host.Frames(5);
+            Assert.Contains("\"resourceType\":2", Assert.Single(Calls(server, "TribalAction/startProduceResource")));
+            Assert.Equal((50, 50 - 1), (tribe.coin, tribe.soulGem));
         }
 
         [Fact]

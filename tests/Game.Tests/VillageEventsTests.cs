@@ -1,0 +1,160 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class VillageEventsTests : IDisposable
+    {
+        GameServer server;
+
+        public void Dispose() => server?.Dispose();
+
+        static GameObject Find(string path) => GameObject.Find(path);
+
+        static void Tap(string path) => PlayerHost.Player.Tap(path);
+
+        /// <summary>An object's text as shown, without its markup.</summary>
+        static string Text(string path) => System.Text.RegularExpressions.Regex.Replace(Find(path).GetComponent<TextMesh>().text, "<[^>]*>", "");
+
+        static string[] Calls(GameServer s, string api) { lock (s.Calls) return s.Calls.Where(c => c.StartsWith(api + " ")).ToArray(); }
+
+        /// <summary>The default world's tribe reply with the edit made to it.</summary>
+        static (string, string) TribeWith(string oldText, string newText)
+        {
+            string tribe = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "TribalAction", "readTribalInfo.json"));
+            Assert.Contains(oldText, tribe);
+            return ("TribalAction/readTribalInfo", tribe.Replace(oldText, newText));
+        }
+
+        /// <summary>The game's clock (the server's time) moves on by the seconds; a few frames run.</summary>
+        static void PassTime(int seconds)
+        {
+            DatabaseManager.timeDiff += seconds * 1000L;
+            Host.Frames(5);
+        }
+
+        const string Shrine = "WindowManager/HouseDialogs/HealingShrineDialog/";
+
+        /// <summary>Zog is exhausted; the player opens the shrine and drags the first patient onto its slot.</summary>
+        static void HealZog()
+        {
+            DatabaseManager.getRuntime().tribeInfo.people.Find(p => p.id == 4).consumeStamina(100);
+            Tap("HealingShrine(Clone)");
+            GameObject card = Find(Shrine + "PatientList/Content").GetComponentInChildren<HealingShrineDisplay>().peopleInfo.simpleVillagerEventListener.gameObject;
+            Vector3 slot = Find(Shrine + "Slot0/DropArea").transform.position;
+            Play.Drag(card, slot.x - card.transform.position.x, slot.y - card.transform.position.y);
+            Host.Frames(5);
+        }
+
+        [Fact]
+        public void AnExhaustedVillagerIsHealedAtTheShrineForCoinsAndCollectedWhenHealed()
+        {
+            server = Play.StartGame();
+            TribalInfoObject tribe = DatabaseManager.getRuntime().tribeInfo;
+            People zog = tribe.people.Find(p => p.id == 4);
+            HealZog();
+            // The first slot of the shrine (type 14) is produce 141: ten minutes for 100 coins.
+            Assert.Contains("\"produceId\":141,\"peopleId\":4,\"resourceType\":1", Assert.Single(Calls(server, "TribalAction/startProduceResource")));
+            Assert.Equal(5000 - 100, tribe.coin);
+            HealingShrineSlotDisplay slotDisplay = Find(Shrine + "Slot0").GetComponent<HealingShrineSlotDisplay>();
+            Assert.True(slotDisplay.isProcessing());
+            // The villager in the slot has left the list of patients.
+            Assert.DoesNotContain(Find(Shrine + "PatientList/Content").GetComponentsInChildren<HealingShrineDisplay>(), r => !r.isHiding());
+
+            PassTime(601);
+            Assert.True(slotDisplay.isCollecting());
+            Tap(Shrine + "Slot0/CollectingPanel");
+            Host.Frames(5);
+            Assert.Contains("\"produceId\":141", Assert.Single(Calls(server, "TribalAction/harvestProduceResource")));
+            Assert.Equal(100, zog.stamina);
+            Assert.True(slotDisplay.isIdling());
+            Assert.False(tribe.produceDataList.ContainsKey(141));
+        }
+
+        [Fact]
+        public void WithTooFewCoinsTheShrineAsksForTheSoulGemPriceAndTakesIt()
+        {
+            server = Play.StartGame();
+            TribalInfoObject tribe = DatabaseManager.getRuntime().tribeInfo;
+            tribe.coin = 50;
+            HealZog();
+            // 100 coins stand for one soul gem.
+            Assert.Equal("1", Text("ConfirmSpendSoulgemDialog(Clone)/CostLabel"));
+            Tap("ConfirmSpendSoulgemDialog(Clone)/YesButton");
+            Host.Frames(5);
+            Assert.Contains("\"resourceType\":2", Assert.Single(Calls(server, "TribalAction/startProduceResource")));
+            Assert.Equal((50, 50 - 1), (tribe.coin, tribe.soulGem));
+        }
+
+        [Fact]
+        public void AHealingSpedUpWithSoulGemsIsReadyToCollectAtOnce()
+        {
+            server = Play.StartGame();
+            HealZog();
+            Tap(Shrine + "Slot0/ProcessingPanel/SpeedUpButton");
+            Tap("ConfirmSpendSoulgemDialog(Clone)/YesButton");
+            Host.Frames(5);
+            // Ten minutes left: one soul gem.
+            Assert.Contains("\"produceId\":141,\"soulGem\":1", Assert.Single(Calls(server, "TribalAction/speedUpHarvestProduceResource")));
+            Assert.Equal(50 - 1, DatabaseManager.getRuntime().tribeInfo.soulGem);
+            Assert.True(Find(Shrine + "Slot0").GetComponent<HealingShrineSlotDisplay>().isCollecting());
+        }
+
+        const string Hoc = "WindowManager/MenuDialogs/HouseOfChiefsDialog/";
+
+        [Fact]
+        public void TheHouseOfChiefsShowsTheBoostsLeftAndThePassTime()
+        {
+            // The chiefs' house is built (its construction step is done); the pass has three and a half days left.
+            server = Play.StartGame(Play.Replies(
+                ("TaskAction/readTasks", "{\"isSuccess\":true,\"now\":{{now}},\"data\":{\"tasks\":[{\"id\":301,\"groupId\":513,\"count\":1,\"finished\":true}]}}"),
+                TribeWith("\"dinoLimit\": 10,", "\"dinoLimit\": 10, \"hocMemberInfo\": {\"assistanceNum\": 2, \"endTime\": {{now+302400000}}},")));
+            Tap("HouseOfChiefs(Clone)");
+            Host.Frames(3);
+            HouseOfChiefsDialog dialog = Find(Hoc.TrimEnd('/')).GetComponent<HouseOfChiefsDialog>();
+            Assert.False(dialog.isHiding());
+            // Two of the five daily boosts are used.
+            Assert.Equal("3/5", Text(Hoc + "AssistNum"));
+            Assert.StartsWith("3 ", Text(Hoc + "QualificationTime"));
+            Assert.Same(dialog.focusTabSprite, dialog.btnAssistTagBGRender.sprite);
+
+            // The boosts are given back at the day's reset.
+            PassTime(86400);
+            Tap(Hoc + "RefreshTab");
+            Host.Frames(3);
+            Assert.Equal("5/5", Text(Hoc + "AssistNum"));
+
+            Tap(Hoc + "LogTab");
+            Host.Frames(3);
+            Assert.Same(dialog.focusTabSprite, dialog.btnLogTagBGRender.sprite);
+            Tap(Hoc + "ButtonCancel");
+            Host.Frames(3);
+            Assert.True(dialog.isHiding());
+        }
+
+        [Fact]
+        public void AFriendsBackpackerIsWelcomedAtTheBackDoor()
+        {
+            // A friend asked for company on a lost-dog event (type 2).
+            server = Play.StartGame(Play.Replies(TribeWith("\"mails\": [", "\"mails\": [{\"id\": 12, \"type\": 4, \"senderId\": 2001, \"senderName\": \"Grok\", \"message\": \"2\", \"createTime\": {{now-60000}}},")));
+            SLGpeopleManager people = Find("Managers").GetComponent<SLGpeopleManager>();
+            Villager backpacker = people.getBackpacker();
+            Assert.NotNull(backpacker);
+            Assert.IsType<AIbackpacker>(backpacker.slgPeople.aiCtrl.getCurrentAI());
+            Host.Wait(5);
+            Assert.Equal(Find("Backdoor(Clone)/Anchor0").transform.position.x, backpacker.transform.position.x, 1);
+
+            Tap("Backdoor(Clone)");
+            Assert.Null(people.getBackpacker());
+            Assert.Equal(5, DatabaseManager.getRuntime().tribeInfo.friendlyPoint);
+            Assert.False(DatabaseManager.getRuntime().mailbox.mails.ContainsKey(12));
+            // The welcomed one walks off into the village.
+            Host.Wait(3);
+            Assert.True(backpacker.transform.position.x < Find("Backdoor(Clone)/Anchor0").transform.position.x - 1);
+        }
+    }
+}
