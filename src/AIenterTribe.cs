@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A newcomer: it rides in on the Maiasaura and waits at the stop sign with a bubble asking for a
-/// home until the player drags it into a house (SLGpeopleManager.moveInPeopleDone). Argument: its
+/// home until the player drags it into a house (SLGdrager adds it to peopleInTribe). Argument: its
 /// place in the VIP queue.
 /// </summary>
 public class AIenterTribe : AIcontroller.AI
@@ -29,7 +29,9 @@ public class AIenterTribe : AIcontroller.AI
 				people.slgTalker.say("say:" + dbm.localeString("gossip", key), -1f);
 			}
 		}
-		if (manager != null && manager.moveInPeopleDone.isOn())
+		// Moved in: SLGdrager adds it to the villagers walking the village. (moveInPeopleDone is
+		// one-shot and the manager's moveInPeople waits on it, which may see it first.)
+		if (manager != null && manager.peopleInTribe.Contains(people.villager))
 			finish();
 	}
 

@@ -383,14 +383,12 @@ public class DinoDialogs : DialogEntries
 		dinoInfo.reset ();
 		dinoListConfirm.reset ();
 		sellDino.reset ();
-		locateDino.reset ();
 		buyDinoPackage.reset ();
 
 		startControlFlow ();
 		dinoListDialog.open (windowManager.animationTrigger.isOn (), action, dinoFilter, desc, selectedDinoIDs);
 		while (true) {
 			if (dinoInfo.isOn ()) {
-				dinoInfo.reset ();
 				DinoDynamicInfoObject dio = dinoListDialog.dinoInfo;
 				
 				// The filter moves to -6 so it sits between the list and the info dialog, and goes
@@ -405,7 +403,6 @@ public class DinoDialogs : DialogEntries
 				}
 				cameraCtrl.showFilter (-5);
 			} else if (sellDino.isOn ()) {
-				sellDino.reset ();
 				// Only the first selected dino is released.
 				DinoDynamicInfoObject dio = dbManager.tribeInfo.dinos.Find (x => x.id == dinoListDialog.selectedDino [0]);
 				string dinoName = dbManager.localeString ("dinos", dio.staticDataID, "name");
@@ -450,7 +447,6 @@ public class DinoDialogs : DialogEntries
 					dinoListDialog.updateInfo ();
 				}
 			} else if (locateDino.isOn ()) {
-				locateDino.reset ();
 				DinoDynamicInfoObject dio = dbManager.tribeInfo.dinos.Find (x => x.id == dinoListDialog.selectedDino [0]);
 				Zoo targetZoo = null;
 				// Places to look, in order: the arena (as attacker or defender), its zoo, the
@@ -514,7 +510,6 @@ public class DinoDialogs : DialogEntries
 					}
 				}			
 			} else if (buyDinoPackage.isOn ()) {
-				buyDinoPackage.reset ();
 				// The space cap is checked before the gem balance, so a player at the cap is never
 				// sent to the store.
 				if (dbManager.tribeInfo.dinoLimit >= dbManager.dinoSpaceUpperLimit) {
@@ -562,8 +557,6 @@ public class DinoDialogs : DialogEntries
 
 	IEnumerator dinoLevelingDialogFlowControl (DinoDynamicInfoObject targetDinoInfo, int[] tributeDinoIDs)
 	{
-		selectTributeDino.reset ();
-		confirmLeveling.reset ();
 		startControlFlow ();
 		
 		dinoLevelingDialog.open (windowManager.animationTrigger.isOn (), targetDinoInfo, tributeDinoIDs);
@@ -573,7 +566,6 @@ public class DinoDialogs : DialogEntries
 				next.turnOn ();
 				break;
 			} else if (confirmLeveling.isOn ()) {
-				confirmLeveling.reset ();
 				DinoDynamicInfoObject[] tributeDinos = new DinoDynamicInfoObject[tributeDinoIDs.Length];
 				List<Zoo> tributeZoos = new List<Zoo> ();
 				int ok = -1;
@@ -884,7 +876,6 @@ public class DinoDialogs : DialogEntries
 	
 	IEnumerator dinoGrowingDialogFlowControl (Zoo target)
 	{
-		confirmGrowing.reset ();
 		startControlFlow ();
 		Dino targetDino = null;
 		if (target.type == Zoo.Type.arena) {
@@ -937,7 +928,6 @@ public class DinoDialogs : DialogEntries
 		itemEditDialog.open (windowManager.animationTrigger.isOn (), targetDino);
 		while (true) {
 			if (purchaseSlot.isOn ()) {
-				purchaseSlot.reset ();
 				int lockedCount = 0;
 				// battleItems has 3 slots: -2 is locked and -1 is open and empty. Buying always
 				// unlocks the first locked slot.
@@ -996,7 +986,6 @@ public class DinoDialogs : DialogEntries
 		skinBrowserDialog.open (windowManager.animationTrigger.isOn (), skinID, series);
 		while (true) {
 			if (purchaseSkin.isOn ()) {
-				purchaseSkin.reset ();
 				DinoSkinStaticInfoObject data = dbManager.dinoSkinsStatic [skinBrowserDialog.centeredSkinID];
 				int cost = data.cost;
 				if (skinBrowserDialog.currentSalingState == 2) {
@@ -1052,7 +1041,6 @@ public class DinoDialogs : DialogEntries
 		skinEquipDialog.open (windowManager.animationTrigger.isOn (), zoo.dino);
 		while (true) {
 			if (equipSkin.isOn ()) {
-				equipSkin.reset ();
 				zoo.dino.dynamicData.curSkin = skinEquipDialog.centeredSkin;
 				skinEquipDialog.setCenteredSkin(skinEquipDialog.centeredSkin);
 				StartCoroutine(DBCchangeDinoSkinExt.changeDinoSkin(dbManager, zoo.dino.id, skinEquipDialog.centeredSkin));
@@ -1086,7 +1074,6 @@ public class DinoDialogs : DialogEntries
 		soulEquipDialog.open (windowManager.animationTrigger.isOn (), target);
 		while (true) {
 			if (buySoulSlot.isOn ()) {
-				buySoulSlot.reset ();
 				// The cost table is indexed first by target type, then by the next slot to buy.
 				int cost = dbManager.equipDinoSlotCost [soulEquipDialog.targetType] [soulEquipDialog.purchasedSlot];
 				if (dbManager.tribeInfo.soulGem < cost) {
@@ -1118,7 +1105,6 @@ public class DinoDialogs : DialogEntries
 					}
 				}
 			} else if (speedUpEquipCD.isOn ()) {
-				speedUpEquipCD.reset ();
 				DinoDynamicInfoObject dio = dbManager.tribeInfo.dinos.Find (x => x.id == soulEquipDialog.speedUpDinoID);
 
 				// The cooldown end is the start time plus equipDinoCD, minus now, in milliseconds,
@@ -1267,7 +1253,6 @@ public class DinoDialogs : DialogEntries
 				next.turnOn ();
 				break;
 			} else if (equipSoulBoneSet.isOn ()) {
-				equipSoulBoneSet.reset ();
 				// Sets are always equipped on the arena zoo's attacker dino.
 				int targetDinoID = zooManager.ArenaZoo.dino.id;
 				SystemDialog.showConnectingSplash (0.1f);
@@ -1283,7 +1268,6 @@ public class DinoDialogs : DialogEntries
 				selectSoulBoneSetDialog.selectedSet.dinoID = targetDinoID;
 				selectSoulBoneSetDialog.updateInfo ();
 			} else if (buySoulBoneSet.isOn ()) {
-				buySoulBoneSet.reset ();
 				int ok = -1;
 				int cost = selectSoulBoneSetDialog.cost;
 				if (cost > dbManager.tribeInfo.soulGem) {
@@ -1368,7 +1352,6 @@ public class DinoDialogs : DialogEntries
 				next.turnOn ();
 				break;
 			} else if (enhance.isOn ()) {
-				enhance.reset ();
 				bool isSuccess = false;
 
 				// The cost is for the level after the current one.
@@ -1410,7 +1393,6 @@ public class DinoDialogs : DialogEntries
 					soulBoneEditDialog.updateEnhanceResult (enhancedSoulBone);
 				}
 			} else if (equipSoulBone.isOn ()) {
-				equipSoulBone.reset ();
 				SoulBoneSet targetSoulBoneSet = soulBoneEditDialog.soulBoneSet;
 				int[] equippedSoulBoneList = new int[targetSoulBoneSet.soulBonesID.Count];
 				SoulBoneInfoObject targetSoulBone = soulBoneEditDialog.targetSoulBone;
@@ -1442,7 +1424,6 @@ public class DinoDialogs : DialogEntries
 
 				soulBoneEditDialog.updateEquipSoulBoneResult (true);
 			} else if (disequipSoulBone.isOn ()) {
-				disequipSoulBone.reset ();
 				SoulBoneSet targetSoulBoneSet = soulBoneEditDialog.soulBoneSet;
 				int[] equippedSoulBoneList = new int[targetSoulBoneSet.soulBonesID.Count];
 				SoulBoneInfoObject targetSoulBone = soulBoneEditDialog.targetSoulBone;
@@ -1483,7 +1464,6 @@ public class DinoDialogs : DialogEntries
 				back.turnOn ();
 				break;
 			} else if (sell.isOn ()) {
-				sell.reset ();
 				int ok = -1;
 				yield return StartCoroutine (SystemDialog.yesNoDialog (dbManager.localeString ("dialogs", "soulBone", "sellSoulBoneConfirm"), x => ok = x));
 				if (ok == 1) {

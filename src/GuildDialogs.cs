@@ -162,6 +162,30 @@ public class GuildDialogs : DialogEntries
 	}
 
 	/// <summary>
+	/// True once leaveGuild, next, exit or back is on. leaveGuild, next and back are set again before
+	/// leaving, for endControlFlow to see.
+	/// </summary>
+	private bool leaving()
+	{
+		if (leaveGuild.isOn()) {
+			leaveGuild.turnOn();
+			return true;
+		}
+		if (next.isOn()) {
+			next.turnOn();
+			return true;
+		}
+		if (exit.isOn()) {
+			return true;
+		}
+		if (back.isOn()) {
+			back.turnOn();
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
 	/// next opens the entry the flow added, back pops this one and reopens the one before, exit
 	/// clears the stack. Leaving the guild clears the stack and leaves the guild scene.
 	/// </summary>
@@ -218,15 +242,7 @@ public class GuildDialogs : DialogEntries
 			houseNaviBar.show((int)entry);
 		}
 
-		while (true) {
-			if (leaveGuild.isOn() || next.isOn() || exit.isOn()) {
-				break;
-			}
-			if (back.isOn()) {
-				// back stays on for endControlFlow.
-				back.turnOn();
-				break;
-			}
+		while (!leaving()) {
 			yield return null;
 		}
 
@@ -263,14 +279,7 @@ public class GuildDialogs : DialogEntries
 			houseNaviBar.show((int)GuildDialogEntry.guildSkill);
 		}
 
-		while (true) {
-			if (leaveGuild.isOn() || next.isOn() || exit.isOn()) {
-				break;
-			}
-			if (back.isOn()) {
-				back.turnOn();
-				break;
-			}
+		while (!leaving()) {
 			yield return null;
 		}
 
@@ -286,14 +295,7 @@ public class GuildDialogs : DialogEntries
 			houseNaviBar.show((int)GuildDialogEntry.altar);
 		}
 
-		while (true) {
-			if (leaveGuild.isOn() || next.isOn() || exit.isOn()) {
-				break;
-			}
-			if (back.isOn()) {
-				back.turnOn();
-				break;
-			}
+		while (!leaving()) {
 			yield return null;
 		}
 

@@ -130,7 +130,26 @@ public class HouseDialogs : DialogEntries
 
 	bool leaving
 	{
-		get { return next.isOn() || back.isOn() || exit.isOn(); }
+		get
+		{
+			// The one seen is set again, for endControlFlow's check after the flow.
+			if (next.isOn())
+			{
+				next.turnOn();
+				return true;
+			}
+			else if (back.isOn())
+			{
+				back.turnOn();
+				return true;
+			}
+			else if (exit.isOn())
+			{
+				exit.turnOn();
+				return true;
+			}
+			return false;
+		}
 	}
 
 	IEnumerator flowControl()

@@ -188,10 +188,21 @@ public class MenuDialogs : DialogEntries
 		}
 	}
 
-	/// <summary>Waits until back or exit; back stays on for endControlFlow.</summary>
+	/// <summary>Waits until back or exit; back and next are set again for endControlFlow.</summary>
 	bool leaving()
 	{
-		return back.isOn() || exit.isOn() || next.isOn();
+		if (back.isOn()) {
+			back.turnOn();
+			return true;
+		}
+		if (exit.isOn()) {
+			return true;
+		}
+		if (next.isOn()) {
+			next.turnOn();
+			return true;
+		}
+		return false;
 	}
 
 	/// <summary>Goes on to another entry of this group, keeping this one to come back to.</summary>
@@ -234,8 +245,9 @@ public class MenuDialogs : DialogEntries
 		countryRanking.reset();
 		rankingDialog.show();
 		while (!leaving()) {
-			if (worldRanking.isOn() || countryRanking.isOn()) {
-				int type = worldRanking.isOn() ? 1 : 2;
+			bool world = worldRanking.isOn();
+			if (world || countryRanking.isOn()) {
+				int type = world ? 1 : 2;
 				worldRanking.reset();
 				countryRanking.reset();
 				SystemDialog.showConnectingSplash();
@@ -396,10 +408,12 @@ public class MenuDialogs : DialogEntries
 		hocPutDino.reset();
 		hocRemoveDino.reset();
 		houseOfChiefsDialog.open(windowManager.animationTrigger.isOn());
+		bool expired = false;
 		while (!leaving()) {
 			houseOfChiefsDialog.updateInFlowControl();
 			if (hocExpiryOut.isOn()) {
 				// The pass ran out: the house closes and the expiry dialog offers a new one.
+				expired = true;
 				exit.turnOn();
 				break;
 			}
@@ -432,7 +446,7 @@ public class MenuDialogs : DialogEntries
 		}
 		houseOfChiefsDialog.close();
 		endControlFlow();
-		if (hocExpiryOut.isOn()) {
+		if (expired) {
 			yield return StartCoroutine(SystemDialog.hocExpiredDialog());
 		}
 	}

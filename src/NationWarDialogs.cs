@@ -132,11 +132,15 @@ public class NationWarDialogs : DialogEntries
 		}
 	}
 
-	/// <summary>Waits until one of the triggers ends the flow; back stays on for endControlFlow.</summary>
+	/// <summary>Waits until one of the triggers ends the flow; next and back are set again for endControlFlow.</summary>
 	private IEnumerator waitForEnd()
 	{
 		while (true) {
-			if (next.isOn() || exit.isOn()) {
+			if (next.isOn()) {
+				next.turnOn();
+				break;
+			}
+			if (exit.isOn()) {
 				break;
 			}
 			if (back.isOn()) {

@@ -108,7 +108,15 @@ public class PvEDialogs : DialogEntries
 	IEnumerator waitNextOrExit()
 	{
 		next.reset();
-		while (!next.isOn() && !exit.isOn())
+		while (!next.isOn())
+		{
+			if (exit.isOn())
+			{
+				// Set again for the exit checks after the wait.
+				exit.turnOn();
+				yield break;
+			}
 			yield return null;
+		}
 	}
 }

@@ -121,7 +121,19 @@ public class PvPDialogs : DialogEntries
 	{
 		startControlFlow();
 		combatModeSelectDialog.gameObject.SetActive(true);
-		while (!next.isOn() && !back.isOn() && !exit.isOn()) {
+		while (true) {
+			// next and back are set again before leaving, for endControlFlow to see.
+			if (next.isOn()) {
+				next.turnOn();
+				break;
+			}
+			if (back.isOn()) {
+				back.turnOn();
+				break;
+			}
+			if (exit.isOn()) {
+				break;
+			}
 			yield return null;
 		}
 		combatModeSelectDialog.gameObject.SetActive(false);
@@ -147,7 +159,12 @@ public class PvPDialogs : DialogEntries
 		opponentSelectDialog.gameObject.SetActive(true);
 		opponentSelectDialog.open();
 		while (true) {
-			if (back.isOn() || exit.isOn() || abort.isOn()) {
+			if (back.isOn()) {
+				back.turnOn();
+				lastOpponentCandidatesTime = 0;
+				break;
+			}
+			if (exit.isOn() || abort.isOn()) {
 				lastOpponentCandidatesTime = 0;
 				break;
 			}
@@ -182,7 +199,14 @@ public class PvPDialogs : DialogEntries
 	{
 		startControlFlow();
 		yield return StartCoroutine(combatRecordDialog.open());
-		while (!back.isOn() && !exit.isOn()) {
+		while (true) {
+			if (back.isOn()) {
+				back.turnOn();
+				break;
+			}
+			if (exit.isOn()) {
+				break;
+			}
 			yield return null;
 		}
 		combatRecordDialog.hide();

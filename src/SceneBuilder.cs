@@ -127,9 +127,7 @@ public static class SceneBuilder
 	/// <summary>The battle dialogs (combat mode, opponent, battle log) beside a scene's other dialog groups.</summary>
 	static void addBattle (GameObject windows)
 	{
-		GameObject pvp = Object.Instantiate (Resources.Load<GameObject> ("UI/PVP/PvPDialogs"));
-		pvp.name = "PvPDialogs";
-		pvp.transform.SetParent (windows.transform, false);
+		add<Transform> ("UI/PVP/PvPDialogs", windows.transform);
 	}
 
 	/// <summary>The arena: DVDGameManager on "Manager" with its sounds and the arena UI builds the rest and runs the fight; the music plays on the camera.</summary>
@@ -153,42 +151,21 @@ public static class SceneBuilder
 	/// </summary>
 	static void addSocial (GameObject windows)
 	{
-		GameObject chat = Object.Instantiate (Resources.Load<GameObject> ("UI/Chat/ChatDialogs"));
-		chat.name = "ChatDialogs";
-		chat.transform.SetParent (windows.transform, false);
+		add<Transform> ("UI/Chat/ChatDialogs", windows.transform);
 		NaviBars naviBars = windows.GetComponentInChildren<NaviBars> (true);
 		if (naviBars != null) {
-			GameObject chatBar = Object.Instantiate (Resources.Load<GameObject> ("UI/Chat/ChatNaviBar"));
-			chatBar.name = "ChatNaviBar";
-			chatBar.transform.SetParent (naviBars.transform, false);
-			naviBars.chatNaviBar = chatBar.GetComponent<ChatNaviBar> ();
+			naviBars.chatNaviBar = add<ChatNaviBar> ("UI/Chat/ChatNaviBar", naviBars);
 			naviBars.chatNaviBar.initialize ();
 			naviBars.chatNaviBar.show ();
 		}
 		MenuDialogs menuDialogs = windows.GetComponentInChildren<MenuDialogs> (true);
 		if (menuDialogs != null) {
-			GameObject friends = Object.Instantiate (Resources.Load<GameObject> ("UI/Friend/FriendDialog"));
-			friends.name = "FriendDialog";
-			friends.transform.SetParent (menuDialogs.transform, false);
 			// In front of the camera filter that the menu flows show at -5 behind their dialogs.
-			friends.transform.position = new Vector3 (0f, 0f, -6.1f);
-			menuDialogs.friendDialog = friends.GetComponent<FriendDialog> ();
-			GameObject people = Object.Instantiate (Resources.Load<GameObject> ("UI/PeopleList/PeopleListDialog"));
-			people.name = "PeopleListDialog";
-			people.transform.SetParent (menuDialogs.transform, false);
-			people.transform.position = new Vector3 (0f, 0f, -6.1f);
-			menuDialogs.peopleListDialog = people.GetComponent<PeopleListDialog> ();
+			menuDialogs.friendDialog = add<FriendDialog> ("UI/Friend/FriendDialog", menuDialogs, new Vector3 (0f, 0f, -6.1f));
+			menuDialogs.peopleListDialog = add<PeopleListDialog> ("UI/PeopleList/PeopleListDialog", menuDialogs, new Vector3 (0f, 0f, -6.1f));
 			// The main menu leads to both; a villager's status shows over the list's second filter (-8).
-			GameObject menu = Object.Instantiate (Resources.Load<GameObject> ("UI/Menu/MainMenuDialog"));
-			menu.name = "MainMenuDialog";
-			menu.transform.SetParent (menuDialogs.transform, false);
-			menu.transform.position = new Vector3 (0f, 0f, -6.1f);
-			menuDialogs.mainMenuDialog = menu.GetComponent<UIDialog> ();
-			GameObject status = Object.Instantiate (Resources.Load<GameObject> ("UI/PeopleList/VillagerStatusDialog"));
-			status.name = "VillagerStatusDialog";
-			status.transform.SetParent (menuDialogs.transform, false);
-			status.transform.position = new Vector3 (0f, 0f, -8.1f);
-			menuDialogs.villagerStatusDialog = status.GetComponent<VillagerStatusDialog> ();
+			menuDialogs.mainMenuDialog = add<UIDialog> ("UI/Menu/MainMenuDialog", menuDialogs, new Vector3 (0f, 0f, -6.1f));
+			menuDialogs.villagerStatusDialog = add<VillagerStatusDialog> ("UI/PeopleList/VillagerStatusDialog", menuDialogs, new Vector3 (0f, 0f, -8.1f));
 		}
 	}
 
@@ -212,16 +189,8 @@ public static class SceneBuilder
 		}
 		MenuDialogs menuDialogs = windows.GetComponentInChildren<MenuDialogs> (true);
 		if (menuDialogs != null) {
-			GameObject ranking = Object.Instantiate (Resources.Load<GameObject> ("UI/Ranking/RankingDialog"));
-			ranking.name = "RankingDialog";
-			ranking.transform.SetParent (menuDialogs.transform, false);
-			ranking.transform.position = new Vector3 (0f, 0f, -6.1f);
-			menuDialogs.rankingDialog = ranking.GetComponent<UIDialog> ();
-			GameObject missions = Object.Instantiate (Resources.Load<GameObject> ("UI/Mission/TimeLimitedMissionDialog"));
-			missions.name = "TimeLimitedMissionDialog";
-			missions.transform.SetParent (menuDialogs.transform, false);
-			missions.transform.position = new Vector3 (0f, 0f, -6.1f);
-			menuDialogs.timeLimitedMissionDialog = missions.GetComponent<TimeLimitedMissionDialog> ();
+			menuDialogs.rankingDialog = add<UIDialog> ("UI/Ranking/RankingDialog", menuDialogs, new Vector3 (0f, 0f, -6.1f));
+			menuDialogs.timeLimitedMissionDialog = add<TimeLimitedMissionDialog> ("UI/Mission/TimeLimitedMissionDialog", menuDialogs, new Vector3 (0f, 0f, -6.1f));
 		}
 	}
 
@@ -230,11 +199,20 @@ public static class SceneBuilder
 	{
 		HouseDialogs houseDialogs = windows.GetComponentInChildren<HouseDialogs> (true);
 		if (houseDialogs != null) {
-			GameObject shrine = Object.Instantiate (Resources.Load<GameObject> ("UI/HouseDialog/HealingShrineDialog"));
-			shrine.name = "HealingShrineDialog";
-			shrine.transform.SetParent (houseDialogs.transform, false);
-			houseDialogs.healingShrineDlg = shrine.GetComponent<HealingShrineDialog> ();
+			houseDialogs.healingShrineDlg = add<HealingShrineDialog> ("UI/HouseDialog/HealingShrineDialog", houseDialogs);
 		}
+	}
+
+	/// <summary>Instantiates a view under a parent, named after its file, at a world position when one is given.</summary>
+	static T add<T> (string view, Component parent, Vector3? position = null) where T : Component
+	{
+		GameObject go = Object.Instantiate (Resources.Load<GameObject> (view));
+		go.name = view.Substring (view.LastIndexOf ('/') + 1);
+		go.transform.SetParent (parent.transform, false);
+		if (position.HasValue) {
+			go.transform.position = position.Value;
+		}
+		return go.GetComponent<T> ();
 	}
 
 	/// <summary>The house of chiefs' dialog among the menu dialogs, in front of the camera filter the menu flows show.</summary>
@@ -242,11 +220,7 @@ public static class SceneBuilder
 	{
 		MenuDialogs menuDialogs = windows.GetComponentInChildren<MenuDialogs> (true);
 		if (menuDialogs != null) {
-			GameObject hoc = Object.Instantiate (Resources.Load<GameObject> ("UI/HouseOfChiefs/HouseOfChiefsDialog"));
-			hoc.name = "HouseOfChiefsDialog";
-			hoc.transform.SetParent (menuDialogs.transform, false);
-			hoc.transform.position = new Vector3 (0f, 0f, -6.1f);
-			menuDialogs.houseOfChiefsDialog = hoc.GetComponent<HouseOfChiefsDialog> ();
+			menuDialogs.houseOfChiefsDialog = add<HouseOfChiefsDialog> ("UI/HouseOfChiefs/HouseOfChiefsDialog", menuDialogs, new Vector3 (0f, 0f, -6.1f));
 		}
 	}
 }

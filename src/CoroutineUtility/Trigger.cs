@@ -4,7 +4,9 @@ using UnityEngine;
 namespace CoroutineUtility
 {
 	/// <summary>
-	/// A flag that a coroutine waits on. turnOn serves as a touch delegate too; it stays on until reset.
+	/// A one-shot flag that a coroutine waits on. turnOn serves as a touch delegate too; isOn reports it
+	/// and turns it off, so a flow that checks it acts once per turnOn (a flow that leaves on back turns
+	/// it on again for the next check).
 	/// </summary>
 	public class Trigger
 	{
@@ -28,7 +30,9 @@ namespace CoroutineUtility
 
 		public bool isOn()
 		{
-			return on;
+			bool wasOn = on;
+			on = false;
+			return wasOn;
 		}
 
 		public bool value
@@ -36,10 +40,10 @@ namespace CoroutineUtility
 			get { return on; }
 		}
 
-		/// <summary>Waits a frame at a time until the trigger is on; it is left on.</summary>
+		/// <summary>Waits a frame at a time until the trigger is on, and turns it off.</summary>
 		public IEnumerator wait()
 		{
-			while (!on)
+			while (!isOn())
 			{
 				yield return null;
 			}

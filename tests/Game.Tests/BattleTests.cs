@@ -309,8 +309,11 @@ namespace Game.Tests
             Host.Wait(1);
             Assert.Equal("PVPTest", SceneManager.GetActiveScene().name);
             Assert.True(GameObject.Find("BattleResultDialog/Chest").activeInHierarchy);
-            // The result's OK stays pressed for the steps after it: once the chests have opened the battle ends.
+            // Once the chests have opened, their own OK ends the battle.
             Host.Wait(8);
+            Assert.Equal("PVPTest", SceneManager.GetActiveScene().name);
+            PlayerHost.Player.Tap("BattleResultDialog/OkButtonForChest");
+            Host.Wait(3);
             Assert.Equal("SLG", SceneManager.GetActiveScene().name);
         }
 
