@@ -4,7 +4,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The battle log dialog: loads the PvP logs from the server and lists the raids the player made
-/// or suffered; a chosen log can be watched as a replay when one was recorded.
+/// or suffered; a chosen log can be watched as a replay when one was recorded, and its opponent
+/// taken on again (revenge, try again) through the opponent screen.
 /// </summary>
 public class CombatRecordDialog : UIDialog
 {
@@ -51,6 +52,36 @@ public class CombatRecordDialog : UIDialog
 		selectedLog = log;
 		if (log.haveReplay) {
 			StartCoroutine(playReplay(log));
+		}
+	}
+
+	public void revenge(PvPlogSummaryInfoObject log)
+	{
+		selectedLog = log;
+		DatabaseManager dbManager = DatabaseManager.getRuntime();
+		StartCoroutine(loadOpponent(succeeded => dbManager.revenge(log, succeeded)));
+	}
+
+	public void tryAgain(PvPlogSummaryInfoObject log)
+	{
+		selectedLog = log;
+		DatabaseManager dbManager = DatabaseManager.getRuntime();
+		StartCoroutine(loadOpponent(succeeded => dbManager.tryAgain(log, succeeded)));
+	}
+
+	/// <summary>
+	/// Loads the log's opponent through the given call; when it loaded, the opponent screen follows
+	/// the battle log as it follows the mode choice for a raid (back returns to the log).
+	/// </summary>
+	private IEnumerator loadOpponent(System.Func<System.Action<bool>, IEnumerator> call)
+	{
+		DatabaseManager dbManager = DatabaseManager.getRuntime();
+		bool loaded = false;
+		yield return dbManager.StartCoroutine(call(ok => loaded = ok));
+		PvPDialogs pvpDialogs = GetComponentInParent<PvPDialogs>();
+		if (loaded && pvpDialogs != null && dbManager.pvpSetInfoObject != null && dbManager.enemyTribeInfo != null) {
+			WindowManager.getRuntime().Add("pvpDialogs", PvPDialogs.PvPDialogEntry.opponentSelect);
+			pvpDialogs.next.turnOn();
 		}
 	}
 

@@ -3,8 +3,9 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Vertical list of battle log rows. Each row shows the opponent, the time, the result and the
-/// coins and rank points won or lost; tapping a row hands its log to the record dialog. Rows are
-/// reused across updates and created only when more are needed.
+/// coins and rank points won or lost; tapping a row hands its log to the record dialog, and a row's
+/// revenge (offered at a cost) and try-again buttons hand it over for those. Rows are reused across
+/// updates and created only when more are needed.
 /// </summary>
 public class CombatRecordScrollAdder : UIScrollFieldAdder
 {
@@ -74,6 +75,16 @@ public class CombatRecordScrollAdder : UIScrollFieldAdder
 			int rank = isAttacker ? log.atkAddRank : log.defAddRank;
 			labels[3].text = coin + " / " + rank;
 		}
+		// Revenge is offered when the log names its cost, try again when the log allows it.
+		Transform revenge = row.Find("Revenge");
+		if (revenge != null) {
+			revenge.gameObject.SetActive(log.revengeCost > 0);
+			revenge.Find("Cost").GetComponent<TextMesh>().text = log.revengeCost.ToString();
+		}
+		Transform tryAgain = row.Find("TryAgain");
+		if (tryAgain != null) {
+			tryAgain.gameObject.SetActive(log.canTryAgain);
+		}
 		row.name = "Record_" + log.pvpID;
 	}
 
@@ -92,6 +103,39 @@ public class CombatRecordScrollAdder : UIScrollFieldAdder
 			listener = row.gameObject.AddComponent<UIEventListener>();
 		}
 		listener.OnTapDelegateList += onRowTap;
+		listenRowButton(row, "Revenge", onRevengeTap);
+		listenRowButton(row, "TryAgain", onTryAgainTap);
+	}
+
+	private void listenRowButton(Transform row, string name, VoidDelegate handler)
+	{
+		Transform button = row.Find(name);
+		if (button != null) {
+			button.GetComponent<UIEventListener>().OnTapDelegateList += handler;
+		}
+	}
+
+	/// <summary>The log of the row a row button sits on, or null.</summary>
+	private PvPlogSummaryInfoObject logOfButton(GameObject button)
+	{
+		int index = items.IndexOf(button.transform.parent);
+		return index >= 0 && index < logs.Count ? logs[index] : null;
+	}
+
+	private void onRevengeTap(GameObject go)
+	{
+		PvPlogSummaryInfoObject log = logOfButton(go);
+		if (log != null && recordDialog != null) {
+			recordDialog.revenge(log);
+		}
+	}
+
+	private void onTryAgainTap(GameObject go)
+	{
+		PvPlogSummaryInfoObject log = logOfButton(go);
+		if (log != null && recordDialog != null) {
+			recordDialog.tryAgain(log);
+		}
 	}
 
 	private void onRowTap(GameObject go)

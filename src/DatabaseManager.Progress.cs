@@ -47,6 +47,25 @@ public partial class DatabaseManager
 		set { PlayerPrefs.SetString("RankLevelNextUpdateTime_" + id, value.ToString()); PlayerPrefs.Save(); }
 	}
 
+	/// <summary>When the daily missions are reset next (server ms); 0 before the first look.</summary>
+	public long missionResetTime;
+
+	/// <summary>
+	/// Resets the daily missions once the daily reset time has passed, and sets the next one. The
+	/// first look only sets it: the rows read from the server count for today.
+	/// </summary>
+	public void inspectMissionResetTime()
+	{
+		if (missionCenter == null || now < missionResetTime)
+			return;
+		if (missionResetTime > 0)
+		{
+			missionCenter.resetDailyMission();
+			missionCenter.updateMissionProgress();
+		}
+		missionResetTime = dailyResetTime;
+	}
+
 	/// <summary>
 	/// Takes the locale's Cutscenes text: an array of cutscenes, or an object of them keyed by id.
 	/// A later cutscene with the same id replaces the earlier one.

@@ -210,6 +210,7 @@ public partial class DatabaseManager : MonoBehaviour
 			}
 		}
 		commandQueue.clearCompletedCommand();
+		inspectMissionResetTime();
 	}
 
 	/// <summary>

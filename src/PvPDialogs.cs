@@ -200,6 +200,11 @@ public class PvPDialogs : DialogEntries
 		startControlFlow();
 		yield return StartCoroutine(combatRecordDialog.open());
 		while (true) {
+			// A log's revenge or try again moves on to the opponent screen.
+			if (next.isOn()) {
+				next.turnOn();
+				break;
+			}
 			if (back.isOn()) {
 				back.turnOn();
 				break;

@@ -89,5 +89,14 @@ public class SLGgameManager : MonoBehaviour
 		}
 		cameraCtrl.mouseBoundary = Rect.MinMaxRect (Mathf.Min (0f, left + halfScreen), 0f, Mathf.Max (0f, village.xMax - halfScreen), 0f);
 		cameraCtrl.StartCoroutine (cameraCtrl.fadeIn ());
+		// Back in the village (at the start, after a rank battle) the rank level dialog reports a
+		// tier changed since it last reported, or the tier anew once a week.
+		StartCoroutine (SystemDialog.checkRankLevelDialog ());
+
+		// Raids on the tribe left ghost fires: the defence reports among the mails name the raids, whose logs hold the fires' places.
+		if (dbManager.mailbox.defenceReports.Count > 0) {
+			yield return dbManager.StartCoroutine (dbManager.readPvpLogList ());
+			slgTribalManager.createGhostFire ();
+		}
 	}
 }

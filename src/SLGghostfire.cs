@@ -29,6 +29,15 @@ public class SLGghostfire : MonoBehaviour
 		SFXspeaker.play(gameObject, "ghostfire_harvest", 0.5f);
 	}
 
+	/// <summary>A tap on a fire harvests them all, the nearest to it first (SLGtribalManager pays them out).</summary>
+	void OnMouseUp()
+	{
+		SLGgameManager game = SLGgameManager.getRuntime();
+		SLGtribalManager tribal = game == null ? null : game.GetComponent<SLGtribalManager>();
+		if (tribal != null && !harvesting)
+			tribal.harvestAllGhostfire(transform.position.x);
+	}
+
 	protected virtual void Update()
 	{
 		timer += Time.deltaTime;

@@ -32,6 +32,9 @@ public class Tower : House
 			}
 		}
 		base.initialize(tribalManager, dynamicData);
+		// A space's avatar is its sprite alone (the ghost fires of a raid take its bounds from it).
+		if (type == (int)HouseType.space && avatar != transform)
+			avatar = avatar.Find("building/pivot");
 		element = getElement(defendedAreaPeopleSequence, tribalManager != null ? tribalManager.tribe : dbManager.tribeInfo);
 	}
 

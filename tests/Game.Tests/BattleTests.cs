@@ -361,6 +361,54 @@ namespace Game.Tests
             Assert.DoesNotContain(Calls(), c => c.StartsWith("PvpAction/startPvp"));
         }
 
+        /// <summary>Opens the battle log from the guild scene's combat bar.</summary>
+        static void OpenBattleLog()
+        {
+            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<GuildSign>().gameObject);
+            Host.Wait(3);
+            PlayerHost.Player.Tap("WindowManager/NaviBars/CombatNaviBar/RecordButton");
+            Host.Frames(10);
+        }
+
+        const string BattleLog = "WindowManager/PvPDialogs/CombatRecordDialog/";
+
+        [Fact]
+        public void ARaidOnUsInTheBattleLogIsRevengedAtItsCostThroughTheOpponentScreen()
+        {
+            server = Play.StartGame();
+            OpenBattleLog();
+            // The raid on us may be revenged at its cost, not tried again; our own raid not revenged.
+            Transform raidOnUs = GameObject.Find(BattleLog + "DefensePage/ScrollField/Content/Record_701").transform;
+            Assert.Equal("5", raidOnUs.Find("Revenge/Cost").GetComponent<TextMesh>().text);
+            Assert.False(raidOnUs.Find("TryAgain").gameObject.activeSelf);
+            Assert.False(GameObject.Find(BattleLog + "AttackPage/ScrollField/Content/Record_702").transform.Find("Revenge").gameObject.activeSelf);
+
+            PlayerHost.Player.Tap(raidOnUs.Find("Revenge").gameObject);
+            Host.Wait(1);
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/revenge {\"pvpSet\":{\"id\":701}"));
+            // The button takes the tap, not its row (which would start the raid's replay).
+            Assert.DoesNotContain(Calls(), c => c.StartsWith("PvpAction/readReplay"));
+            PvPOpponentSelectDialog dialog = UnityEngine.Object.FindObjectOfType<PvPOpponentSelectDialog>();
+            Assert.False(dialog.isHiding());
+            Assert.True(UnityEngine.Object.FindObjectOfType<CombatRecordDialog>().isHiding());
+            Assert.Equal("Ashfang", dialog.enemyInfo.transform.Find("PlayerName").GetComponent<TextMeshEx>().text);
+            Assert.Equal(PvpModeSet.raidRevenge, DatabaseManager.getRuntime().pvpSetInfoObject.pvpMode);
+        }
+
+        [Fact]
+        public void OurLostRaidInTheBattleLogIsTriedAgainThroughTheOpponentScreen()
+        {
+            server = Play.StartGame();
+            OpenBattleLog();
+            PlayerHost.Player.Tap(BattleLog + "AttackPage/ScrollField/Content/Record_702/TryAgain");
+            Host.Wait(1);
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/tryAgain {\"pvpSet\":{\"id\":702}"));
+            PvPOpponentSelectDialog dialog = UnityEngine.Object.FindObjectOfType<PvPOpponentSelectDialog>();
+            Assert.False(dialog.isHiding());
+            Assert.Equal("Mossback", dialog.enemyInfo.transform.Find("PlayerName").GetComponent<TextMeshEx>().text);
+            Assert.Equal(PvpModeSet.raidTryAgain, DatabaseManager.getRuntime().pvpSetInfoObject.pvpMode);
+        }
+
         [Fact]
         public void ArenaDiceRaiseTheDinosAttackAndDefenceByATenthAPoint()
         {

@@ -196,5 +196,57 @@ namespace Game.Tests
             Assert.True(player == null || !player.isPlaying);
             Assert.Contains("\"taskId\":301", Assert.Single(Calls(server, "TaskAction/receiveTaskGift")));
         }
+
+        [Fact]
+        public void TheDailyMissionsStartAgainWhenTheDailyResetTimePasses()
+        {
+            server = Play.StartGame(Play.Replies(("TaskAction/readTasks",
+                "{\"isSuccess\":true,\"now\":{{now}},\"data\":{\"tasks\":[{\"id\":101,\"groupId\":2,\"count\":0,\"finished\":false},{\"id\":201,\"groupId\":410,\"count\":3,\"finished\":true}]}}")));
+            MissionCenter missions = DatabaseManager.getRuntime().missionCenter;
+            MissionDynamicInfoObject harvest = missions.missions.Find(m => m.taskID == 201);
+            Host.Frames(3);
+            Assert.True(harvest.finished);
+            Assert.True(UnityEngine.Object.FindObjectOfType<MenuNaviBar>().missionNotification.enabled);
+            // A day later on the server's clock the daily harvest starts again; the tower mission is kept.
+            DatabaseManager.timeDiff += DatabaseManager.millisecondsPerDay;
+            Host.Frames(3);
+            Assert.False(harvest.finished);
+            Assert.Equal(0, harvest.count);
+            Assert.Contains(missions.missions, m => m.taskID == 101);
+            Assert.False(UnityEngine.Object.FindObjectOfType<MenuNaviBar>().missionNotification.enabled);
+        }
+
+        static GameServer StartWithRank(int rank, bool keepDevice)
+        {
+            string world = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies/StaticAction/readStaticData.json"));
+            string tribe = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies/TribalAction/readTribalInfo.json"));
+            return Play.StartGame(keepDevice, Play.Replies(
+                ("StaticAction/readStaticData", world.Replace("\"pvpRankNewbieProtectionLVLimit\": 10,", "\"pvpRankNewbieProtectionLVLimit\": 0, \"rankTiers\": [{\"rank\": 100}, {\"rank\": 200}],")),
+                ("TribalAction/readTribalInfo", tribe.Replace("\"tribalLevel\": 3,", "\"tribalLevel\": 3, \"rank\": " + rank + ","))));
+        }
+
+        const string RankLevel = "RankLevelDialog(Clone)/Anchor/";
+
+        [Fact]
+        public void TheRankLevelDialogReportsTheTierAtTheVillagesStartAndALaterRiseOfTier()
+        {
+            server = StartWithRank(150, false);
+            Host.Wait(2);
+            Assert.True(Find(RankLevel + "LevelUpdate").activeInHierarchy);
+            Assert.Equal("青銅", Find(RankLevel + "TierName/Text").GetComponent<TextMeshEx>().text);
+            Tap(RankLevel + "ConfirmButton");
+            Host.Frames(3);
+            Assert.Null(Find(RankLevel + "LevelUpdate"));
+
+            // Back in the village with more rank points, the rise is reported once.
+            server.Dispose();
+            server = StartWithRank(250, true);
+            Host.Wait(3);
+            Assert.True(Find(RankLevel + "LevelUp").activeInHierarchy);
+            Assert.Equal("白銀", Find(RankLevel + "TierName/Text").GetComponent<TextMeshEx>().text);
+            Tap(RankLevel + "ConfirmButton");
+            Host.Frames(3);
+            Assert.Null(Find(RankLevel + "LevelUp"));
+        }
     }
 }

@@ -156,5 +156,29 @@ namespace Game.Tests
             Host.Wait(3);
             Assert.True(backpacker.transform.position.x < Find("Backdoor(Clone)/Anchor0").transform.position.x - 1);
         }
+
+        [Fact]
+        public void TheGhostFiresOfARaidOnTheVillageAreHarvestedByATap()
+        {
+            // Raid 701 on the tribe (a defence report mail) left a big fire and two small ones.
+            string logs = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "PvpAction", "readPvpLog.json"));
+            server = Play.StartGame(Play.Replies(
+                TribeWith("\"mails\": [", "\"mails\": [{\"id\": 13, \"type\": 3, \"senderId\": 2002, \"senderName\": \"Ashfang\", \"message\": \"701\", \"createTime\": {{now-60000}}},"),
+                ("PvpAction/readPvpLog", logs.Replace("\"ghostFires\": [], \"replay\": true", "\"ghostFires\": [-6, -7, -9], \"replay\": true"))));
+            Host.Frames(5);
+            Assert.NotNull(Find("BigGhostfire(Clone)"));
+            // The raid reached the empty space at slot 2: it burns.
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<SLGfireAndDirt>(), f => f.name.StartsWith("VillageFire"));
+            TribalInfoObject tribe = DatabaseManager.getRuntime().tribeInfo;
+            int exp = tribe.tribalExp;
+
+            Tap("Ghostfire(Clone)");
+            Assert.Single(Calls(server, "TribalAction/receiveGhostFires"));
+            // Each small fire gives ten tribal experience.
+            Assert.Equal(exp + 20, tribe.tribalExp);
+            Host.Wait(2);
+            Assert.Null(Find("Ghostfire(Clone)"));
+            Assert.Null(Find("BigGhostfire(Clone)"));
+        }
     }
 }
