@@ -361,12 +361,11 @@ namespace Game.Tests
             Assert.DoesNotContain(Calls(), c => c.StartsWith("PvpAction/startPvp"));
         }
 
-        /// <summary>Opens the battle log from the guild scene's combat bar.</summary>
+        /// <summary>Opens the battle log from the village's combat bar.</summary>
         static void OpenBattleLog()
         {
-            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<GuildSign>().gameObject);
-            Host.Wait(3);
-            PlayerHost.Player.Tap("WindowManager/NaviBars/CombatNaviBar/RecordButton");
+            Host.Wait(2);
+            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<CombatNaviBar>().recordBtn.gameObject);
             Host.Frames(10);
         }
 
@@ -375,7 +374,7 @@ namespace Game.Tests
         [Fact]
         public void ARaidOnUsInTheBattleLogIsRevengedAtItsCostThroughTheOpponentScreen()
         {
-            server = Play.StartGame();
+            server = Play.StartGame(TribeWithDino());
             OpenBattleLog();
             // The raid on us may be revenged at its cost, not tried again; our own raid not revenged.
             Transform raidOnUs = GameObject.Find(BattleLog + "DefensePage/ScrollField/Content/Record_701").transform;
@@ -393,6 +392,11 @@ namespace Game.Tests
             Assert.True(UnityEngine.Object.FindObjectOfType<CombatRecordDialog>().isHiding());
             Assert.Equal("Ashfang", dialog.enemyInfo.transform.Find("PlayerName").GetComponent<TextMeshEx>().text);
             Assert.Equal(PvpModeSet.raidRevenge, DatabaseManager.getRuntime().pvpSetInfoObject.pvpMode);
+
+            PlayerHost.Player.Tap(dialog.attackBtn.gameObject);
+            Host.Wait(3);
+            Assert.Equal("PVPTest", SceneManager.GetActiveScene().name);
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/startPvp"));
         }
 
         [Fact]
