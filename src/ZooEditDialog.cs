@@ -24,6 +24,8 @@ public class ZooEditDialog : UIDialog
 	/// <summary>The battle items and the runes the zoo's dino carries.</summary>
 	public UIButton itemBtn;
 	public UIButton runeBtn;
+	/// <summary>The villagers who fight with the zoo's dino.</summary>
+	public UIButton warriorBtn;
 
 	/// <summary>The zoo shown; set before show.</summary>
 	public Zoo zoo;
@@ -52,6 +54,8 @@ public class ZooEditDialog : UIDialog
 			itemBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openDinoDialog(DinoDialogs.DinoDialogEntry.itemEdit, currentDino);
 		if (runeBtn != null)
 			runeBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => { if (currentDino != null) windowManager.open("dinoDialogs", DinoDialogs.DinoDialogEntry.runeEdit, currentDino, new RuneFilter(RuneFilterType.all)); };
+		if (warriorBtn != null)
+			warriorBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openDinoDialog(DinoDialogs.DinoDialogEntry.warriorEdit, currentDino);
 		hide();
 	}
 

@@ -355,5 +355,72 @@ namespace Game.Tests
             Tap("YesNoDialog(Clone)/YesButton");
             Assert.Equal("DinoAction/sellDino {\"dinos\":[2]}", LastCall("DinoAction/sellDino"));
         }
+
+        const string Warriors = "WindowManager/DinoDialogs/WarriorSelection(Clone)/";
+
+        const string Ayla = "WarriorList/Content/WarriorSelectionDisplay(Clone)/PeopleInfoDisplay(Clone)/Simple/";
+
+        /// <summary>From the start, Ayla a soldier (profession 1) at 40 stamina, the tribe's only one: the zoo's warriors.</summary>
+        void OpenWarriors(Func<string, string> edit = null)
+        {
+            string tribe = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "TribalAction", "readTribalInfo.json"));
+            if (edit != null) tribe = edit(tribe);
+            server = Play.StartGame(Play.Replies(("TribalAction/readTribalInfo", tribe.Replace("\"profession\": 104, \"maxStamina\": 100, \"stamina\": 100", "\"profession\": 1, \"maxStamina\": 100, \"stamina\": 40"))));
+            Host.Wait(17);
+            Tap("DinoZoo(Clone)");
+            Tap("WindowManager/HouseDialogs/ZooEditDialog/WarriorButton");
+        }
+
+        [Fact]
+        public void AVillagerDraggedOntoTheZoosDinoIsEquippedOnLeaving()
+        {
+            OpenWarriors();
+            GameObject villager = Find(Warriors + Ayla + "Villager");
+            Vector3 to = Find(Warriors + "Slot1").transform.position - villager.transform.position;
+            Play.Drag(villager, to.x, to.y);
+            Tap(Warriors + "ButtonBack");
+            Assert.Equal("DinoAction/changeEquipPeopleIds {\"dinoId\":1,\"equipPeopleIds\":[2,-1]}", LastCall("DinoAction/changeEquipPeopleIds"));
+            Assert.Equal(1, DatabaseManager.getRuntime().tribeInfo.people.Find(p => p.id == 2).getDino().id);
+        }
+
+        [Fact]
+        public void RefillingAVillagersStaminaCostsHoney()
+        {
+            OpenWarriors();
+            Tap(Warriors + Ayla + "AddStaminaBtn");
+            // A full refill costs 10 of the tribe's 40 honey; leaving unchanged saves no villagers.
+            Assert.Equal("PeopleAction/peopleFullStamina {\"peopleIds\":[2]}", LastCall("PeopleAction/peopleFullStamina"));
+            DatabaseManager db = DatabaseManager.getRuntime();
+            Assert.Equal(100, db.tribeInfo.people.Find(p => p.id == 2).stamina);
+            Assert.Equal(30, db.tribeInfo.honey);
+            Tap(Warriors + "ButtonBack");
+            Assert.Null(LastCall("DinoAction/changeEquipPeopleIds"));
+        }
+
+        [Fact]
+        public void AVillagerOnAnotherDinoIsRecalledFromTheCompleteList()
+        {
+            // Ayla fights with Tri (in the backpack) already; Rex's list shows her with the recall button.
+            OpenWarriors(t => t.Replace("\"nickname\": \"Tri\",", "\"nickname\": \"Tri\", \"equipPeopleIds\": [2, -1],"));
+            Tap(Warriors + "WarriorListDownButton");
+            Host.Wait(1);
+            Tap(Warriors + "WarriorList/Content/WarriorSelectionDisplay(Clone)/PeopleInfoDisplay(Clone)/Complete/FunctionBtn");
+            Tap("YesNoDialog(Clone)/YesButton");
+            Assert.Equal("DinoAction/changeEquipPeopleIds {\"dinoId\":2,\"equipPeopleIds\":[-1,-1]}", LastCall("DinoAction/changeEquipPeopleIds"));
+            Assert.False(DatabaseManager.getRuntime().tribeInfo.people.Find(p => p.id == 2).isEquippedByDino);
+        }
+
+        [Fact]
+        public void AVillagersDetailOpensHerStatusAndLeadsBack()
+        {
+            OpenWarriors();
+            Tap(Warriors + "WarriorListDownButton");
+            Host.Wait(1);
+            Tap(Warriors + Ayla.Replace("Simple", "Complete") + "EquipBtn");
+            Assert.Equal("Ayla", Text("WindowManager/MenuDialogs/VillagerStatusDialog/Name"));
+            Tap("WindowManager/MenuDialogs/VillagerStatusDialog/ButtonCancel");
+            Assert.True(WindowManager.getRuntime().menuDialogs.villagerStatusDialog.isHiding());
+            Assert.False(Find(Warriors.TrimEnd('/')).GetComponent<WarriorSelectionDialog>().isHiding());
+        }
     }
 }
