@@ -86,7 +86,7 @@ public class PVPDino : PVPActor
 	private void action()
 	{
 		if (attackTarget == null || !attackTarget.isBuffActivatable()) {
-			attackTarget = findNearestHouse();
+			attackTarget = PVPHouse.nearestStanding(transform.position.x);
 		}
 		if (attackTarget == null) {
 			sendAnimationType(AttackerAnimationState.idle);
@@ -137,24 +137,6 @@ public class PVPDino : PVPActor
 		attackController.onAttackerToAttack();
 		float rate = getAnimationSpeedRate(1f);
 		attackCooldownFrames = rate > 0 ? Mathf.Max(0, (int)(attackInterval * PVPGameManager.gameFrame / rate) - 1) : int.MaxValue;
-	}
-
-	private PVPActor findNearestHouse()
-	{
-		PVPActor nearest = null;
-		float distance = float.MaxValue;
-		foreach (PVPActor actor in PVPEnvironment.getActors()) {
-			PVPHouse house = actor as PVPHouse;
-			if (house == null || house.state == PVPHouse.DefenserState.dead) {
-				continue;
-			}
-			float d = Mathf.Abs(house.transform.position.x - transform.position.x);
-			if (d < distance) {
-				distance = d;
-				nearest = house;
-			}
-		}
-		return nearest;
 	}
 
 	public override void onHPClearn()

@@ -44,6 +44,7 @@ public class PVPGameManager : MonoBehaviour
 	public PVPDinoCreateManager pvpDinoCreateManager;
 	public PVPHouseCreateManger pvpHouseCreateManger;
 	public PVPProjectileCreateManager pvpProjectileCreateManager;
+	public PVPSoldierCreateManager pvpSoldierCreateManager;
 	public PVEScorerController scorer = new PVEScorerController();
 
 	/// <summary>
@@ -95,6 +96,9 @@ public class PVPGameManager : MonoBehaviour
 		if (pvpProjectileCreateManager == null) {
 			pvpProjectileCreateManager = gameObject.AddComponent<PVPProjectileCreateManager>();
 		}
+		if (pvpSoldierCreateManager == null) {
+			pvpSoldierCreateManager = gameObject.AddComponent<PVPSoldierCreateManager>();
+		}
 		PVPEnvironment.reset(gamePlaySeed(), 0);
 		StartCoroutine(gameStepCheck());
 	}
@@ -111,6 +115,9 @@ public class PVPGameManager : MonoBehaviour
 		if (pvpDinoCreateManager.pvpDino != null) {
 			dino = pvpDinoCreateManager.pvpDino.gameObject;
 		}
+		SoldierInfoObject[] troops = pvpSoldierCreateManager.createSoldiers(dino != null ? dino.GetComponent<Dino>() : null, attackerTribe());
+		soldier_01 = troops[0];
+		soldier_02 = troops[1];
 		yield return StartCoroutine(connectServer());
 
 		gameStep = PVPGameStep.GameStart;
@@ -155,6 +162,18 @@ public class PVPGameManager : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The attacking tribe: the replay's attacker when watching one, else the player's.
+	/// </summary>
+	private TribalInfoObject attackerTribe()
+	{
+		if (dbManager == null) {
+			return null;
+		}
+		bool replay = dbManager.pvpSetInfoObject != null && dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.replay && dbManager.replayInfo != null;
+		return replay ? dbManager.replayInfo.offensiveInfo : dbManager.tribeInfo;
+	}
+
 	private int gamePlaySeed()
 	{
 		if (battleSeed < 0) {
@@ -169,6 +188,7 @@ public class PVPGameManager : MonoBehaviour
 		if (gameStep != PVPGameStep.GamePlay || pause) {
 			return;
 		}
+		pvpSoldierCreateManager.updateTargets();
 		List<PVPActor> actors = new List<PVPActor>(PVPEnvironment.getActors());
 		for (int i = 0; i < actors.Count; i++) {
 			if (actors[i] != null) {

@@ -92,4 +92,23 @@ public class PVPHouse : PVPActor
 	{
 		return state != DefenserState.dead;
 	}
+
+	/// <summary>The standing house nearest to x, or null when all have fallen.</summary>
+	public static PVPHouse nearestStanding(float x)
+	{
+		PVPHouse nearest = null;
+		float distance = float.MaxValue;
+		foreach (PVPActor actor in PVPEnvironment.getActors()) {
+			PVPHouse house = actor as PVPHouse;
+			if (house == null || house.state == PVPHouse.DefenserState.dead) {
+				continue;
+			}
+			float d = Mathf.Abs(house.transform.position.x - x);
+			if (d < distance) {
+				distance = d;
+				nearest = house;
+			}
+		}
+		return nearest;
+	}
 }

@@ -445,5 +445,28 @@ namespace Game.Tests
             // Won by knocking the fire dino out, not on time.
             Assert.True(manager.playGameTime > 0);
         }
+
+        [Fact]
+        public void AVillagerEquippedOnTheAttackingDinoFightsAsASoldierAndHerHitsLand()
+        {
+            // Ayla, a soldier (profession 1, attack 7), in the first slot of our first dino.
+            server = Play.StartGame(Play.Replies(("StaticAction/readStaticData", DefaultReply("StaticAction", "readStaticData").Replace("\"professions\": [",
+                    "\"professions\": [{\"id\": 1, \"classId\": 0, \"houseType\": 11, \"weight\": 0, \"hpMin\": 100, \"hpMax\": 100, \"dpsMin\": 7, \"dpsMax\": 7, \"prodMin\": 0, \"prodMax\": 0, \"luckMin\": 0, \"luckMax\": 0}, ")),
+                ("TribalAction/readTribalInfo", DefaultReply("TribalAction", "readTribalInfo").Replace("\"Ayla\", \"profession\": 104", "\"Ayla\", \"profession\": 1")
+                    .Replace("\"nickname\": \"Rex\",", "\"nickname\": \"Rex\", \"equipPeopleIds\": [2, -1],"))));
+            Run(DatabaseManager.getRuntime().readRaidPvp(0));
+            LoadingScreen.loadNextScene("PVPTest");
+            Host.Frames(10);
+            PVPGameManager manager = PVPGameManager.getRuntime();
+            Assert.Equal(1, manager.soldier_01.type);
+            Assert.Null(manager.soldier_02);
+            Host.Wait(12);
+            // Her hits go through the buff system onto a house and float their number.
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<PVPFloatTextController>(), t => t.GetComponent<TextMesh>().text == "7");
+            Host.Wait(40);
+            Assert.True(manager.gameResultInfo.gameResult);
+            Host.Wait(3);
+            Assert.True(GameObject.Find("BattleResultDialog/TitlePanel/Win").activeInHierarchy);
+        }
     }
 }
