@@ -115,25 +115,30 @@ public class PvPDialogs : DialogEntries
 	}
 
 	/// <summary>
+	/// True once next, back or exit is on; next and back are set again before leaving, for endControlFlow
+	/// to see. A log's revenge or try again moves on to the opponent screen through next.
+	/// </summary>
+	bool leaving()
+	{
+		if (next.isOn()) {
+			next.turnOn();
+			return true;
+		}
+		if (back.isOn()) {
+			back.turnOn();
+			return true;
+		}
+		return exit.isOn();
+	}
+
+	/// <summary>
 	/// The battle mode choice (PvE, raid, rank, arena); the mode buttons move on through next.
 	/// </summary>
 	IEnumerator selectModeFlowControl()
 	{
 		startControlFlow();
 		combatModeSelectDialog.gameObject.SetActive(true);
-		while (true) {
-			// next and back are set again before leaving, for endControlFlow to see.
-			if (next.isOn()) {
-				next.turnOn();
-				break;
-			}
-			if (back.isOn()) {
-				back.turnOn();
-				break;
-			}
-			if (exit.isOn()) {
-				break;
-			}
+		while (!leaving()) {
 			yield return null;
 		}
 		combatModeSelectDialog.gameObject.SetActive(false);
@@ -199,19 +204,7 @@ public class PvPDialogs : DialogEntries
 	{
 		startControlFlow();
 		yield return StartCoroutine(combatRecordDialog.open());
-		while (true) {
-			// A log's revenge or try again moves on to the opponent screen.
-			if (next.isOn()) {
-				next.turnOn();
-				break;
-			}
-			if (back.isOn()) {
-				back.turnOn();
-				break;
-			}
-			if (exit.isOn()) {
-				break;
-			}
+		while (!leaving()) {
 			yield return null;
 		}
 		combatRecordDialog.hide();
