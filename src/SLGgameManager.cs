@@ -10,6 +10,8 @@ using UnityEngine;
 public class SLGgameManager : MonoBehaviour
 {
 	public MissionTutorialTutor missionTutorialTutor;
+	/// <summary>The first-play tutorial's tutor while the tutorial has not ended.</summary>
+	public TutorialTutor tutorialTutor;
 	public TribalManager tribalManager;
 	/// <summary>On once the village and its managers are in place.</summary>
 	public bool isReady { get; private set; }
@@ -52,6 +54,13 @@ public class SLGgameManager : MonoBehaviour
 			menuNaviBar.initialize ();
 			menuNaviBar.show ();
 		}
+		// The mission guide bar stays at the screen's bottom left, the position bar at its bottom.
+		if (windowManager != null && windowManager.naviBars != null && windowManager.naviBars.missionGuideBar != null) {
+			windowManager.naviBars.missionGuideBar.transform.SetParent (windowManager.bottomLeft, false);
+			windowManager.naviBars.positionNaviBar.transform.SetParent (windowManager.bottom, false);
+			windowManager.naviBars.missionGuideBar.show ();
+			windowManager.naviBars.positionNaviBar.show ();
+		}
 		// The combat bar (combat, battle log, ranking) sits above the menu bar at the screen's right side.
 		if (windowManager != null && windowManager.naviBars != null && windowManager.naviBars.slgSliderPanel != null) {
 			SLGSliderPanel sliderPanel = windowManager.naviBars.slgSliderPanel;
@@ -92,6 +101,12 @@ public class SLGgameManager : MonoBehaviour
 		// Back in the village (at the start, after a rank battle) the rank level dialog reports a
 		// tier changed since it last reported, or the tier anew once a week.
 		StartCoroutine (SystemDialog.checkRankLevelDialog ());
+		// A tribe that has not ended the first-play tutorial goes on with it at its saved stage.
+		if (!dbManager.missionCenter.isTutorialFinished ()) {
+			tutorialTutor = Instantiate (Resources.Load<Transform> ("PvE/Tutorial/TutorialTutor")).GetComponent<TutorialTutor> ();
+			tutorialTutor.initialize ();
+			tutorialTutor.StartCoroutine (tutorialTutor.start ());
+		}
 
 		// Raids on the tribe left ghost fires: the defence reports among the mails name the raids, whose logs hold the fires' places.
 		if (dbManager.mailbox.defenceReports.Count > 0) {

@@ -65,7 +65,7 @@ namespace Game.Tests
         public void ASkinForSaleIsBoughtInTheDinoLab()
         {
             StartWithTribe(null);
-            Tap("DinoLab(Clone)/Avatar");
+            Tap("DinoLab(Clone)");
             Assert.Contains(Calls(), c => c.StartsWith("DinoAction/readDinoSkin"));
             // Series 1 holds skin 2 alone: it opens in the browser, for sale at 30 soul gems.
             Tap("WindowManager/HouseDialogs/DinoLabDialog/ScrollField/Content/DinoSkinCell(Clone)");
@@ -274,7 +274,7 @@ namespace Game.Tests
         public void TheLabGreysOnlyTheSkinsNotOwned()
         {
             StartWithTribe(null);
-            Tap("DinoLab(Clone)/Avatar");
+            Tap("DinoLab(Clone)");
             // The member owns skin 3 (read as the lab opens), not skin 2.
             SpriteRenderer[] icons = Find("WindowManager/HouseDialogs/DinoLabDialog/ScrollField/Content").GetComponentsInChildren<DinoSkinListDisplay>()
                 .Select(d => d.transform.Find("Icon").GetComponent<SpriteRenderer>()).ToArray();

@@ -216,6 +216,54 @@ namespace Game.Tests
             Assert.False(UnityEngine.Object.FindObjectOfType<MenuNaviBar>().missionNotification.enabled);
         }
 
+        /// <summary>A new tribe at the first tutorial stage: empty plots, no villagers, one dino outside the zoo.</summary>
+        static string NewTribe() => Play.Replies(
+            ("TaskAction/readTasks", "{\"isSuccess\":true,\"now\":{{now}},\"data\":{\"tasks\":[{\"id\":1001,\"groupId\":1000,\"count\":0,\"finished\":false}]}}"),
+            ("TribalAction/readTribalInfo", "{\"isSuccess\": true, \"now\": {{now}}, \"data\": { \"tribe\": {\"memberID\": 1001, \"country\": 1, \"tribalLevel\": 1, \"tribalExp\": 0, \"coin\": 500, \"soulGem\": 50, \"photoID_Totem\": 1, \"photoID_Background\": 1, \"dinoLimit\": 10, \"houses\": [{\"id\": 1, \"type\": 6, \"level\": 1, \"positionID\": 0, \"profitType\": 5, \"photoID\": 1}, {\"id\": 2, \"type\": 5, \"level\": 1, \"positionID\": 1}, {\"id\": 3, \"type\": 5, \"level\": 1, \"positionID\": 2}, {\"id\": 4, \"type\": 12, \"level\": 1, \"positionID\": -3}, {\"id\": 5, \"type\": 11, \"level\": 1, \"positionID\": -2}, {\"id\": 6, \"type\": 13, \"level\": 1, \"positionID\": -4}, {\"id\": 7, \"type\": 10, \"level\": 1, \"positionID\": -5}, {\"id\": 8, \"type\": 14, \"level\": 1, \"positionID\": -6}], \"people\": [], \"dinos\": [{\"id\": 1, \"staticDataID\": 1, \"nickname\": \"Rex\", \"level\": 1, \"soulLevel\": 1, \"curLevelCap\": 10, \"curSkin\": 1, \"equipDinoIds\": [0, 0, 0]}], \"dinoZoos\": [{\"id\": 1, \"positionID\": 1, \"dinoID\": -1}]}, \"mails\": [], \"gifts\": [] }}"));
+
+        const string Tutor = "TutorialTutor(Clone)/";
+
+        static void NextLine(string bubble = Tutor + "CutscenePlayer(Clone)/TalkBubble/NextButton")
+        {
+            Tap(bubble);
+            Host.Wait(1.5f);
+        }
+
+        [Fact]
+        public void ANewTribeStartsTheTutorialNamesItsChiefAndBuildsItsFirstTowerStageByStage()
+        {
+            server = Play.StartGame(NewTribe());
+            MissionCenter missions = DatabaseManager.getRuntime().missionCenter;
+            Host.Wait(2);
+            Assert.Equal(1001, missions.getTutorialStage());
+            // The naming: a line, the name dialog with a rolled name, a line that greets the chief by it.
+            NextLine();
+            string name = Shown(Find("InputDialog(Clone)/InputBox/Content").transform);
+            Tap("InputDialog(Clone)/YesButton");
+            Host.Wait(2);
+            Assert.Equal(name, DatabaseManager.getRuntime().userInfo.nameInfo.nameStr);
+            Assert.Equal("Welcome, " + name + "!", Shown(Find(Tutor + "CutscenePlayer(Clone)/TalkBubble/Text").transform));
+            NextLine();
+            Assert.Equal(1002, missions.getTutorialStage());
+
+            // The event button starts the meeting; tapping the empty plot then leads to the arrow tower.
+            Host.Wait(3);
+            Tap("EventButton");
+            Host.Wait(5);
+            NextLine();
+            NextLine();
+            Tap("space_001(Clone)/SLGTower(Clone)");
+            Host.Wait(1.5f);
+            NextLine(Tutor + "TalkBubble/NextButton");
+            Assert.Empty(Calls(server, "TribalAction/startCreateHouse"));
+            Tap("WindowManager/HouseDialogs/ChooseBuildingDialog/ChooseArrowTower/Button");
+            Host.Wait(2);
+            Assert.Contains("\"type\":2", Assert.Single(Calls(server, "TribalAction/startCreateHouse")));
+            NextLine();
+            Host.Wait(4);
+            Assert.Equal(1003, missions.getTutorialStage());
+        }
+
         static GameServer StartWithRank(int rank, bool keepDevice)
         {
             string world = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies/StaticAction/readStaticData.json"));

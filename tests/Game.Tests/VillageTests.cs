@@ -60,7 +60,7 @@ namespace Game.Tests
         void BuildArrowTowerOnTheFreePlot()
         {
             Tap("space_001(Clone)/SLGTower(Clone)");
-            Tap("WindowManager/HouseDialogs/ChooseBuildingDialog/arrowTower/BuildButton");
+            Tap("WindowManager/HouseDialogs/ChooseBuildingDialog/ChooseArrowTower/Button");
             Host.Frames(3);
         }
 
@@ -106,7 +106,7 @@ namespace Game.Tests
             server = Play.StartGame();
             float arenaX = Find("Arena").transform.position.x;
             Tap("BuildZooSign(Clone)/Avatar");
-            Tap("WindowManager/HouseDialogs/ChooseBuildingDialog/dinoZoo/BuildButton");
+            Tap("WindowManager/HouseDialogs/ChooseBuildingDialog/ChooseDinoZoo/Button");
             Host.Frames(5);
             Assert.Contains("\"positionID\":2", Assert.Single(Calls(server, "TribalAction/createDinoZoo")));
             ZooManager zooManager = Find("Managers").GetComponent<ZooManager>();
@@ -479,7 +479,7 @@ namespace Game.Tests
             server = Play.StartGame();
             // A wall takes 25 minutes to build.
             Tap("space_001(Clone)/SLGTower(Clone)");
-            Tap("WindowManager/HouseDialogs/ChooseBuildingDialog/wall/BuildButton");
+            Tap("WindowManager/HouseDialogs/ChooseBuildingDialog/ChooseWall/Button");
             Host.Frames(3);
             PassTime(4 * 60);
             Play.Tap(GameObject.FindObjectsOfType<SLGTower>().First(t => t.tower.id == 3).gameObject);
