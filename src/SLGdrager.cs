@@ -22,10 +22,10 @@ public class SLGdrager : MonoBehaviour
 		this.people = people;
 		UIEventListener listener = GetComponent<UIEventListener>();
 		if (listener != null)
-			listener.OnTouchStartDelegateList += onTouchStart;
+			listener.OnDragStartDelegateList += onDragStart;
 	}
 
-	void onTouchStart(GameObject go)
+	void onDragStart(GameObject go, Vector2 delta)
 	{
 		if (dragLock || people == null || people.tribalManager == null)
 			return;

@@ -216,10 +216,13 @@ namespace Game.Tests
             Assert.False(UnityEngine.Object.FindObjectOfType<MenuNaviBar>().missionNotification.enabled);
         }
 
-        /// <summary>A new tribe at the first tutorial stage: empty plots, no villagers, one dino outside the zoo.</summary>
+        /// <summary>A new tribe at the first tutorial stage: empty plots, no villagers, one dino outside the zoo; its newcomer a tower's defender.</summary>
         static string NewTribe() => Play.Replies(
+            ("StaticAction/readStaticData", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies/StaticAction/readStaticData.json")).Replace("\"professions\": [",
+                "\"professions\": [{\"id\": 2, \"classId\": 1, \"houseType\": 2, \"weight\": 1, \"hpMin\": 100, \"hpMax\": 100, \"dpsMin\": 7, \"dpsMax\": 7, \"prodMin\": 0, \"prodMax\": 0, \"luckMin\": 0, \"luckMax\": 0}, ")),
             ("TaskAction/readTasks", "{\"isSuccess\":true,\"now\":{{now}},\"data\":{\"tasks\":[{\"id\":1001,\"groupId\":1000,\"count\":0,\"finished\":false}]}}"),
-            ("TribalAction/readTribalInfo", "{\"isSuccess\": true, \"now\": {{now}}, \"data\": { \"tribe\": {\"memberID\": 1001, \"country\": 1, \"tribalLevel\": 1, \"tribalExp\": 0, \"coin\": 500, \"soulGem\": 50, \"photoID_Totem\": 1, \"photoID_Background\": 1, \"dinoLimit\": 10, \"houses\": [{\"id\": 1, \"type\": 6, \"level\": 1, \"positionID\": 0, \"profitType\": 5, \"photoID\": 1}, {\"id\": 2, \"type\": 5, \"level\": 1, \"positionID\": 1}, {\"id\": 3, \"type\": 5, \"level\": 1, \"positionID\": 2}, {\"id\": 4, \"type\": 12, \"level\": 1, \"positionID\": -3}, {\"id\": 5, \"type\": 11, \"level\": 1, \"positionID\": -2}, {\"id\": 6, \"type\": 13, \"level\": 1, \"positionID\": -4}, {\"id\": 7, \"type\": 10, \"level\": 1, \"positionID\": -5}, {\"id\": 8, \"type\": 14, \"level\": 1, \"positionID\": -6}], \"people\": [], \"dinos\": [{\"id\": 1, \"staticDataID\": 1, \"nickname\": \"Rex\", \"level\": 1, \"soulLevel\": 1, \"curLevelCap\": 10, \"curSkin\": 1, \"equipDinoIds\": [0, 0, 0]}], \"dinoZoos\": [{\"id\": 1, \"positionID\": 1, \"dinoID\": -1}]}, \"mails\": [], \"gifts\": [] }}"));
+            ("PeopleAction/readPeopleCandidate", "{\"isSuccess\":true,\"now\":{{now}},\"data\":{\"people\":{\"id\":9,\"profession\":2,\"maxStamina\":100,\"stamina\":100,\"element\":2},\"avatarID\":1,\"vipSequenceSize\":0}}"),
+            ("TribalAction/readTribalInfo", "{\"isSuccess\": true, \"now\": {{now}}, \"data\": { \"tribe\": {\"memberID\": 1001, \"country\": 1, \"tribalLevel\": 1, \"tribalExp\": 0, \"coin\": 500, \"soulGem\": 50, \"photoID_Totem\": 1, \"photoID_Background\": 1, \"dinoLimit\": 10, \"houses\": [{\"id\": 1, \"type\": 6, \"level\": 1, \"positionID\": 0, \"profitType\": 5, \"photoID\": 1}, {\"id\": 2, \"type\": 5, \"level\": 1, \"positionID\": 1, \"livingAreaSize\": 1}, {\"id\": 3, \"type\": 5, \"level\": 1, \"positionID\": 2}, {\"id\": 4, \"type\": 12, \"level\": 1, \"positionID\": -3}, {\"id\": 5, \"type\": 11, \"level\": 1, \"positionID\": -2}, {\"id\": 6, \"type\": 13, \"level\": 1, \"positionID\": -4}, {\"id\": 7, \"type\": 10, \"level\": 1, \"positionID\": -5}, {\"id\": 8, \"type\": 14, \"level\": 1, \"positionID\": -6}], \"people\": [], \"dinos\": [{\"id\": 1, \"staticDataID\": 1, \"nickname\": \"Rex\", \"level\": 1, \"soulLevel\": 1, \"curLevelCap\": 10, \"curSkin\": 1, \"equipDinoIds\": [0, 0, 0]}], \"dinoZoos\": [{\"id\": 1, \"positionID\": 1, \"dinoID\": -1}]}, \"mails\": [], \"gifts\": [] }}"));
 
         const string Tutor = "TutorialTutor(Clone)/";
 
@@ -230,7 +233,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewTribeStartsTheTutorialNamesItsChiefAndBuildsItsFirstTowerStageByStage()
+        public void ANewTribeStartsTheTutorialNamesItsChiefBuildsItsFirstTowerAndTakesInItsFirstDefender()
         {
             server = Play.StartGame(NewTribe());
             MissionCenter missions = DatabaseManager.getRuntime().missionCenter;
@@ -262,6 +265,18 @@ namespace Game.Tests
             NextLine();
             Host.Wait(4);
             Assert.Equal(1003, missions.getTutorialStage());
+
+            // A newcomer rides in; once the tower is built it is dragged in as the first defender.
+            Host.Wait(6.5f);
+            NextLine();
+            DatabaseManager.timeDiff += 61000;
+            Host.Frames(5);
+            Assert.Single(Calls(server, "TribalAction/finishCreateHouse"));
+            GameObject newcomer = Find("Managers").GetComponent<SLGpeopleManager>().newPeople.slgPeople.gameObject;
+            Play.Drag(newcomer, Find("arrowTower_001(Clone)").GetComponent<Tower>().getDoorPosition().x - newcomer.transform.position.x, 0);
+            Host.Wait(5);
+            Assert.Contains("\"peopleId\":9,\"houseId\":2", Assert.Single(Calls(server, "PeopleAction/peopleChangeHouse")));
+            Assert.Equal(1004, missions.getTutorialStage());
         }
 
         static GameServer StartWithRank(int rank, bool keepDevice)

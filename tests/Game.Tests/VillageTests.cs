@@ -294,7 +294,10 @@ namespace Game.Tests
 
             Tap("WindowManager/HouseDialogs/VillagerComparisonDialog/CancelBtn");
             Host.Frames(5);
-            DragOntoTheFarmhouse(WaitForTheNewcomer());
+            // The newcomer still stands at the farmhouse: it is picked up and set down there again.
+            GameObject newcomer = WaitForTheNewcomer();
+            Play.Drag(newcomer, -2, 0);
+            DragOntoTheFarmhouse(newcomer);
             Assert.Equal(new[] { 4, 9 }, tribe.houses.Find(h => h.id == 5).peopleInHouse);
         }
 
