@@ -14,6 +14,7 @@ public class TowerEditPage : UIIcon
 	public PeopleInTowerScrollAdder peopleInTowerScrollAdder;
 	public TowerSlotDisplay[] slotDisplays;
 	public UIButton changeTypeBtn;
+	PeopleInfoDisplay.Type displayType;
 	public Villager dragger;
 	public AbilityInfo abilityInfo;
 	public List<int> defenseSequence = new List<int>();
@@ -49,6 +50,9 @@ public class TowerEditPage : UIIcon
 			abilityInfo.initialize();
 		if (dragger != null)
 			dragger.gameObject.SetActive(false);
+		UIEventListener changeType = changeTypeBtn.GetComponent<UIEventListener>();
+		changeType.OnTapDelegateList += toggleDisplayType;
+		changeType.OnPressEndDelegateList += toggleDisplayType;
 		hide();
 	}
 
@@ -100,6 +104,13 @@ public class TowerEditPage : UIIcon
 			}
 		}
 		draggedPeople = null;
+	}
+
+	/// <summary>The change-type button switches the villagers' rows between simple and complete.</summary>
+	void toggleDisplayType(GameObject go)
+	{
+		displayType = displayType == PeopleInfoDisplay.Type.Simple ? PeopleInfoDisplay.Type.Complete : PeopleInfoDisplay.Type.Simple;
+		peopleInTowerScrollAdder.setDisplayType(displayType);
 	}
 
 	/// <summary>Puts the villager at the slot's place of the defense order (or last when the order is shorter).</summary>

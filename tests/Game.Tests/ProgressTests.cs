@@ -233,7 +233,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewTribeStartsTheTutorialNamesItsChiefBuildsItsFirstTowerAndTakesInItsFirstDefender()
+        public void ANewTribeStartsTheTutorialNamesItsChiefBuildsItsFirstTowerAndSetsUpItsFirstDefender()
         {
             server = Play.StartGame(NewTribe());
             MissionCenter missions = DatabaseManager.getRuntime().missionCenter;
@@ -277,6 +277,27 @@ namespace Game.Tests
             Host.Wait(5);
             Assert.Contains("\"peopleId\":9,\"houseId\":2", Assert.Single(Calls(server, "PeopleAction/peopleChangeHouse")));
             Assert.Equal(1004, missions.getTutorialStage());
+
+            // The tower's page: its rows change type and back, the defender takes a slot, the dialog closes.
+            NextLine();
+            Tap("arrowTower_001(Clone)/SLGTower(Clone)");
+            Host.Wait(1.5f);
+            NextLine(Tutor + "TalkBubble/NextButton");
+            const string Page = "WindowManager/HouseDialogs/TowerEditDialog/TowerEditPage/";
+            Tap(Page + "ChangeTypeButton");
+            Host.Wait(1.5f);
+            Assert.False(Find(Page + "ScrollField/Content").GetComponentInChildren<PeopleInTowerDisplay>().infoDisplay.simpleVillagerEventListener.gameObject.activeInHierarchy);
+            for (int i = 0; i < 7; i++) NextLine(Tutor + "TalkBubble/NextButton");
+            Tap(Page + "ChangeTypeButton");
+            Host.Wait(1.5f);
+            GameObject defender = Find(Page + "ScrollField/Content").GetComponentInChildren<PeopleInTowerDisplay>().infoDisplay.simpleVillagerEventListener.gameObject;
+            Play.Drag(defender, Find(Page + "Slot0").transform.position.x - defender.transform.position.x, Find(Page + "Slot0").transform.position.y - defender.transform.position.y);
+            Host.Wait(1);
+            NextLine(Tutor + "TalkBubble/NextButton");
+            NextLine(Tutor + "TalkBubble/NextButton");
+            Tap("WindowManager/HouseDialogs/TowerEditDialog/ButtonCancel");
+            Host.Wait(2);
+            Assert.Equal(1005, missions.getTutorialStage());
         }
 
         static GameServer StartWithRank(int rank, bool keepDevice)
