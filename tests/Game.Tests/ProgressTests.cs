@@ -311,26 +311,28 @@ namespace Game.Tests
 
         const string RankLevel = "RankLevelDialog(Clone)/Anchor/";
 
+        /// <summary>The rank level dialog shows the panel with the tier's name; its confirm button closes it.</summary>
+        static void ConfirmRankLevel(string panel, string tier)
+        {
+            Assert.True(Find(RankLevel + panel).activeInHierarchy);
+            Assert.Equal(tier, Find(RankLevel + "TierName/Text").GetComponent<TextMeshEx>().text);
+            Tap(RankLevel + "ConfirmButton");
+            Host.Frames(3);
+            Assert.Null(Find(RankLevel + panel));
+        }
+
         [Fact]
         public void TheRankLevelDialogReportsTheTierAtTheVillagesStartAndALaterRiseOfTier()
         {
             server = StartWithRank(150, false);
             Host.Wait(2);
-            Assert.True(Find(RankLevel + "LevelUpdate").activeInHierarchy);
-            Assert.Equal("青銅", Find(RankLevel + "TierName/Text").GetComponent<TextMeshEx>().text);
-            Tap(RankLevel + "ConfirmButton");
-            Host.Frames(3);
-            Assert.Null(Find(RankLevel + "LevelUpdate"));
+            ConfirmRankLevel("LevelUpdate", "青銅");
 
             // Back in the village with more rank points, the rise is reported once.
             server.Dispose();
             server = StartWithRank(250, true);
             Host.Wait(3);
-            Assert.True(Find(RankLevel + "LevelUp").activeInHierarchy);
-            Assert.Equal("白銀", Find(RankLevel + "TierName/Text").GetComponent<TextMeshEx>().text);
-            Tap(RankLevel + "ConfirmButton");
-            Host.Frames(3);
-            Assert.Null(Find(RankLevel + "LevelUp"));
+            ConfirmRankLevel("LevelUp", "白銀");
         }
     }
 }
