@@ -17,9 +17,15 @@ public class Raycaster : MonoBehaviour
 	public float pressThreshold = 0.5f;
 	public float deepPressThreshold = 0.75f;
 
-	/// <summary>The last event sent and the object it went to, for tutorials that wait on a tap.</summary>
+	/// <summary>
+	/// The last event sent and the object it went to, for tutorials that wait on a tap. They change at
+	/// the end of the frame, so a tutorial sees a tap after the flows the tap turned on have answered
+	/// it (a dialog they open is there).
+	/// </summary>
 	public string lastEvent { get; private set; }
 	public Transform lastObject { get; private set; }
+	private string sentEvent;
+	private Transform sentObject;
 	/// <summary>A drag is under way that no listener took: the camera pans with it.</summary>
 	public bool isFreeDrag { get; private set; }
 
@@ -134,7 +140,16 @@ public class Raycaster : MonoBehaviour
 
 	void record (string eventName, UIEventListener target)
 	{
-		lastEvent = eventName;
-		lastObject = target.transform;
+		sentEvent = eventName;
+		sentObject = target.transform;
+	}
+
+	void LateUpdate ()
+	{
+		if (sentEvent != null) {
+			lastEvent = sentEvent;
+			lastObject = sentObject;
+			sentEvent = null;
+		}
 	}
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The village-view layer over one Tower: the coin harvest bubble, the bar with the number of
 /// people living there, the damage info, the new-space hint and the construction look. Coins grow
-/// from profitStartTime at the speed the residents give (changeProfitSpeed); tapping the bubble
+/// from profitStartTime at the speed the residents give (changeProfitSpeed banks them); tapping the bubble
 /// harvests them, tapping the house opens its edit dialog.
 /// </summary>
 public class SLGTower : MonoBehaviour
@@ -25,8 +25,6 @@ public class SLGTower : MonoBehaviour
 	public Transform constructionLook;
 
 	public Tower tower { get; private set; }
-	/// <summary>Coins per second now.</summary>
-	public float profitSpeed { get; private set; }
 
 	private bool harvestUIShown = true;
 	private bool harvesting;
@@ -69,7 +67,6 @@ public class SLGTower : MonoBehaviour
 		if (damagedInfoBar != null)
 			damagedInfoBar.initialize(Tower.getStatusDown(tower.dynamicData, dbManager));
 
-		changeProfitSpeed();
 		setActive(constructionLook, tower.isInConstruction);
 		bool hint;
 		setActive(newSpaceHint, dbManager.houseNewSpaceUnlockHint.TryGetValue(tower.id, out hint) && hint);
@@ -105,28 +102,32 @@ public class SLGTower : MonoBehaviour
 	// ---- profit ----------------------------------------------------------------------
 
 	/// <summary>
-	/// Banks what was made at the old speed, then takes the speed from the residents. A house being
-	/// built makes nothing.
+	/// Banks what was made so far at the speed the residents give now. Callers call it before a
+	/// resident leaves or the level changes; the speed itself is read from the residents each time.
 	/// </summary>
 	public void changeProfitSpeed()
 	{
-		long now = DatabaseManager.now;
-		if (profitSpeed > 0f)
+		tower.profit = Mathf.FloorToInt(getCurrentProfit());
+		tower.profitStartTime = DatabaseManager.now;
+	}
+
+	/// <summary>Coins per second that the residents give; a house being built makes nothing.</summary>
+	public float profitSpeed
+	{
+		get
 		{
-			tower.profit = Mathf.FloorToInt(getCurrentProfit());
-			tower.profitStartTime = now;
-		}
-		float perHour = 0f;
-		if (!tower.isInConstruction)
-		{
-			foreach (int id in tower.peopleInHouse)
+			float perHour = 0f;
+			if (!tower.isInConstruction)
 			{
-				People p = dbManager.tribeInfo.people.Find(x => x.id == id);
-				if (p != null)
-					perHour += p.productivity * coinsPerProductivityHour;
+				foreach (int id in tower.peopleInHouse)
+				{
+					People p = dbManager.tribeInfo.people.Find(x => x.id == id);
+					if (p != null)
+						perHour += p.productivity * coinsPerProductivityHour;
+				}
 			}
+			return perHour / 3600f;
 		}
-		profitSpeed = perHour / 3600f;
 	}
 
 	/// <summary>Coins waiting: those banked plus those made since profitStartTime.</summary>

@@ -219,7 +219,8 @@ namespace Game.Tests
         /// <summary>A new tribe at the first tutorial stage: empty plots, no villagers, one dino outside the zoo; its newcomer a tower's defender.</summary>
         static string NewTribe() => Play.Replies(
             ("StaticAction/readStaticData", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies/StaticAction/readStaticData.json")).Replace("\"professions\": [",
-                "\"professions\": [{\"id\": 2, \"classId\": 1, \"houseType\": 2, \"weight\": 1, \"hpMin\": 100, \"hpMax\": 100, \"dpsMin\": 7, \"dpsMax\": 7, \"prodMin\": 0, \"prodMax\": 0, \"luckMin\": 0, \"luckMax\": 0}, ")),
+                "\"professions\": [{\"id\": 2, \"classId\": 1, \"houseType\": 2, \"weight\": 1, \"hpMin\": 100, \"hpMax\": 100, \"dpsMin\": 7, \"dpsMax\": 7, \"prodMin\": 10, \"prodMax\": 10, \"luckMin\": 0, \"luckMax\": 0}, ")
+                .Replace("\"title\": \"Past summon\", \"resourceType\": 4, \"cost\": 200, \"startTime\": {{now-864000000}}, \"endTime\": {{now-1000}}", "\"title\": \"First summon\", \"resourceType\": 2, \"cost\": 30, \"startTime\": {{now-1000}}, \"endTime\": {{now+864000000}}")),
             ("TaskAction/readTasks", "{\"isSuccess\":true,\"now\":{{now}},\"data\":{\"tasks\":[{\"id\":1001,\"groupId\":1000,\"count\":0,\"finished\":false}]}}"),
             ("PeopleAction/readPeopleCandidate", "{\"isSuccess\":true,\"now\":{{now}},\"data\":{\"people\":{\"id\":9,\"profession\":2,\"maxStamina\":100,\"stamina\":100,\"element\":2},\"avatarID\":1,\"vipSequenceSize\":0}}"),
             ("TribalAction/readTribalInfo", "{\"isSuccess\": true, \"now\": {{now}}, \"data\": { \"tribe\": {\"memberID\": 1001, \"country\": 1, \"tribalLevel\": 1, \"tribalExp\": 0, \"coin\": 500, \"soulGem\": 50, \"photoID_Totem\": 1, \"photoID_Background\": 1, \"dinoLimit\": 10, \"houses\": [{\"id\": 1, \"type\": 6, \"level\": 1, \"positionID\": 0, \"profitType\": 5, \"photoID\": 1}, {\"id\": 2, \"type\": 5, \"level\": 1, \"positionID\": 1, \"livingAreaSize\": 1}, {\"id\": 3, \"type\": 5, \"level\": 1, \"positionID\": 2}, {\"id\": 4, \"type\": 12, \"level\": 1, \"positionID\": -3}, {\"id\": 5, \"type\": 11, \"level\": 1, \"positionID\": -2}, {\"id\": 6, \"type\": 13, \"level\": 1, \"positionID\": -4}, {\"id\": 7, \"type\": 10, \"level\": 1, \"positionID\": -5}, {\"id\": 8, \"type\": 14, \"level\": 1, \"positionID\": -6}], \"people\": [], \"dinos\": [{\"id\": 1, \"staticDataID\": 1, \"nickname\": \"Rex\", \"level\": 1, \"soulLevel\": 1, \"curLevelCap\": 10, \"curSkin\": 1, \"equipDinoIds\": [0, 0, 0]}], \"dinoZoos\": [{\"id\": 1, \"positionID\": 1, \"dinoID\": -1}]}, \"mails\": [], \"gifts\": [] }}"));
@@ -298,6 +299,39 @@ namespace Game.Tests
             Tap("WindowManager/HouseDialogs/TowerEditDialog/ButtonCancel");
             Host.Wait(2);
             Assert.Equal(1005, missions.getTutorialStage());
+
+            // The defender has made coins: their bubble is tapped and harvested.
+            DatabaseManager.timeDiff += 3600000;
+            Host.Wait(3);
+            NextLine();
+            Tap("arrowTower_001(Clone)/SLGTower(Clone)/HarvestCoinBubble");
+            Host.Wait(2);
+            Assert.Contains("\"houseId\":2", Assert.Single(Calls(server, "TribalAction/harvestCoin")));
+            NextLine();
+            Host.Wait(3);
+            Assert.Equal(1006, missions.getTutorialStage());
+
+            // The totem's first summon: its draw paid with soul gems, the dialog closed.
+            NextLine();
+            Tap("Totem(Clone)/SLGTotem(Clone)");
+            Host.Wait(3);
+            Tap(Tutor + "Blocker");
+            Host.Wait(0.5f);
+            Tap(Tutor + "Blocker");
+            Host.Wait(0.5f);
+            GachaDisplay draw = Find("WindowManager/HouseDialogs/TotemEditDialog").GetComponentsInChildren<GachaDisplay>().Single(d => d.data.id == 2);
+            Play.Tap(draw.summon1Btn.gameObject);
+            Host.Wait(1);
+            Tap("ConfirmSpendSoulgemDialog(Clone)/YesButton");
+            Host.Wait(2);
+            Assert.Equal("GachaAction/draw {\"drawId\":2,\"count\":1}", Assert.Single(Calls(server, "GachaAction/draw")));
+            Tap("ConfirmDialog(Clone)/OkButton");
+            Host.Wait(1);
+            Tap("WindowManager/HouseDialogs/TotemEditDialog/ButtonCancel");
+            Host.Wait(2);
+            NextLine();
+            Host.Wait(2);
+            Assert.Equal(1007, missions.getTutorialStage());
         }
 
         static GameServer StartWithRank(int rank, bool keepDevice)
