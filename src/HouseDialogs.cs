@@ -165,8 +165,8 @@ public class HouseDialogs : DialogEntries
 			yield return StartCoroutine(chooseBuildingFlow(animated));
 		else if (target is Villager)
 			yield return StartCoroutine(villagerComparisonFlow(animated, (Villager)target));
-		else if (target is Zoo && watchtowerDlg != null && ((Zoo)target).type == Zoo.Type.normal && ((Zoo)target).dino == null)
-			yield return StartCoroutine(watchtowerFlow(animated));
+		else if (target is Zoo && ((Zoo)target).type == Zoo.Type.normal && ((Zoo)target).dino == null)
+			yield return StartCoroutine(placeDinoFlow((Zoo)target));
 		else if (target is Totem)
 			yield return StartCoroutine(totemFlow((Totem)target));
 		else if (target is Tower)
@@ -624,6 +624,29 @@ public class HouseDialogs : DialogEntries
 			yield return null;
 		}
 		dinoLabDlg.close();
+	}
+
+	/// <summary>
+	/// An empty zoo asks for a dino first: the dino list picks one that is free (not in a zoo, the
+	/// house of chiefs or the arena, not exploring, not worn as a soul), it is placed on the plot and
+	/// the zoo's dialog shows. Cancelling the list leaves the zoo empty.
+	/// </summary>
+	IEnumerator placeDinoFlow(Zoo zoo)
+	{
+		DinoListDialog list = windowManager.dinoDialogs.dinoListDialog;
+		DinoFilter filter = new DinoFilter(DinoFilterType.notInZoo, DinoFilterType.notInHOC, DinoFilterType.notArena, DinoFilterType.undiscoverying, DinoFilterType.unequipped, DinoFilterType.notExpAndSoulDino);
+		windowManager.open("dinoDialogs", DinoDialogs.DinoDialogEntry.dinoList, DinoListDialog.DinoListDialogAction.select1, filter, dbManager.localeString("dialogs", "dinoList", "selectDino"), null);
+		// The list runs in its own flow and leaves the zoo's entry on the stack.
+		windowManager.popLastDialog();
+		while (list.result == -1)
+			yield return null;
+		if (list.result != 1 || list.selectedDino.Count == 0)
+			yield break;
+		DinoDynamicInfoObject dino = dbManager.tribeInfo.dinos.Find(x => x.id == list.selectedDino[0]);
+		dino.dinoZooID = zoo.id;
+		yield return StartCoroutine(zoo.createDino(dino.id));
+		zooEditDlg.zoo = zoo;
+		yield return StartCoroutine(showUntilLeave(zooEditDlg));
 	}
 
 	IEnumerator watchtowerFlow(bool animated)

@@ -45,7 +45,7 @@ public class ZooEditDialog : UIDialog
 		if (soulBoneBtn != null)
 			soulBoneBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openDinoDialog(DinoDialogs.DinoDialogEntry.selectSoulBoneSet, true);
 		if (dinoListBtn != null)
-			dinoListBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => windowManager.open("dinoDialogs", DinoDialogs.DinoDialogEntry.dinoList, DinoListDialog.DinoListDialogAction.view, new DinoFilter(), dbManager.localeString("dialogs", "dinoList", "title"), null);
+			dinoListBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openDinoDialogs(DinoDialogs.DinoDialogEntry.dinoList, DinoListDialog.DinoListDialogAction.view, new DinoFilter(), dbManager.localeString("dialogs", "dinoList", "title"), null);
 		if (growingBtn != null)
 			growingBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openDinoDialog(DinoDialogs.DinoDialogEntry.growing, zoo);
 		if (evoluteBtn != null)
@@ -53,7 +53,7 @@ public class ZooEditDialog : UIDialog
 		if (itemBtn != null)
 			itemBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openDinoDialog(DinoDialogs.DinoDialogEntry.itemEdit, currentDino);
 		if (runeBtn != null)
-			runeBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => { if (currentDino != null) windowManager.open("dinoDialogs", DinoDialogs.DinoDialogEntry.runeEdit, currentDino, new RuneFilter(RuneFilterType.all)); };
+			runeBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => { if (currentDino != null) openDinoDialogs(DinoDialogs.DinoDialogEntry.runeEdit, currentDino, new RuneFilter(RuneFilterType.all)); };
 		if (warriorBtn != null)
 			warriorBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openDinoDialog(DinoDialogs.DinoDialogEntry.warriorEdit, currentDino);
 		hide();
@@ -86,7 +86,17 @@ public class ZooEditDialog : UIDialog
 	{
 		if (currentDino == null)
 			return;
-		windowManager.open("dinoDialogs", entry, param);
+		openDinoDialogs(entry, param);
+	}
+
+	/// <summary>
+	/// The dino dialog goes on the stack above the zoo and the zoo's flow ends to open it, so going
+	/// back from it returns to the zoo and leaving it leaves both.
+	/// </summary>
+	void openDinoDialogs(params object[] param)
+	{
+		windowManager.Add("dinoDialogs", param);
+		windowManager.houseDialogs.next.turnOn();
 	}
 
 	/// <summary>The skins the member owns are read before the dino's skins are shown.</summary>
@@ -103,6 +113,6 @@ public class ZooEditDialog : UIDialog
 		DinoDynamicInfoObject dino = currentDino;
 		if (dino == null)
 			return;
-		windowManager.open("dinoDialogs", DinoDialogs.DinoDialogEntry.leveling, dino, null);
+		openDinoDialogs(DinoDialogs.DinoDialogEntry.leveling, dino, null);
 	}
 }

@@ -42,6 +42,7 @@ namespace Game.Tests
             StartWithTribe(null);
             Tap("DinoZoo(Clone)");
             Tap(Zoo + button);
+            Host.Frames(3);
         }
 
         /// <summary>The village with an arena dino (Ark, id 3); its zoo dialog opens on the soul-bone sets.</summary>

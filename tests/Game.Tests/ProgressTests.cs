@@ -216,14 +216,14 @@ namespace Game.Tests
             Assert.False(UnityEngine.Object.FindObjectOfType<MenuNaviBar>().missionNotification.enabled);
         }
 
-        /// <summary>A new tribe at the first tutorial stage: empty plots, no villagers, one dino outside the zoo; its newcomer a tower's defender.</summary>
+        /// <summary>A new tribe at the first tutorial stage: empty plots, no villagers, two dinos outside the empty zoo, a summon open; its newcomer a tower's defender.</summary>
         static string NewTribe() => Play.Replies(
             ("StaticAction/readStaticData", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies/StaticAction/readStaticData.json")).Replace("\"professions\": [",
                 "\"professions\": [{\"id\": 2, \"classId\": 1, \"houseType\": 2, \"weight\": 1, \"hpMin\": 100, \"hpMax\": 100, \"dpsMin\": 7, \"dpsMax\": 7, \"prodMin\": 10, \"prodMax\": 10, \"luckMin\": 0, \"luckMax\": 0}, ")
                 .Replace("\"title\": \"Past summon\", \"resourceType\": 4, \"cost\": 200, \"startTime\": {{now-864000000}}, \"endTime\": {{now-1000}}", "\"title\": \"First summon\", \"resourceType\": 2, \"cost\": 30, \"startTime\": {{now-1000}}, \"endTime\": {{now+864000000}}")),
             ("TaskAction/readTasks", "{\"isSuccess\":true,\"now\":{{now}},\"data\":{\"tasks\":[{\"id\":1001,\"groupId\":1000,\"count\":0,\"finished\":false}]}}"),
             ("PeopleAction/readPeopleCandidate", "{\"isSuccess\":true,\"now\":{{now}},\"data\":{\"people\":{\"id\":9,\"profession\":2,\"maxStamina\":100,\"stamina\":100,\"element\":2},\"avatarID\":1,\"vipSequenceSize\":0}}"),
-            ("TribalAction/readTribalInfo", "{\"isSuccess\": true, \"now\": {{now}}, \"data\": { \"tribe\": {\"memberID\": 1001, \"country\": 1, \"tribalLevel\": 1, \"tribalExp\": 0, \"coin\": 500, \"soulGem\": 50, \"photoID_Totem\": 1, \"photoID_Background\": 1, \"dinoLimit\": 10, \"houses\": [{\"id\": 1, \"type\": 6, \"level\": 1, \"positionID\": 0, \"profitType\": 5, \"photoID\": 1}, {\"id\": 2, \"type\": 5, \"level\": 1, \"positionID\": 1, \"livingAreaSize\": 1}, {\"id\": 3, \"type\": 5, \"level\": 1, \"positionID\": 2}, {\"id\": 4, \"type\": 12, \"level\": 1, \"positionID\": -3}, {\"id\": 5, \"type\": 11, \"level\": 1, \"positionID\": -2}, {\"id\": 6, \"type\": 13, \"level\": 1, \"positionID\": -4}, {\"id\": 7, \"type\": 10, \"level\": 1, \"positionID\": -5}, {\"id\": 8, \"type\": 14, \"level\": 1, \"positionID\": -6}], \"people\": [], \"dinos\": [{\"id\": 1, \"staticDataID\": 1, \"nickname\": \"Rex\", \"level\": 1, \"soulLevel\": 1, \"curLevelCap\": 10, \"curSkin\": 1, \"equipDinoIds\": [0, 0, 0]}], \"dinoZoos\": [{\"id\": 1, \"positionID\": 1, \"dinoID\": -1}]}, \"mails\": [], \"gifts\": [] }}"));
+            ("TribalAction/readTribalInfo", "{\"isSuccess\": true, \"now\": {{now}}, \"data\": { \"tribe\": {\"memberID\": 1001, \"country\": 1, \"tribalLevel\": 1, \"tribalExp\": 0, \"coin\": 500, \"soulGem\": 50, \"photoID_Totem\": 1, \"photoID_Background\": 1, \"dinoLimit\": 10, \"houses\": [{\"id\": 1, \"type\": 6, \"level\": 1, \"positionID\": 0, \"profitType\": 5, \"photoID\": 1}, {\"id\": 2, \"type\": 5, \"level\": 1, \"positionID\": 1, \"livingAreaSize\": 1}, {\"id\": 3, \"type\": 5, \"level\": 1, \"positionID\": 2}, {\"id\": 4, \"type\": 12, \"level\": 1, \"positionID\": -3}, {\"id\": 5, \"type\": 11, \"level\": 1, \"positionID\": -2}, {\"id\": 6, \"type\": 13, \"level\": 1, \"positionID\": -4}, {\"id\": 7, \"type\": 10, \"level\": 1, \"positionID\": -5}, {\"id\": 8, \"type\": 14, \"level\": 1, \"positionID\": -6}], \"people\": [], \"dinos\": [{\"id\": 1, \"staticDataID\": 1, \"nickname\": \"Rex\", \"level\": 1, \"soulLevel\": 1, \"curLevelCap\": 10, \"curSkin\": 1, \"equipDinoIds\": [0, 0, 0]}, {\"id\": 2, \"staticDataID\": 1, \"nickname\": \"Tri\", \"level\": 1, \"soulLevel\": 1, \"curLevelCap\": 10, \"curSkin\": 1, \"equipDinoIds\": [0, 0, 0]}], \"dinoZoos\": [{\"id\": 1, \"positionID\": 1, \"dinoID\": -1}]}, \"mails\": [], \"gifts\": [] }}"));
 
         const string Tutor = "TutorialTutor(Clone)/";
 
@@ -234,7 +234,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewTribeStartsTheTutorialNamesItsChiefBuildsItsFirstTowerAndSetsUpItsFirstDefender()
+        public void ANewTribeStepsThroughTheTutorialFromNamingItsChiefToLevellingItsFirstDino()
         {
             server = Play.StartGame(NewTribe());
             MissionCenter missions = DatabaseManager.getRuntime().missionCenter;
@@ -332,6 +332,40 @@ namespace Game.Tests
             NextLine();
             Host.Wait(2);
             Assert.Equal(1007, missions.getTutorialStage());
+
+            // The first dino: the empty zoo lists the free dinos, the one picked stands in the zoo.
+            Host.Wait(4);
+            NextLine();
+            Tap("DinoZoo(Clone)");
+            Host.Wait(1);
+            const string List = "WindowManager/DinoDialogs/DinoListDialog(Clone)/";
+            Tap(List + "ScrollField/ScrollFieldContent/DinoCell(Clone)");
+            Host.Frames(3);
+            Tap(List + "OKButton");
+            Host.Wait(2);
+            Assert.Equal(2, Find("DinoZoo(Clone)").GetComponent<Zoo>().dino.id);
+            Assert.Equal(1008, missions.getTutorialStage());
+
+            // Its levelling: the other dino is its tribute, the level paid, the dialogs closed.
+            NextLine();
+            Tap("WindowManager/HouseDialogs/ZooEditDialog/LevelingButton");
+            Host.Wait(2);
+            NextLine();
+            const string Leveling = "WindowManager/DinoDialogs/DinoLevelingDialog(Clone)/";
+            Tap(Leveling + "TributeDinoArea");
+            Host.Wait(1);
+            Tap(List + "ScrollField/ScrollFieldContent/DinoCell(Clone)");
+            Host.Frames(3);
+            Tap(List + "OKButton");
+            Host.Wait(1);
+            Tap(Leveling + "ConfirmButton");
+            Host.Wait(3);
+            Assert.Single(Calls(server, "DinoAction/levelingDino"));
+            Tap(Leveling + "ButtonCancel");
+            Host.Wait(1);
+            NextLine();
+            Host.Wait(1);
+            Assert.Equal(1009, missions.getTutorialStage());
         }
 
         static GameServer StartWithRank(int rank, bool keepDevice)
