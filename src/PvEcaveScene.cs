@@ -2,7 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// The PvE (cave) scene's root, on the "PvEcaveScene" object: its own navigation bars, which the
-/// dialogs hide and show there instead of the village's, and the stage maps with their buttons.
+/// dialogs hide and show there instead of the village's, and the stage maps with their buttons. A
+/// stage button, named by its stage id ("1-1-1"), opens that stage's summary. The scene's cutscene
+/// player stands under it, and a tribe that has not ended the first-play tutorial goes on with it here.
 /// </summary>
 public class PvEcaveScene : MonoBehaviour
 {
@@ -27,6 +29,29 @@ public class PvEcaveScene : MonoBehaviour
 	{
 		if (pveNaviBar == null) {
 			pveNaviBar = GetComponentInChildren<NaviBars>(true);
+		}
+	}
+
+	void Start()
+	{
+		WindowManager windowManager = WindowManager.getRuntime();
+		windowManager.initialize();
+		Transform player = (Transform)Instantiate(Resources.Load<Transform>("PvE/CutscenePlayer"));
+		player.parent = transform;
+		player.GetComponent<CutscenePlayer>().initialize(windowManager);
+
+		foreach (StageMap map in maps) {
+			foreach (UIButton button in map.buttons) {
+				string stageId = button.name;
+				UIEventListener listener = button.GetComponent<UIEventListener>();
+				listener.OnTapDelegateList += go => windowManager.open("pveDialogs", PvEDialogs.PvEDialogEntry.stageSummary, stageId);
+			}
+		}
+
+		if (!DatabaseManager.getRuntime().missionCenter.isTutorialFinished()) {
+			TutorialTutor tutor = Instantiate(Resources.Load<Transform>("PvE/Tutorial/TutorialTutor")).GetComponent<TutorialTutor>();
+			tutor.initialize();
+			tutor.StartCoroutine(tutor.start());
 		}
 	}
 }

@@ -17,6 +17,14 @@ public static class SceneBuilder
 		SceneManager.Builders ["NationWar"] = buildNationWar;
 		SceneManager.Builders ["PVPTest"] = buildPVPTest;
 		SceneManager.Builders ["DVD"] = buildDVD;
+		SceneManager.Builders ["PVE"] = buildPVE;
+	}
+
+	/// <summary>The story stages' cave: the window manager with the stage dialogs, and the cave (PvEcaveScene) with its map and bars.</summary>
+	static void buildPVE ()
+	{
+		Object.Instantiate (Resources.Load<GameObject> ("UI/WindowManager/PvEWindowManager")).name = "WindowManager";
+		Object.Instantiate (Resources.Load<GameObject> ("PvE/PvEcaveScene")).name = "PvEcaveScene";
 	}
 
 	/// <summary>The village: the house and people layers, the window manager with its dialogs and bars, and its managers on "Managers".</summary>

@@ -234,9 +234,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewTribeStepsThroughTheTutorialFromNamingItsChiefToLevellingItsFirstDino()
+        public void ANewTribeStepsThroughTheTutorialFromNamingItsChiefToItsFirstStageInTheCave()
         {
-            server = Play.StartGame(NewTribe());
+            string replies = NewTribe();
+            server = Play.StartGame(replies);
             MissionCenter missions = DatabaseManager.getRuntime().missionCenter;
             Host.Wait(2);
             Assert.Equal(1001, missions.getTutorialStage());
@@ -366,6 +367,27 @@ namespace Game.Tests
             NextLine();
             Host.Wait(1);
             Assert.Equal(1009, missions.getTutorialStage());
+
+            // To the first adventure: the combat menu's PvE button leads to the cave.
+            Play.Tap(UnityEngine.Object.FindObjectOfType<CombatNaviBar>().combatBtn.gameObject);
+            Host.Wait(1);
+            Tap("WindowManager/PvPDialogs/CombatModeSelectDialog/PvEBtn");
+            Host.Wait(5);
+            Assert.Equal("PVE", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            // Its first stage: the stage's cutscene, its summary, the dino chosen, the fight confirmed.
+            Tap("PvEcaveScene/Map1/1-1-1");
+            Host.Wait(1);
+            NextLine("PvEcaveScene/CutscenePlayer(Clone)/TalkBubble/NextButton");
+            Tap("WindowManager/PvEDialogs/PvEStageSummaryDialog/Attack");
+            Host.Wait(1);
+            // The stage over, the game starts again in the village, at the progress the server keeps.
+            System.IO.File.WriteAllText(System.IO.Path.Combine(replies, "TaskAction/readTasks.json"), "{\"isSuccess\":true,\"now\":{{now}},\"data\":{\"tasks\":[{\"id\":1010,\"groupId\":1000,\"count\":0,\"finished\":false}]}}");
+            Tap("WindowManager/PvEDialogs/DinoSelectDialog/OKButton");
+            Host.Wait(9);
+            Assert.Equal(1009, missions.getTutorialStage());
+            Host.Wait(8);
+            Assert.Equal("SLG", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal(1010, DatabaseManager.getRuntime().missionCenter.getTutorialStage());
         }
 
         static GameServer StartWithRank(int rank, bool keepDevice)
