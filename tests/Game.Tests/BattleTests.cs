@@ -39,6 +39,27 @@ namespace Game.Tests
             System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", action, api + ".json"));
 
         [Fact]
+        public void TheCombatMenusPvEButtonLeadsToTheCaveWhoseStageOpensItsSummaryAndWhoseReturnButtonLeadsHome()
+        {
+            server = Play.StartGame();
+            Host.Wait(17);
+            Play.Tap(UnityEngine.Object.FindObjectOfType<CombatNaviBar>().combatBtn.gameObject);
+            Host.Frames(3);
+            PlayerHost.Player.Tap("WindowManager/PvPDialogs/CombatModeSelectDialog/PvEBtn");
+            Host.Wait(5);
+            Assert.Equal("PVE", SceneManager.GetActiveScene().name);
+            PlayerHost.Player.Tap("PvEcaveScene/Map1/1-1-1");
+            Host.Frames(3);
+            Assert.False(GameObject.Find("WindowManager/PvEDialogs/PvEStageSummaryDialog").GetComponent<UIDialog>().isHiding());
+            PlayerHost.Player.Tap("WindowManager/PvEDialogs/PvEStageSummaryDialog/ButtonCancel");
+            Host.Frames(3);
+            Assert.True(GameObject.Find("WindowManager/PvEDialogs/PvEStageSummaryDialog").GetComponent<UIDialog>().isHiding());
+            PlayerHost.Player.Tap("PvEcaveScene/PvENaviBar/ReturnButton");
+            Host.Wait(10);
+            Assert.Equal("SLG", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
         public void RaidAndRankOpponentsAreReadAndARankOpponentIsChanged()
         {
             server = Play.StartGame();
