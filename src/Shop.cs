@@ -33,6 +33,8 @@ public class Shop
 
 	public Dictionary<string, CashItemInfoObject> cashItemList = new Dictionary<string, CashItemInfoObject>();
 	public List<CashItemInfoObject> cashToSoulGemItemList = new List<CashItemInfoObject>();
+	/// <summary>The coin offers, bought with soul gems (the item's amount).</summary>
+	public List<CashItemInfoObject> soulGemToCoinItemList = new List<CashItemInfoObject>();
 	/// <summary>The platform the cash item list was last read for.</summary>
 	public GroupId platform = GroupId.google;
 
@@ -54,13 +56,15 @@ public class Shop
 
 	/// <summary>
 	/// Takes the cash items of a platform: data["items"] is an array of cash items. Every item is
-	/// listed by its product id; those with a soul gem gift (type 2) are the soul gem page's.
+	/// listed by its product id; those with a soul gem gift (type 2) are the soul gem page's, those with
+	/// a coin gift (type 1) the coin page's.
 	/// </summary>
 	public void parseCashItemList(JsonData data, GroupId platform)
 	{
 		this.platform = platform;
 		cashItemList.Clear();
 		cashToSoulGemItemList.Clear();
+		soulGemToCoinItemList.Clear();
 		JsonData items = getArray(data, "items");
 		if (items == null) {
 			return;
@@ -73,9 +77,12 @@ public class Shop
 			cashItemList[item.itemId] = item;
 			if (item.gifts.Count > 0 && item.gifts[0].type == (int)DatabaseManager.ItemType.soulGem) {
 				cashToSoulGemItemList.Add(item);
+			} else if (item.gifts.Count > 0 && item.gifts[0].type == (int)DatabaseManager.ItemType.coin) {
+				soulGemToCoinItemList.Add(item);
 			}
 		}
 		cashToSoulGemItemList.Sort((x, y) => x.amount.CompareTo(y.amount));
+		soulGemToCoinItemList.Sort((x, y) => x.amount.CompareTo(y.amount));
 	}
 
 	/// <summary>Takes how often each cash item was bought: data["memberCash"], an array of {itemId, num}.</summary>

@@ -50,9 +50,9 @@ namespace Game.Tests
             Assert.Single(Calls(server, "CashflowAction/readItemList"));
             PlayerHost.Player.Tap("WindowManager/StoreDialogs/StoreDialog/ButtonCancel");
             Host.Frames(5);
-            // The cash store selects the first soul gem event, the token store (no coin event here) the first
-            // tab, the monthly entry the monthly pass.
-            foreach (var (entry, id) in new[] { (StoreDialogs.StoreDialogEntry.cashStore, 1), (StoreDialogs.StoreDialogEntry.tokenStore, 1), (StoreDialogs.StoreDialogEntry.hocStore, 11) })
+            // The cash store selects the first soul gem event, the token store the coin event, the monthly
+            // entry the monthly pass.
+            foreach (var (entry, id) in new[] { (StoreDialogs.StoreDialogEntry.cashStore, 1), (StoreDialogs.StoreDialogEntry.tokenStore, 4), (StoreDialogs.StoreDialogEntry.hocStore, 11) })
             {
                 WindowManager.getRuntime().open("storeDialogs", entry);
                 Host.Wait(2);
@@ -63,6 +63,39 @@ namespace Game.Tests
                 Assert.True(store.isHiding());
             }
             Assert.Equal(4, Calls(server, "MessageAction/readDeposits").Length);
+        }
+
+        /// <summary>The token store's coin offer (1000 coins for 20 soul gems) is tapped and the spending confirmed.</summary>
+        static void BuyCoins()
+        {
+            WindowManager.getRuntime().open("storeDialogs", StoreDialogs.StoreDialogEntry.tokenStore);
+            Host.Wait(2);
+            PlayerHost.Player.Tap("WindowManager/StoreDialogs/StoreDialog/PageField/StoreCoinPage(Clone)/CoinShopDisplay(Clone)");
+            Host.Frames(5);
+            PlayerHost.Player.Tap("ConfirmSpendSoulgemDialog(Clone)/YesButton");
+            Host.Wait(2);
+        }
+
+        [Fact]
+        public void SoulGemsBuyCoinsAndARefusedBuyShowsTheServersMessageAndChangesNothing()
+        {
+            server = Play.StartGame();
+            Host.Wait(10);
+            TribalInfoObject tribe = DatabaseManager.getRuntime().tribeInfo;
+            int coins = tribe.coin, soulGems = tribe.soulGem;
+            BuyCoins();
+            Assert.Equal("CashflowAction/soulGemToCoin {\"itemId\":\"coins_small\"}", Assert.Single(Calls(server, "CashflowAction/soulGemToCoin")));
+            Assert.Equal(coins + 1000, tribe.coin);
+            Assert.Equal(soulGems - 20, tribe.soulGem);
+
+            server.Dispose();
+            server = Play.StartGame(Play.Replies(("CashflowAction/soulGemToCoin", "{\"isSuccess\": false, \"responseType\": {\"type\": 301, \"message\": \"Not for sale\"}}")));
+            Host.Wait(10);
+            tribe = DatabaseManager.getRuntime().tribeInfo;
+            coins = tribe.coin;
+            BuyCoins();
+            Assert.StartsWith("Not for sale", Text(GameObject.Find("ConfirmDialog(Clone)/Label").GetComponent<TextMeshEx>()));
+            Assert.Equal(coins, tribe.coin);
         }
 
         [Fact]
@@ -336,7 +369,7 @@ namespace Game.Tests
             Host.Wait(3);
             StoreDialog store = GameObject.Find("WindowManager/StoreDialogs/StoreDialog").GetComponent<StoreDialog>();
             var tabs = UnityEngine.Object.FindObjectsOfType<StoreNavigationDisplay>().Where(t => !t.isHiding()).OrderByDescending(t => t.transform.position.y).ToArray();
-            Assert.Equal(new[] { "Soul gems", "More gems", "Starter pack", "Monthly pass" }, tabs.Select(t => System.Text.RegularExpressions.Regex.Replace(t.transform.Find("Title").GetComponent<TextMesh>().text, "<[^>]*>", "")));
+            Assert.Equal(new[] { "Soul gems", "More gems", "Starter pack", "Coins", "Monthly pass" }, tabs.Select(t => System.Text.RegularExpressions.Regex.Replace(t.transform.Find("Title").GetComponent<TextMesh>().text, "<[^>]*>", "")));
             Assert.Equal(1, store.selectedEventId);
             Play.Tap(tabs[1].gameObject);
             Host.Frames(3);
