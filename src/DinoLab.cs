@@ -1,6 +1,9 @@
 using UnityEngine;
 
-/// <summary>The dino lab beside the zoos; tapping it opens the house dialogs for it.</summary>
+/// <summary>
+/// The dino lab beside the zoos; tapping it opens the house dialogs for it, tapping its watchtower
+/// the watchtower's exploration zones.
+/// </summary>
 public class DinoLab : MonoBehaviour
 {
 	void Start()
@@ -8,5 +11,7 @@ public class DinoLab : MonoBehaviour
 		UIGeneralHouse avatar = GetComponentInChildren<UIGeneralHouse>();
 		if (avatar != null)
 			avatar.initialize(() => { WindowManager.getRuntime().open("houseDialogs", this); });
+		UIEventListener watchtower = transform.Find("Watchtower").GetComponent<UIEventListener>();
+		watchtower.OnTapDelegateList += go => WindowManager.getRuntime().open("houseDialogs", WindowManager.getRuntime().houseDialogs.watchtowerDlg);
 	}
 }

@@ -167,6 +167,8 @@ public class HouseDialogs : DialogEntries
 			yield return StartCoroutine(villagerComparisonFlow(animated, (Villager)target));
 		else if (target is Zoo && ((Zoo)target).type == Zoo.Type.normal && ((Zoo)target).dino == null)
 			yield return StartCoroutine(placeDinoFlow((Zoo)target));
+		else if (target is WatchtowerDialog)
+			yield return StartCoroutine(watchtowerFlow(animated));
 		else if (target is Totem)
 			yield return StartCoroutine(totemFlow((Totem)target));
 		else if (target is Tower)
@@ -661,13 +663,14 @@ public class HouseDialogs : DialogEntries
 				if (display != null && display.discovery != null)
 				{
 					Discovery discovery = display.discovery;
-					DinoDynamicInfoObject dino = dbManager.tribeInfo.dinos.Find(x => x.level >= watchtowerDlg.dinoLevel);
+					DinoDynamicInfoObject dino = dbManager.tribeInfo.dinos.Find(x => x.level >= watchtowerDlg.dinoLevel && x.discoverId < 0);
 					if (dino != null)
 					{
 						SystemDialog.showConnectingSplash(0.1f);
 						yield return StartCoroutine(dbManager.startExplore(discovery.id, dino.id, 1));
 						SystemDialog.hideConnectingSplash();
 						discovery.dinoID = dino.id;
+						dino.discoverId = discovery.id;
 						discovery.startTime = DatabaseManager.now;
 						yield return StartCoroutine(watchtowerDlg.instantiateExploreDino());
 					}

@@ -202,12 +202,13 @@ public static class SceneBuilder
 		}
 	}
 
-	/// <summary>The healing shrine's dialog among the house dialogs, which open it for the shrine.</summary>
+	/// <summary>The healing shrine's and the watchtower's dialogs among the house dialogs, which open them for their buildings.</summary>
 	static void addHealingShrine (GameObject windows)
 	{
 		HouseDialogs houseDialogs = windows.GetComponentInChildren<HouseDialogs> (true);
 		if (houseDialogs != null) {
 			houseDialogs.healingShrineDlg = add<HealingShrineDialog> ("UI/HouseDialog/HealingShrineDialog", houseDialogs);
+			houseDialogs.watchtowerDlg = add<WatchtowerDialog> ("UI/HouseDialog/WatchtowerDialog", houseDialogs);
 		}
 	}
 

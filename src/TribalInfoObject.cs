@@ -131,6 +131,8 @@ public class TribalInfoObject
 			houses.Add(new HouseDynamicInfoObject(d));
 		foreach (JsonData d in list(json, "dinoZoos"))
 			dinoZoos.Add(new DinoZooInfoObject(d));
+		foreach (JsonData d in list(json, "discovery"))
+			discovery.Add(new Discovery(d));
 		foreach (JsonData d in list(json, "backpack"))
 			backpack.Add(new ItemInfoObject(d));
 		foreach (JsonData d in list(json, "produceDataList"))

@@ -104,6 +104,24 @@ namespace Game.Tests
             Assert.True(Find(Shrine + "Slot0").GetComponent<HealingShrineSlotDisplay>().isCollecting());
         }
 
+        [Fact]
+        public void TheWatchtowerSendsAFreeDinoToExploreAZone()
+        {
+            server = Play.StartGame();
+            Host.Wait(17);
+            Tap("DinoLab(Clone)/Watchtower");
+            Host.Frames(3);
+            const string Tower = "WindowManager/HouseDialogs/WatchtowerDialog/";
+            Assert.False(Find(Tower.TrimEnd('/')).GetComponent<WatchtowerDialog>().isHiding());
+            Tap(Tower + "Zone1/ExploreButton");
+            Host.Wait(1);
+            Assert.StartsWith("TribalAction/startDiscover {\"discoverId\":1,", Assert.Single(Calls(server, "TribalAction/startDiscover")));
+            // Zone 1's hour runs; zone 2 still offers its button.
+            Assert.StartsWith("59M5", Text(Tower + "Zone1/Time"));
+            Assert.True(Find(Tower + "Zone1/ExploreButton").GetComponent<UIButton>().isHiding());
+            Assert.False(Find(Tower + "Zone2/ExploreButton").GetComponent<UIButton>().isHiding());
+        }
+
         const string Hoc = "WindowManager/MenuDialogs/HouseOfChiefsDialog/";
 
         [Fact]
