@@ -654,6 +654,8 @@ public class HouseDialogs : DialogEntries
 	IEnumerator watchtowerFlow(bool animated)
 	{
 		watchtowerDlg.open(animated);
+		// The dinos already out exploring stand in their zones.
+		yield return StartCoroutine(watchtowerDlg.instantiateExploreDino());
 		while (!leaving)
 		{
 			if (startExplore.isOn())

@@ -105,9 +105,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheWatchtowerSendsAFreeDinoToExploreAZone()
+        public void TheWatchtowerShowsTheDinoOutAndSendsAnotherOneToExploreAnotherZone()
         {
-            server = Play.StartGame();
+            // Rex is out in zone 2 since a minute.
+            var (api, tribe) = TribeWith("{\"id\": 2, \"level\": 1, \"exp\": 0}", "{\"id\": 2, \"level\": 1, \"exp\": 0, \"dinoId\": 1, \"startTime\": {{now-60000}}}");
+            server = Play.StartGame(Play.Replies((api, tribe.Replace("\"nickname\": \"Rex\",", "\"nickname\": \"Rex\", \"discoverId\": 2,"))));
             Host.Wait(17);
             Tap("DinoLab(Clone)/Watchtower");
             Host.Frames(3);
@@ -115,11 +117,13 @@ namespace Game.Tests
             Assert.False(Find(Tower.TrimEnd('/')).GetComponent<WatchtowerDialog>().isHiding());
             Tap(Tower + "Zone1/ExploreButton");
             Host.Wait(1);
-            Assert.StartsWith("TribalAction/startDiscover {\"discoverId\":1,", Assert.Single(Calls(server, "TribalAction/startDiscover")));
-            // Zone 1's hour runs; zone 2 still offers its button.
+            Assert.Single(Find(Tower + "Zone2/DinoAnchor").GetComponentsInChildren<Dino>());
+            Assert.Equal("TribalAction/startDiscover {\"discoverId\":1,\"dinoId\":2,\"resourceType\":1}", Assert.Single(Calls(server, "TribalAction/startDiscover")));
+            // Zone 1's hour runs; zone 2's two hours have a minute less.
             Assert.StartsWith("59M5", Text(Tower + "Zone1/Time"));
             Assert.True(Find(Tower + "Zone1/ExploreButton").GetComponent<UIButton>().isHiding());
-            Assert.False(Find(Tower + "Zone2/ExploreButton").GetComponent<UIButton>().isHiding());
+            Assert.StartsWith("1H58M", Text(Tower + "Zone2/Time"));
+            Assert.Single(Find(Tower + "Zone1/DinoAnchor").GetComponentsInChildren<Dino>());
         }
 
         const string Hoc = "WindowManager/MenuDialogs/HouseOfChiefsDialog/";
