@@ -4,8 +4,8 @@ using UnityEngine;
 /// The PvE (cave) scene's root, on the "PvEcaveScene" object: its own navigation bars, which the
 /// dialogs hide and show there instead of the village's, and the stage maps with their buttons. A
 /// stage button, named by its stage id ("1-1-1"), opens that stage's summary; the bars' return
-/// button goes back to the village. The scene's cutscene
-/// player stands under it, and a tribe that has not ended the first-play tutorial goes on with it here.
+/// button goes back to the village. The scene's cutscene player stands under it, and a tribe that
+/// has not ended the first-play tutorial goes on with it here.
 /// </summary>
 public class PvEcaveScene : MonoBehaviour
 {
@@ -52,10 +52,6 @@ public class PvEcaveScene : MonoBehaviour
 		UIEventListener back = pveNaviBar.transform.Find("ReturnButton").GetComponent<UIEventListener>();
 		back.OnTapDelegateList += go => LoadingScreen.loadNextScene("SLG");
 
-		if (!DatabaseManager.getRuntime().missionCenter.isTutorialFinished()) {
-			TutorialTutor tutor = Instantiate(Resources.Load<Transform>("PvE/Tutorial/TutorialTutor")).GetComponent<TutorialTutor>();
-			tutor.initialize();
-			tutor.StartCoroutine(tutor.start());
-		}
+		TutorialTutor.resume();
 	}
 }

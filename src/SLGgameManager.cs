@@ -102,11 +102,7 @@ public class SLGgameManager : MonoBehaviour
 		// tier changed since it last reported, or the tier anew once a week.
 		StartCoroutine (SystemDialog.checkRankLevelDialog ());
 		// A tribe that has not ended the first-play tutorial goes on with it at its saved stage.
-		if (!dbManager.missionCenter.isTutorialFinished ()) {
-			tutorialTutor = Instantiate (Resources.Load<Transform> ("PvE/Tutorial/TutorialTutor")).GetComponent<TutorialTutor> ();
-			tutorialTutor.initialize ();
-			tutorialTutor.StartCoroutine (tutorialTutor.start ());
-		}
+		tutorialTutor = TutorialTutor.resume ();
 
 		// Raids on the tribe left ghost fires: the defence reports among the mails name the raids, whose logs hold the fires' places.
 		if (dbManager.mailbox.defenceReports.Count > 0) {

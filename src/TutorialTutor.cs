@@ -43,6 +43,19 @@ public class TutorialTutor : MonoBehaviour {
 	/// </summary>
 	private Dictionary<Transform, Vector3> highlightNotes = new Dictionary<Transform, Vector3>();
 	
+	/// <summary>
+	/// Creates the tutor and goes on with the tutorial at its saved stage, in the village or the cave;
+	/// null once the tutorial has ended.
+	/// </summary>
+	public static TutorialTutor resume() {
+		if( DatabaseManager.getRuntime().missionCenter.isTutorialFinished() )
+			return null;
+		TutorialTutor tutor = ((Transform)Instantiate (Resources.Load<Transform> ("PvE/Tutorial/TutorialTutor"))).GetComponent<TutorialTutor> ();
+		tutor.initialize ();
+		tutor.StartCoroutine (tutor.start ());
+		return tutor;
+	}
+
 	public void initialize() {
 		this.cameraCtrl = CameraControl.getRuntime();
 		this.dbManager = DatabaseManager.getRuntime();
