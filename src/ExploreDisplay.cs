@@ -109,6 +109,14 @@ public class ExploreDisplay : UIIcon
 			dinoObj.transform.parent = anchor;
 	}
 
+	/// <summary>Showing the zone shows its button too; updateInfo hides it again while a dino is out.</summary>
+	public override void show()
+	{
+		base.show();
+		if (discovery != null)
+			updateInfo();
+	}
+
 	void Update()
 	{
 		if (discovery != null && !isHiding())

@@ -61,6 +61,12 @@ public class ProduceEditPage : UIIcon
 		{
 			int produceId = house.type * 10 + i + 1;
 			slotProduceIds[i] = produceId;
+			// A house makes only the productions the settings name; the other slots stay hidden.
+			if (!dbManager.produceSetting.ContainsKey(produceId))
+			{
+				slotDisplays[i].hide();
+				continue;
+			}
 			ProduceData data;
 			dbManager.tribeInfo.produceDataList.TryGetValue(produceId, out data);
 			People people = null;
@@ -227,6 +233,9 @@ public class ProduceEditPage : UIIcon
 			draggingVillager.gameObject.SetActive(false);
 		if (scrollAdder != null)
 			scrollAdder.hideSwitchBtn();
+		// The work areas are shown by setHouse, each only for a production the house has.
+		foreach (ProduceSlotDisplay slot in slotDisplays)
+			slot.hide();
 		base.hide();
 	}
 }

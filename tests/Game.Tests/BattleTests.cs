@@ -54,6 +54,8 @@ namespace Game.Tests
             PlayerHost.Player.Tap("WindowManager/PvEDialogs/PvEStageSummaryDialog/ButtonCancel");
             Host.Frames(3);
             Assert.True(GameObject.Find("WindowManager/PvEDialogs/PvEStageSummaryDialog").GetComponent<UIDialog>().isHiding());
+            // The closed dialog's buttons take no taps.
+            Assert.False(GameObject.Find("WindowManager/PvEDialogs/PvEStageSummaryDialog/Attack").GetComponent<Collider2D>().enabled);
             PlayerHost.Player.Tap("PvEcaveScene/PvENaviBar/ReturnButton");
             Host.Wait(10);
             Assert.Equal("SLG", SceneManager.GetActiveScene().name);

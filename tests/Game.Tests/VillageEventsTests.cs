@@ -115,6 +115,7 @@ namespace Game.Tests
             Host.Frames(3);
             const string Tower = "WindowManager/HouseDialogs/WatchtowerDialog/";
             Assert.False(Find(Tower.TrimEnd('/')).GetComponent<WatchtowerDialog>().isHiding());
+            Assert.True(Find(Tower + "Zone2/ExploreButton").GetComponent<UIButton>().isHiding());
             Tap(Tower + "Zone1/ExploreButton");
             Host.Wait(1);
             Assert.Single(Find(Tower + "Zone2/DinoAnchor").GetComponentsInChildren<Dino>());

@@ -317,6 +317,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AHouseWithoutAProductionInTheSettingsOpensWithItsVillagersAndNoWorkArea()
+        {
+            // The default world's settings name no production of the apiary.
+            server = Play.StartGame();
+            WhenNobodyIsInFrontOf(Find("Apiary(Clone)"));
+            Tap("Apiary(Clone)");
+            Host.Frames(3);
+            Assert.False(Find("WindowManager/HouseDialogs/ProduceDialog/ProduceEditPage/PeopleScroll").GetComponent<UIScrollField>().isHiding());
+            Assert.True(Find(WorkArea).GetComponent<ProduceSlotDisplay>().isHiding());
+        }
+
+        [Fact]
         public void AVillagerDraggedOntoAWorkAreaStartsProducingForCoins()
         {
             server = Play.StartGame();
