@@ -213,11 +213,17 @@ public class PvPDialogs : DialogEntries
 
 	/// <summary>
 	/// Loads the arena opponent for a ranked match (revenge and retry have loaded theirs already),
-	/// then goes to the arena scene; without an opponent it goes back.
+	/// then goes to the arena scene; without an opponent, or without the tribe's arena dino to fight
+	/// with, it goes back.
 	/// </summary>
 	IEnumerator selectArenaDinoFlowControl(ArenaModeSet mode)
 	{
 		startControlFlow();
+		if (!dbManager.tribeInfo.dinos.Exists(x => x.id == dbManager.tribeInfo.arenaAttackerDinoId)) {
+			back.turnOn();
+			endControlFlow();
+			yield break;
+		}
 		if (mode == ArenaModeSet.Rank) {
 			yield return dbManager.StartCoroutine(dbManager.readArenaMatch());
 		}

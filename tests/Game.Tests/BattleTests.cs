@@ -317,6 +317,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WithoutAnArenaDinoTheRankButtonLeadsBackToTheCombatMenu()
+        {
+            // The default world's tribe has no arena dino.
+            server = Play.StartGame();
+            Host.Wait(17);
+            Play.Tap(UnityEngine.Object.FindObjectOfType<CombatNaviBar>().combatBtn.gameObject);
+            Host.Frames(3);
+            PlayerHost.Player.Tap("WindowManager/PvPDialogs/CombatModeSelectDialog/RankBtn");
+            Host.Wait(3);
+            Assert.Equal("SLG", SceneManager.GetActiveScene().name);
+            Assert.DoesNotContain(Calls(), c => c.StartsWith("PvpAction/readArenaMatch"));
+            Assert.False(GameObject.Find("WindowManager/PvPDialogs/CombatModeSelectDialog").GetComponent<UIDialog>().isHiding());
+        }
+
+        [Fact]
         public void ARankBattleResultShowsTheChestsBeforeGoingBackToTheVillage()
         {
             server = Play.StartGame(TribeWithDino());
