@@ -113,6 +113,6 @@ public class ZooEditDialog : UIDialog
 		DinoDynamicInfoObject dino = currentDino;
 		if (dino == null)
 			return;
-		openDinoDialogs(DinoDialogs.DinoDialogEntry.leveling, dino, null);
+		openDinoDialogs(DinoDialogs.DinoDialogEntry.leveling, dino, new int[0]);
 	}
 }

@@ -42,6 +42,10 @@ namespace Game.Tests
             Assert.Equal("LV3", Text("WindowManager/DinoDialogs/DinoLevelingDialog(Clone)/Level"));
             Assert.Equal("0", Text("WindowManager/DinoDialogs/DinoLevelingDialog(Clone)/Cost"));
             Assert.NotNull(Find("WindowManager/DinoDialogs/DinoLevelingDialog(Clone)/TributeDinoArea/Hint"));
+            // Confirming without a tribute asks first whether to level for no experience.
+            PlayerHost.Player.Tap("WindowManager/DinoDialogs/DinoLevelingDialog(Clone)/ConfirmButton");
+            Host.Frames(3);
+            Assert.False(Find("YesNoDialog(Clone)").GetComponent<YesNoDialog>().isHiding());
         }
 
         [Fact]
