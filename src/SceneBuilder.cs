@@ -202,13 +202,17 @@ public static class SceneBuilder
 		}
 	}
 
-	/// <summary>The healing shrine's and the watchtower's dialogs among the house dialogs, which open them for their buildings.</summary>
+	/// <summary>
+	/// The healing shrine's and the watchtower's dialogs among the house dialogs, which open them for their buildings, and
+	/// the arena zoo's choice of dino in front of the zoo's dialog.
+	/// </summary>
 	static void addHealingShrine (GameObject windows)
 	{
 		HouseDialogs houseDialogs = windows.GetComponentInChildren<HouseDialogs> (true);
 		if (houseDialogs != null) {
 			houseDialogs.healingShrineDlg = add<HealingShrineDialog> ("UI/HouseDialog/HealingShrineDialog", houseDialogs);
 			houseDialogs.watchtowerDlg = add<WatchtowerDialog> ("UI/HouseDialog/WatchtowerDialog", houseDialogs);
+			UIDialog.create ("UI/HouseDialog/ArenaEditDialog", houseDialogs, new Vector3 (0f, 0f, -5.5f));
 		}
 	}
 

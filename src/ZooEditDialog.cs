@@ -47,9 +47,9 @@ public class ZooEditDialog : UIDialog
 		if (dinoListBtn != null)
 			dinoListBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openDinoDialogs(DinoDialogs.DinoDialogEntry.dinoList, DinoListDialog.DinoListDialogAction.view, new DinoFilter(), dbManager.localeString("dialogs", "dinoList", "title"), null);
 		if (growingBtn != null)
-			growingBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openDinoDialog(DinoDialogs.DinoDialogEntry.growing, zoo);
+			growingBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openForZooDino(ChooseDinoPage.ArenaEditEventType.growing, DinoDialogs.DinoDialogEntry.growing, zoo);
 		if (evoluteBtn != null)
-			evoluteBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openDinoDialog(DinoDialogs.DinoDialogEntry.evolute, zoo);
+			evoluteBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openForZooDino(ChooseDinoPage.ArenaEditEventType.evolute, DinoDialogs.DinoDialogEntry.evolute, zoo);
 		if (itemBtn != null)
 			itemBtn.GetComponent<UIEventListener>().OnTapDelegateList += go => openDinoDialog(DinoDialogs.DinoDialogEntry.itemEdit, currentDino);
 		if (runeBtn != null)
@@ -113,6 +113,33 @@ public class ZooEditDialog : UIDialog
 		DinoDynamicInfoObject dino = currentDino;
 		if (dino == null)
 			return;
-		openDinoDialogs(DinoDialogs.DinoDialogEntry.leveling, dino, new int[0]);
+		openForZooDino(ChooseDinoPage.ArenaEditEventType.leveling, DinoDialogs.DinoDialogEntry.leveling, dino, new int[0]);
+	}
+
+	/// <summary>
+	/// Opens a dino dialog for the zoo's dino. The arena zoo keeps an attacker and a defender: the
+	/// arena's choice asks which one first (the dino dialogs read the choice from it), the levelling
+	/// then takes the chosen dino, and closing the choice opens nothing.
+	/// </summary>
+	void openForZooDino(ChooseDinoPage.ArenaEditEventType eventType, params object[] param)
+	{
+		if (currentDino == null)
+			return;
+		if (zoo.type == Zoo.Type.arena)
+			StartCoroutine(openForArenaDino(eventType, param));
+		else
+			openDinoDialogs(param);
+	}
+
+	System.Collections.IEnumerator openForArenaDino(ChooseDinoPage.ArenaEditEventType eventType, object[] param)
+	{
+		ArenaEditDialog arena = GameObject.Find("ArenaEditDialog(Clone)").GetComponent<ArenaEditDialog>();
+		int picked = 0;
+		yield return StartCoroutine(arena.chooseDino(zoo, eventType, x => picked = x));
+		if (picked == 0)
+			yield break;
+		if ((DinoDialogs.DinoDialogEntry)param[0] == DinoDialogs.DinoDialogEntry.leveling)
+			param[1] = (picked == 1 ? arena.attackDino : arena.defendDino).dynamicData;
+		openDinoDialogs(param);
 	}
 }

@@ -60,6 +60,21 @@ namespace Game.Tests
             Tap(Sets + "ButtonEdit");
         }
 
+        [Fact]
+        public void TheArenaZooAsksWhetherToGrowItsAttackerOrItsDefenderAndGrowsTheOneChosen()
+        {
+            StartWithTribe(t => t.Replace("\"dinoLimit\": 10,", "\"dinoLimit\": 10, \"arenaAttackerDinoId\": 3, \"arenaDefenderDinoId\": 4,")
+                .Replace("\"dinos\": [", "\"dinos\": [{\"id\": 3, \"staticDataID\": 1, \"level\": 5, \"curLevelCap\": 10}, {\"id\": 4, \"staticDataID\": 1, \"level\": 5, \"curLevelCap\": 10},"));
+            Tap("Arena");
+            Tap(Zoo + "GrowingButton");
+            Host.Frames(3);
+            Tap("WindowManager/HouseDialogs/ArenaEditDialog(Clone)/ChooseDinoPage/DefendDino");
+            Host.Frames(3);
+            Tap(Dinos + "DinoGrowingDialog(Clone)/ConfirmButton");
+            Host.Wait(5);
+            Assert.Contains("DinoAction/growingDino {\"dino\":{\"id\":4}}", Calls());
+        }
+
         // ---- skins
 
         [Fact]
