@@ -178,8 +178,8 @@ public class PvPDialogs : DialogEntries
 				if (dbManager.pvpSetInfoObject != null && dbManager.pvpSetInfoObject.isRaidMode()) {
 					yield return dbManager.StartCoroutine(dbManager.readRaidPvp(0));
 				} else {
-					dbManager.currentDifficulty = 0;
-					yield return dbManager.StartCoroutine(dbManager.readRankPvp(dbManager.currentDifficulty));
+					// A rank opponent is changed for soul gems (the button shows pvpRankChangeCost).
+					yield return dbManager.StartCoroutine(dbManager.resetRankPvp(dbManager.currentDifficulty));
 				}
 				lastOpponentCandidatesTime = DatabaseManager.now;
 				opponentSelectDialog.updateInfo();
