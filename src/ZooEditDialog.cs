@@ -110,10 +110,7 @@ public class ZooEditDialog : UIDialog
 
 	void onLevelingBtn(GameObject go)
 	{
-		DinoDynamicInfoObject dino = currentDino;
-		if (dino == null)
-			return;
-		openForZooDino(ChooseDinoPage.ArenaEditEventType.leveling, DinoDialogs.DinoDialogEntry.leveling, dino, new int[0]);
+		openForZooDino(ChooseDinoPage.ArenaEditEventType.leveling, DinoDialogs.DinoDialogEntry.leveling, currentDino, new int[0]);
 	}
 
 	/// <summary>

@@ -35,6 +35,13 @@ namespace Game.Tests
                 .Replace("\"tribe\": {", "\"tribe\": {\"arenaAttackerDinoId\": 41, ")
                 .Replace("\"dinos\": [", "\"dinos\": [{\"id\": 41, \"staticDataID\": 1, \"level\": 5, \"curSkin\": 1, \"element\": " + element + "}, ")));
 
+        /// <summary>Taps the village's combat bar button, which opens the combat menu.</summary>
+        static void OpenTheCombatMenu()
+        {
+            Play.Tap(UnityEngine.Object.FindObjectOfType<CombatNaviBar>().combatBtn.gameObject);
+            Host.Frames(3);
+        }
+
         static string DefaultReply(string action, string api) =>
             System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", action, api + ".json"));
 
@@ -43,8 +50,7 @@ namespace Game.Tests
         {
             server = Play.StartGame();
             Host.Wait(17);
-            Play.Tap(UnityEngine.Object.FindObjectOfType<CombatNaviBar>().combatBtn.gameObject);
-            Host.Frames(3);
+            OpenTheCombatMenu();
             PlayerHost.Player.Tap("WindowManager/PvPDialogs/CombatModeSelectDialog/PvEBtn");
             Host.Wait(5);
             Assert.Equal("PVE", SceneManager.GetActiveScene().name);
@@ -128,8 +134,7 @@ namespace Game.Tests
         {
             server = Play.StartGame(TribeWithDino());
             Host.Wait(2);
-            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<CombatNaviBar>().combatBtn.gameObject);
-            Host.Frames(3);
+            OpenTheCombatMenu();
             PlayerHost.Player.Tap("WindowManager/PvPDialogs/CombatModeSelectDialog/RaidBtn");
             Host.Wait(1);
             Assert.Contains(Calls(), c => c.StartsWith("PvpAction/readRaidPvp"));
@@ -322,8 +327,7 @@ namespace Game.Tests
             // The default world's tribe has no arena dino.
             server = Play.StartGame();
             Host.Wait(17);
-            Play.Tap(UnityEngine.Object.FindObjectOfType<CombatNaviBar>().combatBtn.gameObject);
-            Host.Frames(3);
+            OpenTheCombatMenu();
             PlayerHost.Player.Tap("WindowManager/PvPDialogs/CombatModeSelectDialog/RankBtn");
             Host.Wait(3);
             Assert.Equal("SLG", SceneManager.GetActiveScene().name);
