@@ -144,8 +144,8 @@ namespace Game.Tests
             Assert.False(page.timePanel.isHiding());
         }
 
-        [Fact]
-        public void APromotionShowsItsProgressAndABoxOpensItsRewards()
+        /// <summary>Starts the game, opens the store's promotions and gives the panel of the event with this title.</summary>
+        StorePromotionDisplay OpenThePromotionsAt(string title)
         {
             server = Play.StartGame();
             Host.Wait(10);
@@ -153,7 +153,13 @@ namespace Game.Tests
             Host.Wait(3);
             PlayerHost.Player.Tap("WindowManager/StoreDialogs/StoreDialog/PromotionButton");
             Host.Frames(3);
-            StorePromotionDisplay promotion = UnityEngine.Object.FindObjectsOfType<StorePromotionDisplay>().Single(d => Text(d.mainTitleLabel) == "Refill bonus");
+            return UnityEngine.Object.FindObjectsOfType<StorePromotionDisplay>().Single(d => Text(d.mainTitleLabel) == title);
+        }
+
+        [Fact]
+        public void APromotionShowsItsProgressAndABoxOpensItsRewards()
+        {
+            StorePromotionDisplay promotion = OpenThePromotionsAt("Refill bonus");
             Assert.False(promotion.isHiding());
             // The panel (the last of the list) opens collapsed; scrolled to, a tap on it shows the progress.
             Assert.True(promotion.promotionProgress.isHiding());
@@ -178,6 +184,19 @@ namespace Game.Tests
             Host.Frames(5);
             Assert.True(info.isHiding());
             Assert.False(GameObject.Find("WindowManager/StoreDialogs/StoreDialog").GetComponent<StoreDialog>().isHiding());
+        }
+
+        [Fact]
+        public void AStorePagesPanelAmongThePromotionsOpensItsRewardInfoAtCheckReward()
+        {
+            StorePromotionDisplay gems = OpenThePromotionsAt("Soul gems");
+            Play.Tap(gems.gameObject);
+            Host.Frames(3);
+            Play.Tap(gems.checkRewardButton.gameObject);
+            Host.Frames(5);
+            Transform info = GameObject.Find("WindowManager/StoreDialogs/StorePromotionRewardInfoDialog").transform;
+            Assert.False(info.GetComponent<StorePromotionRewardInfoDialog>().isHiding());
+            Assert.Equal("Soul gems", Text(info.Find("Title/Label").GetComponent<TextMeshEx>()));
         }
 
         [Fact]
