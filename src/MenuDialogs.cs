@@ -3,7 +3,7 @@ using System.Collections;
 
 /// <summary>
 /// The main menu's dialogs as flows: the menu itself, the missions, the friends, the market, the
-/// villager list, the house of chiefs, plus the villager status and naming flows other dialogs run
+/// villager list, the house of chiefs, the guilds to join or found for a player without one, plus the villager status and naming flows other dialogs run
 /// inside their own. The dialogs' buttons turn on the triggers here; each flow waits for them. A
 /// full-screen collider turns taps outside into exit. Leaving a flow works as in the other dialog
 /// groups: next opens what was put on the stack, back goes to the previous dialog, exit clears it.
@@ -33,6 +33,8 @@ public class MenuDialogs : DialogEntries
 	public VillagerStatusDialog villagerStatusDialog;
 	/// <summary>The player rankings: a "ScrollField" with a RankingDialogScrollAdder, tabs "WorldTab" and "CountryTab".</summary>
 	public UIDialog rankingDialog;
+	/// <summary>The guilds to join: a "ScrollField" with a GuildRecommandScrollAdder, "SearchButton", "CreateButton" and "ButtonCancel".</summary>
+	public UIDialog guildRecommandDialog;
 
 	private DatabaseManager dbManager;
 	private WindowManager windowManager;
@@ -57,6 +59,12 @@ public class MenuDialogs : DialogEntries
 	public CoroutineUtility.Trigger practice = new CoroutineUtility.Trigger();
 	/// <summary>The friend the last practice was asked against.</summary>
 	public FriendInfoObject practiceFriend;
+	// guilds to join
+	public CoroutineUtility.Trigger searchGuild = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger createGuild = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger joinGuild = new CoroutineUtility.Trigger();
+	/// <summary>The guild whose join button was tapped last.</summary>
+	public GuildSummaryInfoObject guildToJoin;
 	// market
 	public CoroutineUtility.Trigger exchangeDino = new CoroutineUtility.Trigger();
 	public CoroutineUtility.Trigger showPromote = new CoroutineUtility.Trigger();
@@ -105,6 +113,17 @@ public class MenuDialogs : DialogEntries
 			wire(rankingDialog.transform, "ButtonBack", back);
 			rankingDialog.hide();
 		}
+		if (guildRecommandDialog != null) {
+			guildRecommandDialog.initialize();
+			guildRecommandDialog.transform.Find("ScrollField").GetComponent<GuildRecommandScrollAdder>().initializingAdder(this);
+			guildRecommandDialog.transform.Find("Title").GetComponent<TextMeshEx>().setText(dbManager.localeString("dialogs", "guildRecommand", "title"));
+			guildRecommandDialog.transform.Find("SearchButton/Label").GetComponent<TextMeshEx>().setText(dbManager.localeString("dialogs", "guildRecommand", "search"));
+			guildRecommandDialog.transform.Find("CreateButton/Label").GetComponent<TextMeshEx>().setText(dbManager.localeString("dialogs", "createGuild", "title"));
+			wire(guildRecommandDialog.transform, "SearchButton", searchGuild);
+			wire(guildRecommandDialog.transform, "CreateButton", createGuild);
+			wire(guildRecommandDialog.transform, "ButtonCancel", exit);
+			guildRecommandDialog.hide();
+		}
 		if (friendDialog != null) friendDialog.initialize();
 		if (marketDialog != null) marketDialog.initialize();
 		if (peopleListDialog != null) peopleListDialog.initialize();
@@ -152,9 +171,7 @@ public class MenuDialogs : DialogEntries
 			StartCoroutine(rankingFlowControl());
 			break;
 		case MenuDialogEntry.guild:
-			// A player without a guild goes to the guild search and creation.
-			windowManager.popLastDialog();
-			windowManager.open("guildDialogs", GuildDialogs.GuildDialogEntry.recruit);
+			StartCoroutine(guildFlowControl());
 			break;
 		}
 	}
@@ -260,6 +277,96 @@ public class MenuDialogs : DialogEntries
 		}
 		rankingDialog.hide();
 		endControlFlow();
+	}
+
+	/// <summary>
+	/// For a player without a guild: the recommended guilds, under the finds of a search by short
+	/// name. A guild's join button asks to join it; create founds a guild once both its names are
+	/// free, paid with coins or soul gems, and reads it, so that the guild sign leads into it.
+	/// </summary>
+	IEnumerator guildFlowControl()
+	{
+		startControlFlow();
+		searchGuild.reset();
+		createGuild.reset();
+		joinGuild.reset();
+		GuildRecommandScrollAdder adder = guildRecommandDialog.transform.Find("ScrollField").GetComponent<GuildRecommandScrollAdder>();
+		dbManager.searchGuildList.Clear();
+		SystemDialog.showConnectingSplash();
+		yield return StartCoroutine(dbManager.readBandRecommend());
+		SystemDialog.hideConnectingSplash();
+		adder.updateInfo();
+		guildRecommandDialog.show();
+		while (!leaving()) {
+			if (searchGuild.isOn()) {
+				searchGuild.reset();
+				string shortName = string.Empty;
+				yield return StartCoroutine(SystemDialog.inputDialog(dbManager.localeString("dialogs", "guildRecommand", "searchHint"), string.Empty, TouchScreenKeyboardType.Default, 8, x => { shortName = x; }));
+				if (!string.IsNullOrEmpty(shortName)) {
+					SystemDialog.showConnectingSplash();
+					yield return StartCoroutine(dbManager.searchBand(shortName));
+					SystemDialog.hideConnectingSplash();
+					adder.updateInfo();
+				}
+			} else if (joinGuild.isOn()) {
+				joinGuild.reset();
+				int ok = -1;
+				yield return StartCoroutine(SystemDialog.yesNoDialog(string.Format(dbManager.localeString("dialogs", "guildRecommand", "joinConfirm"), guildToJoin.name), x => { ok = x; }));
+				bool asked = false;
+				if (ok == 1) {
+					SystemDialog.showConnectingSplash();
+					yield return StartCoroutine(dbManager.addBand(guildToJoin.id, x => { asked = x; }));
+					SystemDialog.hideConnectingSplash();
+				}
+				if (asked) {
+					yield return StartCoroutine(SystemDialog.confirmDialog(string.Format(dbManager.localeString("dialogs", "guildRecommand", "joinSent"), guildToJoin.name)));
+				}
+			} else if (createGuild.isOn()) {
+				createGuild.reset();
+				yield return StartCoroutine(createGuildFlowControl());
+				if (dbManager.guildSummary.id >= 0) {
+					exit.turnOn();
+				}
+			}
+			yield return null;
+		}
+		guildRecommandDialog.hide();
+		endControlFlow();
+	}
+
+	IEnumerator createGuildFlowControl()
+	{
+		string name = string.Empty;
+		string shortName = string.Empty;
+		yield return StartCoroutine(SystemDialog.inputDialog(dbManager.localeString("dialogs", "createGuild", "nameHint"), string.Empty, TouchScreenKeyboardType.Default, 16, x => { name = x; }));
+		yield return StartCoroutine(SystemDialog.inputDialog(dbManager.localeString("dialogs", "createGuild", "shortNameHint"), string.Empty, TouchScreenKeyboardType.Default, 4, x => { shortName = x; }));
+		if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(shortName)) {
+			yield return StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString("dialogs", "createGuild", "bandAndTagNameNullOrEmpty")));
+			yield break;
+		}
+		bool nameFree = false;
+		bool shortNameFree = false;
+		SystemDialog.showConnectingSplash();
+		yield return StartCoroutine(dbManager.checkBandName(name, x => { nameFree = x; }));
+		yield return StartCoroutine(dbManager.checkShortName(shortName, x => { shortNameFree = x; }));
+		SystemDialog.hideConnectingSplash();
+		if (!nameFree || !shortNameFree) {
+			yield return StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString("dialogs", "createGuild", nameFree ? "shortNameUsed" : "bandNameUsed")));
+			yield break;
+		}
+		int pay = -1;
+		yield return StartCoroutine(SystemDialog.yesNoCancelDialog(string.Format(dbManager.localeString("dialogs", "createGuild", "payConfirm"), name, shortName), x => { pay = x; },
+			dbManager.localeString("dialogs", "createGuild", "payCoin"), dbManager.localeString("dialogs", "createGuild", "paySoulGem")));
+		if (pay == YesNoCancelDialog.cancel) {
+			yield break;
+		}
+		bool created = false;
+		SystemDialog.showConnectingSplash();
+		yield return StartCoroutine(dbManager.createBand(name, shortName, (int)(pay == YesNoCancelDialog.yes ? ResourceType.Coin : ResourceType.SoulGem), x => { created = x; }, x => { }));
+		if (created) {
+			yield return StartCoroutine(dbManager.readGuildSummary());
+		}
+		SystemDialog.hideConnectingSplash();
 	}
 
 	IEnumerator missionFlowControl()

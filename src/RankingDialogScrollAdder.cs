@@ -54,40 +54,13 @@ public class RankingDialogScrollAdder : UIScrollFieldAdder
 			}
 		}
 
-		// The content fits the rows shown, but is never shorter than the field.
-		content.width = scrollField.width;
-		content.height = padding.y + padding.w;
-		if (data.Count > 0)
-		{
-			content.height += (items[0].GetComponent<UIComponent>().height + margin.y + margin.w) * data.Count;
-		}
-		if (content.height < scrollField.height)
-		{
-			content.height = scrollField.height;
-		}
+		fitContentToColumn(items, data.Count);
 	}
 
-	/// <summary>
-	/// Rows stack downwards, one row height plus both margins apart; rows must be created in index
-	/// order.
-	/// </summary>
 	protected override void createNewElement(int i)
 	{
 		Transform item = Instantiate<Transform>(rankingDisplayPrefab);
 		item.GetComponent<RankingDisplay>().initialize();
-		items.Add(item);
-		content.addChild(item.GetComponent<UIIcon>());
-
-		Vector3 position = new Vector3(scrollField.width / 2f, 0f, -0.1f);
-		float height = item.GetComponent<UIComponent>().height;
-		if (i == 0)
-		{
-			position.y = -(padding.y + margin.y + height / 2f);
-		}
-		else
-		{
-			position.y = items[i - 1].localPosition.y - (height + margin.y + margin.w);
-		}
-		item.localPosition = position;
+		addToColumn(items, item);
 	}
 }

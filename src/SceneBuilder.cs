@@ -178,8 +178,8 @@ public static class SceneBuilder
 	}
 
 	/// <summary>
-	/// The ranked battles' chest progress in the combat mode dialog; the player rankings and the time-limited
-	/// missions in the menu dialogs, in front of the camera filter the menu flows show.
+	/// The ranked battles' chest progress in the combat mode dialog; the player rankings, the guilds to join and
+	/// the time-limited missions in the menu dialogs, in front of the camera filter the menu flows show.
 	/// </summary>
 	static void addProgress (GameObject windows)
 	{
@@ -198,6 +198,7 @@ public static class SceneBuilder
 		MenuDialogs menuDialogs = windows.GetComponentInChildren<MenuDialogs> (true);
 		if (menuDialogs != null) {
 			menuDialogs.rankingDialog = add<UIDialog> ("UI/Ranking/RankingDialog", menuDialogs, new Vector3 (0f, 0f, -6.1f));
+			menuDialogs.guildRecommandDialog = add<UIDialog> ("UI/GuildDialog/GuildRecommandDialog", menuDialogs, new Vector3 (0f, 0f, -6.1f));
 			menuDialogs.timeLimitedMissionDialog = add<TimeLimitedMissionDialog> ("UI/Mission/TimeLimitedMissionDialog", menuDialogs, new Vector3 (0f, 0f, -6.1f));
 		}
 	}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 [RequireComponent(typeof(UIScrollField))]
 public class UIScrollFieldAdder : MonoBehaviour {
@@ -48,6 +49,34 @@ public class UIScrollFieldAdder : MonoBehaviour {
 		i.localPosition = p;
 	}
 	
+	/// <summary>
+	/// For one column of rows as tall as the first: the content fits count rows with both margins
+	/// each, but is never shorter than the field.
+	/// </summary>
+	protected void fitContentToColumn (List<Transform> items, int count){
+		content.width = scrollField.width;
+		content.height = padding.y + padding.w;
+		if (count > 0) {
+			content.height += (items[0].GetComponent<UIComponent>().height + margin.y + margin.w) * count;
+		}
+		if (content.height < scrollField.height) {
+			content.height = scrollField.height;
+		}
+	}
+
+	/// <summary>
+	/// Adds the next row of one column to the content: the first below the padding, each later one
+	/// a row height plus both margins below the one before.
+	/// </summary>
+	protected void addToColumn (List<Transform> items, Transform item){
+		content.addChild(item.GetComponent<UIIcon>());
+		Vector3 position = new Vector3(scrollField.width / 2f, 0f, -0.1f);
+		float height = item.GetComponent<UIComponent>().height;
+		position.y = items.Count == 0 ? -(padding.y + margin.y + height / 2f) : items[items.Count - 1].localPosition.y - (height + margin.y + margin.w);
+		item.localPosition = position;
+		items.Add(item);
+	}
+
 	protected virtual void createNewElement (int i){
 		// 當資料量不夠時候調用
 	}

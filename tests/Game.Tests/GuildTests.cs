@@ -225,34 +225,62 @@ namespace Game.Tests
             Assert.Equal(1, Count("BandAction/receiveNeverReceiveDevoteGifts"));
         }
     
-        [Fact]
-        public void CreatingAGuildChecksItsNamesAndTakesTheNewId()
+        const string Recommand = "WindowManager/MenuDialogs/GuildRecommandDialog/";
+
+        /// <summary>Boots a tribe without a guild and taps the guild sign, which shows the guilds to join.</summary>
+        void OpenTheGuildsToJoin()
         {
-            server = Play.StartGame();
-            DatabaseManager dbm = DatabaseManager.getRuntime();
-            bool nameOk = false, shortOk = false, created = false;
-            int id = 0;
-            Run(dbm.checkBandName("Fern Walkers", x => nameOk = x));
-            Run(dbm.checkShortName("FRN", x => shortOk = x));
-            Run(dbm.createBand("Fern Walkers", "FRN", (int)ResourceType.Coin, x => created = x, x => id = x));
-            Assert.True(nameOk && shortOk && created);
-            Assert.Equal(12, id);
-            Assert.Contains("{\"name\":\"Fern Walkers\",\"shortName\":\"FRN\",\"resourceType\":1", LastCall("BandAction/createBand"));
+            string tribe = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "TribalAction", "readTribalInfo.json"))
+                .Replace("\"guild\": {\"id\": 7,", "\"noGuild\": {\"id\": 7,");
+            server = Play.StartGame(Play.Replies(("TribalAction/readTribalInfo", tribe)));
+            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<GuildSign>().gameObject);
+            Host.Wait(2);
+        }
+
+        static string[] GuildRows() => UnityEngine.Object.FindObjectsOfType<GuildRecommandDisplay>()
+            .Where(d => d.transform.localPosition.z < 1).OrderByDescending(d => d.transform.localPosition.y)
+            .Select(d => d.transform.Find("GuildShortName").GetComponent<TextMeshEx>().text).ToArray();
+
+        [Fact]
+        public void WithoutAGuildTheSignShowsTheRecommendedGuildsASearchsFindsComeFirstAndJoiningAsks()
+        {
+            OpenTheGuildsToJoin();
+            Assert.Equal(1, Count("BandAction/readBandRecommend"));
+            Assert.Equal(new[] { "FRN", "THH" }, GuildRows());
+            Tap(Recommand + "SearchButton");
+            PlayerHost.Player.Type("InputDialog(Clone)/InputBox", "THH");
+            Tap("InputDialog(Clone)/YesButton");
+            Host.Frames(5);
+            Assert.Contains("{\"shortName\":\"THH\"", LastCall("BandAction/searchBand"));
+            Assert.Equal(new[] { "THH", "FRN", "THH" }, GuildRows());
+            GuildRecommandDisplay fern = UnityEngine.Object.FindObjectsOfType<GuildRecommandDisplay>().Single(d => d.transform.Find("GuildShortName").GetComponent<TextMeshEx>().text == "FRN");
+            PlayerHost.Player.Tap(fern.transform.Find("JoinButton").gameObject);
+            Tap("YesNoDialog(Clone)/YesButton");
+            Host.Frames(5);
+            Assert.Contains("\"bandId\":5", LastCall("BandAction/addBand"));
+            Assert.NotNull(GameObject.Find("ConfirmDialog(Clone)"));
         }
 
         [Fact]
-        public void ASearchFindsAGuildByItsShortNameAndTheRecommendedOneIsJoined()
+        public void AGuildIsFoundedWithFreeNamesPaidInCoinsAndTheSignThenLeadsIntoIt()
         {
-            server = Play.StartGame();
-            DatabaseManager dbm = DatabaseManager.getRuntime();
-            Run(dbm.searchBand("THH"));
-            Assert.Equal("Thunder Hooves", dbm.searchGuildList.Single().name);
-            Run(dbm.readBandRecommend());
-            Assert.Equal(new[] { "FRN", "THH" }, dbm.recommendGuildList.Select(g => g.initials));
-            bool joined = false;
-            Run(dbm.addBand(dbm.recommendGuildList[0].id, x => joined = x));
-            Assert.True(joined);
-            Assert.Contains("\"bandId\":5", LastCall("BandAction/addBand"));
+            OpenTheGuildsToJoin();
+            Tap(Recommand + "CreateButton");
+            PlayerHost.Player.Type("InputDialog(Clone)/InputBox", "Stone Circle");
+            Tap("InputDialog(Clone)/YesButton");
+            PlayerHost.Player.Type("InputDialog(Clone)/InputBox", "STC");
+            Tap("InputDialog(Clone)/YesButton");
+            Host.Wait(1);
+            Assert.Contains("{\"name\":\"Stone Circle\"", LastCall("BandAction/checkBandName"));
+            Assert.Contains("{\"shortName\":\"STC\"", LastCall("BandAction/checkShortName"));
+            Tap("YesNoCancelDialog(Clone)/YesButton");
+            Host.Wait(1);
+            Assert.Contains("{\"name\":\"Stone Circle\",\"shortName\":\"STC\",\"resourceType\":1", LastCall("BandAction/createBand"));
+            Assert.Equal("STC", DatabaseManager.getRuntime().guildSummary.initials);
+            Assert.True(GameObject.Find("WindowManager/MenuDialogs/GuildRecommandDialog").GetComponent<UIDialog>().isHiding());
+            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<GuildSign>().gameObject);
+            Host.Wait(3);
+            Assert.Equal("Guild", SceneManager.GetActiveScene().name);
         }
 
         [Fact]
