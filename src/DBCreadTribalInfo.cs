@@ -38,6 +38,7 @@ public class DBCreadTribalInfo : DBCommandBase
 			dbm.tribeInfo = new TribalInfoObject(result.data["tribe"]);
 			// The tribe's mails and their gifts ("mails", "gifts") wait at the post office.
 			dbm.mailbox.update(result.data);
+			dbm.setHocLists(result.data);
 			if (result.data.Contains("guild"))
 			{
 				dbm.guildSummary = new GuildSummaryInfoObject(result.data["guild"]);

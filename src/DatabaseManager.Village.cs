@@ -245,6 +245,25 @@ public partial class DatabaseManager
 		assistanceNumLimit = JsonToValue.Int(data, "assistanceNumLimit", assistanceNumLimit);
 	}
 
+	/// <summary>
+	/// Takes the house of chiefs' lists of the tribe data: "hocAssistance" (the players whose dinos
+	/// can be boosted), "hocMyAssistedLogs" (the player's boosts) and "hocAllAssistedLogs" (everyone's,
+	/// shown one after another from the last).
+	/// </summary>
+	public void setHocLists(JsonData data)
+	{
+		hocAssistanceList.Clear();
+		foreach (JsonData row in rows(data, "hocAssistance"))
+			hocAssistanceList.Add(new HouseOfChiefsAssistInfoObject(row));
+		hocMyAssistedLogList.Clear();
+		foreach (JsonData row in rows(data, "hocMyAssistedLogs"))
+			hocMyAssistedLogList.Add(new HouseOfChiefsLogInfoObject(row));
+		hocAllAssistedLogList.Clear();
+		foreach (JsonData row in rows(data, "hocAllAssistedLogs"))
+			hocAllAssistedLogList.Add(new HouseOfChiefsLogInfoObject(row));
+		hocAllAssistedLogShowIndex = hocAllAssistedLogList.Count - 1;
+	}
+
 	/// <summary>The rows of a list in the static data; none when the key is missing.</summary>
 	static IEnumerable<JsonData> rows(JsonData data, string key)
 	{

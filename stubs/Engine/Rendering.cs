@@ -92,7 +92,7 @@ namespace UnityEngine
     {
         public bool enabled = true;
         Material _material;
-        public Material sharedMaterial { get => _material; set => _material = value; }
+        public Material sharedMaterial { get => material; set => _material = value; }
         public Material material
         {
             get { if (_material == null) _material = new Material((Shader)null) { name = "Default" }; return _material; }

@@ -129,6 +129,11 @@ namespace Game.Tests
 
         const string Hoc = "WindowManager/MenuDialogs/HouseOfChiefsDialog/";
 
+        /// <summary>The names on the rows of the house of chiefs' list, top row first.</summary>
+        static string[] HocRows() => UnityEngine.Object.FindObjectsOfType<HouseOfChiefsScrollDisplay>()
+            .Where(d => d.transform.localPosition.z < 1 && !d.isHiding()).OrderByDescending(d => d.transform.position.y)
+            .Select(d => d.nameText.text).ToArray();
+
         [Fact]
         public void TheHouseOfChiefsShowsTheBoostsLeftAndThePassTime()
         {
@@ -144,6 +149,9 @@ namespace Game.Tests
             Assert.Equal("3/5", Text(Hoc + "AssistNum"));
             Assert.StartsWith("3 ", Text(Hoc + "QualificationTime"));
             Assert.Same(dialog.focusTabSprite, dialog.btnAssistTagBGRender.sprite);
+            // The boost targets of the tribe data in its order; the last boost of all shows first.
+            Assert.Equal(new[] { "Grok", "Flintmaw" }, HocRows());
+            Assert.Equal("Grok", Text(Hoc + "GlobalAssist/Name01"));
 
             // The boosts are given back at the day's reset.
             PassTime(86400);
@@ -154,6 +162,7 @@ namespace Game.Tests
             Tap(Hoc + "LogTab");
             Host.Frames(3);
             Assert.Same(dialog.focusTabSprite, dialog.btnLogTagBGRender.sprite);
+            Assert.Equal(new[] { "Grok" }, HocRows());
             Tap(Hoc + "ButtonCancel");
             Host.Frames(3);
             Assert.True(dialog.isHiding());
