@@ -1,8 +1,9 @@
 using LitJson;
 
 /// <summary>
-/// One level of one exploration zone: the exp to reach the next level, how long exploring takes,
-/// the tribe level it needs, and the buffs the level gives (a DiscoverBuffSet name and its rate).
+/// One level of one exploration zone: the exp to reach the next level, how long exploring takes and
+/// the exp one exploration brings, the tribe level it needs, and the buffs the level gives (a
+/// DiscoverBuffSet name and its rate).
 /// </summary>
 public class DiscoveryStaticInfoObject
 {
@@ -10,6 +11,7 @@ public class DiscoveryStaticInfoObject
 	public int level { get; private set; }
 	public int exp { get; private set; }
 	public long exploreTime { get; private set; }
+	public int exploreExp { get; private set; }
 	public int requiredTribalLv { get; private set; }
 	public string buffName { get; private set; }
 	public float buffRate { get; private set; }
@@ -20,6 +22,7 @@ public class DiscoveryStaticInfoObject
 		level = JsonToValue.Int(json, "level", -1);
 		exp = JsonToValue.Int(json, "exp", -1);
 		exploreTime = JsonToValue.Long(json, "exploreTime", -1);
+		exploreExp = JsonToValue.Int(json, "exploreExp", 0);
 		requiredTribalLv = JsonToValue.Int(json, "requiredTribalLv", -1);
 		buffName = JsonToValue.String(json, "buff", string.Empty);
 		buffRate = JsonToValue.Float(json, "buffRate", 0f);

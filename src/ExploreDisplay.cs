@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// One exploration zone in the watchtower dialog: its name and level, and either the explore
-/// button or the dino out exploring with the time left. In observe mode (looking at the zones
-/// only) the button is hidden.
+/// button (or, once the zone has its level's exp, the level-up button) or the dino out exploring
+/// with the time left, its speed-up button, and its end button once the time is up. In observe
+/// mode (looking at the zones only) the buttons are hidden.
 /// </summary>
 public class ExploreDisplay : UIIcon
 {
@@ -12,6 +13,9 @@ public class ExploreDisplay : UIIcon
 	public TextMeshEx levelText;
 	public TextMeshEx timeText;
 	public UIButton exploreBtn;
+	public UIButton endBtn;
+	public UIButton speedUpBtn;
+	public UIButton levelUpBtn;
 	public Transform dinoAnchor;
 	public bool isObserved;
 	public Discovery discovery { get; private set; }
@@ -33,6 +37,21 @@ public class ExploreDisplay : UIIcon
 			if (listener != null)
 				listener.OnTapDelegateList += onExploreBtnPressed;
 		}
+		HouseDialogs houseDialogs = WindowManager.getRuntime().houseDialogs;
+		wire(endBtn, houseDialogs.endExplore);
+		wire(speedUpBtn, houseDialogs.speedUpExplore);
+		wire(levelUpBtn, houseDialogs.upDiscoveryLv);
+	}
+
+	/// <summary>A tap on the button makes this the dialog's zone and turns the trigger on.</summary>
+	void wire(UIButton button, CoroutineUtility.Trigger trigger)
+	{
+		button.GetComponent<UIEventListener>().OnTapDelegateList += go => {
+			if (isObserved)
+				return;
+			watchtowerDialog.curExploreDisplay = this;
+			trigger.turnOn();
+		};
 	}
 
 	void onExploreBtnPressed(GameObject go)
@@ -42,7 +61,7 @@ public class ExploreDisplay : UIIcon
 		StartCoroutine(watchtowerDialog.exploreBtnPressed(this));
 	}
 
-	long exploreEndTime
+	public long exploreEndTime
 	{
 		get
 		{
@@ -51,7 +70,7 @@ public class ExploreDisplay : UIIcon
 		}
 	}
 
-	DiscoveryStaticInfoObject getSetting()
+	public DiscoveryStaticInfoObject getSetting()
 	{
 		System.Collections.Generic.Dictionary<int, DiscoveryStaticInfoObject> levels;
 		DiscoveryStaticInfoObject setting;
@@ -66,26 +85,31 @@ public class ExploreDisplay : UIIcon
 			nameText.setText(dbManager.localeString("dialogs", "watchTower", "zone" + discovery.id));
 		if (levelText != null)
 			levelText.setText("LV" + discovery.level);
-		if (exploreBtn != null)
-		{
-			if (isObserved || discovery.isExploring)
-				exploreBtn.hide();
-			else
-				exploreBtn.show();
-		}
+		DiscoveryStaticInfoObject setting = getSetting();
+		bool full = setting != null && discovery.exp >= setting.exp && dbManager.discoverStaticInfoObject[discovery.id].ContainsKey(discovery.level + 1);
+		showIf(exploreBtn, !isObserved && !discovery.isExploring && !full);
+		showIf(levelUpBtn, !isObserved && !discovery.isExploring && full);
 		updateTime();
+	}
+
+	static void showIf(UIButton button, bool shown)
+	{
+		if (shown)
+			button.show();
+		else
+			button.hide();
 	}
 
 	void updateTime()
 	{
-		if (timeText == null)
-			return;
+		long left = exploreEndTime - DatabaseManager.now;
+		showIf(speedUpBtn, !isObserved && discovery.isExploring && left > 0);
+		showIf(endBtn, !isObserved && discovery.isExploring && left <= 0);
 		if (!discovery.isExploring)
 		{
 			timeText.setText(string.Empty);
 			return;
 		}
-		long left = exploreEndTime - DatabaseManager.now;
 		timeText.setText(left > 0 ? UILabel.getTimeCostString(left, "HMS") : dbManager.localeString("dialogs", "watchTower", "done"));
 	}
 

@@ -20,6 +20,7 @@ public class HouseDialogs : DialogEntries
 	public HealingShrineDialog healingShrineDlg;
 	public DinoLabDialog dinoLabDlg;
 	public WatchtowerDialog watchtowerDlg;
+	public ExploreRewardsDialog exploreRewardsDlg;
 	public VillagerComparisonDialog villagerComparisonDlg;
 	/// <summary>The dialog holding the production page of the production houses.</summary>
 	public UIDialog produceDlg;
@@ -42,6 +43,10 @@ public class HouseDialogs : DialogEntries
 	public CoroutineUtility.Trigger speedupHealing = new CoroutineUtility.Trigger();
 	public CoroutineUtility.Trigger unlockPeopleSlot = new CoroutineUtility.Trigger();
 	public CoroutineUtility.Trigger startExplore = new CoroutineUtility.Trigger();
+	/// <summary>A watchtower zone's buttons: collect a finished exploration, finish one for soul gems, raise the zone's level.</summary>
+	public CoroutineUtility.Trigger endExplore = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger speedUpExplore = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger upDiscoveryLv = new CoroutineUtility.Trigger();
 	/// <summary>The tower dialog's upgrade button.</summary>
 	public CoroutineUtility.Trigger upgrade = new CoroutineUtility.Trigger();
 
@@ -56,7 +61,7 @@ public class HouseDialogs : DialogEntries
 		windowManager = WindowManager.getRuntime();
 		cameraCtrl = CameraControl.getRuntime();
 		dbManager = DatabaseManager.getRuntime();
-		foreach (UIDialog dialog in new UIDialog[] { chooseBuildingDlg, healingShrineDlg, dinoLabDlg, watchtowerDlg, villagerComparisonDlg, towerEditDlg, totemEditDlg, zooEditDlg, produceDlg, readMailDlg })
+		foreach (UIDialog dialog in new UIDialog[] { chooseBuildingDlg, healingShrineDlg, dinoLabDlg, watchtowerDlg, exploreRewardsDlg, villagerComparisonDlg, towerEditDlg, totemEditDlg, zooEditDlg, produceDlg, readMailDlg })
 		{
 			if (dialog != null)
 				dialog.initialize();
@@ -96,7 +101,7 @@ public class HouseDialogs : DialogEntries
 
 	void resetTriggers()
 	{
-		foreach (CoroutineUtility.Trigger t in new CoroutineUtility.Trigger[] { next, back, exit, buy, banish, recall, refillStamina, showDetail, gotoShop, info, purchaseGacha, changePeopleDisplayType, speedupHealing, unlockPeopleSlot, startExplore, upgrade })
+		foreach (CoroutineUtility.Trigger t in new CoroutineUtility.Trigger[] { next, back, exit, buy, banish, recall, refillStamina, showDetail, gotoShop, info, purchaseGacha, changePeopleDisplayType, speedupHealing, unlockPeopleSlot, startExplore, endExplore, speedUpExplore, upDiscoveryLv, upgrade })
 			t.reset();
 	}
 
@@ -679,9 +684,79 @@ public class HouseDialogs : DialogEntries
 					watchtowerDlg.updateInfo();
 				}
 			}
+			else if (endExplore.isOn())
+			{
+				yield return StartCoroutine(collectExplore(watchtowerDlg.curExploreDisplay, false));
+			}
+			else if (speedUpExplore.isOn())
+			{
+				yield return StartCoroutine(collectExplore(watchtowerDlg.curExploreDisplay, true));
+				if (gotoShop.isOn())
+				{
+					openShop();
+					break;
+				}
+			}
+			else if (upDiscoveryLv.isOn())
+			{
+				Discovery discovery = watchtowerDlg.curExploreDisplay.discovery;
+				SystemDialog.showConnectingSplash(0.1f);
+				yield return StartCoroutine(dbManager.upDiscoveryLv(discovery.id));
+				SystemDialog.hideConnectingSplash();
+				discovery.level++;
+				discovery.exp = 0;
+				watchtowerDlg.updateInfo();
+			}
 			yield return null;
 		}
 		watchtowerDlg.close();
+	}
+
+	/// <summary>
+	/// Ends a zone's exploration, once its time is up or at once for soul gems: the dino comes back,
+	/// and the rewards dialog shows the gifts and the exp the zone gains, and adds the gifts.
+	/// </summary>
+	IEnumerator collectExplore(ExploreDisplay display, bool speedUp)
+	{
+		Discovery discovery = display.discovery;
+		ItemInfoObject[] gifts = null;
+		if (speedUp)
+		{
+			int cost = DatabaseManager.speedUpSoulGemRate(new TimeSpan((display.exploreEndTime - DatabaseManager.now) * TimeSpan.TicksPerMillisecond));
+			if (dbManager.tribeInfo.soulGem < cost)
+			{
+				gotoShop.turnOn();
+				yield break;
+			}
+			int ok = -1;
+			yield return StartCoroutine(SystemDialog.confirmSpendSoulgemDialog(dbManager.localeString("dialogs", "watchTower", "confirmSpeedUpWithSoulgem"), cost, x => ok = x));
+			if (ok != 1)
+				yield break;
+			SystemDialog.showConnectingSplash(0.1f);
+			yield return StartCoroutine(dbManager.speedupExplore(discovery.id, discovery.dinoID, cost, x => gifts = x));
+			if (gifts != null)
+			{
+				dbManager.tribeInfo.soulGem -= cost;
+				dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.limitedConsumeSoulgem, cost);
+			}
+		}
+		else
+		{
+			SystemDialog.showConnectingSplash(0.1f);
+			yield return StartCoroutine(dbManager.endExplore(discovery.id, discovery.dinoID, x => gifts = x));
+		}
+		SystemDialog.hideConnectingSplash();
+		if (gifts == null)
+			yield break;
+		DinoDynamicInfoObject dino = dbManager.tribeInfo.dinos.Find(x => x.id == discovery.dinoID);
+		if (dino != null)
+			dino.discoverId = -1;
+		discovery.dinoID = -1;
+		discovery.startTime = 0;
+		yield return StartCoroutine(watchtowerDlg.instantiateExploreDino());
+		watchtowerDlg.updateInfo();
+		yield return StartCoroutine(exploreRewardsDlg.open(gifts, display.getSetting().exploreExp, discovery));
+		watchtowerDlg.updateInfo();
 	}
 
 	// ---- shared actions --------------------------------------------------------------

@@ -127,6 +127,71 @@ namespace Game.Tests
             Assert.Single(Find(Tower + "Zone1/DinoAnchor").GetComponentsInChildren<Dino>());
         }
 
+        const string Tower = "WindowManager/HouseDialogs/WatchtowerDialog/";
+
+        /// <summary>Tri has explored zone 1 (60 of its 100 exp) for two hours, one more than it takes; Rex zone 2 for a minute. The watchtower opens.</summary>
+        void OpenTheWatchtowerWithTwoDinosOut()
+        {
+            string tribe = TribeWith("{\"id\": 1, \"level\": 1, \"exp\": 0}, {\"id\": 2, \"level\": 1, \"exp\": 0}",
+                "{\"id\": 1, \"level\": 1, \"exp\": 60, \"dinoId\": 2, \"startTime\": {{now-7200000}}}, {\"id\": 2, \"level\": 1, \"exp\": 0, \"dinoId\": 1, \"startTime\": {{now-60000}}}").Item2;
+            server = Play.StartGame(Play.Replies(("TribalAction/readTribalInfo", tribe.Replace("\"nickname\": \"Rex\",", "\"nickname\": \"Rex\", \"discoverId\": 2,").Replace("\"nickname\": \"Tri\",", "\"nickname\": \"Tri\", \"discoverId\": 1,"))));
+            Host.Wait(17);
+            Tap("DinoLab(Clone)/Watchtower");
+            Host.Frames(3);
+        }
+
+        /// <summary>The rewards dialog shows; after the exp has run up, a tap anywhere adds the gifts and closes it.</summary>
+        static void TakeTheRewards()
+        {
+            ExploreRewardsDialog rewards = Find("WindowManager/HouseDialogs/ExploreRewardsDialog").GetComponent<ExploreRewardsDialog>();
+            Assert.False(rewards.isHiding());
+            Host.Wait(2);
+            int coins = DatabaseManager.getRuntime().tribeInfo.coin;
+            Tap("WindowManager/HouseDialogs/ExploreRewardsDialog/ConfirmArea");
+            Host.Frames(3);
+            Assert.True(rewards.isHiding());
+            Assert.Equal(coins + 200, DatabaseManager.getRuntime().tribeInfo.coin);
+        }
+
+        [Fact]
+        public void AFinishedExplorationIsCollectedWithItsRewardsAndExpAndTheFullZoneLevelsUp()
+        {
+            OpenTheWatchtowerWithTwoDinosOut();
+            Assert.True(Find(Tower + "Zone1/SpeedUpButton").GetComponent<UIButton>().isHiding());
+            Assert.True(Find(Tower + "Zone2/EndButton").GetComponent<UIButton>().isHiding());
+            Tap(Tower + "Zone1/EndButton");
+            Host.Frames(5);
+            Assert.Equal("TribalAction/endDiscover {\"discoverId\":1,\"dinoId\":2}", Assert.Single(Calls(server, "TribalAction/endDiscover")));
+            Assert.Equal("LV1", Text("WindowManager/HouseDialogs/ExploreRewardsDialog/Level"));
+            TakeTheRewards();
+            Discovery zone1 = DatabaseManager.getRuntime().tribeInfo.discovery[0];
+            Assert.Equal(100, zone1.exp);
+            Assert.False(zone1.isExploring);
+            Assert.Equal(-1, DatabaseManager.getRuntime().tribeInfo.dinos.Find(d => d.id == 2).discoverId);
+            // The zone has its level's exp: it levels up instead of exploring.
+            Assert.True(Find(Tower + "Zone1/ExploreButton").GetComponent<UIButton>().isHiding());
+            Tap(Tower + "Zone1/LevelUpButton");
+            Host.Frames(5);
+            Assert.Equal("TribalAction/upDiscoveryLv {\"discoverId\":1}", Assert.Single(Calls(server, "TribalAction/upDiscoveryLv")));
+            Assert.Equal("LV2", Text(Tower + "Zone1/Level"));
+            Assert.False(Find(Tower + "Zone1/ExploreButton").GetComponent<UIButton>().isHiding());
+        }
+
+        [Fact]
+        public void ARunningExplorationIsFinishedForSoulGems()
+        {
+            OpenTheWatchtowerWithTwoDinosOut();
+            Tap(Tower + "Zone2/SpeedUpButton");
+            Host.Frames(3);
+            Tap("ConfirmSpendSoulgemDialog(Clone)/YesButton");
+            Host.Frames(5);
+            int cost = DatabaseManager.speedUpSoulGemRate(TimeSpan.FromMinutes(119));
+            Assert.StartsWith("TribalAction/speedUpDiscover {\"discoverId\":2,\"dinoId\":1,\"soulGem\":", Assert.Single(Calls(server, "TribalAction/speedUpDiscover")));
+            Assert.Equal(50 - cost, DatabaseManager.getRuntime().tribeInfo.soulGem);
+            TakeTheRewards();
+            Assert.False(DatabaseManager.getRuntime().tribeInfo.discovery[1].isExploring);
+        }
+
         const string Hoc = "WindowManager/MenuDialogs/HouseOfChiefsDialog/";
 
         /// <summary>The names on the rows of the house of chiefs' list, top row first.</summary>
