@@ -21,6 +21,7 @@ public class HouseDialogs : DialogEntries
 	public DinoLabDialog dinoLabDlg;
 	public WatchtowerDialog watchtowerDlg;
 	public ExploreRewardsDialog exploreRewardsDlg;
+	public EvoWorkshopDialog evoWorkshopDlg;
 	public VillagerComparisonDialog villagerComparisonDlg;
 	/// <summary>The dialog holding the production page of the production houses.</summary>
 	public UIDialog produceDlg;
@@ -47,6 +48,10 @@ public class HouseDialogs : DialogEntries
 	public CoroutineUtility.Trigger endExplore = new CoroutineUtility.Trigger();
 	public CoroutineUtility.Trigger speedUpExplore = new CoroutineUtility.Trigger();
 	public CoroutineUtility.Trigger upDiscoveryLv = new CoroutineUtility.Trigger();
+	/// <summary>An evo workshop slot's buttons: start its production, finish it for soul gems, collect it.</summary>
+	public CoroutineUtility.Trigger produceEvoItem = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger speedUpEvoItem = new CoroutineUtility.Trigger();
+	public CoroutineUtility.Trigger collectEvoItem = new CoroutineUtility.Trigger();
 	/// <summary>The tower dialog's upgrade button.</summary>
 	public CoroutineUtility.Trigger upgrade = new CoroutineUtility.Trigger();
 
@@ -61,7 +66,7 @@ public class HouseDialogs : DialogEntries
 		windowManager = WindowManager.getRuntime();
 		cameraCtrl = CameraControl.getRuntime();
 		dbManager = DatabaseManager.getRuntime();
-		foreach (UIDialog dialog in new UIDialog[] { chooseBuildingDlg, healingShrineDlg, dinoLabDlg, watchtowerDlg, exploreRewardsDlg, villagerComparisonDlg, towerEditDlg, totemEditDlg, zooEditDlg, produceDlg, readMailDlg })
+		foreach (UIDialog dialog in new UIDialog[] { chooseBuildingDlg, healingShrineDlg, dinoLabDlg, watchtowerDlg, exploreRewardsDlg, evoWorkshopDlg, villagerComparisonDlg, towerEditDlg, totemEditDlg, zooEditDlg, produceDlg, readMailDlg })
 		{
 			if (dialog != null)
 				dialog.initialize();
@@ -101,7 +106,7 @@ public class HouseDialogs : DialogEntries
 
 	void resetTriggers()
 	{
-		foreach (CoroutineUtility.Trigger t in new CoroutineUtility.Trigger[] { next, back, exit, buy, banish, recall, refillStamina, showDetail, gotoShop, info, purchaseGacha, changePeopleDisplayType, speedupHealing, unlockPeopleSlot, startExplore, endExplore, speedUpExplore, upDiscoveryLv, upgrade })
+		foreach (CoroutineUtility.Trigger t in new CoroutineUtility.Trigger[] { next, back, exit, buy, banish, recall, refillStamina, showDetail, gotoShop, info, purchaseGacha, changePeopleDisplayType, speedupHealing, unlockPeopleSlot, startExplore, endExplore, speedUpExplore, upDiscoveryLv, produceEvoItem, speedUpEvoItem, collectEvoItem, upgrade })
 			t.reset();
 	}
 
@@ -176,6 +181,8 @@ public class HouseDialogs : DialogEntries
 			yield return StartCoroutine(watchtowerFlow(animated));
 		else if (target is Totem)
 			yield return StartCoroutine(totemFlow((Totem)target));
+		else if (target is EvoWorkshop)
+			yield return StartCoroutine(evoWorkshopFlow((EvoWorkshop)target, animated));
 		else if (target is Tower)
 			yield return StartCoroutine(towerFlow((Tower)target));
 		else if (target is House)
@@ -710,6 +717,49 @@ public class HouseDialogs : DialogEntries
 			yield return null;
 		}
 		watchtowerDlg.close();
+	}
+
+	IEnumerator evoWorkshopFlow(EvoWorkshop workshop, bool animated)
+	{
+		evoWorkshopDlg.open(animated);
+		while (!leaving)
+		{
+			TribalInfoObject.EvoItemProductionInfo info = evoWorkshopDlg.selected;
+			if (produceEvoItem.isOn())
+			{
+				SystemDialog.showConnectingSplash(0.1f);
+				yield return StartCoroutine(dbManager.produceEvoItem(info.id, (int)ResourceType.Coin));
+				SystemDialog.hideConnectingSplash();
+				info.resourceType = (int)ResourceType.Coin;
+				info.startTime = DatabaseManager.now;
+			}
+			else if (collectEvoItem.isOn())
+			{
+				yield return StartCoroutine(workshop.harvest());
+			}
+			else if (speedUpEvoItem.isOn())
+			{
+				int cost = DatabaseManager.speedUpSoulGemRate(new TimeSpan((EvoWorkshop.doneTime(info) - DatabaseManager.now) * TimeSpan.TicksPerMillisecond));
+				if (dbManager.tribeInfo.soulGem < cost)
+				{
+					openShop();
+					break;
+				}
+				int ok = -1;
+				yield return StartCoroutine(SystemDialog.confirmSpendSoulgemDialog(dbManager.localeString("dialogs", "evoWorkshop", "confirmSpeedUpWithSoulgem"), cost, x => ok = x));
+				if (ok == 1)
+				{
+					dbManager.tribeInfo.soulGem -= cost;
+					dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.limitedConsumeSoulgem, cost);
+					SystemDialog.showConnectingSplash(0.1f);
+					yield return StartCoroutine(dbManager.speedUpHarvestEvoItem(info.id, cost));
+					SystemDialog.hideConnectingSplash();
+					workshop.collect(info);
+				}
+			}
+			yield return null;
+		}
+		evoWorkshopDlg.hide();
 	}
 
 	/// <summary>

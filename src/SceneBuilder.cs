@@ -204,7 +204,7 @@ public static class SceneBuilder
 	}
 
 	/// <summary>
-	/// The healing shrine's and the watchtower's dialogs and the exploration rewards among the house dialogs, which open them for their buildings, and
+	/// The healing shrine's, the watchtower's and the evo workshop's dialogs and the exploration rewards among the house dialogs, which open them for their buildings, and
 	/// the arena zoo's choice of dino in front of the zoo's dialog.
 	/// </summary>
 	static void addHealingShrine (GameObject windows)
@@ -213,6 +213,7 @@ public static class SceneBuilder
 		if (houseDialogs != null) {
 			houseDialogs.healingShrineDlg = add<HealingShrineDialog> ("UI/HouseDialog/HealingShrineDialog", houseDialogs);
 			houseDialogs.watchtowerDlg = add<WatchtowerDialog> ("UI/HouseDialog/WatchtowerDialog", houseDialogs);
+			houseDialogs.evoWorkshopDlg = add<EvoWorkshopDialog> ("UI/HouseDialog/EvoWorkshopDialog", houseDialogs);
 			houseDialogs.exploreRewardsDlg = add<ExploreRewardsDialog> ("UI/HouseDialog/ExploreRewardsDialog", houseDialogs, new Vector3 (0f, 0f, -6f));
 			UIDialog.create ("UI/HouseDialog/ArenaEditDialog", houseDialogs, new Vector3 (0f, 0f, -5.5f));
 		}

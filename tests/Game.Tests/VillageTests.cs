@@ -473,8 +473,39 @@ namespace Game.Tests
             server = Play.StartGame();
             Tap("EvoWorkshop_001(Clone)");
             Host.Frames(5);
-            Assert.Contains("\"evoItemId\":1", Assert.Single(Calls(server, "TribalAction/harvestEvoItem")));
+            Assert.Contains("\"evoItemId\":11", Assert.Single(Calls(server, "TribalAction/harvestEvoItem")));
             Assert.False(Find("EvoWorkshop_001(Clone)").GetComponent<EvoWorkshop>().isSomethingDone);
+            // One production makes two of the first relic; the tribe had one.
+            Assert.Equal(3, DatabaseManager.getRuntime().tribeInfo.backpack.Find(i => i.type == 11).amount);
+        }
+
+        const string Workshop = "WindowManager/HouseDialogs/EvoWorkshopDialog/";
+
+        [Fact]
+        public void TheWorkshopsDialogStartsAnIdleProductionAndFinishesARunningOneForSoulGems()
+        {
+            // The third relic's production is idle.
+            string tribe = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "TribalAction", "readTribalInfo.json"));
+            server = Play.StartGame(Play.Replies(("TribalAction/readTribalInfo", tribe.Replace("{\"id\": 13, \"resourceType\": 1, \"startTime\": {{now}}}", "{\"id\": 13, \"resourceType\": 1, \"startTime\": 0}"))));
+            // The first tap collects the finished relic; with none left finished the next opens the dialog.
+            Tap("EvoWorkshop_001(Clone)");
+            Host.Frames(5);
+            Tap("EvoWorkshop_001(Clone)");
+            Host.Frames(3);
+            Assert.False(Find(Workshop.TrimEnd('/')).GetComponent<EvoWorkshopDialog>().isHiding());
+            Assert.True(Find(Workshop + "Slot2/SpeedUpButton").GetComponent<UIButton>().isHiding());
+            Tap(Workshop + "Slot2/ProduceButton");
+            Host.Frames(5);
+            Assert.Equal("TribalAction/produceEvoItem {\"evoItemId\":13,\"resourceType\":1}", Assert.Single(Calls(server, "TribalAction/produceEvoItem")));
+            Assert.False(Find(Workshop + "Slot2/SpeedUpButton").GetComponent<UIButton>().isHiding());
+            // The second relic has an hour left: six soul gems.
+            Tap(Workshop + "Slot1/SpeedUpButton");
+            Host.Frames(3);
+            Tap("ConfirmSpendSoulgemDialog(Clone)/YesButton");
+            Host.Frames(5);
+            Assert.Equal("TribalAction/speedUpHarvestEvoItem {\"evoItemId\":12,\"soulGem\":6}", Assert.Single(Calls(server, "TribalAction/speedUpHarvestEvoItem")));
+            Assert.Equal(50 - 6, DatabaseManager.getRuntime().tribeInfo.soulGem);
+            Assert.Equal(1, DatabaseManager.getRuntime().tribeInfo.backpack.Find(i => i.type == 12).amount);
         }
 
         [Fact]
