@@ -56,38 +56,35 @@ public class EvoWorkshopDialog : UIDialog
 		}
 	}
 
+	/// <summary>Each slot's relic and amount are set on showing; its time and buttons follow the clock.</summary>
 	public override void show()
 	{
 		base.show();
-		updateInfo();
-	}
-
-	void updateInfo()
-	{
 		for (int i = 0; i < slots.Length; i++)
 		{
 			TribalInfoObject.EvoItemProductionInfo info = production(i);
 			slots[i].Find("Icon").GetComponent<SpriteRenderer>().sprite = dbManager.getItemIcon(info.id);
 			slots[i].Find("Name").GetComponent<TextMeshEx>().setText(dbManager.getItemName(info.id) + " x" + dbManager.evoItemSettings[info.id].amountPerProduction);
-			long left = EvoWorkshop.doneTime(info) - DatabaseManager.now;
-			slots[i].Find("Time").GetComponent<TextMeshEx>().setText(info.startTime > 0 && left > 0 ? UILabel.getTimeCostString(left, "HMS") : string.Empty);
-			showIf(slots[i].Find("ProduceButton"), info.startTime <= 0);
-			showIf(slots[i].Find("SpeedUpButton"), info.startTime > 0 && left > 0);
-			showIf(slots[i].Find("CollectButton"), info.startTime > 0 && left <= 0);
 		}
+		updateTime();
 	}
 
-	static void showIf(Transform button, bool shown)
+	void updateTime()
 	{
-		if (shown)
-			button.GetComponent<UIButton>().show();
-		else
-			button.GetComponent<UIButton>().hide();
+		for (int i = 0; i < slots.Length; i++)
+		{
+			TribalInfoObject.EvoItemProductionInfo info = production(i);
+			long left = EvoWorkshop.doneTime(info) - DatabaseManager.now;
+			slots[i].Find("Time").GetComponent<TextMeshEx>().setText(info.startTime > 0 && left > 0 ? UILabel.getTimeCostString(left, "HMS") : string.Empty);
+			slots[i].Find("ProduceButton").GetComponent<UIButton>().showIf(info.startTime <= 0);
+			slots[i].Find("SpeedUpButton").GetComponent<UIButton>().showIf(info.startTime > 0 && left > 0);
+			slots[i].Find("CollectButton").GetComponent<UIButton>().showIf(info.startTime > 0 && left <= 0);
+		}
 	}
 
 	void Update()
 	{
 		if (!isHiding())
-			updateInfo();
+			updateTime();
 	}
 }

@@ -87,24 +87,16 @@ public class ExploreDisplay : UIIcon
 			levelText.setText("LV" + discovery.level);
 		DiscoveryStaticInfoObject setting = getSetting();
 		bool full = setting != null && discovery.exp >= setting.exp && dbManager.discoverStaticInfoObject[discovery.id].ContainsKey(discovery.level + 1);
-		showIf(exploreBtn, !isObserved && !discovery.isExploring && !full);
-		showIf(levelUpBtn, !isObserved && !discovery.isExploring && full);
+		exploreBtn.showIf(!isObserved && !discovery.isExploring && !full);
+		levelUpBtn.showIf(!isObserved && !discovery.isExploring && full);
 		updateTime();
-	}
-
-	static void showIf(UIButton button, bool shown)
-	{
-		if (shown)
-			button.show();
-		else
-			button.hide();
 	}
 
 	void updateTime()
 	{
 		long left = exploreEndTime - DatabaseManager.now;
-		showIf(speedUpBtn, !isObserved && discovery.isExploring && left > 0);
-		showIf(endBtn, !isObserved && discovery.isExploring && left <= 0);
+		speedUpBtn.showIf(!isObserved && discovery.isExploring && left > 0);
+		endBtn.showIf(!isObserved && discovery.isExploring && left <= 0);
 		if (!discovery.isExploring)
 		{
 			timeText.setText(string.Empty);

@@ -559,26 +559,44 @@ public class HouseDialogs : DialogEntries
 		ProduceData data;
 		if (!dbManager.tribeInfo.produceDataList.TryGetValue(slot.produceId, out data))
 			yield break;
-		long end = data.startProduceTime + dbManager.produceSetting[slot.produceId].produceTime;
-		int cost = DatabaseManager.speedUpSoulGemRate(new TimeSpan((end - DatabaseManager.now) * TimeSpan.TicksPerMillisecond));
+		int cost = speedUpCost(data.startProduceTime + dbManager.produceSetting[slot.produceId].produceTime);
 		if (cost <= 0)
 			yield break;
-		if (dbManager.tribeInfo.soulGem < cost)
-		{
-			gotoShop.turnOn();
-			yield break;
-		}
 		int ok = -1;
-		yield return StartCoroutine(SystemDialog.confirmSpendSoulgemDialog(dbManager.localeString("dialogs", "healingShrine", "confirmSpeedUpWithSoulgem"), cost, x => ok = x));
+		yield return StartCoroutine(confirmSpeedUp(cost, "healingShrine", x => ok = x));
 		if (ok != 1)
 			yield break;
-		dbManager.tribeInfo.soulGem -= cost;
-		dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.limitedConsumeSoulgem, cost);
+		spendSoulGems(cost);
 		SystemDialog.showConnectingSplash(0.1f);
 		yield return StartCoroutine(dbManager.speedUpProduceResource(slot.produceId, cost));
 		SystemDialog.hideConnectingSplash();
 		data.startProduceTime = DatabaseManager.now - dbManager.produceSetting[slot.produceId].produceTime;
 		slot.switchToCollect();
+	}
+
+	/// <summary>Soul gems that finish at once what ends at endTime: one per started ten minutes left.</summary>
+	static int speedUpCost(long endTime)
+	{
+		return DatabaseManager.speedUpSoulGemRate(new TimeSpan((endTime - DatabaseManager.now) * TimeSpan.TicksPerMillisecond));
+	}
+
+	/// <summary>
+	/// The dialog that asks to spend the cost in soul gems, with the "confirmSpeedUpWithSoulgem" text
+	/// of the building's dialog; answer gets 1 for yes. Short of soul gems, gotoShop turns on and
+	/// nothing is asked.
+	/// </summary>
+	IEnumerator confirmSpeedUp(int cost, string building, Action<int> answer)
+	{
+		if (dbManager.tribeInfo.soulGem >= cost)
+			return SystemDialog.confirmSpendSoulgemDialog(dbManager.localeString("dialogs", building, "confirmSpeedUpWithSoulgem"), cost, answer);
+		gotoShop.turnOn();
+		return new object[0].GetEnumerator();
+	}
+
+	void spendSoulGems(int cost)
+	{
+		dbManager.tribeInfo.soulGem -= cost;
+		dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.limitedConsumeSoulgem, cost);
 	}
 
 	// ---- villager comparison (a newcomer) ----------------------------------------
@@ -739,18 +757,17 @@ public class HouseDialogs : DialogEntries
 			}
 			else if (speedUpEvoItem.isOn())
 			{
-				int cost = DatabaseManager.speedUpSoulGemRate(new TimeSpan((EvoWorkshop.doneTime(info) - DatabaseManager.now) * TimeSpan.TicksPerMillisecond));
-				if (dbManager.tribeInfo.soulGem < cost)
+				int cost = speedUpCost(EvoWorkshop.doneTime(info));
+				int ok = -1;
+				yield return StartCoroutine(confirmSpeedUp(cost, "evoWorkshop", x => ok = x));
+				if (gotoShop.isOn())
 				{
 					openShop();
 					break;
 				}
-				int ok = -1;
-				yield return StartCoroutine(SystemDialog.confirmSpendSoulgemDialog(dbManager.localeString("dialogs", "evoWorkshop", "confirmSpeedUpWithSoulgem"), cost, x => ok = x));
 				if (ok == 1)
 				{
-					dbManager.tribeInfo.soulGem -= cost;
-					dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.limitedConsumeSoulgem, cost);
+					spendSoulGems(cost);
 					SystemDialog.showConnectingSplash(0.1f);
 					yield return StartCoroutine(dbManager.speedUpHarvestEvoItem(info.id, cost));
 					SystemDialog.hideConnectingSplash();
@@ -772,23 +789,15 @@ public class HouseDialogs : DialogEntries
 		ItemInfoObject[] gifts = null;
 		if (speedUp)
 		{
-			int cost = DatabaseManager.speedUpSoulGemRate(new TimeSpan((display.exploreEndTime - DatabaseManager.now) * TimeSpan.TicksPerMillisecond));
-			if (dbManager.tribeInfo.soulGem < cost)
-			{
-				gotoShop.turnOn();
-				yield break;
-			}
+			int cost = speedUpCost(display.exploreEndTime);
 			int ok = -1;
-			yield return StartCoroutine(SystemDialog.confirmSpendSoulgemDialog(dbManager.localeString("dialogs", "watchTower", "confirmSpeedUpWithSoulgem"), cost, x => ok = x));
+			yield return StartCoroutine(confirmSpeedUp(cost, "watchTower", x => ok = x));
 			if (ok != 1)
 				yield break;
 			SystemDialog.showConnectingSplash(0.1f);
 			yield return StartCoroutine(dbManager.speedupExplore(discovery.id, discovery.dinoID, cost, x => gifts = x));
 			if (gifts != null)
-			{
-				dbManager.tribeInfo.soulGem -= cost;
-				dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.limitedConsumeSoulgem, cost);
-			}
+				spendSoulGems(cost);
 		}
 		else
 		{

@@ -3,8 +3,8 @@ using System.Collections;
 
 /// <summary>
 /// The main menu's dialogs as flows: the menu itself, the missions, the friends, the market, the
-/// villager list, the house of chiefs, the guilds to join or found for a player without one, plus the villager status and naming flows other dialogs run
-/// inside their own. The dialogs' buttons turn on the triggers here; each flow waits for them. A
+/// villager list, the house of chiefs, the guilds to join or found for a player without one, plus
+/// the villager status and naming flows other dialogs run inside their own. The dialogs' buttons turn on the triggers here; each flow waits for them. A
 /// full-screen collider turns taps outside into exit. Leaving a flow works as in the other dialog
 /// groups: next opens what was put on the stack, back goes to the previous dialog, exit clears it.
 /// </summary>

@@ -204,8 +204,9 @@ public static class SceneBuilder
 	}
 
 	/// <summary>
-	/// The healing shrine's, the watchtower's and the evo workshop's dialogs and the exploration rewards among the house dialogs, which open them for their buildings, and
-	/// the arena zoo's choice of dino in front of the zoo's dialog.
+	/// The healing shrine's, the watchtower's and the evo workshop's dialogs and the exploration rewards
+	/// among the house dialogs, which open them for their buildings, and the arena zoo's choice of dino
+	/// in front of the zoo's dialog.
 	/// </summary>
 	static void addHealingShrine (GameObject windows)
 	{

@@ -118,6 +118,14 @@ public abstract class UIComponent : MonoBehaviour {
 
   }
 
+  public void showIf (bool shown) {
+    if (shown) {
+      show ();
+    } else {
+      hide ();
+    }
+  }
+
   public virtual void hide () {
     foreach (UIComponent child in children) {
       child.hide ();
