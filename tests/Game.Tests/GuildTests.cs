@@ -179,6 +179,11 @@ namespace Game.Tests
             GuildSkillDisplay pop = UnityEngine.Object.FindObjectsOfType<GuildSkillDisplay>().Single(d => d.transform.localPosition.z < 1);
             Assert.Equal("2", pop.levelLabel.text);
             Assert.Equal("30/400", pop.expLabel.text);
+            // The exp bar shows a 30/400 fill with its left end; its right end waits for a full bar.
+            Assert.False(pop.progress.isHiding());
+            Assert.Equal(0.075f, pop.progress.progress.transform.localScale.x, 3);
+            Assert.False(pop.progress.progressLeft.isHiding());
+            Assert.True(pop.progress.progressRight.isHiding());
 
             PlayerHost.Player.Tap(pop.coinBtn.gameObject);
             Host.Wait(1);
