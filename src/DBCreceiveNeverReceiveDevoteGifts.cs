@@ -5,8 +5,8 @@ using LitJson;
 public static class DBCreceiveNeverReceiveDevoteGiftsExt
 {
 	/// <summary>
-	/// Claims the unclaimed contribution rewards. Only the server's message is surfaced.
-	/// guildReceiveRewardList is not changed here and keeps the entries from the last read.
+	/// Claims the unclaimed contribution rewards: on success every reward of the last read
+	/// guildReceiveRewardList goes to the tribe. guildReceiveRewardList itself is not changed here.
 	/// </summary>
 	public static System.Collections.IEnumerator receiveNeverReceiveDevoteGifts(this DatabaseManager dbm)
     {
@@ -37,14 +37,14 @@ public class DBCreceiveNeverReceiveDevoteGifts : DBCommandBase {
     public override System.Collections.IEnumerator execute()
     {
         executing = Status.executing;
-        
 
-        // A successful reply changes no local state in this command.
         yield return dbm.StartCoroutine(send());
 
         if (result.isSuccess)
         {
-
+            foreach (var gift in dbm.guildReceiveRewardList)
+                foreach (var item in gift.rewards)
+                    item.addToTribe(dbm.tribeInfo);
         }
 
         executing = Status.completed;

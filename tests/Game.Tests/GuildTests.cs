@@ -203,7 +203,8 @@ namespace Game.Tests
         {
             string tribe = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "TribalAction", "readTribalInfo.json"))
                 .Replace("\"dinos\": [", "\"dinos\": [{\"id\": 2001, \"staticDataID\": 101}, ");
-            EnterGuild(Play.Replies(("TribalAction/readTribalInfo", tribe)));
+            EnterGuild(Play.Replies(("TribalAction/readTribalInfo", tribe),
+                ("BandAction/readNeverReceiveDevoteGifts", "{\"isSuccess\": true, \"data\": {\"gifts\": {\"4\": [{\"type\": 1, \"amount\": 700}, {\"type\": 2, \"amount\": 30}]}}}")));
             Open("GuildTemple");
             const string Altar = "WindowManager/GuildDialogs/GuildAltarDialog(Clone)/";
             Assert.Equal("3", GameObject.Find(Altar + "CloseBox/Label").GetComponent<UILabel>().text);
@@ -225,9 +226,11 @@ namespace Game.Tests
             Assert.Contains(dbm.tribeInfo.dinos, d => d.id == 3001 && d.staticDataID == 102);
             Tap("ConfirmDialog(Clone)/OkButton");
 
+            int coin = dbm.tribeInfo.coin, soulGem = dbm.tribeInfo.soulGem;
             Tap(Altar + "ReceiveButton");
             Host.Wait(1);
             Assert.Equal(1, Count("BandAction/receiveNeverReceiveDevoteGifts"));
+            Assert.Equal((coin + 700, soulGem + 30), (dbm.tribeInfo.coin, dbm.tribeInfo.soulGem));
         }
     
         const string Recommand = "WindowManager/MenuDialogs/GuildRecommandDialog/";
