@@ -70,6 +70,9 @@ public class NationWarSceneManager : MonoBehaviour
 		situationBar.show();
 		nationWarNaviBar.show();
 
+		// The camera comes from the village's last view: it is set on the map's row of points.
+		cameraCtrl.moveTo(new Vector2(0f, 0.5f), true);
+		yield return null;
 		yield return StartCoroutine(cameraCtrl.fadeIn());
 
 		refreshTimer = refreshInterval;

@@ -335,6 +335,8 @@ namespace Game.Tests
             Assert.Equal("NationWar", SceneManager.GetActiveScene().name);
             Assert.Equal(1, Count("NationWarAction/readNationWarStatus"));
             NationWarBattlePoint[] points = UnityEngine.Object.FindObjectsOfType<NationWarBattlePoint>().OrderBy(p => p.id).ToArray();
+            // The camera left the village's far end for the map: every point is on the screen.
+            Assert.All(points, p => Assert.InRange(Camera.main.WorldToViewportPoint(p.transform.position).x, 0f, 1f));
             Assert.Equal(new[] { "120", "30", "30" }, points[0].ScoreLabels.Select(l => l.text));
             Assert.EndsWith("Owner0", SpriteOf(points[0].transform.Find("BattlePointOwner/OwnerIcon")));
             Assert.True(points[0].transform.Find("BattlePointOwner2").GetComponent<UIIcon>().isHiding());
