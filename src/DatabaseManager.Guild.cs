@@ -45,6 +45,8 @@ public partial class DatabaseManager
 	public NationWarStaticInfoObject nationWarSettings = new NationWarStaticInfoObject();
 	/// <summary>The current scores; an empty status ranks no nation until the first read.</summary>
 	public NationWarDymanicInfoObject nationWarStatus = new NationWarDymanicInfoObject(new int[][] { new int[0] }, 0, 0, 0, 0);
+	/// <summary>The opponents last read for a battle point.</summary>
+	public List<NationWarOpponentInfoObject> nationWarOpponents = new List<NationWarOpponentInfoObject>();
 	/// <summary>The player ranking of each nation, by zero-based nation id.</summary>
 	public List<RankingInfoObject>[] nationWarRankingList = new List<RankingInfoObject>[] {
 		new List<RankingInfoObject>(), new List<RankingInfoObject>(), new List<RankingInfoObject>()

@@ -2,7 +2,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The nation war scene's dialogs: the war's rules and times, and a nation's rankings and rewards.
+/// The nation war scene's dialogs: the war's rules and times, a nation's rankings and rewards, and
+/// the opponents to attack at a battle point.
 /// Each runs as a flow that ends on next, back or exit; endControlFlow then moves the window stack
 /// the way the other dialog groups do. Only one flow runs at a time.
 /// </summary>
@@ -18,6 +19,7 @@ public class NationWarDialogs : DialogEntries
 
 	private NationWarInfoDialog _nationWarInfoDialog;
 	private NationWarRankingDialog _nationWarRankingDialog;
+	private NationWarOpponentDialog _nationWarOpponentDialog;
 
 	/// <summary>Dialogs are created under this object on first use and reused afterwards.</summary>
 	public NationWarInfoDialog nationWarInfoDialog {
@@ -35,6 +37,15 @@ public class NationWarDialogs : DialogEntries
 				_nationWarRankingDialog = UIDialog.create("UI/NationWarDialog/NationWarRankingDialog", this, new Vector3(0f, -0.2f, -0.1f)) as NationWarRankingDialog;
 			}
 			return _nationWarRankingDialog;
+		}
+	}
+
+	public NationWarOpponentDialog nationWarOpponentDialog {
+		get {
+			if (_nationWarOpponentDialog == null) {
+				_nationWarOpponentDialog = UIDialog.create("UI/NationWarDialog/NationWarOpponentDialog", this, new Vector3(0f, -0.2f, -0.1f)) as NationWarOpponentDialog;
+			}
+			return _nationWarOpponentDialog;
 		}
 	}
 
@@ -66,7 +77,8 @@ public class NationWarDialogs : DialogEntries
 
 	/// <summary>
 	/// param[0] is the NationWarDialogEntry; ranking takes the zero-based nation id next.
-	/// winBattleReward shows the rewards of the player's own nation.
+	/// winBattleReward shows the rewards of the player's own nation. selectOpponent takes the battle
+	/// point's id and the member ids of the opponents shown there last (-1 where none).
 	/// </summary>
 	public override void open(params object[] param)
 	{
@@ -88,10 +100,8 @@ public class NationWarDialogs : DialogEntries
 		case NationWarDialogEntry.winBattleReward:
 			StartCoroutine(rankingDialogFlowControl(dbManager.tribeInfo.country - 1));
 			break;
-		default:
-			// Picking an opponent at a battle point has no dialog in this group: nothing stays open.
-			Debug.LogWarning("NationWarDialogs: no dialog for " + entry);
-			windowManager.popLastDialog();
+		case NationWarDialogEntry.selectOpponent:
+			StartCoroutine(selectOpponentFlowControl((int)param[1], (int[])param[2]));
 			break;
 		}
 	}
@@ -166,6 +176,30 @@ public class NationWarDialogs : DialogEntries
 		nationWarRankingDialog.open(windowManager.animationTrigger.isOn(), countryID);
 		yield return StartCoroutine(waitForEnd());
 		nationWarRankingDialog.close();
+		endControlFlow();
+	}
+
+	/// <summary>
+	/// Reads the point's opponents and keeps their member ids for the next reading (the opponent
+	/// screen's back comes here again); without any it goes back. A chosen one moves on to the
+	/// opponent screen.
+	/// </summary>
+	private IEnumerator selectOpponentFlowControl(int pointID, int[] opponentIDs)
+	{
+		startControlFlow();
+		SystemDialog.showConnectingSplash(0.1f);
+		yield return StartCoroutine(dbManager.readNationWarOpponents(pointID, opponentIDs));
+		SystemDialog.hideConnectingSplash();
+		for (int i = 0; i < opponentIDs.Length; i++) {
+			opponentIDs[i] = i < dbManager.nationWarOpponents.Count ? dbManager.nationWarOpponents[i].tribe.memberID : -1;
+		}
+		if (dbManager.nationWarOpponents.Count == 0) {
+			back.turnOn();
+		} else {
+			nationWarOpponentDialog.open(windowManager.animationTrigger.isOn());
+			yield return StartCoroutine(waitForEnd());
+			nationWarOpponentDialog.close();
+		}
 		endControlFlow();
 	}
 }

@@ -271,7 +271,8 @@ public class PVPGameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Leaves the battle for the village, handing the rewards to the village scene.
+	/// Leaves the battle for the village (a nation war battle for the war's map), handing the
+	/// rewards to the village scene.
 	/// </summary>
 	public void backToSLG(GameObject go)
 	{
@@ -282,6 +283,6 @@ public class PVPGameManager : MonoBehaviour
 		result.soulBoneGift.AddRange(gameResultInfo.soulBoneInfos);
 		dbManager.combatResult = result;
 		dbManager.enemyTribeInfo = null;
-		LoadingScreen.loadNextScene("SLG");
+		LoadingScreen.loadNextScene(dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.nationWar ? "NationWar" : "SLG");
 	}
 }

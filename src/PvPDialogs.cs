@@ -160,7 +160,7 @@ public class PvPDialogs : DialogEntries
 			endControlFlow();
 			yield break;
 		}
-		lastOpponentCandidatesTime = DatabaseManager.now;
+		lastOpponentCandidatesTime = offerTime();
 		opponentSelectDialog.gameObject.SetActive(true);
 		opponentSelectDialog.open();
 		while (true) {
@@ -181,7 +181,7 @@ public class PvPDialogs : DialogEntries
 					// A rank opponent is changed for soul gems (the button shows pvpRankChangeCost).
 					yield return dbManager.StartCoroutine(dbManager.resetRankPvp(dbManager.currentDifficulty));
 				}
-				lastOpponentCandidatesTime = DatabaseManager.now;
+				lastOpponentCandidatesTime = offerTime();
 				opponentSelectDialog.updateInfo();
 			}
 			if (attack.isOn()) {
@@ -198,6 +198,17 @@ public class PvPDialogs : DialogEntries
 		opponentSelectDialog.close();
 		opponentSelectDialog.gameObject.SetActive(false);
 		endControlFlow();
+	}
+
+	/// <summary>
+	/// When the opponent is offered, for the opponent screen's give-up countdown: only a raid or a
+	/// rank try-again or revenge is given up after a while; any other opponent (0) waits.
+	/// </summary>
+	long offerTime()
+	{
+		PvPSetInfoObject pvpSet = dbManager.pvpSetInfoObject;
+		bool givenUp = pvpSet.isRaidMode() || pvpSet.pvpMode == PvpModeSet.rankTryAgain || pvpSet.pvpMode == PvpModeSet.rankRevenge;
+		return givenUp ? DatabaseManager.now : 0;
 	}
 
 	IEnumerator recordFlowControl()

@@ -71,8 +71,9 @@ public static class SceneBuilder
 
 	/// <summary>
 	/// The nation war: the map of battle points, the title bar above it, the window manager with the
-	/// war's bar, the situation bar (its refresh button re-reads the scores), the war's dialogs and
-	/// the chat, and NationWarSceneManager on "Managers".
+	/// war's bar, the situation bar (its refresh button re-reads the scores), the war's dialogs, the
+	/// battle dialogs (a battle point's opponent screen) and the chat, and NationWarSceneManager on
+	/// "Managers".
 	/// </summary>
 	static void buildNationWar ()
 	{
@@ -82,6 +83,7 @@ public static class SceneBuilder
 		GameObject windows = Object.Instantiate (Resources.Load<GameObject> ("UI/WindowManager/NationWarWindowManager"));
 		windows.name = "WindowManager";
 		addSocial (windows);
+		addBattle (windows);
 		NationWarNaviBar naviBar = windows.GetComponentInChildren<NationWarNaviBar> (true);
 		naviBar.chatNaviBar = windows.GetComponentInChildren<NaviBars> (true).chatNaviBar;
 

@@ -407,6 +407,42 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABattlePointsOpponentIsChosenFoughtAndTheWarMapIsReadAgain()
+        {
+            EnterNationWar();
+            Play.Tap(UnityEngine.Object.FindObjectsOfType<NationWarBattlePoint>().Single(p => p.id == 2).gameObject);
+            Host.Wait(1);
+            Assert.Contains("{\"battlePointId\":2,\"opponentIds\":[-1,-1,-1]", LastCall("NationWarAction/readNationWarOpponents"));
+            UIButton[] rows = UnityEngine.Object.FindObjectOfType<NationWarOpponentDialog>().opponentBtns;
+            Assert.Equal(new[] { "Ironjaw", "Duskhorn" }, rows.Take(2).Select(r => r.transform.Find("Name").GetComponent<TextMeshEx>().text));
+            Assert.True(rows[2].isHiding());
+
+            // The opponent screen shows the one chosen, with no other to change to; back reads the point's opponents again.
+            Play.Tap(rows[1].gameObject);
+            Host.Wait(1);
+            PvPOpponentSelectDialog dialog = UnityEngine.Object.FindObjectOfType<PvPOpponentSelectDialog>();
+            Assert.False(dialog.isHiding());
+            Assert.Equal("Duskhorn", dialog.enemyInfo.transform.Find("PlayerName").GetComponent<TextMeshEx>().text);
+            Assert.Equal("LOCKED", dialog.refreshBtn.transform.Find("Coin").GetComponent<TextMesh>().text);
+            Play.Tap(dialog.exitBtn.gameObject);
+            Host.Wait(1);
+            Assert.Contains("\"opponentIds\":[3001,3002,-1]", LastCall("NationWarAction/readNationWarOpponents"));
+            Play.Tap(rows[0].gameObject);
+            Host.Wait(1);
+            Play.Tap(dialog.attackBtn.gameObject);
+            Host.Wait(3);
+            Assert.Equal("PVPTest", SceneManager.GetActiveScene().name);
+            Assert.Equal(PvpModeSet.nationWar, DatabaseManager.getRuntime().pvpSetInfoObject.pvpMode);
+            Assert.Contains("{\"dinoId\":1,\"peopleStaminaCost\":[]", LastCall("PvpAction/startPvp"));
+
+            Host.Wait(PVPGameManager.getRuntime().maxPlayGameTime + 4);
+            PlayerHost.Player.Tap("BattleResultDialog/OkButton");
+            Host.Wait(3);
+            Assert.Equal("NationWar", SceneManager.GetActiveScene().name);
+            Assert.Equal(2, Count("NationWarAction/readNationWarStatus"));
+        }
+
+        [Fact]
         public void ReturnLeavesTheWarForTheVillageAndNeitherScenesBarsStayOnTheOthersScreen()
         {
             EnterNationWar();
@@ -430,6 +466,11 @@ namespace Game.Tests
             NationWarTimeNaviBar bar = UnityEngine.Object.FindObjectOfType<NationWarTimeNaviBar>();
             Assert.Equal(DatabaseManager.getRuntime().localeString("dialogs", "nationWar", "timeToStart"), bar.transform.Find("Title").GetComponent<TextMeshEx>().text);
             Assert.StartsWith("23:59:", bar.transform.Find("Time").GetComponent<TextMesh>().text);
+            // Before the war a battle point takes no attack.
+            Play.Tap(UnityEngine.Object.FindObjectsOfType<NationWarBattlePoint>().First().gameObject);
+            Host.Wait(1);
+            Assert.Equal(0, Count("NationWarAction/readNationWarOpponents"));
+            Assert.Null(UnityEngine.Object.FindObjectOfType<NationWarOpponentDialog>());
         }
     }
 }
