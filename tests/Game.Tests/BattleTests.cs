@@ -177,6 +177,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARaidOpponentsTowersShowTheStoneAndWoodTheirDestructionGives()
+        {
+            // A voodoo tower (20 stone in the default world) and an egg tower (30 wood).
+            server = Play.StartGame(Play.Replies(("PvpAction/readRaidPvp", DefaultReply("PvpAction", "readRaidPvp")
+                .Replace("\"type\": 6, \"level\": 1", "\"type\": 1, \"level\": 1").Replace("\"type\": 11, \"level\": 1", "\"type\": 3, \"level\": 1"))));
+            Host.Wait(2);
+            WindowManager.getRuntime().open("pvpDialogs", PvPDialogs.PvPDialogEntry.opponentSelect, PvpModeSet.raid);
+            Host.Wait(1);
+            PvPOpponentSelectDialog dialog = UnityEngine.Object.FindObjectOfType<PvPOpponentSelectDialog>();
+            Assert.Equal("20", dialog.infoStone.transform.Find("Stone").GetComponent<TextMesh>().text);
+            Assert.Equal("30", dialog.infoWood.transform.Find("Wood").GetComponent<TextMesh>().text);
+        }
+
+        [Fact]
         public void TheDinoKnocksDownEveryHouseWithItsAttackAndWinsTheRaid()
         {
             // Level 5 of 30 with attack 10..100: 22 a hit every second against two houses of 300.
