@@ -1101,8 +1101,9 @@ public class DVDGameManager : MonoBehaviour
 
 
     /// <summary>
-    /// Deducts the attacker's stamina on leaving. It clears the enemy and arena info so the next
-    /// scene does not reuse this match's session.
+    /// Deducts the attacker's stamina on leaving and hands the gifts and soul bones to the village,
+    /// which applies them on its start. It clears the enemy, arena and pvp info so the next scene
+    /// does not reuse this match's session nor take the result for a PvP one.
     /// </summary>
     public void backToSLG(GameObject go)
     {
@@ -1116,6 +1117,7 @@ public class DVDGameManager : MonoBehaviour
         DatabaseManager.getRuntime().combatResult = tmp;
         DatabaseManager.getRuntime().enemyTribeInfo = null;
         DatabaseManager.getRuntime().arenaSetInfoObject = null;
+        DatabaseManager.getRuntime().pvpSetInfoObject = null;
         LoadingScreen.loadNextScene("SLG");
     }
 

@@ -100,6 +100,63 @@ public partial class DatabaseManager
 	}
 
 	/// <summary>
+	/// Applies the last battle's result as a scene starts (the village, the guild): its gifts and
+	/// soul bones go into the tribe and, after a PvP battle, the fought dino rests and the missions
+	/// count the battle. An arena result has no pvp set and gives its gifts alone.
+	/// </summary>
+	public void handleCombatResult()
+	{
+		if (combatResult != null) {
+			for (int i = 0 ; i < combatResult.passGifts.Count ; i++) {
+				//現在遭遇戰獎勵不需要在客戶端處理
+				#region
+				if(combatResult.passGifts[i].type != (int)RoundPassGift.Type.ENCOUNT 
+					&& combatResult.passGifts[i].type != (int)RoundPassGift.Type.GACHA )
+				{
+					combatResult.passGifts[i].addToTribe(tribeInfo);
+				}
+				#endregion
+			}
+			tribeInfo.soulBoneBackPack.AddRange(combatResult.soulBoneGift);
+		}
+
+		// Outside practice the fought dino must exist in the tribe. Practice fights and the arena
+		// (no pvp set) skip healing and mission progress.
+		if (pvpSetInfoObject != null && pvpSetInfoObject.pvpMode != PvpModeSet.practice) {
+			DinoDynamicInfoObject dino = tribeInfo.dinos.Find(x => {
+				return x.id == combatResult.dinoID;
+			});
+			dino.startHealingTime = DatabaseManager.now;
+
+			missionCenter.updateMissionProgress(MissionCenter.MissionGroup.useBattleItem,
+				combatResult.useBattleItemTimes);
+			missionCenter.updateMissionProgress(MissionCenter.MissionGroup.newbieUseBattleItem,
+				combatResult.useBattleItemTimes);
+			missionCenter.updateMissionProgress(MissionCenter.MissionGroup.limitedUseBattleItem,
+				combatResult.useBattleItemTimes);
+			if (combatResult.result == (int)CombatControl.WinConditionWho.ENEMY) {
+				//戰鬥失敗次數 +1
+				missionCenter.updateMissionProgress(MissionCenter.MissionGroup.battleFailed, 1);
+			}
+		}
+
+		if (pvpSetInfoObject != null && pvpSetInfoObject.pvpMode == PvpModeSet.rank) {
+			//移除紀錄中剛打完不會再打的
+			int difficulty = currentDifficulty;
+			// Clears only the current difficulty's slot in each backup.
+			pvpSetInfoBackup[difficulty] = null;
+			enemyTribeBackup[difficulty] = null;
+			enemyGuildBackup[difficulty] = null;
+		}
+
+		//需在這次要使用掉，不然會一直保留在記憶體
+		pvpSetInfoObject = null;
+		//--------------------------------
+
+		combatResult = null;
+	}
+
+	/// <summary>
 	/// Fills buffDataTable from the buff rows of the static data. A buff spans the rows from one
 	/// with a "serial" to the row before the next different serial.
 	/// </summary>

@@ -63,7 +63,7 @@ public class GuildSceneManager : MonoBehaviour
 		// Runs before the scene loop. handleCombatResult clears the result, so each result is
 		// applied once.
 		if (dbManager.combatResult != null) {
-			handleCombatResult();
+			dbManager.handleCombatResult();
 		}
 
 		Resources.UnloadUnusedAssets();
@@ -146,58 +146,6 @@ public class GuildSceneManager : MonoBehaviour
 	public void leave()
 	{
 		exit.turnOn();
-	}
-
-	void handleCombatResult()
-	{
-		if (dbManager.combatResult != null) {
-			for (int i = 0 ; i < dbManager.combatResult.passGifts.Count ; i++) {
-				//現在遭遇戰獎勵不需要在客戶端處理
-				#region
-				if(dbManager.combatResult.passGifts[i].type != (int)RoundPassGift.Type.ENCOUNT 
-					&& dbManager.combatResult.passGifts[i].type != (int)RoundPassGift.Type.GACHA )
-				{
-					dbManager.combatResult.passGifts[i].addToTribe(dbManager.tribeInfo);
-				}
-				#endregion
-			}
-			dbManager.tribeInfo.soulBoneBackPack.AddRange(dbManager.combatResult.soulBoneGift);
-		}
-
-		// Needs pvpSetInfoObject to be set and, outside practice, the fought dino to exist in the
-		// tribe. Practice fights skip healing and mission progress.
-		if (dbManager.pvpSetInfoObject.pvpMode != PvpModeSet.practice) {
-			DinoDynamicInfoObject dino = dbManager.tribeInfo.dinos.Find(x => {
-				return x.id == dbManager.combatResult.dinoID;
-			});
-			dino.startHealingTime = DatabaseManager.now;
-
-			dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.useBattleItem,
-				dbManager.combatResult.useBattleItemTimes);
-			dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.newbieUseBattleItem,
-				dbManager.combatResult.useBattleItemTimes);
-			dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.limitedUseBattleItem,
-				dbManager.combatResult.useBattleItemTimes);
-			if (dbManager.combatResult.result == (int)CombatControl.WinConditionWho.ENEMY) {
-				//戰鬥失敗次數 +1
-				dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.battleFailed, 1);
-			}
-		}
-
-		if (dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.rank) {
-			//移除紀錄中剛打完不會再打的
-			int difficulty = dbManager.currentDifficulty;
-			// Clears only the current difficulty's slot in each backup.
-			dbManager.pvpSetInfoBackup[difficulty] = null;
-			dbManager.enemyTribeBackup[difficulty] = null;
-			dbManager.enemyGuildBackup[difficulty] = null;
-		}
-
-		//需在這次要使用掉，不然會一直保留在記憶體
-		dbManager.pvpSetInfoObject = null;
-		//--------------------------------
-
-		dbManager.combatResult = null;
 	}
 
 	/// <summary>

@@ -271,15 +271,20 @@ public class PVPGameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Leaves the battle for the village (a nation war battle for the war's map), handing the
-	/// rewards to the village scene.
+	/// Leaves the battle for the village (a nation war battle for the war's map), handing it the
+	/// result, the fought dino and the gifts the result dialog showed (the plus gifts when they were
+	/// bought), which the village applies on its start.
 	/// </summary>
 	public void backToSLG(GameObject go)
 	{
 		gameStep = PVPGameStep.GameEnd;
 		CombatResultInfoObject result = new CombatResultInfoObject();
 		result.result = gameResultInfo.gameResult ? 1 : 2;
+		result.dinoID = dino.GetComponent<Dino>().id;
 		result.passGifts.AddRange(gameResultInfo.passGifts);
+		if (gameResultInfo.isPlus) {
+			result.passGifts.AddRange(gameResultInfo.plasGifts);
+		}
 		result.soulBoneGift.AddRange(gameResultInfo.soulBoneInfos);
 		dbManager.combatResult = result;
 		dbManager.enemyTribeInfo = null;

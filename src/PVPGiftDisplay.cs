@@ -36,7 +36,7 @@ public class PVPGiftDisplay : UIComponent
 			icon.spriteRenderer.sprite = DatabaseManager.getRuntime().getItemIcon(gift.type);
 		}
 		if (amountLabel != null) {
-			amountLabel.text = "x" + gift.amount;
+			amountLabel.textEx = "x" + gift.amount;
 		}
 		if (abilityInfo != null) {
 			abilityInfo.setItem(gift);

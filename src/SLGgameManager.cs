@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The village scene's root, on "Managers": it builds the player's village from the tribe data
 /// (TribeCreator with the SLG option), adds the managers that run it (SLGHouseManager,
-/// SLGpeopleManager, SLGtribalManager) and the event bar, then lets the camera fade in on the village. It also holds
+/// SLGpeopleManager, SLGtribalManager) and the event bar, once the last battle's result is applied, then lets the camera fade in on the village. It also holds
 /// the tutor of the mission tutorials.
 /// </summary>
 public class SLGgameManager : MonoBehaviour
@@ -26,6 +26,9 @@ public class SLGgameManager : MonoBehaviour
 	{
 		DatabaseManager dbManager = DatabaseManager.getRuntime ();
 		WindowManager windowManager = WindowManager.getRuntime ();
+		// Back from a battle, its result reaches the tribe before the village is built from it.
+		if (dbManager.combatResult != null)
+			dbManager.handleCombatResult ();
 
 		TribeCreator creator = gameObject.AddComponent<TribeCreator> ();
 		yield return StartCoroutine (creator.create (dbManager.tribeInfo, dbManager.guildSummary, TribeCreator.InstantiateOption.SLG, dbManager.tribeInfo.photoID_Background, x => tribalManager = x));

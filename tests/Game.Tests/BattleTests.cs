@@ -126,7 +126,22 @@ namespace Game.Tests
             PlayerHost.Player.Tap("BattleResultDialog/OkButton");
             Host.Wait(3);
             Assert.Equal("SLG", SceneManager.GetActiveScene().name);
-            Assert.Equal(2, dbm.combatResult.result);
+            // The village has taken the result.
+            Assert.Null(dbm.combatResult);
+        }
+
+        /// <summary>The rows of the result dialogs' gifts that show, by their amounts.</summary>
+        static string[] GiftAmounts() => UnityEngine.Object.FindObjectsOfType<PVPGiftDisplay>().Where(g => g.gameObject.activeInHierarchy)
+            .Select(g => g.amountLabel.GetComponent<TextMeshEx>().text).ToArray();
+
+        /// <summary>Back in the village our dino 41 rests since the battle's end and the backpack holds rune 101 as many times.</summary>
+        static void AssertTheVillageTookTheResult(int runes)
+        {
+            Assert.Equal("SLG", SceneManager.GetActiveScene().name);
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            Assert.Null(dbm.combatResult);
+            Assert.InRange(DatabaseManager.now - dbm.tribeInfo.dinos.Find(d => d.id == 41).startHealingTime, 0, 10000);
+            Assert.Equal(runes, dbm.tribeInfo.backpack.Find(i => i.type == 101).amount);
         }
 
         [Fact]
@@ -157,6 +172,14 @@ namespace Game.Tests
             Host.Wait(3);
             Assert.Equal("PVPTest", SceneManager.GetActiveScene().name);
             Assert.Contains(Calls(), c => c.StartsWith("PvpAction/startPvp {\"dinoId\":41"));
+
+            // Won: the win's two runes show and reach the backpack.
+            Host.Wait(48);
+            Assert.True(GameObject.Find("BattleResultDialog/TitlePanel/Win").activeInHierarchy);
+            Assert.Equal(new[] { "x2" }, GiftAmounts());
+            PlayerHost.Player.Tap("BattleResultDialog/OkButton");
+            Host.Wait(3);
+            AssertTheVillageTookTheResult(3);
         }
 
         [Fact]
@@ -327,12 +350,17 @@ namespace Game.Tests
             Assert.Contains(manager.gameResult, new[] { 1, 2 });
             Assert.Contains(Calls(), c => c.StartsWith("PvpAction/endArena {\"result\":" + manager.gameResult));
             // The rank points and experience of the result are among the rewards shown.
-            Assert.Contains(manager.gameResultInfo.passGifts, g => g.type == 5 && g.amount == (manager.gameResult == 1 ? 25 : 4));
+            int exp = manager.gameResult == 1 ? 25 : 4;
+            Assert.Contains(manager.gameResultInfo.passGifts, g => g.type == 5 && g.amount == exp);
+            Assert.Contains("x" + exp, GiftAmounts());
+            exp += dbm.tribeInfo.tribalExp;
 
             PlayerHost.Player.Tap("DVDUI/BattleResult/OkButton");
             Host.Wait(3);
             Assert.Equal("SLG", SceneManager.GetActiveScene().name);
             Assert.Null(dbm.arenaSetInfoObject);
+            // The village has given the tribe the experience among the gifts.
+            Assert.Equal(exp, dbm.tribeInfo.tribalExp);
         }
 
         [Fact]
