@@ -271,6 +271,16 @@ public class PVPGameManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// A tap on the battle's close button ends it as a loss, unless the close button is off.
+	/// </summary>
+	public void closeButtonTap(GameObject go)
+	{
+		if (closeButtonUse) {
+			setGameOver(false);
+		}
+	}
+
+	/// <summary>
 	/// Leaves the battle for the village (a nation war battle for the war's map), handing it the
 	/// result, the fought dino and the gifts the result dialog showed (the plus gifts when they were
 	/// bought), which the village applies on its start.

@@ -98,12 +98,12 @@ public static class SceneBuilder
 	/// <summary>
 	/// The PvP raid: PVPGameManager on "PVPManager", the defender's houses (a replay's defender when
 	/// watching one) in a row by position with the hit points of their type and level, the attacker's
-	/// dino before them, the soldiers' layer and the result dialog.
+	/// dino before them, the soldiers' layer, the result dialog and the close button, which ends the battle.
 	/// </summary>
 	static void buildPVPTest ()
 	{
 		DatabaseManager dbm = DatabaseManager.getRuntime ();
-		new GameObject ("PVPManager").AddComponent<PVPGameManager> ();
+		PVPGameManager manager = new GameObject ("PVPManager").AddComponent<PVPGameManager> ();
 		new GameObject ("MeleeSoldierLayer");
 		// The hit numbers float in front of the units.
 		new GameObject ("FloatTextLayer").transform.position = Vector3.back;
@@ -132,6 +132,7 @@ public static class SceneBuilder
 			}
 		}
 		Object.Instantiate (Resources.Load<GameObject> ("UI/PVP/BattleResultDialog")).name = "BattleResultDialog";
+		add<UIEventListener> ("UI/PVP/CloseButton", manager).OnTapDelegateList += manager.closeButtonTap;
 	}
 
 	/// <summary>The battle dialogs (combat mode, opponent, battle log) beside a scene's other dialog groups.</summary>

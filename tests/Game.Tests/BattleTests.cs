@@ -42,6 +42,16 @@ namespace Game.Tests
             Host.Frames(3);
         }
 
+        /// <summary>From the village, the combat menu's raid button, which finds an opponent and shows it.</summary>
+        static PvPOpponentSelectDialog OpenTheRaidOpponent()
+        {
+            Host.Wait(2);
+            OpenTheCombatMenu();
+            PlayerHost.Player.Tap("WindowManager/PvPDialogs/CombatModeSelectDialog/RaidBtn");
+            Host.Wait(1);
+            return UnityEngine.Object.FindObjectOfType<PvPOpponentSelectDialog>();
+        }
+
         static string DefaultReply(string action, string api) =>
             System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", action, api + ".json"));
 
@@ -134,9 +144,16 @@ namespace Game.Tests
         static string[] GiftAmounts() => UnityEngine.Object.FindObjectsOfType<PVPGiftDisplay>().Where(g => g.gameObject.activeInHierarchy)
             .Select(g => g.amountLabel.GetComponent<TextMeshEx>().text).ToArray();
 
-        /// <summary>Back in the village our dino 41 rests since the battle's end and the backpack holds rune 101 as many times.</summary>
-        static void AssertTheVillageTookTheResult(int runes)
+        /// <summary>
+        /// The result dialog shows its title and its one gift's amount; its OK leads to the village, where our dino 41
+        /// rests since the battle's end and the backpack holds rune 101 as many times.
+        /// </summary>
+        static void TakeTheResultHome(string title, string amount, int runes)
         {
+            Assert.True(GameObject.Find("BattleResultDialog/TitlePanel/" + title).activeInHierarchy);
+            Assert.Equal(new[] { amount }, GiftAmounts());
+            PlayerHost.Player.Tap("BattleResultDialog/OkButton");
+            Host.Wait(3);
             Assert.Equal("SLG", SceneManager.GetActiveScene().name);
             DatabaseManager dbm = DatabaseManager.getRuntime();
             Assert.Null(dbm.combatResult);
@@ -145,15 +162,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheCloseButtonLosesTheRaidUnlessTurnedOffAndTheVillageTakesTheLoss()
+        {
+            server = Play.StartGame(TribeWithDino());
+            PlayerHost.Player.Tap(OpenTheRaidOpponent().attackBtn.gameObject);
+            Host.Wait(3);
+            PVPGameManager manager = PVPGameManager.getRuntime();
+            // The tutorial turns the close button off.
+            manager.closeButtonUse = false;
+            PlayerHost.Player.Tap("PVPManager/CloseButton");
+            Assert.Equal(PVPGameManager.PVPGameStep.GamePlay, manager.gameStep);
+            manager.closeButtonUse = true;
+            PlayerHost.Player.Tap("PVPManager/CloseButton");
+            Host.Wait(3);
+            // The tribe had one rune, the loss gives another.
+            TakeTheResultHome("Lose", "x1", 2);
+        }
+
+        [Fact]
         public void TheRaidButtonFindsAnOpponentToInspectAndItsAttackStartsTheRaid()
         {
             server = Play.StartGame(TribeWithDino());
-            Host.Wait(2);
-            OpenTheCombatMenu();
-            PlayerHost.Player.Tap("WindowManager/PvPDialogs/CombatModeSelectDialog/RaidBtn");
-            Host.Wait(1);
+            PvPOpponentSelectDialog dialog = OpenTheRaidOpponent();
             Assert.Contains(Calls(), c => c.StartsWith("PvpAction/readRaidPvp"));
-            PvPOpponentSelectDialog dialog = UnityEngine.Object.FindObjectOfType<PvPOpponentSelectDialog>();
             Assert.False(dialog.isHiding());
             Assert.Equal("Ashfang", dialog.enemyInfo.transform.Find("PlayerName").GetComponent<TextMeshEx>().text);
             Assert.Equal("LV3", dialog.enemyInfo.transform.Find("Level").GetComponent<TextMeshEx>().text);
@@ -175,11 +206,7 @@ namespace Game.Tests
 
             // Won: the win's two runes show and reach the backpack.
             Host.Wait(48);
-            Assert.True(GameObject.Find("BattleResultDialog/TitlePanel/Win").activeInHierarchy);
-            Assert.Equal(new[] { "x2" }, GiftAmounts());
-            PlayerHost.Player.Tap("BattleResultDialog/OkButton");
-            Host.Wait(3);
-            AssertTheVillageTookTheResult(3);
+            TakeTheResultHome("Win", "x2", 3);
         }
 
         [Fact]
