@@ -31,7 +31,7 @@ public partial class DatabaseManager
 	public ReplayInfoObject replayInfo;
 	/// <summary>The arena match being prepared or fought, or null.</summary>
 	public ArenaSetInfoObject arenaSetInfoObject;
-	/// <summary>What the last battle gave, for the village to show on return; null when shown.</summary>
+	/// <summary>What the last battle gave, for the scene it returns to to apply on its start (handleCombatResult); null once applied.</summary>
 	public CombatResultInfoObject combatResult;
 
 	// ---- battle logs (the defender lists are in the village part) -------------
