@@ -57,6 +57,11 @@ public class NationWarSceneManager : MonoBehaviour
 		situationBar.initialize();
 		nationWarNaviBar.initialize(windowManager);
 
+		// A war fight comes back here: its result is applied once, as the guild scene does.
+		if (dbManager.combatResult != null) {
+			dbManager.handleCombatResult();
+		}
+
 		StartCoroutine(update());
 	}
 

@@ -440,6 +440,7 @@ namespace Game.Tests
             Host.Wait(3);
             Assert.Equal("NationWar", SceneManager.GetActiveScene().name);
             Assert.Equal(2, Count("NationWarAction/readNationWarStatus"));
+            Assert.Null(DatabaseManager.getRuntime().combatResult);
         }
 
         [Fact]
