@@ -121,15 +121,33 @@ namespace UnityEngine.UI
     public class Graphic : EventSystems.UIBehaviour { public Color color = Color.white; }
     public class Text : Graphic { public string text = ""; public int fontSize; }
     public class Image : Graphic { public Sprite sprite; public float fillAmount = 1f; }
-    public class Selectable : EventSystems.UIBehaviour { public bool interactable = true; }
-    public class Button : Selectable { public class ButtonClickedEvent : UnityEvent { } public ButtonClickedEvent onClick = new ButtonClickedEvent(); }
-    public class Toggle : Selectable { public class ToggleEvent : UnityEvent<bool> { } public bool isOn; public ToggleEvent onValueChanged = new ToggleEvent(); }
+    /// <summary>A control takes a click (the event system's pointer click) and a typed value, as the host gives them.</summary>
+    public class Selectable : EventSystems.UIBehaviour
+    {
+        public bool interactable = true;
+        public virtual void OnPointerClick() { }
+        public virtual void Enter(string text) { }
+    }
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+        public override void OnPointerClick() => onClick.Invoke();
+    }
+    public class Toggle : Selectable
+    {
+        public class ToggleEvent : UnityEvent<bool> { }
+        public bool isOn;
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        public override void OnPointerClick() { isOn = !isOn; onValueChanged.Invoke(isOn); }
+    }
     public class Slider : Selectable
     {
         public class SliderEvent : UnityEvent<float> { }
         public float minValue, maxValue = 1f;
         float _value;
-        public float value { get => _value; set { _value = Mathf.Clamp(value, minValue, maxValue); onValueChanged.Invoke(_value); } }
+        // Like Unity, only a change is reported.
+        public float value { get => _value; set { float v = Mathf.Clamp(value, minValue, maxValue); if (v == _value) return; _value = v; onValueChanged.Invoke(_value); } }
         public SliderEvent onValueChanged = new SliderEvent();
     }
     public class InputField : Selectable
@@ -139,15 +157,23 @@ namespace UnityEngine.UI
         public string text = "";
         public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
+        public override void Enter(string s) { text = s; onValueChanged.Invoke(s); onEndEdit.Invoke(s); }
     }
     public class Dropdown : Selectable
     {
         public class DropdownEvent : UnityEvent<int> { }
-        public class OptionData { public string text; public OptionData(string t) { text = t; } }
+        public class OptionData { public string text; public OptionData() { } public OptionData(string t) { text = t; } }
         public List<OptionData> options = new List<OptionData>();
         public int value;
         public DropdownEvent onValueChanged = new DropdownEvent();
         public void AddOptions(List<string> o) { foreach (string s in o) options.Add(new OptionData(s)); }
+        /// <summary>Picks an option by its index or its text.</summary>
+        public override void Enter(string s)
+        {
+            int i = options.FindIndex(x => x.text == s);
+            value = i >= 0 ? i : int.Parse(s);
+            onValueChanged.Invoke(value);
+        }
         public void ClearOptions() => options.Clear();
     }
 }

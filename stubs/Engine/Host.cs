@@ -80,7 +80,7 @@ namespace UnityEngine
             if (methods.TryGetValue((t, name + maxParameters), out MethodInfo m)) return m;
             for (Type x = t; x != null && m == null; x = x.BaseType)
                 m = x.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                     .Where(mi => mi.Name == name && mi.GetParameters().Length <= maxParameters).OrderBy(mi => mi.GetParameters().Length).FirstOrDefault();
+                     .Where(mi => mi.Name == name && mi.GetParameters().Count(pi => !pi.IsOptional) <= maxParameters).OrderBy(mi => mi.GetParameters().Length).FirstOrDefault();
             return methods[(t, name + maxParameters)] = m;
         }
 
@@ -89,7 +89,9 @@ namespace UnityEngine
         {
             MethodInfo m = FindMethod(mb.GetType(), name);
             if (m == null) return false;
-            object[] args = m.GetParameters().Length == 1 ? new[] { withArg ? arg : null } : null;
+            // Parameters after the first take their default values, as a message carries one value at most.
+            ParameterInfo[] ps = m.GetParameters();
+            object[] args = ps.Length == 0 ? null : ps.Select((pi, i) => i == 0 ? (withArg || !pi.IsOptional ? arg : pi.DefaultValue) : pi.DefaultValue).ToArray();
             object r;
             try { r = m.Invoke(mb, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return true; }

@@ -1,7 +1,8 @@
 // The host's part, as a console program: it starts the game's boot class on a new root object, runs
 // frames on a fixed 30 fps game clock and reads commands from standard input:
 //   frames N | wait SECONDS | tap PATH | drag PATH DX DY | type PATH TEXT | screen | quit
-// PATH is an object's path in the scene ("Root/Child/..."), or the label of an IMGUI button.
+// PATH is an object's path in the scene ("Root/Child/..."), or the label of an IMGUI button. A uGUI control
+// (button, toggle) takes the tap as a click, an input field or a dropdown (an option's index or text) the typed text.
 using System;
 using System.Globalization;
 using System.IO;
@@ -14,12 +15,17 @@ namespace PlayerHost
 {
     public static class Player
     {
-        /// <summary>Player [--server URL]: the game server's address is stored as the "proxy" setting.</summary>
+        /// <summary>
+        /// Player [--server URL] [--scene NAME]: the game server's address is stored as the "proxy" setting;
+        /// a scene's name starts in that scene instead of the game's start.
+        /// </summary>
         public static void Main(string[] args)
         {
+            string scene = null;
             for (int i = 0; i < args.Length - 1; i++)
                 if (args[i] == "--server") PlayerPrefs.SetString("proxy", args[++i]);
-            Start();
+                else if (args[i] == "--scene") scene = args[++i];
+            Start(scene);
             string line;
             while ((line = Console.ReadLine()) != null)
             {
@@ -29,11 +35,16 @@ namespace PlayerHost
             }
         }
 
-        /// <summary>A new scene with the game's boot class on a root object, as Unity starts the first scene.</summary>
-        public static void Start()
+        /// <summary>A new scene with the game's boot class on a root object, as Unity starts the first scene; or the scene named, as built by the game.</summary>
+        public static void Start(string scene = null)
         {
             Host.Reset();
-            new GameObject("Boot").AddComponent<Boot>();
+            if (scene == null) new GameObject("Boot").AddComponent<Boot>();
+            else
+            {
+                SceneBuilder.register();
+                UnityEngine.SceneManagement.SceneManager.LoadSceneNow(scene);
+            }
             Host.Frame();
         }
 
@@ -93,6 +104,13 @@ namespace PlayerHost
 
         public static void Tap(GameObject go)
         {
+            UnityEngine.UI.Selectable control = go.GetComponent<UnityEngine.UI.Selectable>();
+            if (control != null && go.GetComponent<Collider2D>() == null)
+            {
+                if (control.interactable) control.OnPointerClick();
+                Host.Frames(2);
+                return;
+            }
             Vector3 p = ScreenPointOf(go);
             Input.SetMouse(p, true);
             Host.Frames(2);
@@ -119,6 +137,13 @@ namespace PlayerHost
         /// <summary>Taps the input box, types the text on the on-screen keyboard and closes it.</summary>
         public static void Type(string path, string text)
         {
+            UnityEngine.UI.Selectable control = GameObject.Find(path)?.GetComponent<UnityEngine.UI.Selectable>();
+            if (control != null && control.GetComponent<Collider2D>() == null)
+            {
+                control.Enter(text);
+                Host.Frames(2);
+                return;
+            }
             Tap(path);
             if (TouchScreenKeyboard.Current == null || !TouchScreenKeyboard.Current.active)
                 throw new InvalidOperationException("no keyboard opened for " + path);
@@ -144,6 +169,10 @@ namespace PlayerHost
             Renderer r = go.GetComponent<Renderer>();
             bool shown = r == null || r.enabled;
             if (tm != null && shown && !string.IsNullOrEmpty(tm.text)) sb.Append(" \"").Append(Regex.Replace(tm.text, "<[^>]*>", "").Replace("\n", "\\n")).Append('"');
+            UnityEngine.UI.InputField field = go.GetComponent<UnityEngine.UI.InputField>();
+            if (field != null) sb.Append(" \"").Append(field.text).Append('"');
+            UnityEngine.UI.Dropdown list = go.GetComponent<UnityEngine.UI.Dropdown>();
+            if (list != null && list.value < list.options.Count) sb.Append(" \"").Append(list.options[list.value].text).Append('"');
             SpriteRenderer sr = go.GetComponent<SpriteRenderer>();
             if (sr != null && sr.enabled && sr.sprite != null) sb.Append(" [").Append(sr.sprite.name).Append(']');
             Collider2D c = go.GetComponent<Collider2D>();

@@ -33,14 +33,19 @@ namespace Game.Tests
         /// </summary>
         public static GameServerStandIn.GameServer StartGame(params string[] replyFolders) => StartGame(false, replyFolders);
 
-        public static GameServerStandIn.GameServer StartGame(bool keepDevice, params string[] replyFolders)
+        public static GameServerStandIn.GameServer StartGame(bool keepDevice, params string[] replyFolders) => Launch(keepDevice, null, replyFolders);
+
+        /// <summary>As StartGame, but the player starts in the scene named (its --scene).</summary>
+        public static GameServerStandIn.GameServer StartScene(string scene, params string[] replyFolders) => Launch(false, scene, replyFolders);
+
+        static GameServerStandIn.GameServer Launch(bool keepDevice, string scene, string[] replyFolders)
         {
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests"));
             if (!keepDevice) PlayerPrefs.DeleteAll();
             var folders = new List<string>(replyFolders) { Path.Combine(AppContext.BaseDirectory, "replies") };
             var server = new GameServerStandIn.GameServer(folders, 0, TextWriter.Null);
             PlayerPrefs.SetString("proxy", server.Url);
-            PlayerHost.Player.Start();
+            PlayerHost.Player.Start(scene);
             Host.Wait(3);
             return server;
         }
