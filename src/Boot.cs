@@ -36,14 +36,17 @@ public class Boot : MonoBehaviour
 		DontDestroyOnLoad (sfxSpeaker);
 		sfxSpeaker.AddComponent<SFXspeaker> ().initialize ();
 
-		Transform cameraPivot = (Transform)Instantiate (Resources.Load<Transform> ("Camera/CameraPivot"));
-		cameraPivot.name = "CameraPivot";
-		DontDestroyOnLoad (cameraPivot.gameObject);
-		cameraPivot.GetComponent<CameraControl> ().initialize ();
+		createPersistent ("Camera/CameraPivot", "CameraPivot").GetComponent<CameraControl> ().initialize ();
+		createPersistent ("UI/StatusBar/StatusBar", "StatusBar");
+	}
 
-		Transform statusBar = (Transform)Instantiate (Resources.Load<Transform> ("UI/StatusBar/StatusBar"));
-		statusBar.name = "StatusBar";
-		DontDestroyOnLoad (statusBar.gameObject);
+	/// <summary>A view kept across scenes, under the name the code finds it by.</summary>
+	public static Transform createPersistent (string view, string name)
+	{
+		Transform t = (Transform)Instantiate (Resources.Load<Transform> (view));
+		t.name = name;
+		DontDestroyOnLoad (t.gameObject);
+		return t;
 	}
 
 	/// <summary>Drops every object kept across scenes and starts from the first scene again.</summary>

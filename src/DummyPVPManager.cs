@@ -161,7 +161,7 @@ public class DummyPVPManager : MonoBehaviour
         yield return StartCoroutine(AssetBundleResources.getRuntime().loadPvpBuffData());
 
         Debug.Log("download tribal data ...");
-
+        yield return StartCoroutine(dbm.readTribalInfo());
         Debug.Log("download tribal data ... ok");
 
         yield return null;

@@ -43,6 +43,12 @@ public static class GlobalSettings
 		get { return get("proxy", string.Empty); }
 	}
 
+	/// <summary>The battle whose replay the PvP bench's Read Replay plays.</summary>
+	public static long benchReplayID
+	{
+		get { return long.Parse(get("benchReplayID", "-1")); }
+	}
+
 	public static string chatServer
 	{
 		get { return get("chatServer", string.Empty); }

@@ -18,6 +18,68 @@ public static class SceneBuilder
 		SceneManager.Builders ["PVPTest"] = buildPVPTest;
 		SceneManager.Builders ["DVD"] = buildDVD;
 		SceneManager.Builders ["PVE"] = buildPVE;
+		SceneManager.Builders ["DummyPVP"] = buildBench;
+		// The arena's exit leads to its bench, the same one.
+		SceneManager.Builders ["DummyDVD"] = buildBench;
+		SceneManager.Builders ["AvatarTest"] = buildAvatarTest;
+		SceneManager.Builders ["FloatTextTest"] = buildFloatTextTest;
+	}
+
+	/// <summary>
+	/// The PvP bench: the "Database" (a DatabaseManager with an empty enemy tribe, as the scene's
+	/// serialized one) and the camera rig that its driver looks up, kept from the game when they are
+	/// there; the buff console, kept over the battles it starts; and DummyPVPManager with a defender
+	/// and an attacker, and the replay of the setting benchReplayID to read.
+	/// </summary>
+	static void buildBench ()
+	{
+		if (GameObject.Find ("Database") == null) {
+			new GameObject ("Database").AddComponent<DatabaseManager> ();
+		}
+		DatabaseManager dbm = DatabaseManager.getRuntime ();
+		dbm.enemyTribeInfo = dbm.enemyTribeInfo ?? new TribalInfoObject ();
+		if (GameObject.Find ("CameraPivot") == null) {
+			Boot.createPersistent ("Camera/CameraPivot", "CameraPivot");
+		}
+		if (GameObject.Find ("BtBuffSystemDebuger") == null) {
+			Object.DontDestroyOnLoad (new GameObject ("BtBuffSystemDebuger").AddComponent<BtBuffSystemDebuger> ().gameObject);
+		}
+		DummyPVPManager bench = new GameObject ("DummyPVPManager").AddComponent<DummyPVPManager> ();
+		bench.pvpID = GlobalSettings.benchReplayID;
+		bench.dummyDefensePeopleList.Add (dummyPeople (9001, People.Profession.hunter, Element.fire));
+		bench.dummyOfencePeopleList.Add (dummyPeople (9002, People.Profession.farmer, Element.water));
+	}
+
+	static DummyPVPManager.DummyPeopleInfo dummyPeople (int id, People.Profession profession, Element element)
+	{
+		DummyPVPManager.DummyPeopleInfo info = new DummyPVPManager.DummyPeopleInfo ();
+		info.id = id;
+		info.profession = profession;
+		info.element = element;
+		info.maxStamina = info.stamina = 100;
+		info.ivHp = info.ivDps = info.ivProductivity = info.ivLuck = 0.5f;
+		info.iLv = 1;
+		return info;
+	}
+
+	/// <summary>The float text bench (view Debug/FloatTextTest) over the layer its texts float on: its button shows the float text.</summary>
+	static void buildFloatTextTest ()
+	{
+		new GameObject ("FloatTextLayer").transform.position = Vector3.back;
+		GameObject go = Object.Instantiate (Resources.Load<GameObject> ("Debug/FloatTextTest"));
+		go.name = "FloatTextTest";
+		go.GetComponentInChildren<UnityEngine.UI.Button> ().onClick.AddListener (go.GetComponent<FloatTextTest> ().onFloatTextShow);
+	}
+
+	/// <summary>The avatar bench (view Debug/AvatarTest): its OK button builds the villager and worker, the gender and the special look switch its panels.</summary>
+	static void buildAvatarTest ()
+	{
+		GameObject go = Object.Instantiate (Resources.Load<GameObject> ("Debug/AvatarTest"));
+		go.name = "AvatarTest";
+		AvatarTest bench = go.GetComponent<AvatarTest> ();
+		bench.okBtn.onClick.AddListener (bench.onOkBtn);
+		bench.genderDpl.onValueChanged.AddListener (i => bench.updatePanels ());
+		bench.specialChk.onValueChanged.AddListener (on => bench.updatePanels ());
 	}
 
 	/// <summary>The story stages' cave: the window manager with the stage dialogs, and the cave (PvEcaveScene) with its map and bars.</summary>

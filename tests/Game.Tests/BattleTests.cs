@@ -579,5 +579,77 @@ namespace Game.Tests
             Host.Wait(3);
             Assert.True(GameObject.Find("BattleResultDialog/TitlePanel/Win").activeInHierarchy);
         }
+
+        /// <summary>The PvP bench, started from the player, once it has signed in and read the static and tribe data.</summary>
+        void StartTheBench(string scene = "DummyPVP")
+        {
+            server = Play.StartScene(scene);
+            Host.Wait(4);
+            Assert.Contains(Calls(), c => c.StartsWith("TribalAction/readTribalInfo"));
+            Assert.Equal(new[] { "Quick Start", "DummyReplay", "Read Replay" }, Host.GuiButtons.Where(b => b.Length > 1));
+        }
+
+        [Fact]
+        public void TheBenchsQuickStartFightsItsDummiesInPvEModeUnderTheBuffConsole()
+        {
+            StartTheBench();
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            PlayerHost.Player.Tap("Quick Start");
+            Host.Wait(3);
+            Assert.Equal("PVPTest", SceneManager.GetActiveScene().name);
+            Assert.Equal(PvpModeSet.PvE, dbm.pvpSetInfoObject.pvpMode);
+            // The defender joins the enemy tribe, the attacker ours.
+            Assert.Contains(dbm.enemyTribeInfo.people, p => p.id == 9001);
+            Assert.Contains(dbm.tribeInfo.people, p => p.id == 9002);
+            Assert.Equal(PVPGameManager.PVPGameStep.GamePlay, PVPGameManager.getRuntime().gameStep);
+            // The buff console draws the dino's column, with its fold button.
+            Assert.Contains("-", Host.GuiButtons);
+        }
+
+        [Fact]
+        public void TheBenchsDummyReplayPlaysItsBundledReplayAndReadReplayThatOfItsSetting()
+        {
+            StartTheBench();
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            PlayerHost.Player.Tap("DummyReplay");
+            Host.Wait(3);
+            Assert.Equal("PVPTest", SceneManager.GetActiveScene().name);
+            Assert.Equal(PvpModeSet.replay, dbm.pvpSetInfoObject.pvpMode);
+            Assert.Equal(777, dbm.replayInfo.randomSeed);
+            Assert.NotNull(GameObject.Find("House22"));
+            Assert.Equal(2, Host.GuiButtons.Count(b => b == "-"));
+            Assert.DoesNotContain(Calls(), c => c.StartsWith("PvpAction/startPvp"));
+
+            StartTheBench();
+            PlayerHost.Player.Tap("Read Replay");
+            Host.Wait(3);
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/readReplay {\"pvpId\":701"));
+            Assert.Equal("PVPTest", SceneManager.GetActiveScene().name);
+            Assert.Equal(4242, DatabaseManager.getRuntime().replayInfo.randomSeed);
+        }
+
+        [Fact]
+        public void TheArenasExitLeadsToItsBench()
+        {
+            server = Play.StartGame(TribeWithDino());
+            Run(DatabaseManager.getRuntime().readArenaMatch());
+            LoadingScreen.loadNextScene("DVD");
+            Host.Wait(3);
+            PlayerHost.Player.Tap("DVDUI/ExitButton");
+            Host.Wait(4);
+            Assert.Equal("DummyDVD", SceneManager.GetActiveScene().name);
+            Assert.Equal(2, Calls().Count(c => c.StartsWith("TribalAction/readTribalInfo")));
+            PlayerHost.Player.Tap("Quick Start");
+            Host.Wait(3);
+            Assert.Equal(PVPGameManager.PVPGameStep.GamePlay, PVPGameManager.getRuntime().gameStep);
+        }
+
+        [Fact]
+        public void TheFloatTextBenchShowsItsFloatText()
+        {
+            server = Play.StartScene("FloatTextTest");
+            PlayerHost.Player.Tap("FloatTextTest/ShowButton");
+            Assert.Equal("100", GameObject.Find("DinoHitAbility(Clone)").GetComponent<TextMesh>().text);
+        }
     }
 }

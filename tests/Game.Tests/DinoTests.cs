@@ -426,5 +426,27 @@ namespace Game.Tests
             Assert.True(WindowManager.getRuntime().menuDialogs.villagerStatusDialog.isHiding());
             Assert.False(Find(Warriors.TrimEnd('/')).GetComponent<WarriorSelectionDialog>().isHiding());
         }
+
+        [Fact]
+        public void TheAvatarBenchBuildsItsVillagerAndWorkerFromItsControlsOnOk()
+        {
+            server = Play.StartScene("AvatarTest");
+            PlayerHost.Player.Type("AvatarTest/Gender", "female");
+            PlayerHost.Player.Type("AvatarTest/Profession", "miner");
+            PlayerHost.Player.Type("AvatarTest/Normal/Color/Text", "11");
+            // Beyond a woman's hairs (21..40) it is held to the last one.
+            PlayerHost.Player.Type("AvatarTest/Normal/Hair/Text", "45");
+            PlayerHost.Player.Tap("AvatarTest/OK");
+            People people = Find("AvatarTest/VillagerAnchor").GetComponentInChildren<Villager>().data;
+            Assert.Equal(People.Gender.female, people.gender);
+            Assert.Equal(People.Profession.miner, people.profession);
+            // The colour is the hundreds of the hair.
+            Assert.Equal(1140, people.avatar.hair);
+            Assert.Same(people, Find("AvatarTest/WorkerAnchor").GetComponentInChildren<UIWorker>().villager.data);
+            // The special look switches the panels.
+            PlayerHost.Player.Tap("AvatarTest/Special");
+            Assert.Null(Find("AvatarTest/Normal"));
+            Assert.NotNull(Find("AvatarTest/SpecialLook/Theme"));
+        }
     }
 }
