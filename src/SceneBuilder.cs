@@ -26,18 +26,17 @@ public static class SceneBuilder
 	}
 
 	/// <summary>
-	/// The PvP bench: the "Database" (a DatabaseManager with an empty enemy tribe, as the scene's
-	/// serialized one) and the camera rig that its driver looks up, kept from the game when they are
-	/// there; the buff console, kept over the battles it starts; and DummyPVPManager with a defender
-	/// and an attacker, and the replay of the setting benchReplayID to read.
+	/// The PvP bench: the "Database" and the camera rig that its driver looks up, kept from the game
+	/// when they are there, with the enemy tribe its defender joins (PVP/BenchEnemyTribe: an arrow
+	/// tower that the defender keeps); the buff console, kept over the battles it starts; and
+	/// DummyPVPManager with a defender and an attacker, and the replay of the setting benchReplayID to read.
 	/// </summary>
 	static void buildBench ()
 	{
 		if (GameObject.Find ("Database") == null) {
 			new GameObject ("Database").AddComponent<DatabaseManager> ();
 		}
-		DatabaseManager dbm = DatabaseManager.getRuntime ();
-		dbm.enemyTribeInfo = dbm.enemyTribeInfo ?? new TribalInfoObject ();
+		DatabaseManager.getRuntime ().enemyTribeInfo = new TribalInfoObject (LitJson.JsonMapper.ToObject (Resources.Load<TextAsset> ("PVP/BenchEnemyTribe").text));
 		if (GameObject.Find ("CameraPivot") == null) {
 			Boot.createPersistent ("Camera/CameraPivot", "CameraPivot");
 		}

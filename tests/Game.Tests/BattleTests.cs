@@ -601,9 +601,13 @@ namespace Game.Tests
             // The defender joins the enemy tribe, the attacker ours.
             Assert.Contains(dbm.enemyTribeInfo.people, p => p.id == 9001);
             Assert.Contains(dbm.tribeInfo.people, p => p.id == 9002);
-            Assert.Equal(PVPGameManager.PVPGameStep.GamePlay, PVPGameManager.getRuntime().gameStep);
-            // The buff console draws the dino's column, with its fold button.
-            Assert.Contains("-", Host.GuiButtons);
+            PVPGameManager manager = PVPGameManager.getRuntime();
+            Assert.Equal(PVPGameManager.PVPGameStep.GamePlay, manager.gameStep);
+            // The buff console draws the columns of the dino and of the defender's tower, each with its fold button.
+            Assert.Equal(2, Host.GuiButtons.Count(b => b == "-"));
+            Host.Wait(60);
+            Assert.Equal(PVPHouse.DefenserState.dead, GameObject.Find("House1").GetComponent<PVPHouse>().state);
+            Assert.True(manager.gameResultInfo.gameResult);
         }
 
         [Fact]
