@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The bar on the persistent "StatusBar" object: tribe level and experience, coins, soul gems and
 /// one switchable field (friendly points, summon points ... as a dialog asks with setField).
-/// updateInfo is also reached by SendMessage("updateInfo") whenever the member's figures change.
+/// It reads the tribe's figures again each frame, so it follows every change of them.
 /// </summary>
 public class StatusBar : UIIcon
 {
@@ -26,6 +26,11 @@ public class StatusBar : UIIcon
 		field = DatabaseManager.ItemType.none;
 		if (expBar != null)
 			expBar.initialize(0f);
+	}
+
+	void Update()
+	{
+		updateInfo();
 	}
 
 	public void setField(DatabaseManager.ItemType type)

@@ -87,6 +87,9 @@ namespace Game.Tests
             Assert.Equal("CashflowAction/soulGemToCoin {\"itemId\":\"coins_small\"}", Assert.Single(Calls(server, "CashflowAction/soulGemToCoin")));
             Assert.Equal(coins + 1000, tribe.coin);
             Assert.Equal(soulGems - 20, tribe.soulGem);
+            // The status bar follows the figures.
+            StatusBar bar = GameObject.Find("StatusBar").GetComponent<StatusBar>();
+            Assert.Equal((coins + 1000) + "/" + (soulGems - 20), Text(bar.coinLabel) + "/" + Text(bar.soulGemLabel));
 
             server.Dispose();
             server = Play.StartGame(Play.Replies(("CashflowAction/soulGemToCoin", "{\"isSuccess\": false, \"responseType\": {\"type\": 301, \"message\": \"Not for sale\"}}")));
