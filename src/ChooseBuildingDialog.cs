@@ -85,8 +85,8 @@ public class ChooseBuildingDialog : UIDialog
 	public void selectOne(HouseType type, int available)
 	{
 		this.result = type;
-		// The code is passed on as computed by the display, so the buy step can see why a building
-		// is unavailable.
+		// The code is passed on as computed by the display: the buy step refuses a building the
+		// tribe cannot pay for.
 		this.availableType = available;
 		houseDialogs.buy.turnOn();
 	}

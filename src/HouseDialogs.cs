@@ -457,7 +457,11 @@ public class HouseDialogs : DialogEntries
 			{
 				buy.reset();
 				chooseBuildingDlg.close();
-				if (target is BuildZooSign)
+				if (!(target is ExpandSign) && chooseBuildingDlg.availableType == ChooseBuildingDisplay.notEnoughResources)
+				{
+					yield return StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString("dialogs", "notEnoughResource")));
+				}
+				else if (target is BuildZooSign)
 				{
 					yield return StartCoroutine(tribalManager.zooManager.startBuilding());
 				}

@@ -85,6 +85,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABuildingTheTribeCannotPayForIsRefused()
+        {
+            string tribe = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "TribalAction", "readTribalInfo.json"));
+            server = Play.StartGame(Play.Replies(("TribalAction/readTribalInfo", tribe.Replace("\"wood\": 400", "\"wood\": 30"))));
+            BuildArrowTowerOnTheFreePlot();
+            Assert.NotNull(Find("ConfirmDialog(Clone)"));
+            Assert.Empty(Calls(server, "TribalAction/startCreateHouse"));
+            Assert.Equal(30, DatabaseManager.getRuntime().tribeInfo.wood);
+        }
+
+        [Fact]
         public void AHouseBeingBuiltIsFinishedWithSoulGems()
         {
             server = Play.StartGame();
