@@ -96,6 +96,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFinishedHouseThatReachesTheNextTribeLevelShowsTheLevelUp()
+        {
+            string tribe = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "TribalAction", "readTribalInfo.json"));
+            server = Play.StartGame(Play.Replies(("TribalAction/readTribalInfo", tribe.Replace("\"tribalExp\": 120", "\"tribalExp\": 595"))));
+            BuildArrowTowerOnTheFreePlot();
+            PassTime(61);
+            Host.Wait(3);
+            Assert.Contains("\"tribalLevel\":4", Assert.Single(Calls(server, "TribalAction/upTribalLv")));
+            TribalInfoObject info = DatabaseManager.getRuntime().tribeInfo;
+            Assert.Equal((4, 5), (info.tribalLevel, info.tribalExp));
+            var dialog = Find("TribeLevelUpDialog(Clone)").GetComponent<TribeLevelUpDialog>();
+            Assert.False(dialog.isHiding());
+            // Level 4 raises the limits of zoos, arrow towers, voodoo towers and walls.
+            var limits = Find("TribeLevelUpDialog(Clone)/UnlockList/Content").GetComponentsInChildren<TextMesh>().Select(t => System.Text.RegularExpressions.Regex.Replace(t.text, "<[^>]*>", "").Split(' ').Last());
+            Assert.Equal(new[] { "x2", "x2", "x3", "x3" }, limits.OrderBy(x => x));
+            Tap("TribeLevelUpDialog(Clone)/Confirm");
+            Host.Frames(3);
+            Assert.True(dialog.isHiding());
+        }
+
+        [Fact]
         public void AHouseBeingBuiltIsFinishedWithSoulGems()
         {
             server = Play.StartGame();
