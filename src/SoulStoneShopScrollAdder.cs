@@ -36,6 +36,7 @@ public class SoulStoneShopScrollAdder : UIScrollFieldAdder
 		for (int i = 0; i < items.Count; i++) {
 			if (i < list.Count) {
 				items[i].GetComponent<SoulStoneShopDisplay>().setItem(list[i]);
+				items[i].GetComponent<UIComponent>().show();
 				showAnItem(items[i]);
 			} else {
 				hideAnItem(items[i]);

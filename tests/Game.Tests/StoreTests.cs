@@ -400,6 +400,10 @@ namespace Game.Tests
             Assert.Single(UnityEngine.Object.FindObjectsOfType<StoreSoulGemPage>(), p => !p.isHiding());
             Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<StoreSoulGemPage>().Length);
             Assert.True(Assert.Single(UnityEngine.Object.FindObjectsOfType<StorePackagePage>()).isHiding());
+            // Back on the first tab its offer shows again.
+            Play.Tap(tabs[0].gameObject);
+            Host.Frames(3);
+            Assert.Equal("gems_small", Assert.Single(UnityEngine.Object.FindObjectsOfType<SoulStoneShopDisplay>(), d => !d.isHiding()).infoObject.itemId + "");
         }
 
         [Fact]
