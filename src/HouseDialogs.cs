@@ -267,7 +267,7 @@ public class HouseDialogs : DialogEntries
 
 	/// <summary>
 	/// A summon the gacha page asked for: a soul gem offer confirms its cost in the soul gem
-	/// dialog, others in a yes/no one; the totem dialog hides during the summon and returns
+	/// dialog (or, short of soul gems, offers the store), others in a yes/no one; the totem dialog hides during the summon and returns
 	/// afterwards, the items drawn shown between.
 	/// </summary>
 	IEnumerator drawFlow(int drawID, int count)
@@ -276,6 +276,17 @@ public class HouseDialogs : DialogEntries
 		int cost = count == 1 ? draw.cost : draw.batchCost;
 		string text = string.Format(dbManager.localeString("dialogs", "gacha", "confirm"), count, cost);
 		int ok = -1;
+		if (draw.resourceType == (int)DatabaseManager.ItemType.soulGem && dbManager.tribeInfo.soulGem < cost)
+		{
+			// Short of soul gems, a yes leads to the store's soul gem page.
+			yield return StartCoroutine(SystemDialog.yesNoDialog(string.Format(dbManager.localeString("dialogs", "notEnoughSoulGem"), cost, dbManager.tribeInfo.soulGem), x => { ok = x; }));
+			if (ok == 1)
+			{
+				windowManager.Add("storeDialogs", StoreDialogs.StoreDialogEntry.cashStore);
+				next.turnOn();
+			}
+			yield break;
+		}
 		if (draw.resourceType == (int)DatabaseManager.ItemType.soulGem)
 			yield return StartCoroutine(SystemDialog.confirmSpendSoulgemDialog(text, cost, x => { ok = x; }));
 		else

@@ -321,9 +321,9 @@ namespace Game.Tests
             int soulGems = db.tribeInfo.soulGem;
             Play.Tap(draw.summon10Btn.gameObject);
             Host.Frames(5);
-            // The batch (270 soul gems) is declined: nothing is drawn.
-            Assert.NotNull(GameObject.Find("ConfirmSpendSoulgemDialog(Clone)"));
-            PlayerHost.Player.Tap("ConfirmSpendSoulgemDialog(Clone)/NoButton");
+            // The batch (270 soul gems) is more than the tribe has: the store is offered, declined, nothing is drawn.
+            Assert.Null(GameObject.Find("ConfirmSpendSoulgemDialog(Clone)"));
+            PlayerHost.Player.Tap("YesNoDialog(Clone)/NoButton");
             Host.Frames(5);
             Assert.Empty(Calls(server, "GachaAction/draw"));
             Play.Tap(draw.summon1Btn.gameObject);
@@ -337,6 +337,13 @@ namespace Game.Tests
             PlayerHost.Player.Tap("ConfirmDialog(Clone)/OkButton");
             Host.Frames(5);
             Assert.False(totem.isHiding());
+            // Taken up, the offer opens the store's soul gem page.
+            Play.Tap(draw.summon10Btn.gameObject);
+            Host.Frames(5);
+            PlayerHost.Player.Tap("YesNoDialog(Clone)/YesButton");
+            Host.Wait(3);
+            Assert.Single(Calls(server, "GachaAction/draw"));
+            Assert.Equal(1, GameObject.Find("WindowManager/StoreDialogs/StoreDialog").GetComponent<StoreDialog>().selectedEventId);
         }
 
         [Fact]
