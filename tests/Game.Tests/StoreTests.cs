@@ -207,7 +207,8 @@ namespace Game.Tests
         {
             server = Play.StartGame();
             Host.Wait(10);
-            WindowManager.getRuntime().open("menuDialogs", MenuDialogs.MenuDialogEntry.market);
+            Play.Tap(UnityEngine.Object.FindObjectOfType<MenuNaviBar>().menuBtn.gameObject);
+            PlayerHost.Player.Tap("WindowManager/MenuDialogs/MainMenuDialog/MarketButton");
             Host.Wait(2);
             Assert.Single(Calls(server, "MarketAction/readMarket"));
             MarketDialog market = GameObject.Find("WindowManager/MenuDialogs/MarketDialog").GetComponent<MarketDialog>();

@@ -231,6 +231,11 @@ namespace Game.Tests
             Tap(Hoc + "ButtonCancel");
             Host.Frames(3);
             Assert.True(dialog.isHiding());
+            // The menu opens it too.
+            Play.Tap(UnityEngine.Object.FindObjectOfType<MenuNaviBar>().menuBtn.gameObject);
+            Tap("WindowManager/MenuDialogs/MainMenuDialog/HocButton");
+            Host.Frames(3);
+            Assert.False(dialog.isHiding());
         }
 
         [Fact]
