@@ -40,6 +40,7 @@ public class SetRecommendScrollAdder : UIScrollFieldAdder
             if (i < setList.Count)
             {
                 items[i].GetComponent<SetRecommendDisplay>().setItem(setList[i].data, setList[i].available);
+                items[i].GetComponent<UIComponent>().show();
                 showAnItem(items[i]);
             }
             else

@@ -154,6 +154,16 @@ namespace Game.Tests
             Assert.Equal(-1, Db.tribeInfo.dinos.Find(d => d.id == 2).startEquipCDTime);
         }
 
+        [Fact]
+        public void TheSoulWindowRecommendsTheDinoSetsAndASetNarrowsTheList()
+        {
+            OpenZooDialog("SoulButton");
+            // Of the default world's two sets the dinos' one shows; the tower's does not.
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<SetRecommendDisplay>(), d => !d.isHiding());
+            Tap(Souls + "SetRecommend/Content/SetRecommendDisplay(Clone)/ActivateButton");
+            Assert.Equal(1, Find(Souls.TrimEnd('/')).GetComponent<SoulEquipDialog>().filterSetID);
+        }
+
         // ---- soul-bone sets
 
         [Fact]
