@@ -352,6 +352,18 @@ namespace Game.Tests
             Assert.Equal(new[] { "2", "1", "1" }, rows.Select(r => r.battlePointLabel.text));
         }
 
+        [Fact]
+        public void TheNationWarInfoShowsTheWarsStartAndEnd()
+        {
+            EnterNationWar();
+            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<NationWarNaviBar>().infoBtn.gameObject);
+            Host.Frames(5);
+            NationWarStaticInfoObject war = DatabaseManager.getRuntime().nationWarSettings;
+            string text = UnityEngine.Object.FindObjectOfType<NationWarInfoDialog>().transform.Find("ScrollField/Content/InfoIndex").GetComponent<TextMesh>().text;
+            Assert.Contains(UILabel.getLocalTimeZone(DatabaseManager.Jan1st1970.AddMilliseconds(war.startTime), true), text);
+            Assert.Contains(UILabel.getLocalTimeZone(DatabaseManager.Jan1st1970.AddMilliseconds(war.endTime), true), text);
+        }
+
         const string WarRanking = "WindowManager/NationWarDialogs/NationWarRankingDialog(Clone)/";
 
         /// <summary>The labels of a column on the rows shown in a page's list, top row first.</summary>

@@ -143,6 +143,15 @@ namespace Game.Tests
             Host.Frames(3);
             Assert.True(dialog.isHiding());
         }
+
+        [Fact]
+        public void AFailedLeaderboardReadSaysSoInTheLocalesWords()
+        {
+            server = Play.StartGame(Play.Replies(("RankAction/readLeaderboard", "{\"isSuccess\": false, \"responseType\": {\"type\": 200, \"message\": \"\"}}")));
+            WindowManager.getRuntime().open("menuDialogs", MenuDialogs.MenuDialogEntry.ranking);
+            Host.Frames(10);
+            Assert.Equal("資料檢查失敗", Shown(Find("ConfirmDialog(Clone)/Label").transform));
+        }
     
         [Fact]
         public void TheEventBarShowsTheDailyGiftWhileItWaitsAndItsIconTakesTheCameraThere()
