@@ -11,7 +11,20 @@ public static class DBCreadRaidPvpExt
     /// </summary>
     public static IEnumerator readRaidPvp(this DatabaseManager dbm, int resourceType, bool isTest = false)
     {
-        DBCreadRaidPvp readRaidPvp = new DBCreadRaidPvp(dbm, resourceType, isTest);
+        return read(dbm, new DBCreadRaidPvp(dbm, resourceType, isTest));
+    }
+
+    /// <summary>
+    /// Reads a friend's village (by its show id) as the opponent of a friend battle, with the reply
+    /// of a raid's read.
+    /// </summary>
+    public static IEnumerator readFriendPvp(this DatabaseManager dbm, int friendId)
+    {
+        return read(dbm, new DBCreadFriendPvp(dbm, friendId));
+    }
+
+    static IEnumerator read(DatabaseManager dbm, DBCreadRaidPvp readRaidPvp)
+    {
         dbm.commandQueue.push(readRaidPvp);
         // Polls once per frame; execute() is run by the command queue, not by this coroutine.
         while (readRaidPvp.executing != DBCommandBase.Status.completed) {
@@ -25,6 +38,8 @@ public static class DBCreadRaidPvpExt
 
 public class DBCreadRaidPvp : DBCommandBase
 {
+    private PvpModeSet mode = PvpModeSet.raid;
+
     public DBCreadRaidPvp(DatabaseManager dbm, int resourceType, bool isTest)
         : base(dbm)
     {
@@ -36,6 +51,14 @@ public class DBCreadRaidPvp : DBCommandBase
         }
         this.apiDebugCode = "RDPL";
         this.data["resourceType"] = resourceType;
+    }
+
+    /// <summary>The read of another kind of opponent, whose battle set takes the given mode.</summary>
+    protected DBCreadRaidPvp(DatabaseManager dbm, PvpModeSet mode)
+        : base(dbm)
+    {
+        this.priority = 100;
+        this.mode = mode;
     }
 
     public override IEnumerator execute()
@@ -50,7 +73,7 @@ public class DBCreadRaidPvp : DBCommandBase
         if (this.result.isSuccess) {
             if (this.result.data.Contains("pvpSet")) {
                 this.dbm.pvpSetInfoObject = new PvPSetInfoObject(this.result.data["pvpSet"]);
-                this.dbm.pvpSetInfoObject.pvpMode = PvpModeSet.raid;
+                this.dbm.pvpSetInfoObject.pvpMode = mode;
             }
             if (this.result.data.Contains("tribal")) {
                 this.dbm.enemyTribeInfo = new TribalInfoObject(this.result.data["tribal"]);

@@ -420,10 +420,16 @@ public class MenuDialogs : DialogEntries
 				}
 			} else if (practice.isOn()) {
 				practice.reset();
-				// A practice fight is chosen in the combat mode dialog, with the friend kept there.
+				// The friend's village is read as the opponent of a friend battle, which the
+				// opponent screen shows next.
 				practiceFriend = friendDialog.friendListPage.target;
-				windowManager.Add("pvpDialogs", PvPDialogs.PvPDialogEntry.selectMode);
-				next.turnOn();
+				SystemDialog.showConnectingSplash();
+				yield return StartCoroutine(dbManager.readFriendPvp(practiceFriend.showId));
+				SystemDialog.hideConnectingSplash();
+				if (dbManager.pvpSetInfoObject != null && dbManager.enemyTribeInfo != null) {
+					windowManager.Add("pvpDialogs", PvPDialogs.PvPDialogEntry.opponentSelect);
+					next.turnOn();
+				}
 			}
 			yield return null;
 		}

@@ -58,7 +58,7 @@ public class PvPDialogs : DialogEntries
 	/// <summary>
 	/// param[0] is the PvPDialogEntry; selectArenaDino takes the ArenaModeSet as param[1];
 	/// opponentSelect takes as param[1] the PvpModeSet of the opponent to find (raid), or nothing
-	/// when the opponent is loaded already (revenge, try again).
+	/// when the opponent is loaded already (revenge, try again, a friend).
 	/// </summary>
 	public override void open(params object[] param)
 	{

@@ -429,19 +429,50 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFriendBattleStartsAsSuchAndGivesNoRewards()
+        public void AFriendsPracticeShowsHisVillageAsTheOpponentAndItsAttackFightsAFriendBattleBackToTheVillage()
         {
-            server = Play.StartGame(TribeWithDino());
-            DatabaseManager dbm = DatabaseManager.getRuntime();
-            Run(dbm.readRaidPvp(0));
-            dbm.pvpSetInfoObject.pvpMode = PvpModeSet.vsfriend;
-            LoadingScreen.loadNextScene("PVPTest");
+            // Fernhide's village has a voodoo tower (20 stone in the default world) and an egg tower (30 wood).
+            server = Play.StartGame(TribeWithDino(atk: 100), Play.Replies(("PvpAction/readFriendPvp", DefaultReply("PvpAction", "readFriendPvp")
+                .Replace("\"type\": 6,", "\"type\": 1,").Replace("\"type\": 11,", "\"type\": 3,"))));
+            Host.Wait(2);
+            Play.Tap(UnityEngine.Object.FindObjectOfType<MenuNaviBar>().menuBtn.gameObject);
+            PlayerHost.Player.Tap("WindowManager/MenuDialogs/MainMenuDialog/FriendButton");
             Host.Frames(10);
+            Play.Tap(UnityEngine.Object.FindObjectsOfType<FriendDisplay>().First(r => r.friend.name == "Fernhide").gameObject);
+            PlayerHost.Player.Tap("WindowManager/MenuDialogs/FriendDialog/FriendListPage/FriendListActions/Practice");
+            Host.Wait(1);
+            Assert.Contains("PvpAction/readFriendPvp {\"friendId\":51003}", Calls());
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            Assert.Equal(PvpModeSet.vsfriend, dbm.pvpSetInfoObject.pvpMode);
+            PvPOpponentSelectDialog dialog = UnityEngine.Object.FindObjectOfType<PvPOpponentSelectDialog>();
+            Assert.False(dialog.isHiding());
+            Assert.True(WindowManager.getRuntime().menuDialogs.friendDialog.isHiding());
+            Assert.Equal("Fernhide", dialog.enemyInfo.transform.Find("PlayerName").GetComponent<TextMeshEx>().text);
+            Assert.Equal(("300", "10", "20", "30"), (dialog.infoCoin.transform.Find("Coin").GetComponent<TextMesh>().text, dialog.infoExp.transform.Find("Exp").GetComponent<TextMesh>().text,
+                dialog.infoStone.transform.Find("Stone").GetComponent<TextMesh>().text, dialog.infoWood.transform.Find("Wood").GetComponent<TextMesh>().text));
+            // No give-up time runs against a friend, and there is no other opponent to refresh to.
+            Host.Wait(3);
+            Assert.False(dialog.isHiding());
+            Assert.False(dialog.refreshBtn.enabled);
+
+            PlayerHost.Player.Tap(dialog.attackBtn.gameObject);
+            Host.Wait(3);
+            Assert.Equal("PVPTest", SceneManager.GetActiveScene().name);
             Assert.Contains(Calls(), c => c.StartsWith("PvpAction/startFriendPvp {\"dinoId\":41"));
             Assert.DoesNotContain(Calls(), c => c.StartsWith("PvpAction/startPvp"));
             Assert.Equal(502, dbm.pvpSetInfoObject.id);
-            Assert.Empty(dbm.pvpSetInfoObject.winRewards);
-            Assert.Equal(PVPGameManager.PVPGameStep.GamePlay, PVPGameManager.getRuntime().gameStep);
+            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<PVPHouse>().Length);
+            PVPGameManager manager = PVPGameManager.getRuntime();
+            Host.Wait(40);
+            Assert.Equal((true, 10), (manager.gameResultInfo.gameResult, manager.gameResultInfo.exp));
+            Host.Wait(3);
+            // A friend battle wins no gifts.
+            Assert.True(GameObject.Find("BattleResultDialog/TitlePanel/Win").activeInHierarchy);
+            Assert.Empty(GiftAmounts());
+            PlayerHost.Player.Tap("BattleResultDialog/OkButton");
+            Host.Wait(3);
+            Assert.Equal("SLG", SceneManager.GetActiveScene().name);
+            Assert.Null(dbm.combatResult);
         }
 
         [Fact]

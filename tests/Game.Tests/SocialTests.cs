@@ -282,7 +282,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFriendsBubbleDeletesTheFriendOrPicksItForPractice()
+        public void AFriendsBubbleDeletesTheFriend()
         {
             Start();
             OpenFriends();
@@ -294,12 +294,6 @@ namespace Game.Tests
             string[] calls = Calls();
             Assert.Contains("FriendAction/delFriend {\"friendId\":51002}", calls);
             Assert.Equal("FriendAction/readFriendList {}", calls.Last());
-
-            Tap(Row("FriendListPage", "Fernhide"));
-            Tap(Friends + "FriendListPage/FriendListActions/Practice");
-            Host.Frames(3);
-            Assert.Equal("Fernhide", WindowManager.getRuntime().menuDialogs.practiceFriend.name);
-            Assert.True(WindowManager.getRuntime().menuDialogs.friendDialog.isHiding());
         }
 
         [Fact]
