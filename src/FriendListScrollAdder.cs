@@ -35,7 +35,6 @@ public class FriendListScrollAdder : UIScrollFieldAdder {
 		// Keeps the list object socialHub holds at this moment. If socialHub later replaces that
 		// object, this page keeps reading the old one.
 		data = dbManager.socialHub.myFriendList;
-		gameFriendsLimit = dbManager.socialHub.gameFriendsUpperLimit;
 
 		fbFriendsLabel = transform.Find("Content/FBFriends");
 		gameFriendsLabel = transform.Find("Content/GameFriends");
@@ -61,6 +60,8 @@ public class FriendListScrollAdder : UIScrollFieldAdder {
 	}
 	
 	public override void updateInfo(){
+		// The limit comes with the friend list, which is read each time the friend window opens.
+		gameFriendsLimit = dbManager.socialHub.gameFriendsUpperLimit;
 		getList();
 
 		if(fbFriendsCnt > 0){

@@ -685,6 +685,8 @@ public class GuildHallDialog : UIDialog
 
 	IEnumerator addFriendAnim()
 	{
+		// The friends and their limit are read first: the friend window may not have read them yet.
+		yield return StartCoroutine(dbManager.readFriendList());
 		// The friend cap is checked before the existing-friend check. When the cap is reached,
 		// that message wins even for someone already a friend.
 		if (dbManager.socialHub.gameFriendsNum >= dbManager.socialHub.gameFriendsUpperLimit)

@@ -89,6 +89,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMemberIsNotAskedToBeAFriendOnceTheFriendListIsFull()
+        {
+            EnterGuild(SocialTests.FullFriendList());
+            Open("GuildHall");
+            PlayerHost.Player.Tap(UnityEngine.Object.FindObjectsOfType<GuildMemberDisplay>().First(d => d.friendNameLabel.text == "Ashfern").actionBtn.gameObject);
+            Tap(Hall + "GuildListAction/AddFriendButton");
+            Host.Wait(1);
+            Assert.Contains("FriendAction/readFriendList", Apis(server));
+            Assert.DoesNotContain("FriendAction/addFriend", Apis(server));
+            Assert.Equal(DatabaseManager.getRuntime().localeString("dialogs", "mail", "gotFriendLimit"), GameObject.Find("ConfirmDialog(Clone)/Label").GetComponent<TextMeshEx>().text);
+        }
+
+        [Fact]
         public void TheLeaderEditsTheBulletinAppointsAnElderAndKicksAMember()
         {
             EnterGuild();

@@ -244,6 +244,36 @@ namespace Game.Tests
             Assert.False(Find(Friends + "FriendListPage/CloverButton").GetComponent<UIButton>().enabled);
         }
 
+        static string Player(int id, string name, int rank, string more = "") =>
+            "{\"memberId\": " + id + ", \"showId\": " + (50000 + id) + ", \"rank\": " + rank + ", \"memberNameInfo\": {\"name\": \"" + name + "\"}" + more + "}";
+
+        /// <summary>Four friends, one met on the social network, against a limit of three friends met in the game; two recommended players.</summary>
+        internal static string FullFriendList() => Play.Replies(
+            ("FriendAction/readFriendList", "{\"isSuccess\": true, \"data\": {\"gameFriendsUpperLimit\": 3, \"friendList\": [" +
+                string.Join(", ", Player(1002, "Ashpaw", 3), Player(1003, "Fernhide", 7), Player(1004, "Stonejaw", 5), Player(1007, "Tidefin", 2, ", \"fbFriend\": true")) + "]}}"),
+            ("FriendAction/readRecommend", "{\"isSuccess\": true, \"data\": {\"recommendList\": [" + Player(1005, "Reedtail", 9) + ", " + Player(1006, "Mossfoot", 4) + "]}}"));
+
+        [Fact]
+        public void TheFriendListCountsTheGameFriendsAgainstTheLimitReadWithThem()
+        {
+            Start(FullFriendList());
+            OpenFriends();
+            // The full count shows in red.
+            Assert.Equal("3/3", Text(Friends + "FriendListPage/ScrollField/Content/FriendNumber"));
+            Assert.Contains("<color=#bb0016ff>3</color>", Find(Friends + "FriendListPage/ScrollField/Content/FriendNumber").GetComponent<TextMesh>().text);
+        }
+
+        [Fact]
+        public void EachRecommendedPlayerHasARowOfItsOwnWhoseTapAsksToAddThatPlayer()
+        {
+            Start(FullFriendList());
+            OpenFriends();
+            Tap(Friends + "RecommandTab");
+            Assert.Equal(new[] { "Reedtail", "Mossfoot" }, Rows("FriendRecommandPage"));
+            Tap(Row("FriendRecommandPage", "Mossfoot"));
+            Assert.Contains("Mossfoot", Dialog("YesNoDialog"));
+        }
+
         [Fact]
         public void SearchingAPlayerByIdShowsItAboveTheRecommendedAndATapAddsIt()
         {
