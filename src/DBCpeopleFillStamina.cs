@@ -20,6 +20,25 @@ public static class DBCpeopleFillStaminaExt
             yield return null;
         }
     }
+
+    /// <summary>
+    /// Fills the villager's stamina for honey and tells the server; without the honey it says so
+    /// and nothing changes.
+    /// </summary>
+    public static IEnumerator refillStamina(this DatabaseManager dbm, People people)
+    {
+        int cost = dbm.peopleFullStaminaHoneyCost;
+        if (dbm.tribeInfo.honey < cost)
+        {
+            yield return dbm.StartCoroutine(SystemDialog.confirmDialog(dbm.localeString("dialogs", "stamina", "notEnoughHoney")));
+            yield break;
+        }
+        dbm.tribeInfo.honey -= cost;
+        people.refillStamina();
+        SystemDialog.showConnectingSplash();
+        yield return dbm.StartCoroutine(dbm.peopleFillStamina(new List<int> { people.id }));
+        SystemDialog.hideConnectingSplash();
+    }
 }
 
 /// <summary>

@@ -319,7 +319,7 @@ public class HouseDialogs : DialogEntries
 			{
 				refillStamina.reset();
 				if (people != null)
-					yield return StartCoroutine(refill(people));
+					yield return StartCoroutine(dbManager.refillStamina(people));
 				page.peopleInTowerScrollAdder.updateInfo();
 			}
 			else if (banish.isOn())
@@ -625,7 +625,7 @@ public class HouseDialogs : DialogEntries
 			{
 				refillStamina.reset();
 				if (people != null)
-					yield return StartCoroutine(refill(people));
+					yield return StartCoroutine(dbManager.refillStamina(people));
 				villagerComparisonDlg.updateInfo();
 			}
 			else if (banish.isOn())
@@ -843,20 +843,6 @@ public class HouseDialogs : DialogEntries
 			yield break;
 		SLGHouseManager slgHouseManager = tribalManager.GetComponent<SLGHouseManager>();
 		slgHouseManager.movePeople(people, null);
-	}
-
-	/// <summary>Fills the villager's stamina for honey.</summary>
-	IEnumerator refill(People people)
-	{
-		int cost = dbManager.peopleFullStaminaHoneyCost;
-		if (dbManager.tribeInfo.honey < cost)
-		{
-			yield return StartCoroutine(SystemDialog.confirmDialog(dbManager.localeString("dialogs", "stamina", "notEnoughHoney")));
-			yield break;
-		}
-		dbManager.tribeInfo.honey -= cost;
-		people.refillStamina();
-		yield return StartCoroutine(DBCpeopleFillStaminaExt.peopleFillStamina(dbManager, new List<int> { people.id }));
 	}
 
 	/// <summary>Moves the villager into the first house of its kind with room.</summary>

@@ -112,9 +112,7 @@ public class PeopleListDialog : UIDialog
 		if (ok != 1) {
 			yield break;
 		}
-		SystemDialog.showConnectingSplash();
-		yield return StartCoroutine(dbManager.peopleFillStamina(new System.Collections.Generic.List<int> { people.id }));
-		SystemDialog.hideConnectingSplash();
+		yield return StartCoroutine(dbManager.refillStamina(people));
 		updateInfo();
 	}
 

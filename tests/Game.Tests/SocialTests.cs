@@ -459,11 +459,16 @@ namespace Game.Tests
             Assert.Equal("依體力排序", Text(People + "SortButton/Label"));
             Assert.True(Descending(Villagers().Select(p => p.stamina)));
 
-            int first = Villagers()[0].id;
-            Tap(Card(first).Find("AddStaminaBtn").gameObject);
+            // The most tired villager in view: her refill costs honey and shows her full.
+            People tired = Find(People + "ScrollField/Content").GetComponentsInChildren<PeopleListDisplay>().Select(d => d.people).OrderBy(p => p.stamina).First();
+            Assert.True(tired.stamina < tired.maxStamina);
+            int honey = DatabaseManager.getRuntime().tribeInfo.honey;
+            Tap(Card(tired.id).Find("AddStaminaBtn").gameObject);
             Tap("YesNoDialog(Clone)/YesButton");
             Host.Frames(10);
-            Assert.Contains("PeopleAction/peopleFullStamina {\"peopleIds\":[" + first + "]}", Calls());
+            Assert.Contains("PeopleAction/peopleFullStamina {\"peopleIds\":[" + tired.id + "]}", Calls());
+            Assert.Contains("100/100", Card(tired.id).Find("PeopleInfo/Stamina").GetComponent<TextMesh>().text);
+            Assert.Equal(honey - DatabaseManager.getRuntime().peopleFullStaminaHoneyCost, DatabaseManager.getRuntime().tribeInfo.honey);
 
             // Locating a villager walking in the village leaves the menu for the village.
             // One whose card is in view: cards out of the field are switched off.
