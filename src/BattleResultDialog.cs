@@ -61,6 +61,8 @@ public class BattleResultDialog : MonoBehaviour {
 		okButton.transform.Find("Label").gameObject.GetComponent<TextMesh>().text 		= dbManager.localeString("dialogs", "confirm");
 		okButtonForChest.transform.Find("Label").gameObject.GetComponent<TextMesh>().text 		= dbManager.localeString("dialogs", "confirm");
 		retryButton.transform.Find("Label").gameObject.GetComponent<TextMesh>().text 	= dbManager.localeString("dialogs","retry");
+		// Retry fights the PvE stage again.
+		this.retryButton.GetComponent<UIEventListener>().OnTapDelegateList += new VoidDelegate(pvpManager.retry);
 		this.chestHint.textEx 		= dbManager.localeString("dialogs", "pvp", "chestLabel");	
 		this.hocChestHint.textEx 	= dbManager.localeString("dialogs", "pvp", "hocChestLabel");
 		this.hocChestHint.color		= dbManager.getCurrencyColor(DatabaseManager.ItemType.hocPoint);
@@ -154,9 +156,8 @@ public class BattleResultDialog : MonoBehaviour {
 	private IEnumerator playOpenResultAnimation(){
 		yield return StartCoroutine (this.openResult (dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.PvE));
 
-		// This first pass always uses the centered single-button layout, even in PvE. Retry can
-		// appear only after the soul bone step.
-		this.resultniCompleted (false);
+		// PvE gets the two-button layout with Retry.
+		this.resultniCompleted (dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.PvE);
 
 		var uie = this.okButton.GetComponent<UIEventListener>();
 		uie.OnTapDelegateList += new VoidDelegate(next.turnOn);
@@ -199,7 +200,6 @@ public class BattleResultDialog : MonoBehaviour {
 
 
 			yield return StartCoroutine (this.soulBoneGetAnimationer.playAnimation ());
-			// Only here does PvE get the two-button layout with Retry.
 			resultniCompleted(dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.PvE);
 
 			while(true){
@@ -240,6 +240,7 @@ public class BattleResultDialog : MonoBehaviour {
 
 			if(PvpModeSet.PvE == dbManager.pvpSetInfoObject.pvpMode) {
 				yield return new WaitForSeconds(0.3f);
+				this.resultInfoPanel.StarPanel.setStars(Mathf.Max(pvpManager.pveStarLevel, 0));
 				yield return StartCoroutine(this.resultInfoPanel.StarPanel.starAnimationPlay());
 			}	
 			

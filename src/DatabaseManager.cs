@@ -192,6 +192,7 @@ public partial class DatabaseManager : MonoBehaviour
 		setVillageStaticData(data);
 		setDinoStaticData(data);
 		loadBattleSettings(data);
+		loadPvEStages(data);
 		setGuildStaticData(data);
 		setStoreStaticData(data);
 		setProgressStaticData(data);

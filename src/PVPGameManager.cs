@@ -7,7 +7,11 @@ using System.Collections.Generic;
 /// (gameFrame frames a second) while the step is GamePlay and the game is not paused, runs the
 /// buff events of the frame and checks for the end: the dino down means a loss, every house
 /// down a win, and running out of time a loss. At the end it fills gameResultInfo and shows the
-/// result dialog, which brings the player back to the village through backToSLG.
+/// result dialog, which brings the player back to the village through backToSLG. A PvE-mode battle
+/// fights a story stage (DatabaseManager.setPvEBattle): its end scores the stage's challenges into
+/// stars (pveStarLevel, -1 for a loss), tells the server and records the stage's progress before
+/// the result dialog shows; backToSLG then leads back to the cave, which applies the result, and
+/// retry applies it and fights the stage again.
 /// </summary>
 public class PVPGameManager : MonoBehaviour
 {
@@ -58,6 +62,8 @@ public class PVPGameManager : MonoBehaviour
 	public SoldierInfoObject soldier_02;
 
 	public GameResultInfo gameResultInfo = new GameResultInfo();
+	/// <summary>A won stage's stars (its challenges met); -1 for a loss or outside PvE.</summary>
+	public int pveStarLevel = -1;
 	private int robbedCoin;
 	private DatabaseManager dbManager;
 
@@ -129,6 +135,10 @@ public class PVPGameManager : MonoBehaviour
 			yield return null;
 		}
 		yield return null;
+		if (isPvE()) {
+			yield return StartCoroutine(dbManager.endPvE(dbManager.pveStage, gameResultInfo.gameResult ? 1 : 2, pveStarLevel));
+			dbManager.recordPvEStage(pveStarLevel);
+		}
 		gameStep = PVPGameStep.GameOverShow;
 		BattleResultDialog resultDialog = FindObjectOfType<BattleResultDialog>();
 		if (resultDialog != null) {
@@ -160,6 +170,11 @@ public class PVPGameManager : MonoBehaviour
 			}
 			yield return StartCoroutine(dbManager.startPvP(dinoID, staminaCosts));
 		}
+	}
+
+	private bool isPvE()
+	{
+		return dbManager != null && dbManager.pvpSetInfoObject != null && dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.PvE;
 	}
 
 	/// <summary>
@@ -258,6 +273,16 @@ public class PVPGameManager : MonoBehaviour
 		if (pvpDino != null) {
 			gameResultInfo.dinoHP = pvpDino.getHPRatio();
 		}
+		if (isPvE()) {
+			// A stage's extra gifts are its first-time gifts.
+			gameResultInfo.firstTimeGifts = gameResultInfo.plasGifts;
+			gameResultInfo.plasGifts = new List<ItemInfoObject>();
+			upDaterScoreTarget(PVEScorerController.ChallengeType.TimeChallenge, Mathf.CeilToInt(maxPlayGameTime - playGameTime));
+			upDaterScoreTarget(PVEScorerController.ChallengeType.HouseChallenge, pvpHouseCreateManger.getHouseCount() - pvpHouseCreateManger.getStandingHouseCount());
+			upDaterScoreTarget(PVEScorerController.ChallengeType.DinoHPChallenge, Mathf.RoundToInt(gameResultInfo.dinoHP * 100));
+			PvEStageStaticInfoObject stage = dbManager.getPvEStage(dbManager.pveStage);
+			pveStarLevel = isWin && stage != null ? scorer.starLevel(stage.challenges) : -1;
+		}
 	}
 
 	public void addRobbedCoin(int coin)
@@ -281,23 +306,44 @@ public class PVPGameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Leaves the battle for the village (a nation war battle for the war's map), handing it the
-	/// result, the fought dino and the gifts the result dialog showed (the plus gifts when they were
-	/// bought), which the village applies on its start.
+	/// Leaves the battle for the village (a nation war battle for the war's map, a story stage's for
+	/// the cave), handing it the result, the fought dino and the gifts the result dialog showed (the
+	/// plus gifts when they were bought), which that scene applies on its start.
 	/// </summary>
 	public void backToSLG(GameObject go)
 	{
 		gameStep = PVPGameStep.GameEnd;
+		dbManager.combatResult = combatResult();
+		dbManager.enemyTribeInfo = null;
+		LoadingScreen.loadNextScene(isPvE() ? "PVE" : dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.nationWar ? "NationWar" : "SLG");
+	}
+
+	/// <summary>Fights the PvE stage again with the same dino, once this fight's result is applied.</summary>
+	public void retry(GameObject go)
+	{
+		gameStep = PVPGameStep.GameEnd;
+		dbManager.combatResult = combatResult();
+		dbManager.handleCombatResult();
+		dbManager.setPvEBattle(dbManager.pveStage, dbManager.tribeInfo.dinos[0].id);
+		LoadingScreen.loadNextScene("PVPTest");
+	}
+
+	/// <summary>
+	/// What the battle gave: its result (1 won, 2 lost), the fought dino, a stage's stars, the gifts
+	/// (a stage's first-time ones too, the plus gifts when they were bought) and soul bones.
+	/// </summary>
+	private CombatResultInfoObject combatResult()
+	{
 		CombatResultInfoObject result = new CombatResultInfoObject();
 		result.result = gameResultInfo.gameResult ? 1 : 2;
 		result.dinoID = dino.GetComponent<Dino>().id;
+		result.pveStarLevel = pveStarLevel;
 		result.passGifts.AddRange(gameResultInfo.passGifts);
+		result.passGifts.AddRange(gameResultInfo.firstTimeGifts);
 		if (gameResultInfo.isPlus) {
 			result.passGifts.AddRange(gameResultInfo.plasGifts);
 		}
 		result.soulBoneGift.AddRange(gameResultInfo.soulBoneInfos);
-		dbManager.combatResult = result;
-		dbManager.enemyTribeInfo = null;
-		LoadingScreen.loadNextScene(dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.nationWar ? "NationWar" : "SLG");
+		return result;
 	}
 }

@@ -686,5 +686,95 @@ namespace Game.Tests
             PlayerHost.Player.Tap("FloatTextTest/ShowButton");
             Assert.Equal("100", GameObject.Find("DinoHitAbility(Clone)").GetComponent<TextMesh>().text);
         }
+
+        const string Select = "WindowManager/PvEDialogs/DinoSelectDialog/";
+
+        /// <summary>From the combat menu into the cave.</summary>
+        static void EnterTheCave()
+        {
+            OpenTheCombatMenu();
+            PlayerHost.Player.Tap("WindowManager/PvPDialogs/CombatModeSelectDialog/PvEBtn");
+            Host.Wait(5);
+        }
+
+        /// <summary>In the cave, a stage's summary, its Attack and the dino selection (the given dino chosen), whose OK fights the stage.</summary>
+        static void AttackStage(string stage, string dino = null)
+        {
+            PlayerHost.Player.Tap("PvEcaveScene/Map1/" + stage);
+            Host.Frames(3);
+            PlayerHost.Player.Tap("WindowManager/PvEDialogs/PvEStageSummaryDialog/Attack");
+            Host.Frames(3);
+            if (dino != null) PlayerHost.Player.Tap(Select + dino);
+            Host.Frames(3);
+            PlayerHost.Player.Tap(Select + "OKButton");
+            Host.Frames(10);
+        }
+
+        [Fact]
+        public void AStageIsFoughtWithTheChosenDinoToAWinWhoseStarsGiftsAndProgressTheCaveShows()
+        {
+            server = Play.StartGame(TribeWithDino());
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            int coin = dbm.tribeInfo.coin, soulGem = dbm.tribeInfo.soulGem;
+            Host.Wait(17);
+            EnterTheCave();
+            // The second stage waits for the first.
+            Assert.False(GameObject.Find("PvEcaveScene/Map1/1-2-1").GetComponent<Collider2D>().enabled);
+            // The selection lists the dinos that fight, the first chosen; Rex is chosen instead.
+            AttackStage("1-1-1", "Dino1");
+            Assert.Equal("PVPTest", SceneManager.GetActiveScene().name);
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/startPvp {\"dinoId\":1,"));
+            Assert.Equal(PvpModeSet.PvE, dbm.pvpSetInfoObject.pvpMode);
+            Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<PVPHouse>().Length);
+
+            PVPGameManager manager = PVPGameManager.getRuntime();
+            Host.Wait(manager.maxPlayGameTime - 60);
+            Assert.True(manager.gameResultInfo.gameResult);
+            // No soldier lost, within two minutes, the dino unhurt: three stars, sent with the result.
+            Assert.Equal(3, manager.pveStarLevel);
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/endPvE {\"pvpId\":501,\"stage\":\"1-1-1\",\"result\":1,\"starLevel\":3"));
+            Host.Wait(5);
+            Assert.True(GameObject.Find("BattleResultDialog/TitlePanel/PvEWin").activeInHierarchy);
+            Assert.Equal("StarOn", GameObject.Find("BattleResultDialog/InfoPanel/StarPanel/Star3").GetComponent<SpriteRenderer>().sprite.name);
+            Assert.Contains(manager.gameResultInfo.firstTimeGifts, g => g.type == 2 && g.amount == 20);
+            Assert.True(GameObject.Find("BattleResultDialog/RetryButton").GetComponent<Collider2D>().enabled);
+
+            PlayerHost.Player.Tap("BattleResultDialog/OkButton");
+            Host.Wait(5);
+            Assert.Equal("PVE", SceneManager.GetActiveScene().name);
+            Assert.Equal(new[] { 4, 0, 0, 0, 0 }, dbm.tribeInfo.pveProgress);
+            Assert.Equal((coin + 100, soulGem + 20), (dbm.tribeInfo.coin, dbm.tribeInfo.soulGem));
+            Assert.Equal("***", GameObject.Find("PvEcaveScene/Map1/1-1-1/Stars").GetComponent<TextMeshEx>().text);
+            Assert.True(GameObject.Find("PvEcaveScene/Map1/1-2-1").GetComponent<Collider2D>().enabled);
+        }
+
+        [Fact]
+        public void ALostStageGivesNoStarsNorProgressAndRetryFightsItAgain()
+        {
+            // A dino too weak to knock the houses down in time.
+            server = Play.StartGame(TribeWithDino(atk: 1));
+            DatabaseManager dbm = DatabaseManager.getRuntime();
+            int coin = dbm.tribeInfo.coin;
+            Host.Wait(17);
+            EnterTheCave();
+            AttackStage("1-1-1");
+            PVPGameManager manager = PVPGameManager.getRuntime();
+            Host.Wait(manager.maxPlayGameTime + 1);
+            Assert.False(manager.gameResultInfo.gameResult);
+            Assert.Contains(Calls(), c => c.StartsWith("PvpAction/endPvE {\"pvpId\":501,\"stage\":\"1-1-1\",\"result\":2,\"starLevel\":-1"));
+            Host.Wait(5);
+            Assert.True(GameObject.Find("BattleResultDialog/TitlePanel/PvELose").activeInHierarchy);
+            Assert.Equal("StarOff", GameObject.Find("BattleResultDialog/InfoPanel/StarPanel/Star1").GetComponent<SpriteRenderer>().sprite.name);
+            Assert.Empty(dbm.tribeInfo.pveProgress);
+            Assert.Equal(coin, dbm.tribeInfo.coin);
+
+            // Retry: the same stage with the same dino, a new fight.
+            PlayerHost.Player.Tap("BattleResultDialog/RetryButton");
+            Host.Frames(10);
+            Assert.Equal("PVPTest", SceneManager.GetActiveScene().name);
+            Assert.NotSame(manager, PVPGameManager.getRuntime());
+            Assert.Equal(2, Calls().Count(c => c.StartsWith("PvpAction/startPvp {\"dinoId\":41,")));
+            Assert.Equal(PVPGameManager.PVPGameStep.GamePlay, PVPGameManager.getRuntime().gameStep);
+        }
     }
 }

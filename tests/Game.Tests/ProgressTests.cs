@@ -392,8 +392,21 @@ namespace Game.Tests
             // The stage over, the game starts again in the village, at the progress the server keeps.
             System.IO.File.WriteAllText(System.IO.Path.Combine(replies, "TaskAction/readTasks.json"), "{\"isSuccess\":true,\"now\":{{now}},\"data\":{\"tasks\":[{\"id\":1010,\"groupId\":1000,\"count\":0,\"finished\":false}]}}");
             Tap("WindowManager/PvEDialogs/DinoSelectDialog/OKButton");
-            Host.Wait(9);
+            Host.Wait(2);
+            // The stage's fight, won.
+            Assert.Equal("PVPTest", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            PVPGameManager fight = PVPGameManager.getRuntime();
+            for (int i = 0; i < 40 && fight.gameStep != PVPGameManager.PVPGameStep.GameOverShow; i++) Host.Wait(5);
+            Host.Wait(3);
+            // Won; no Retry before the tutorial's stage 1025.
+            Assert.True(fight.gameResultInfo.gameResult);
+            Assert.False(Find("BattleResultDialog/RetryButton").GetComponent<Collider2D>().enabled);
+            Tap("BattleResultDialog/OkButton");
+            Host.Wait(3);
+            // Back in the cave, the tutorial's closing line, then the village.
+            Assert.Equal("PVE", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.Equal(1009, missions.getTutorialStage());
+            NextLine("PvEcaveScene/CutscenePlayer(Clone)/TalkBubble/NextButton");
             Host.Wait(8);
             Assert.Equal("SLG", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.Equal(1010, DatabaseManager.getRuntime().missionCenter.getTutorialStage());
