@@ -72,15 +72,34 @@ public class PVPGameManager : MonoBehaviour
 		return currentRuntime;
 	}
 
+	/// <summary>What the camera rig held before the battle.</summary>
+	private List<Transform> rigParts = new List<Transform>();
+
 	void Awake()
 	{
 		currentRuntime = this;
+		GameObject pivot = GameObject.Find("CameraPivot");
+		if (pivot != null) {
+			rigParts.AddRange(pivot.GetComponentsInChildren<Transform>(true));
+		}
 	}
 
+	/// <summary>
+	/// The camera rig outlives the scene: what the battle put on it (the skill bar, the tutorial's
+	/// blocker and talk bubble) leaves with it.
+	/// </summary>
 	void OnDestroy()
 	{
 		if (currentRuntime == this) {
 			currentRuntime = null;
+		}
+		GameObject pivot = GameObject.Find("CameraPivot");
+		if (pivot != null) {
+			foreach (Transform part in pivot.GetComponentsInChildren<Transform>(true)) {
+				if (!rigParts.Contains(part)) {
+					Destroy(part.gameObject);
+				}
+			}
 		}
 	}
 
@@ -106,6 +125,10 @@ public class PVPGameManager : MonoBehaviour
 			pvpSoldierCreateManager = gameObject.AddComponent<PVPSoldierCreateManager>();
 		}
 		PVPEnvironment.reset(gamePlaySeed(), 0);
+		// The tutorial's first fight (its stage 1009) teaches the auto-combat switch.
+		if (isPvE() && dbManager.missionCenter.getTutorialStage() == 1009) {
+			gameObject.AddComponent<PVPaiTutorialController>().initiailze(this);
+		}
 		StartCoroutine(gameStepCheck());
 	}
 

@@ -159,7 +159,8 @@ public static class SceneBuilder
 	/// <summary>
 	/// The PvP raid: PVPGameManager on "PVPManager", the defender's houses (a replay's defender when
 	/// watching one) in a row by position with the hit points of their type and level, the attacker's
-	/// dino before them, the soldiers' layer, the result dialog and the close button, which ends the battle.
+	/// dino before them, the soldiers' layer, the result dialog, the close button, which ends the battle,
+	/// and the skill bar with its AI switch on the camera rig's bottom left.
 	/// </summary>
 	static void buildPVPTest ()
 	{
@@ -194,6 +195,7 @@ public static class SceneBuilder
 		}
 		Object.Instantiate (Resources.Load<GameObject> ("UI/PVP/BattleResultDialog")).name = "BattleResultDialog";
 		add<UIEventListener> ("UI/PVP/CloseButton", manager).OnTapDelegateList += manager.closeButtonTap;
+		add<PVPSkillUI> ("UI/PVP/PVPSkillUI", GameObject.Find ("CameraPivot/UIAnchors/BottomLeft").transform);
 	}
 
 	/// <summary>The battle dialogs (combat mode, opponent, battle log) beside a scene's other dialog groups.</summary>

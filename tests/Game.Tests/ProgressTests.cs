@@ -393,9 +393,24 @@ namespace Game.Tests
             System.IO.File.WriteAllText(System.IO.Path.Combine(replies, "TaskAction/readTasks.json"), "{\"isSuccess\":true,\"now\":{{now}},\"data\":{\"tasks\":[{\"id\":1010,\"groupId\":1000,\"count\":0,\"finished\":false}]}}");
             Tap("WindowManager/PvEDialogs/DinoSelectDialog/OKButton");
             Host.Wait(2);
-            // The stage's fight, won.
+            // The stage's fight, paused once three houses stand for the auto-combat lesson: two lines at the AI switch.
             Assert.Equal("PVPTest", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             PVPGameManager fight = PVPGameManager.getRuntime();
+            Assert.False(fight.closeButtonUse);
+            Host.Wait(2);
+            Assert.True(fight.pause);
+            GameObject blocker = Find("CameraPivot/UIAnchors/Center/PVPUIBlocker(Clone)");
+            Assert.True(blocker.activeInHierarchy);
+            Assert.NotNull(Find("CameraPivot/UIAnchors/BottomLeft/PVPSkillUI/AIButton/PVPPointerStill(Clone)"));
+            const string Bubble = "CameraPivot/TalkBubble_Small(Clone)/";
+            Assert.Equal("tutorial.ins3-d-3", Find(Bubble + "Text").GetComponent<TextMeshEx>().text);
+            Tap(Bubble + "NextButton");
+            Host.Wait(1);
+            Assert.Equal("tutorial.ins3-d-4", Find(Bubble + "Text").GetComponent<TextMeshEx>().text);
+            Tap(Bubble + "NextButton");
+            Host.Wait(1);
+            Assert.False(fight.pause);
+            Assert.False(blocker.activeInHierarchy);
             for (int i = 0; i < 40 && fight.gameStep != PVPGameManager.PVPGameStep.GameOverShow; i++) Host.Wait(5);
             Host.Wait(3);
             // Won; no Retry before the tutorial's stage 1025.
@@ -405,6 +420,9 @@ namespace Game.Tests
             Host.Wait(3);
             // Back in the cave, the tutorial's closing line, then the village.
             Assert.Equal("PVE", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            // What the fight put on the camera rig left with it.
+            Assert.Null(Find(Bubble + "Text"));
+            Assert.Null(Find("CameraPivot/UIAnchors/BottomLeft/PVPSkillUI"));
             Assert.Equal(1009, missions.getTutorialStage());
             NextLine("PvEcaveScene/CutscenePlayer(Clone)/TalkBubble/NextButton");
             Host.Wait(8);
