@@ -776,5 +776,22 @@ namespace Game.Tests
             Assert.Equal(2, Calls().Count(c => c.StartsWith("PvpAction/startPvp {\"dinoId\":41,")));
             Assert.Equal(PVPGameManager.PVPGameStep.GamePlay, PVPGameManager.getRuntime().gameStep);
         }
+
+        [Fact]
+        public void AStagesStarsAreItsChallengesMetAtMostSoldiersLostAndSecondsAtLeastHousesDownAndHitPointsLeft()
+        {
+            var challenges = new List<PVEScorerController.Challenge>();
+            foreach (LitJson.JsonData c in LitJson.JsonMapper.ToObject("[{\"type\":0,\"value\":0},{\"type\":1,\"value\":3},{\"type\":2,\"value\":120},{\"type\":3,\"value\":50}]"))
+                challenges.Add(new PVEScorerController.Challenge(c));
+            var scorer = new PVEScorerController();
+            scorer.addScore(PVEScorerController.ChallengeType.HouseChallenge, 3);
+            scorer.addScore(PVEScorerController.ChallengeType.TimeChallenge, 120);
+            scorer.addScore(PVEScorerController.ChallengeType.DinoHPChallenge, 50);
+            Assert.Equal(4, scorer.starLevel(challenges));
+            scorer.addScore(PVEScorerController.ChallengeType.SoldierChallenge, 1);
+            scorer.addScore(PVEScorerController.ChallengeType.TimeChallenge, 1);
+            scorer.addScore(PVEScorerController.ChallengeType.DinoHPChallenge, -1);
+            Assert.Equal(1, scorer.starLevel(challenges));
+        }
     }
 }
