@@ -34,7 +34,10 @@ public static class SceneBuilder
 	static void buildBench ()
 	{
 		if (GameObject.Find ("Database") == null) {
-			new GameObject ("Database").AddComponent<DatabaseManager> ();
+			// As the game's: the battle asks its missions whether the tutorial is on.
+			GameObject database = new GameObject ("Database");
+			database.AddComponent<DatabaseManager> ();
+			database.AddComponent<MissionCenter> ();
 		}
 		DatabaseManager.getRuntime ().enemyTribeInfo = new TribalInfoObject (LitJson.JsonMapper.ToObject (Resources.Load<TextAsset> ("PVP/BenchEnemyTribe").text));
 		if (GameObject.Find ("CameraPivot") == null) {
