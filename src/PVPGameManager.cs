@@ -341,13 +341,19 @@ public class PVPGameManager : MonoBehaviour
 		LoadingScreen.loadNextScene(isPvE() ? "PVE" : dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.nationWar ? "NationWar" : "SLG");
 	}
 
-	/// <summary>Fights the PvE stage again with the same dino, once this fight's result is applied.</summary>
+	/// <summary>
+	/// Fights the PvE stage again with the same dino, once this fight's result is applied; a PvE fight
+	/// with no stage (the bench's Quick Start) is fought again as it was set.
+	/// </summary>
 	public void retry(GameObject go)
 	{
 		gameStep = PVPGameStep.GameEnd;
+		PvPSetInfoObject set = dbManager.pvpSetInfoObject;
 		dbManager.combatResult = combatResult();
 		dbManager.handleCombatResult();
-		dbManager.setPvEBattle(dbManager.pveStage, dbManager.tribeInfo.dinos[0].id);
+		if (!dbManager.setPvEBattle(dbManager.pveStage, dbManager.tribeInfo.dinos[0].id)) {
+			dbManager.pvpSetInfoObject = set;
+		}
 		LoadingScreen.loadNextScene("PVPTest");
 	}
 

@@ -639,6 +639,12 @@ namespace Game.Tests
             Host.Wait(60);
             Assert.Equal(PVPHouse.DefenserState.dead, GameObject.Find("House1").GetComponent<PVPHouse>().state);
             Assert.True(manager.gameResultInfo.gameResult);
+            // Retry fights the bench's battle again, which has no stage to set up.
+            Host.Wait(5);
+            PlayerHost.Player.Tap("BattleResultDialog/RetryButton");
+            Host.Wait(5);
+            Assert.Equal(PVPGameManager.PVPGameStep.GamePlay, PVPGameManager.getRuntime().gameStep);
+            Assert.Equal(PvpModeSet.PvE, dbm.pvpSetInfoObject.pvpMode);
         }
 
         [Fact]
