@@ -90,7 +90,7 @@ namespace Game.Tests
             string tribe = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "TribalAction", "readTribalInfo.json"));
             server = Play.StartGame(Play.Replies(("TribalAction/readTribalInfo", tribe.Replace("\"wood\": 400", "\"wood\": 30"))));
             BuildArrowTowerOnTheFreePlot();
-            Assert.NotNull(Find("ConfirmDialog(Clone)"));
+            Assert.Contains(Find("ConfirmDialog(Clone)").GetComponentsInChildren<TextMeshEx>(), t => t.text == "資源不足。");
             Assert.Empty(Calls(server, "TribalAction/startCreateHouse"));
             Assert.Equal(30, DatabaseManager.getRuntime().tribeInfo.wood);
         }
