@@ -70,10 +70,15 @@ public class PvEcaveScene : MonoBehaviour
 		TutorialTutor.resume();
 	}
 
+	/// <summary>A confirmed fight is set up once, and fought when its stage has settings.</summary>
 	void Update()
 	{
 		PvEDialogs dialogs = windowManager.pveDialogs;
-		if (dialogs.attack.isOn() && dbManager.setPvEBattle(dialogs.selectedStage, dialogs.selectedDino)) {
+		if (!dialogs.attack.isOn()) {
+			return;
+		}
+		dialogs.attack.reset();
+		if (dbManager.setPvEBattle(dialogs.selectedStage, dialogs.selectedDino)) {
 			LoadingScreen.loadNextScene("PVPTest");
 		}
 	}
