@@ -228,7 +228,10 @@ public partial class DatabaseManager : MonoBehaviour
 		setCutscenes(cutscenes);
 	}
 
-	/// <summary>The text at a path of keys in the locale tree; the path itself where it has none.</summary>
+	/// <summary>
+	/// The text at a path of keys in the locale tree; the path itself where it has none. A text that
+	/// has texts below it (the button "growing" and "growing.title") is its group's empty key.
+	/// </summary>
 	public string localeString(params object[] keys)
 	{
 		JsonData node = localeData;
@@ -241,6 +244,8 @@ public partial class DatabaseManager : MonoBehaviour
 			}
 			node = node[k];
 		}
+		if (node.IsObject && ((IDictionary)node).Contains(""))
+			node = node[""];
 		return node.IsString ? (string)node : node.ToJson();
 	}
 

@@ -316,7 +316,7 @@ namespace Game.Tests
             PlayerHost.Player.Type(Edit + "SoulBoneSetName", "  ");
             Host.Frames(5);
             // An empty name holds no banned word: the player is told the name is empty, and nothing is renamed.
-            Assert.Equal("dialogs.createGuild.bandAndTagNameNullOrEmpty", Text("ConfirmDialog(Clone)/Label"));
+            Assert.Equal("名稱不能空白", Text("ConfirmDialog(Clone)/Label"));
             Tap("ConfirmDialog(Clone)/OkButton");
             Assert.DoesNotContain(Calls(), c => c.StartsWith("DinoAction/renameSoulBoneSet"));
             Assert.Equal("Hunt", Db.tribeInfo.soulBoneSetList[0].name);

@@ -403,10 +403,10 @@ namespace Game.Tests
             Assert.True(blocker.activeInHierarchy);
             Assert.NotNull(Find("CameraPivot/UIAnchors/BottomLeft/PVPSkillUI/AIButton/PVPPointerStill(Clone)"));
             const string Bubble = "CameraPivot/TalkBubble_Small(Clone)/";
-            Assert.Equal("tutorial.ins3-d-3", Find(Bubble + "Text").GetComponent<TextMeshEx>().text);
+            Assert.Equal("打不過的時候，可以交給自動戰鬥。", Find(Bubble + "Text").GetComponent<TextMeshEx>().text);
             Tap(Bubble + "NextButton");
             Host.Wait(1);
-            Assert.Equal("tutorial.ins3-d-4", Find(Bubble + "Text").GetComponent<TextMeshEx>().text);
+            Assert.Equal("點這個按鈕，恐龍就會自己作戰。", Find(Bubble + "Text").GetComponent<TextMeshEx>().text);
             Tap(Bubble + "NextButton");
             Host.Wait(1);
             Assert.False(fight.pause);

@@ -365,7 +365,7 @@ namespace Game.Tests
             Assert.StartsWith("Receipt not valid", Text(GameObject.Find("ConfirmDialog(Clone)/Label").GetComponent<TextMeshEx>()));
             PlayerHost.Player.Tap("ConfirmDialog(Clone)/OkButton");
             Host.Frames(5);
-            Assert.Equal("dialogs.purchase.fail", Text(GameObject.Find("ConfirmDialog(Clone)/Label").GetComponent<TextMeshEx>()));
+            Assert.Equal("購買失敗", Text(GameObject.Find("ConfirmDialog(Clone)/Label").GetComponent<TextMeshEx>()));
             PlayerHost.Player.Tap("ConfirmDialog(Clone)/OkButton");
             Host.Frames(5);
             Assert.True(GameObject.Find("ConfirmDialog(Clone)").GetComponent<UIComponent>().isHiding());
