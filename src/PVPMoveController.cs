@@ -4,7 +4,7 @@ using UnityEngine;
 /// Walks a battle unit toward a point along x and y at moveSpeed units a second, scaled by the
 /// percentage its actor sets each game frame (buffs, stuns). Answers the "moveToPostion",
 /// "setMoveSpeed" and "moveStop" messages units send themselves. MoveTowards lands exactly on
-/// the target, so callers may compare positions for equality.
+/// the target, so callers may compare positions for equality. Nothing moves while the game is paused.
 /// </summary>
 public class PVPMoveController : MonoBehaviour
 {
@@ -36,7 +36,8 @@ public class PVPMoveController : MonoBehaviour
 
 	void Update()
 	{
-		if (!isMoving) {
+		PVPGameManager manager = PVPGameManager.getRuntime();
+		if (!isMoving || (manager != null && manager.pause)) {
 			return;
 		}
 		transform.position = Vector3.MoveTowards(transform.position, target, moveSpeed * speedPercentage * Time.deltaTime);
