@@ -193,6 +193,7 @@ public class DummyPVPManager : MonoBehaviour
             var people = dummyOfencePeopleList[i];
             People.Data data = new People.Data(people.id, people.gender, string.Empty, people.profession, people.maxStamina, people.stamina, people.startRestTime, people.element, people.ivHp, people.ivDps, people.ivProductivity, people.ivLuck, people.iLv, bla, new People.Data.Avatar(1201, 1001, 1001));
             dbm.tribeInfo.people.Add(new People(data, dbm.tribeInfo, dbm.tribeInfo.dinos[0], dbm.guildSummary));
+            dbm.tribeInfo.dinos[0].equipPeopleIds[i] = people.id;
         }
 
 

@@ -634,8 +634,8 @@ namespace Game.Tests
             Assert.Contains(dbm.tribeInfo.people, p => p.id == 9002);
             PVPGameManager manager = PVPGameManager.getRuntime();
             Assert.Equal(PVPGameManager.PVPGameStep.GamePlay, manager.gameStep);
-            // The buff console draws the columns of the dino and of the defender's tower, each with its fold button.
-            Assert.Equal(2, Host.GuiButtons.Count(b => b == "-"));
+            // The buff console draws the columns of the dino, of its soldier and of the defender's tower, each with its fold button.
+            Assert.Equal(3, Host.GuiButtons.Count(b => b == "-"));
             Host.Wait(60);
             Assert.Equal(PVPHouse.DefenserState.dead, GameObject.Find("House1").GetComponent<PVPHouse>().state);
             Assert.True(manager.gameResultInfo.gameResult);

@@ -47,5 +47,22 @@ namespace Game.Tests
             Assert.False(fight.pause);
             Assert.True(dino.position.x > x);
         }
+
+        [Fact]
+        public void TheBenchsQuickStartSendsItsDummyAttackerToFightBesideTheDino()
+        {
+            server = Play.StartScene("DummyPVP");
+            Host.Wait(4);
+            Tap("Quick Start");
+            Host.Wait(1);
+            PVPGameManager manager = PVPGameManager.getRuntime();
+            Assert.Equal(101, manager.soldier_01.type);
+            Transform soldier = GameObject.Find("Soldier1").transform;
+            float x = soldier.position.x;
+            Host.Wait(8);
+            Assert.True(soldier.position.x > x);
+            // The farmer's hits (8, the dino's are 17) land on the tower.
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<PVPFloatTextController>(), t => t.GetComponent<TextMesh>().text == "8");
+        }
     }
 }
