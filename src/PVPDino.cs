@@ -108,7 +108,7 @@ public class PVPDino : PVPActor
 		}
 	}
 
-	private static string elementName(Element e)
+	public static string elementName(Element e)
 	{
 		switch (e) {
 		case Element.fire:

@@ -1,9 +1,11 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
-/// A defender's house in a PvP raid. Defense towers shoot at the nearest attacker in range with
-/// their attack controller every attackInterval seconds; every house is down when its HP runs
-/// out, which the game manager counts for the win.
+/// A defender's house in a PvP raid. Defense towers (isDefenceTower) shoot at the nearest attacker
+/// in range with their attack controller every attackInterval seconds, each shot an attack order of
+/// the tower's attack; every house is down when its HP runs out, which the game manager counts for
+/// the win.
 /// </summary>
 public class PVPHouse : PVPActor
 {
@@ -55,8 +57,15 @@ public class PVPHouse : PVPActor
 			return;
 		}
 		attackController.setActor(this);
+		attackController.passOrderList = new List<IBattleOrder> { BuffStaticInfoObject.Order.OnAttack };
 		attackController.distGameObject = attackTarget.transform;
-		attackController.onAttackerToAttack();
+		// A launcher with attack patterns shoots through them (each fires it at its own targets).
+		AttackController_Launcher launcher = attackController as AttackController_Launcher;
+		if (launcher != null && launcher.attackPatternList.Count > 0) {
+			launcher.attackPatternList.ForEach(x => x.onPatternAttack());
+		} else {
+			attackController.onAttackerToAttack();
+		}
 		float rate = getAnimationSpeedRate(1f);
 		attackCooldownFrames = rate > 0 ? (int)(attackInterval * PVPGameManager.gameFrame / rate) : int.MaxValue;
 	}

@@ -161,7 +161,8 @@ public static class SceneBuilder
 
 	/// <summary>
 	/// The PvP raid: PVPGameManager on "PVPManager", the defender's houses (a replay's defender when
-	/// watching one) in a row by position with the hit points of their type and level, the attacker's
+	/// watching one) in a row by position with the hit points of their type and level (a defence tower
+	/// in its kind's view, which holds its attack controller, fighting back), the attacker's
 	/// dino before them, the soldiers' layer, the result dialog, the close button, which ends the battle,
 	/// and the skill bar with its AI switch on the camera rig's bottom left.
 	/// </summary>
@@ -177,12 +178,16 @@ public static class SceneBuilder
 		TribalInfoObject attacker = replay ? dbm.replayInfo.offensiveInfo : dbm.tribeInfo;
 		if (defender != null) {
 			foreach (HouseDynamicInfoObject house in defender.houses) {
-				GameObject go = Object.Instantiate (Resources.Load<GameObject> ("PVP/House"));
+				bool tower = PVPHouseCreateManger.checkDefenceTowerType ((HouseType)house.type);
+				GameObject go = Object.Instantiate (Resources.Load<GameObject> (tower ? "PVP/" + (HouseType)house.type : "PVP/House"));
 				go.name = "House" + house.id;
 				go.transform.position = new Vector3 (house.positionID * 4f, 0f, 0f);
 				Dictionary<int, HouseStaticInfoObject> levels;
 				if (dbm.houseSettings.TryGetValue (house.type, out levels) && levels.ContainsKey (house.level)) {
 					go.GetComponent<HPController> ().setMaxHP (levels [house.level].hp);
+				}
+				if (tower) {
+					defendTower (go.GetComponent<PVPHouse> (), house, defender);
 				}
 			}
 		}
@@ -199,6 +204,17 @@ public static class SceneBuilder
 		Object.Instantiate (Resources.Load<GameObject> ("UI/PVP/BattleResultDialog")).name = "BattleResultDialog";
 		add<UIEventListener> ("UI/PVP/CloseButton", manager).OnTapDelegateList += manager.closeButtonTap;
 		add<PVPSkillUI> ("UI/PVP/PVPSkillUI", GameObject.Find ("CameraPivot/UIAnchors/BottomLeft").transform);
+	}
+
+	/// <summary>A defence tower fights back with the attack its defenders give it (their dps together) and their element.</summary>
+	static void defendTower (PVPHouse tower, HouseDynamicInfoObject house, TribalInfoObject defender)
+	{
+		tower.isDefenceTower = true;
+		foreach (int id in house.defendedAreaPeopleSequence) {
+			People people = defender.people.Find (x => x.id == id);
+			tower.dps += people != null ? people.dps : 0;
+		}
+		tower.element = PVPDino.elementName (Tower.getElement (house.defendedAreaPeopleSequence, defender));
 	}
 
 	/// <summary>The battle dialogs (combat mode, opponent, battle log) beside a scene's other dialog groups.</summary>

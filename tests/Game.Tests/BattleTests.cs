@@ -636,9 +636,10 @@ namespace Game.Tests
             Assert.Equal(PVPGameManager.PVPGameStep.GamePlay, manager.gameStep);
             // The buff console draws the columns of the dino, of its soldier and of the defender's tower, each with its fold button.
             Assert.Equal(3, Host.GuiButtons.Count(b => b == "-"));
+            // The defender's arrow tower shoots the dino down before it falls.
             Host.Wait(60);
-            Assert.Equal(PVPHouse.DefenserState.dead, GameObject.Find("House1").GetComponent<PVPHouse>().state);
-            Assert.True(manager.gameResultInfo.gameResult);
+            Assert.Equal(PVPDino.AttackerState.dead, manager.pvpDinoCreateManager.pvpDino.state);
+            Assert.False(manager.gameResultInfo.gameResult);
             // Retry fights the bench's battle again, which has no stage to set up.
             Host.Wait(5);
             PlayerHost.Player.Tap("BattleResultDialog/RetryButton");

@@ -61,8 +61,8 @@ namespace Game.Tests
             float x = soldier.position.x;
             Host.Wait(8);
             Assert.True(soldier.position.x > x);
-            // The farmer's hits (8, the dino's are 17) land on the tower.
-            Assert.Contains(UnityEngine.Object.FindObjectsOfType<PVPFloatTextController>(), t => t.GetComponent<TextMesh>().text == "8");
+            // The farmer's hits (6, the dino's are 12: without an element, both are weak against the tower's fire) land on the tower.
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<PVPFloatTextController>(), t => t.GetComponent<TextMesh>().text == "6");
         }
     }
 }
