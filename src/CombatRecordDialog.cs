@@ -96,6 +96,8 @@ public class CombatRecordDialog : UIDialog
 			dbManager.enemyTribeInfo = dbManager.replayInfo.defenseInfo;
 			dbManager.enemyGuildSummary = dbManager.replayInfo.defenseGuildSummary;
 			dbManager.backupDinoSkinsList = new List<int>(dbManager.replayInfo.offensDinoSkins);
+			// The battle log's screen filter (it outlives the scene) would lie over the replay's close button.
+			CameraControl.getRuntime().hideFilter();
 			LoadingScreen.loadNextScene("PVPTest");
 		}
 	}

@@ -319,11 +319,14 @@ public class PVPGameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A tap on the battle's close button ends it as a loss, unless the close button is off.
+	/// A tap on the battle's close button ends it as a loss, unless the close button is off; a
+	/// replay's, whose result never shows, leads back at once.
 	/// </summary>
 	public void closeButtonTap(GameObject go)
 	{
-		if (closeButtonUse) {
+		if (dbManager.pvpSetInfoObject != null && dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.replay) {
+			backToSLG(go);
+		} else if (closeButtonUse) {
 			setGameOver(false);
 		}
 	}
@@ -331,14 +334,16 @@ public class PVPGameManager : MonoBehaviour
 	/// <summary>
 	/// Leaves the battle for the village (a nation war battle for the war's map, a story stage's for
 	/// the cave), handing it the result, the fought dino and the gifts the result dialog showed (the
-	/// plus gifts when they were bought), which that scene applies on its start.
+	/// plus gifts when they were bought), which that scene applies on its start. A replay only shows
+	/// a raid: the village has nothing of it to apply.
 	/// </summary>
 	public void backToSLG(GameObject go)
 	{
 		gameStep = PVPGameStep.GameEnd;
-		dbManager.combatResult = combatResult();
+		PvpModeSet mode = dbManager.pvpSetInfoObject.pvpMode;
+		dbManager.combatResult = mode == PvpModeSet.replay ? null : combatResult();
 		dbManager.enemyTribeInfo = null;
-		LoadingScreen.loadNextScene(isPvE() ? "PVE" : dbManager.pvpSetInfoObject.pvpMode == PvpModeSet.nationWar ? "NationWar" : "SLG");
+		LoadingScreen.loadNextScene(isPvE() ? "PVE" : mode == PvpModeSet.nationWar ? "NationWar" : "SLG");
 	}
 
 	/// <summary>
