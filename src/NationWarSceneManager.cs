@@ -49,6 +49,9 @@ public class NationWarSceneManager : MonoBehaviour
 		cameraCtrl.initialize();
 		cameraCtrl.resetFaderToBlack();
 		cameraCtrl.mouseBoundary = boundary;
+		// The camera comes from the village's last view: it is set on the map's row of points
+		// before the dialogs (the opponent screen) are pinned to the screen's corners.
+		cameraCtrl.moveTo(new Vector2(0f, 0.5f), true);
 
 		windowManager = WindowManager.getRuntime();
 		windowManager.initialize();
@@ -75,8 +78,6 @@ public class NationWarSceneManager : MonoBehaviour
 		situationBar.show();
 		nationWarNaviBar.show();
 
-		// The camera comes from the village's last view: it is set on the map's row of points.
-		cameraCtrl.moveTo(new Vector2(0f, 0.5f), true);
 		yield return null;
 		yield return StartCoroutine(cameraCtrl.fadeIn());
 

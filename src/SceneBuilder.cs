@@ -217,10 +217,13 @@ public static class SceneBuilder
 		tower.element = PVPDino.elementName (Tower.getElement (house.defendedAreaPeopleSequence, defender));
 	}
 
-	/// <summary>The battle dialogs (combat mode, opponent, battle log) beside a scene's other dialog groups.</summary>
+	/// <summary>
+	/// The battle dialogs (combat mode, opponent, battle log) beside a scene's other dialog groups, at
+	/// the depth of the screen's anchors, where the opponent screen pins its groups in front of itself.
+	/// </summary>
 	static void addBattle (GameObject windows)
 	{
-		add<Transform> ("UI/PVP/PvPDialogs", windows.transform);
+		add<Transform> ("UI/PVP/PvPDialogs", windows.transform, Vector3.zero);
 	}
 
 	/// <summary>The arena: DVDGameManager on "Manager" with its sounds and the arena UI builds the rest and runs the fight; the music plays on the camera.</summary>

@@ -322,11 +322,13 @@ namespace Game.Tests
         }
 
         /// <summary>Boots into the village while the war is on (the default world's starts tomorrow), follows the event bar's war button to the tower and taps it.</summary>
-        void EnterNationWar()
+        void EnterNationWar() => server = StartInTheWar();
+
+        internal static GameServer StartInTheWar()
         {
             string statics = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "StaticAction", "readStaticData.json"))
                 .Replace("\"startTime\": {{now+86400000}}, \"endTime\": {{now+172800000}}", "\"startTime\": {{now-3600000}}, \"endTime\": {{now+86400000}}");
-            server = Play.StartGame(Play.Replies(("StaticAction/readStaticData", statics)));
+            GameServer server = Play.StartGame(Play.Replies(("StaticAction/readStaticData", statics)));
             Tap("nationWarStartBtn");
             // The camera glides along the village to its far end, where the tower stands.
             for (int i = 0; i < 900; i++)
@@ -337,6 +339,7 @@ namespace Game.Tests
             }
             PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<NationWarTower>().transform.Find("Avatar").gameObject);
             Host.Wait(3);
+            return server;
         }
 
         static string SpriteOf(Transform t) => t.GetComponent<SpriteRenderer>().sprite?.name ?? "";
