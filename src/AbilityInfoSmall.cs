@@ -20,7 +20,7 @@ public class AbilityInfoSmall : UIComponent
 			icon.spriteRenderer.sprite = dbManager.getItemIcon(item.type);
 		}
 		if (nameLabel != null) {
-			nameLabel.text = dbManager.localeString("item", item.type.ToString(), "name");
+			nameLabel.text = dbManager.getItemName(item.type);
 		}
 		if (amountLabel != null) {
 			amountLabel.text = "x" + item.amount;

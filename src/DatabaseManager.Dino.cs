@@ -241,6 +241,7 @@ public partial class DatabaseManager
 	/// <summary>The localized name and description of an item, on two lines.</summary>
 	public string getItemDesc(int type)
 	{
-		return localeString("items", type.ToString(), "name") + "\n" + localeString("items", type.ToString(), "desc");
+		string key = ((ItemType)type).ToString();
+		return localeString("items", key, "name") + "\n" + localeString("items", key, "desc");
 	}
 }

@@ -47,10 +47,10 @@ public partial class DatabaseManager
 		dinoPiecesToDinoRate = JsonToValue.Int(data, "dinoPiecesToDinoRate", dinoPiecesToDinoRate);
 	}
 
-	/// <summary>An item's name in the locale texts (items.&lt;type&gt;.name).</summary>
+	/// <summary>An item's name in the locale texts: items.&lt;ItemType name, or the number where it has none&gt;.name.</summary>
 	public string getItemName(int type)
 	{
-		return localeString("items", type.ToString(), "name");
+		return localeString("items", ((ItemType)type).ToString(), "name");
 	}
 
 	/// <summary>Replaces the market slots with a JSON array of slots.</summary>

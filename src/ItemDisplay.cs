@@ -65,7 +65,7 @@ public class ItemDisplay : UIComponent
 			amountLabel.text = (item.amount > 1 || showSingleAmount) ? "x" + item.amount : string.Empty;
 		if (infoLabel != null)
 		{
-			string key = item.type.ToString();
+			string key = ((DatabaseManager.ItemType)item.type).ToString();
 			infoLabel.setText("<color=#FFC600FF>" + dbManager.localeString("items", key, "name") + "</color><p>" + dbManager.localeString("items", key, "desc"));
 		}
 	}

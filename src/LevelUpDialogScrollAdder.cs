@@ -47,7 +47,7 @@ public class LevelUpDialogScrollAdder : UIScrollFieldAdder
 			{
 				TextMeshEx label = items[i].GetComponentInChildren<TextMeshEx>();
 				if (label != null)
-					label.setText(dbManager.localeString("houses", unlocks[i].Key.ToString(), "name") + " x" + unlocks[i].Value);
+					label.setText(dbManager.localeString("houses", ((int)unlocks[i].Key).ToString(), "name") + " x" + unlocks[i].Value);
 				items[i].localScale = Vector3.zero;
 				showAnItem(items[i]);
 			}

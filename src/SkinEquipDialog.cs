@@ -71,7 +71,7 @@ public class SkinEquipDialog : UIDialog
 	{
 		centeredSkin = skinID;
 		picture.sprite = Resources.Load<Sprite>("Dino/Icons/DinoInfo_No" + skinID.ToString("00000"));
-		title.setText(dbManager.localeString("dinoSkins", skinID.ToString(), "name"));
+		title.setText(dbManager.localeString("dinoSkins", skinID.ToString("00000"), "name"));
 		DinoSkinStaticInfoObject s;
 		abilityList.setData(dbManager.dinoSkinsStatic.TryGetValue(skinID, out s) ? s.skills : new System.Collections.Generic.List<DinoSkinSkillInfo>());
 		bool owned = dbManager.possessDinoSkinsList.Contains(skinID) || skinID == dbManager.dinoSettings[dino.staticDataID].defaultSkinId;

@@ -48,10 +48,10 @@ public class SoldierInfoBubble : UIComponent
 			dbManager = DatabaseManager.getRuntime();
 		}
 		if (nameLabel != null) {
-			nameLabel.textEx = dbManager.localeString("item", itemType.ToString(), "name");
+			nameLabel.textEx = dbManager.getItemName(itemType);
 		}
 		if (descLabel != null) {
-			descLabel.textEx = dbManager.localeString("item", itemType.ToString(), "desc");
+			descLabel.textEx = dbManager.localeString("items", ((DatabaseManager.ItemType)itemType).ToString(), "desc");
 		}
 		if (hpLabel != null) {
 			hpLabel.textEx = string.Empty;
