@@ -375,7 +375,9 @@ namespace Game.Tests
             PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<NationWarNaviBar>().infoBtn.gameObject);
             Host.Frames(5);
             NationWarStaticInfoObject war = DatabaseManager.getRuntime().nationWarSettings;
-            string text = UnityEngine.Object.FindObjectOfType<NationWarInfoDialog>().transform.Find("ScrollField/Content/InfoIndex").GetComponent<TextMesh>().text;
+            string text = System.Text.RegularExpressions.Regex.Replace(UnityEngine.Object.FindObjectOfType<NationWarInfoDialog>().transform.Find("ScrollField/Content/InfoIndex").GetComponent<TextMesh>().text, "<[^>]*>", "");
+            // The times name their weekday in words.
+            Assert.Matches(@"^國戰開始：星期[日一二三四五六] \d\d:\d\d", text);
             Assert.Contains(UILabel.getLocalTimeZone(DatabaseManager.Jan1st1970.AddMilliseconds(war.startTime), true), text);
             Assert.Contains(UILabel.getLocalTimeZone(DatabaseManager.Jan1st1970.AddMilliseconds(war.endTime), true), text);
         }
