@@ -36,8 +36,10 @@ public class Boot : MonoBehaviour
 		DontDestroyOnLoad (sfxSpeaker);
 		sfxSpeaker.AddComponent<SFXspeaker> ().initialize ();
 
-		createPersistent ("Camera/CameraPivot", "CameraPivot").GetComponent<CameraControl> ().initialize ();
-		createPersistent ("UI/StatusBar/StatusBar", "StatusBar");
+		Transform pivot = createPersistent ("Camera/CameraPivot", "CameraPivot");
+		pivot.GetComponent<CameraControl> ().initialize ();
+		// The status bar goes with the camera, in view wherever it stands.
+		createPersistent ("UI/StatusBar/StatusBar", "StatusBar").SetParent (pivot, true);
 	}
 
 	/// <summary>A view kept across scenes, under the name the code finds it by.</summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Makes an opening dialog pop: its scale swings around full size and settles within the
-/// duration, while it is drawn a little nearer the camera. The component removes itself when done.
+/// duration, at its own depth. The component removes itself when done.
 /// </summary>
 public class BouncyEffect : MonoBehaviour
 {
@@ -10,10 +10,8 @@ public class BouncyEffect : MonoBehaviour
 	float frequency;
 	float damping;
 	float amplitude;
-	float zOffset;
 	float elapsed;
 	Vector3 originalScale;
-	Vector3 originalPosition;
 	bool running;
 
 	/// <summary>The dialogs' usual pop-in.</summary>
@@ -24,7 +22,9 @@ public class BouncyEffect : MonoBehaviour
 
 	/// <summary>
 	/// duration in seconds; frequency is the swings over the duration; damping how quickly they
-	/// fade; amplitude the first swing as a share of the size; zOffset the depth shift meanwhile.
+	/// fade; amplitude the first swing as a share of the size. The dialog keeps its depth (zOffset is
+	/// not applied): a flow may place a part of it in depth while it pops, as the tutorial raises a
+	/// list item 0.05 in front of its blocker, and that place must hold once the pop is over.
 	/// </summary>
 	public void begin(float duration, float frequency, float damping, float amplitude, float zOffset)
 	{
@@ -34,11 +34,8 @@ public class BouncyEffect : MonoBehaviour
 		this.frequency = frequency;
 		this.damping = damping;
 		this.amplitude = amplitude;
-		this.zOffset = zOffset;
 		elapsed = 0f;
 		originalScale = transform.localScale;
-		originalPosition = transform.localPosition;
-		transform.localPosition = originalPosition + new Vector3(0f, 0f, zOffset);
 		running = true;
 		apply(0f);
 	}
@@ -66,7 +63,6 @@ public class BouncyEffect : MonoBehaviour
 	void finish()
 	{
 		transform.localScale = originalScale;
-		transform.localPosition = originalPosition;
 		running = false;
 	}
 }

@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The camera rig on "CameraPivot": the main camera with its Raycaster, the screen anchors, the
@@ -57,6 +58,23 @@ public class CameraControl : MonoBehaviour
 		}
 		pos.x = (pos.x - screen.xMin < screen.xMax - pos.x) ? screen.xMin - margin : screen.xMax + margin;
 		return pos;
+	}
+
+	void OnEnable ()
+	{
+		SceneManager.sceneLoaded += startView;
+	}
+
+	void OnDisable ()
+	{
+		SceneManager.sceneLoaded -= startView;
+	}
+
+	/// <summary>Each scene starts at its own view: the rig, kept from the scene before, stands at the origin again.</summary>
+	void startView (Scene scene, LoadSceneMode mode)
+	{
+		stop ();
+		transform.position = Vector3.zero;
 	}
 
 	public void initialize ()

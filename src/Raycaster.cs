@@ -99,7 +99,7 @@ public class Raycaster : MonoBehaviour
 		}
 	}
 
-	/// <summary>Takes the listeners under the press, nearest the camera first, and sends touch start.</summary>
+	/// <summary>Takes the listeners under the press within the camera's sight, nearest the camera first, and sends touch start.</summary>
 	void begin ()
 	{
 		touching = true;
@@ -108,6 +108,10 @@ public class Raycaster : MonoBehaviour
 		startPosition = cam.ScreenToWorldPoint (Input.mousePosition);
 		hits.Clear ();
 		foreach (Collider2D c in Physics2D.OverlapPointAll (startPosition)) {
+			// What lies beyond the camera's far plane (a blocker parked out of the way) is out of sight and takes nothing.
+			if (c.transform.position.z > transform.position.z + cam.farClipPlane) {
+				continue;
+			}
 			UIEventListener l = c.GetComponent<UIEventListener> ();
 			if (l != null && !hits.Contains (l) && !l.isBlockByCutoffArea (Input.mousePosition)) {
 				hits.Add (l);

@@ -83,7 +83,7 @@ public class WindowManager : MonoBehaviour
 
 	/// <summary>
 	/// Finds the anchors (CameraPivot/UIAnchors/Top … Center) that are not set, the bars and every
-	/// dialog group below this object, and initializes the groups. Each group is opened by its type
+	/// dialog group below this object, and initializes the groups, in the camera's frame. Each group is opened by its type
 	/// name ("guildDialogs" for GuildDialogs, the case does not matter). Runs once per scene.
 	/// </summary>
 	public void initialize()
@@ -93,6 +93,7 @@ public class WindowManager : MonoBehaviour
 		}
 		initialized = true;
 		currentRuntime = this;
+		LateUpdate();
 
 		top = top ?? findAnchor("Top");
 		bottom = bottom ?? findAnchor("Bottom");
@@ -143,6 +144,18 @@ public class WindowManager : MonoBehaviour
 			foreach (Transform child in anchor) {
 				Destroy(child.gameObject);
 			}
+		}
+	}
+
+	/// <summary>
+	/// The dialogs and bars share the camera's frame, as the anchors do: the manager stands where the
+	/// camera rig stands, so what it shows lies in view wherever the camera goes.
+	/// </summary>
+	void LateUpdate()
+	{
+		CameraControl rig = CameraControl.getRuntime();
+		if (rig != null) {
+			transform.position = new Vector3(rig.transform.position.x, rig.transform.position.y, transform.position.z);
 		}
 	}
 

@@ -369,7 +369,8 @@ namespace Game.Tests
             Tap(List + "OKButton");
             Host.Wait(1);
             Tap(Leveling + "ConfirmButton");
-            Host.Wait(3);
+            // The result plays; the tutor then raises its blocker and points at the exit.
+            Host.Wait(5);
             Assert.Single(Calls(server, "DinoAction/levelingDino"));
             Tap(Leveling + "ButtonCancel");
             Host.Wait(1);
