@@ -23,7 +23,7 @@ public class ConfirmSpendSoulgemDialog : YesNoDialog
 		costLabel.setText(soulgemCost.ToString());
 		hintLabel.setText(hint);
 		DatabaseManager db = DatabaseManager.getRuntime();
-		show(text, db.localeString("dialogs", "confirm"), db.localeString("dialogs", "cancel"));
+		show(string.Format(text, soulgemCost), db.localeString("dialogs", "confirm"), db.localeString("dialogs", "cancel"));
 
 		while (result == -1) {
 			yield return null;

@@ -97,6 +97,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheSkinPurchaseAsksWithItsCost()
+        {
+            StartWithTribe(null);
+            Tap("DinoLab(Clone)");
+            Tap("WindowManager/HouseDialogs/DinoLabDialog/ScrollField/Content/DinoSkinCell(Clone)");
+            Tap(Dinos + "SkinBrowseDialog(Clone)/ForSale/BuyBtn");
+            Assert.Equal("要花 30 靈魂寶石購買 火焰外觀 嗎？", Text("ConfirmSpendSoulgemDialog(Clone)/Label"));
+        }
+
+        [Fact]
         public void AnOwnedSkinIsPutOnTheZoosDino()
         {
             OpenZooDialog("SkinButton");
