@@ -238,10 +238,18 @@ public partial class DatabaseManager
 		return localeStringWithValue(1, "abilities", abilityID.ToString(), "desc");
 	}
 
-	/// <summary>The localized name and description of an item, on two lines.</summary>
+	/// <summary>
+	/// The localized name and description of an item, on two lines; the description is filled as the
+	/// backpack's rune list fills it: with the item settings' parameter below settings type 140, with
+	/// the level from 140 on.
+	/// </summary>
 	public string getItemDesc(int type)
 	{
 		string key = ((ItemType)type).ToString();
-		return localeString("items", key, "name") + "\n" + localeString("items", key, "desc");
+		string desc = localeString("items", key, "desc");
+		ItemStaticInfoObject info;
+		if (itemSettings.TryGetValue(type, out info))
+			desc = info.type < 140 ? string.Format(desc, info.parameter) : localeStringWithValue(info.level, "items", key, "desc");
+		return localeString("items", key, "name") + "\n" + desc;
 	}
 }

@@ -225,6 +225,16 @@ namespace Game.Tests
             Assert.True(Find(growing.TrimEnd('/')).GetComponent<DinoGrowingDialog>().isHiding());
         }
             [Fact]
+        public void ARuneSlotOfTheDinoInfoShowsItsValue()
+        {
+            OpenDinoList();
+            Play.Tap(Find(List + "ScrollField/ScrollFieldContent").transform.GetChild(1).Find("DinoInfoButton").gameObject);
+            Host.Frames(3);
+            // Rex wears rune 102, whose settings give 10 life.
+            Tap("WindowManager/DinoDialogs/DinoInfoDialog(Clone)/RuneDisplay/Rune0");
+            Assert.Equal("生命符文\n生命 +10", Text("WindowManager/DinoDialogs/DinoInfoDialog(Clone)/RuneDisplay/RuneInfo0/Desc"));
+        }
+            [Fact]
         public void TheInfoToggleTurnsToTheSoulPageAndBack()
         {
             OpenDinoList();
