@@ -14,14 +14,20 @@ namespace Game.Tests
 
         public void Dispose() => server?.Dispose();
 
-        [Fact]
-        public void TheBenchsArrowTowerShootsTheDinoOnceItComesInRange()
+        /// <summary>The PvP bench's Quick Start battle, a second in; its dino.</summary>
+        PVPActor QuickStart()
         {
             server = Play.StartScene("DummyPVP");
             Host.Wait(4);
             PlayerHost.Player.Tap("Quick Start");
             Host.Wait(1);
-            PVPActor dino = PVPGameManager.getRuntime().dino.GetComponent<PVPActor>();
+            return PVPGameManager.getRuntime().dino.GetComponent<PVPActor>();
+        }
+
+        [Fact]
+        public void TheBenchsArrowTowerShootsTheDinoOnceItComesInRange()
+        {
+            PVPActor dino = QuickStart();
             // The tower's first arrow flies once the dino comes within its range (6) and hurts it on arrival.
             while (UnityEngine.Object.FindObjectsOfType<Projectile>().Length == 0) Host.Frames(1);
             Assert.InRange(4f - dino.transform.position.x, 5.5f, 6f);
@@ -32,6 +38,19 @@ namespace Game.Tests
             BtEvent shot = BtEventManager.getRuntime().latests.First(e => e.sender.ToString() == "House1");
             Assert.Equal(new BtEvent.ISender[] { dino }, shot.currentTargets);
             Assert.Equal(18.75f, shot.damageResult);
+        }
+
+        [Fact]
+        public void ATowersHitShowsItsAmountOverTheDino()
+        {
+            PVPActor dino = QuickStart();
+            while (dino.getHP() == dino.getMaxHP()) Host.Frames(1);
+            // The arrow's 18.75 (the hunter's 15 with her fire) shows as 18, over the dino.
+            PVPFloatTextController text = UnityEngine.Object.FindObjectsOfType<PVPFloatTextController>().Single();
+            Assert.Equal("18", text.GetComponent<TextMesh>().text);
+            Bounds body = dino.GetComponent<Collider2D>().bounds;
+            Assert.InRange(text.transform.position.x, body.min.x, body.max.x);
+            Assert.True(text.transform.position.y > dino.transform.position.y);
         }
 
         [Fact]
