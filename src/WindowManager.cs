@@ -80,6 +80,8 @@ public class WindowManager : MonoBehaviour
 	private Dictionary<string, DialogEntries> dialogGroups = new Dictionary<string, DialogEntries>(StringComparer.OrdinalIgnoreCase);
 	private List<DialogRecord> stack = new List<DialogRecord>();
 	private bool initialized;
+	/// <summary>The camera rig this scene's dialogs follow, looked up once.</summary>
+	private CameraControl cameraRig;
 
 	/// <summary>
 	/// Finds the anchors (CameraPivot/UIAnchors/Top … Center) that are not set, the bars and every
@@ -93,7 +95,7 @@ public class WindowManager : MonoBehaviour
 		}
 		initialized = true;
 		currentRuntime = this;
-		LateUpdate();
+		followCamera();
 
 		top = top ?? findAnchor("Top");
 		bottom = bottom ?? findAnchor("Bottom");
@@ -153,9 +155,16 @@ public class WindowManager : MonoBehaviour
 	/// </summary>
 	void LateUpdate()
 	{
-		CameraControl rig = CameraControl.getRuntime();
-		if (rig != null) {
-			transform.position = new Vector3(rig.transform.position.x, rig.transform.position.y, transform.position.z);
+		followCamera();
+	}
+
+	void followCamera()
+	{
+		if (cameraRig == null) {
+			cameraRig = CameraControl.getRuntime();
+		}
+		if (cameraRig != null) {
+			transform.position = new Vector3(cameraRig.transform.position.x, cameraRig.transform.position.y, transform.position.z);
 		}
 	}
 

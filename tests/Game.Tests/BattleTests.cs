@@ -42,8 +42,8 @@ namespace Game.Tests
             Host.Frames(3);
         }
 
-        /// <summary>From the village, the combat menu's raid button, which finds an opponent and shows it.</summary>
-        static PvPOpponentSelectDialog OpenTheRaidOpponent()
+        /// <summary>From the village (or the guild), the combat menu's raid button, which finds an opponent and shows it.</summary>
+        internal static PvPOpponentSelectDialog OpenTheRaidOpponent()
         {
             Host.Wait(2);
             OpenTheCombatMenu();

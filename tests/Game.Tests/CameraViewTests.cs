@@ -31,10 +31,11 @@ namespace Game.Tests
             server = Play.StartGame();
             Host.Wait(17);
             // The parked blockers of the market and dino dialogs take nothing: the village follows the finger.
-            Play.Drag(GameObject.Find("CameraPivot/UIAnchors/Center"), -5, 0);
+            GameObject center = GameObject.Find("CameraPivot/UIAnchors/Center");
+            Play.Drag(center, -5, 0);
             Assert.InRange(Pivot, 4f, 5f);
             GameObject zoo = GameObject.Find("DinoZoo(Clone)");
-            while (Pivot < zoo.transform.position.x - 2f) Play.Drag(GameObject.Find("CameraPivot/UIAnchors/Center"), -5, 0);
+            while (Pivot < zoo.transform.position.x - 2f) Play.Drag(center, -5, 0);
             Play.Tap(zoo);
             Host.Wait(1);
             foreach (string path in new[] { "", "/LevelingButton", "/SkinButton" })
@@ -49,11 +50,7 @@ namespace Game.Tests
             server = Play.StartGame();
             PlayerHost.Player.Tap(UnityEngine.Object.FindObjectOfType<GuildSign>().gameObject);
             Host.Wait(3);
-            Play.Tap(UnityEngine.Object.FindObjectOfType<CombatNaviBar>().combatBtn.gameObject);
-            Host.Frames(3);
-            PlayerHost.Player.Tap("WindowManager/PvPDialogs/CombatModeSelectDialog/RaidBtn");
-            Host.Wait(1);
-            PvPOpponentSelectDialog dialog = UnityEngine.Object.FindObjectOfType<PvPOpponentSelectDialog>();
+            PvPOpponentSelectDialog dialog = BattleTests.OpenTheRaidOpponent();
             foreach (Component button in new Component[] { dialog.attackBtn, dialog.exitBtn, dialog.refreshBtn }) AssertInView(button.gameObject);
             PlayerHost.Player.Tap(dialog.exitBtn.gameObject);
             PlayerHost.Player.Tap("WindowManager/PvPDialogs/CombatModeSelectDialog/ButtonCancel");
