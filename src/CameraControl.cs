@@ -70,11 +70,17 @@ public class CameraControl : MonoBehaviour
 		SceneManager.sceneLoaded -= startView;
 	}
 
-	/// <summary>Each scene starts at its own view: the rig, kept from the scene before, stands at the origin again.</summary>
+	/// <summary>Each scene starts at its own view: the rig, kept from the scene before, stands at the origin again,
+	/// free to pan, with no filter showing.</summary>
 	void startView (Scene scene, LoadSceneMode mode)
 	{
 		stop ();
 		transform.position = Vector3.zero;
+		mouseLock = false;
+		// A scene's own rig has no filter until its manager initializes it.
+		if (filter != null) {
+			filter.hide ();
+		}
 	}
 
 	public void initialize ()
@@ -92,9 +98,12 @@ public class CameraControl : MonoBehaviour
 		center = anchors.Find ("Center");
 		fader = transform.Find ("CameraFader").GetComponent<CameraFader> ();
 		fader.initialize ();
-		filter = ((Transform)Instantiate (Resources.Load<Transform> ("Camera/CameraFilter"))).GetComponent<CameraFilter> ();
-		DontDestroyOnLoad (filter.gameObject);
-		filter.initialize ();
+		// One filter for the rig, however often a scene initializes it again.
+		if (filter == null) {
+			filter = ((Transform)Instantiate (Resources.Load<Transform> ("Camera/CameraFilter"))).GetComponent<CameraFilter> ();
+			DontDestroyOnLoad (filter.gameObject);
+			filter.initialize ();
+		}
 	}
 
 	public string getLastEvent ()

@@ -388,6 +388,13 @@ namespace Game.Tests
             Assert.Null(dbm.arenaSetInfoObject);
             // The village has given the tribe the experience among the gifts.
             Assert.Equal(exp, dbm.tribeInfo.tribalExp);
+            // No filter of the arena's end is left over the village, which takes taps and pans again.
+            Play.Tap(UnityEngine.Object.FindObjectOfType<MenuNaviBar>().menuBtn.gameObject);
+            Assert.False(GameObject.Find("WindowManager/MenuDialogs/MainMenuDialog").GetComponent<UIDialog>().isHiding());
+            PlayerHost.Player.Tap("WindowManager/MenuDialogs/MainMenuDialog/ButtonCancel");
+            Play.Drag(GameObject.Find("CameraPivot/UIAnchors/Center"), -5, 0);
+            Assert.InRange(GameObject.Find("CameraPivot").transform.position.x, 4f, 5f);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<CameraFilter>());
         }
 
         [Fact]

@@ -41,7 +41,7 @@ namespace Game.Tests
             foreach (string path in new[] { "", "/LevelingButton", "/SkinButton" })
                 AssertInView(GameObject.Find("WindowManager/HouseDialogs/ZooEditDialog" + path));
             AssertInView(GameObject.Find("StatusBar"));
-            AssertInView(GameObject.Find("ChatNaviBar"));
+            AssertInView(UnityEngine.Object.FindObjectOfType<ChatNaviBar>().chatBtn.gameObject);
         }
 
         [Fact]
@@ -58,6 +58,16 @@ namespace Game.Tests
             Host.Wait(3);
             Assert.Equal("SLG", SceneManager.GetActiveScene().name);
             Assert.Equal(0f, Pivot);
+        }
+
+        [Fact]
+        public void TheNationWarsChatButtonLiesInViewAndOpensTheChat()
+        {
+            server = GuildTests.StartInTheWar();
+            GameObject button = UnityEngine.Object.FindObjectOfType<NationWarNaviBar>().chatNaviBar.chatBtn.gameObject;
+            AssertInView(button);
+            PlayerHost.Player.Tap(button);
+            Assert.False(UnityEngine.Object.FindObjectOfType<ChatDialog>().isHiding());
         }
     }
 }

@@ -180,7 +180,7 @@ namespace Game.Tests
             Tap(Chat + "ButtonCancel");
             Assert.True(Find("WindowManager/ChatDialogs").GetComponent<ChatDialogs>().chatDialog.isHiding());
             peer.irc.SendMessage("#CH001", "[Ashpaw] see you");
-            Until(() => Text(Bar + "Message") == "see you", peer);
+            Until(() => Text(Bar + "ChatButton/Message") == "see you", peer);
         }
 
         const string Friends = "WindowManager/MenuDialogs/FriendDialog/";
