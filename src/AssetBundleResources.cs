@@ -222,7 +222,7 @@ public class AssetBundleResources : MonoBehaviour {
 			}
 		}
 
-		if (prvScene == "DVD") 
+		if (prvScene == "DVD" && nxtScene != "DVD") 
 		{
 			for (int i = 0; i < allAssetBundleNames[Category.ability].Count; i++)
 			{
