@@ -17,6 +17,9 @@ public class AttackController_Striker : AttackController {
 		PVPActor attackActor = null;
 		string element = "ElementNone";
 		PVPActor attackController = (PVPActor)battleActor;
+		if( attackController == null){
+			return;
+		}
 		// A projectile's events are credited to its launcher when there is one, otherwise to the
 		// projectile. Element comes from the projectile either way.
 		if(attackController.actorType == ActorType.Projectile){
