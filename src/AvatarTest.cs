@@ -42,8 +42,9 @@ public class AvatarTest : MonoBehaviour
 
         public void onValueChangedByTextField(string s)
         {
-            // Text that is not an integer makes Convert.ToInt32 throw, and nothing is updated.
-            updateValue(Convert.ToInt32(s));
+            // Text that is not an integer falls back to the slider's current value.
+            int v;
+            updateValue(int.TryParse(s, out v) ? v : getValue());
         }
 
         void updateValue(int input)
