@@ -66,7 +66,7 @@ public class BackpackSoulBoneScrollAdder : UIScrollFieldAdder
 		{
 			content.height = padding.y + padding.w;
 			content.height += items[0].GetComponent<UIComponent>().height * Mathf.Ceil((float)soulBoneList.Count / (float)itemInRow);
-			content.height += (margin.x + margin.z) * Mathf.Ceil((float)soulBoneList.Count / (float)itemInRow);
+			content.height += (margin.y + margin.w) * Mathf.Ceil((float)soulBoneList.Count / (float)itemInRow);
 			if(content.height < scrollField.height)
 				content.height = scrollField.height;
 		}
