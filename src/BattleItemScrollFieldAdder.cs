@@ -72,7 +72,7 @@ public class BattleItemScrollFieldAdder : UIScrollFieldAdder
             // per row, plus one extra item height. Example: 20 items at 7 per row gives 3 rows.
             content.height = padding.y + padding.w;
             content.height += items[0].GetComponent<UIComponent>().height * Mathf.Ceil((float)backpackList.Count / (float)itemInRow);
-            content.height += (margin.x + margin.z)* Mathf.Ceil((float)backpackList.Count / (float)itemInRow);
+            content.height += (margin.y + margin.w)* Mathf.Ceil((float)backpackList.Count / (float)itemInRow);
             content.height += items[0].GetComponent<UIComponent>().height;
         }
     }
