@@ -308,7 +308,7 @@ public class BtConst
     /// </summary>
     public static List<BtEvent.ISender> FindSenderTargets(BtEvent eventCache, enumTarget target, BtBuffKeeper.IActor firstPerson)
     {
-        return FindSenderTargets(eventCache, target, getRuntime().agent.actorToSender(firstPerson));
+        return FindSenderTargets(eventCache, target, ActorToSender(firstPerson));
     }
 
     /// <summary>
