@@ -581,12 +581,12 @@ public class BuffStaticInfoObject
 			
 			tempJson = createArrayJson(root, "order_arg_01");
 			for (int i = 0; i < orders.Length; i++) {
-				tempJson.Add(orders[i].arg01.ToString());
+				tempJson.Add(orders[i].arg01 != null ? orders[i].arg01.ToString() : string.Empty);
 			}
 			
 			tempJson = createArrayJson(root, "order_arg_02");
 			for (int i = 0; i < orders.Length; i++) {
-				tempJson.Add(orders[i].arg02.ToString());
+				tempJson.Add(orders[i].arg02 != null ? orders[i].arg02.ToString() : string.Empty);
 			}
 		}
 		
