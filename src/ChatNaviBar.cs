@@ -129,7 +129,7 @@ public class ChatNaviBar : MonoBehaviour {
 				// the ']' is not the first character.
 				int index = str.IndexOf(']');
 				if (index > 0) {
-					str = str.Substring(index + 2);
+					str = str.Substring(Math.Min(index + 2, str.Length));
 				}
 				// Text over 32 bytes is cut to 30 bytes and " ..." is appended.
 				if (UIInputBox.getByteLength(str) > 32) {

@@ -181,6 +181,8 @@ namespace Game.Tests
             Assert.True(Find("WindowManager/ChatDialogs").GetComponent<ChatDialogs>().chatDialog.isHiding());
             peer.irc.SendMessage("#CH001", "[Ashpaw] see you");
             Until(() => Text(Bar + "ChatButton/Message") == "see you", peer);
+            peer.irc.SendMessage("#CH001", "[Ashpaw]");
+            Until(() => Text(Bar + "ChatButton/Message") == "", peer);
         }
 
         const string Friends = "WindowManager/MenuDialogs/FriendDialog/";
