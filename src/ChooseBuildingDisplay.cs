@@ -162,7 +162,7 @@ public class ChooseBuildingDisplay : UIIcon
 			descLabel.GetComponent<TextMesh>().color = descColorB;
 			builtLabel.GetComponent<TextMesh>().color = new Color(1, 1, 1, 0.75f);
 			button.enabled = false;
-			costLabel.textEx = dbManager.localeString("dialogs", "tribel", "locked");
+			costLabel.textEx = dbManager.localeString("dialogs", "tribe", "locked");
 			costLabel.color = new Color(0.5f, 0.5f, 0.5f);
 		}
 		
