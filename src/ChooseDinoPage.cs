@@ -104,8 +104,7 @@ public class ChooseDinoPage : UIIcon
 		defendDinoIcon.sprite = Resources.Load<Sprite>("Dino/Icons/DinoPick_No" + defendDino.curSkin.ToString("00000"));
 
 		// A dino that cannot take the event is tinted to half brightness and loses its collider,
-		// so it cannot be tapped. Switch changes nothing here, so the colliders keep whatever
-		// state an earlier call left.
+		// so it cannot be tapped. Switch leaves both dinos selectable.
 		switch (currentEventType)
 		{
 			case ArenaEditEventType.leveling:
@@ -185,7 +184,10 @@ public class ChooseDinoPage : UIIcon
 				}
 
 				break;
-			default:break;
+			default:
+				attackDinoDisplay.collider2D.enabled = true;
+				defendDinoDisplay.collider2D.enabled = true;
+				break;
 
 		}
 	}
