@@ -139,7 +139,7 @@ public class CreatHitFloatTextController : MonoBehaviour {
 							_max = targetsLocationX [i];
 							//判定文字不能太過靠近，所以目標只要靠近就合併顯示，只顯示一次
 							if (Mathf.Abs (_min - _max) > counterAttackShowDistance) {
-								creatDefenseText (_min + (_min - targetsLocationX[i-1]) / 2);
+								creatDefenseText (_min + (targetsLocationX[i-1] - _min) / 2);
 								_min = targetsLocationX [i];
 							}
 						}
