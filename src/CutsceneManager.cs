@@ -293,6 +293,7 @@ public class CutsceneGaDa : CutsceneNPC
 			sAnim.state.SetAnimation(0,"haha",true);
 			ete = 0f;
 			setToEnd();
+			speechBubble.speak(speech);
 			break;
 
 		case "run":

@@ -92,6 +92,7 @@ public class CutsceneNPC : CutsceneActor
                 // A "set" takes no time. The position snap happens inside setToEnd.
                 ete = 0f;
                 setToEnd();
+                speechBubble.speak(speech);
                 yield break;
 
             case "run":
