@@ -62,7 +62,10 @@ public class DBCpeopleFillStamina : DBCommandBase
 
         for (int i = 0; i < peopleIds.Count; i++)
         {
-            data["peopleIds"][i] = peopleIds[i];
+            if (i == 0)
+                data["peopleIds"][i] = peopleIds[i];
+            else
+                data["peopleIds"].Add(peopleIds[i]);
         } 
     }
 
