@@ -45,9 +45,9 @@ public class DBCreadNeverReceiveDevoteGifts : DBCommandBase {
         if (result.isSuccess && result.data.Keys.Contains("gifts"))
         {
 
-            // "gifts" is a JSON object, and each key with its value makes one entry. Entries are
-            // appended without clearing the list, so repeated reads add duplicates of earlier
-            // ones.
+            // "gifts" is a JSON object, and each key with its value makes one entry. The list is
+            // cleared first, so repeated reads replace the earlier entries.
+            dbm.guildReceiveRewardList.Clear();
             foreach (var key in result.data["gifts"].Keys)
                 dbm.guildReceiveRewardList.Add(new GuildReceiveRewardInfoObject(key, result.data["gifts"][key]));
         }
