@@ -247,7 +247,7 @@ public class DVDGameManager : MonoBehaviour
 
         this.environment = new DVDEnvironment();
 
-        StartCoroutine(gameStepCheck());
+        StartCoroutine("gameStepCheck");
     }
 
     void Update()
@@ -579,7 +579,7 @@ public class DVDGameManager : MonoBehaviour
             result = false;
 
             dinoCreateManager.defenceDino.state = (gameResult == 1) ? DVDDino.AttackerState.dead : DVDDino.AttackerState.victory;
-            dinoCreateManager.offensiveDino.state = (gameResult == 1) ? DVDDino.AttackerState.dead : DVDDino.AttackerState.victory;
+            dinoCreateManager.offensiveDino.state = (gameResult == 1) ? DVDDino.AttackerState.victory : DVDDino.AttackerState.dead;
 
         }
 

@@ -257,7 +257,7 @@ namespace UnityEngine
         {
             MethodInfo m = Host.FindMethod(GetType(), methodName);
             object r = m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-            return StartCoroutine((IEnumerator)r);
+            return Host.StartCoroutine(this, (IEnumerator)r, methodName);
         }
         public void StopCoroutine(Coroutine c) { if (c != null) c.stopped = true; }
         public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines) if (c.root == routine) c.stopped = true; }

@@ -130,10 +130,10 @@ namespace UnityEngine
             }
         }
 
-        public static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        public static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName = null)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
-            var co = new Coroutine { owner = owner, root = routine };
+            var co = new Coroutine { owner = owner, root = routine, methodName = methodName };
             co.stack.Push(routine);
             if (!owner.gameObject.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!"); co.done = true; return co; }
             owner.coroutines.Add(co);
