@@ -905,6 +905,9 @@ public class DinoDialogs : DialogEntries
 				dinoGrowingDialog.close ();
 				yield return StartCoroutine (animManager.dinoGrowingAnim.play (targetDino.id, item.type, (target.type == Zoo.Type.arena) ? true : false));
 				item.amount--;
+				if (item.amount <= 0) {
+					dbManager.tribeInfo.backpack.Remove (item);
+				}
 				targetDino.curLevelCap += 10;
 				back.turnOn ();
 				break;

@@ -221,7 +221,7 @@ namespace Game.Tests
             Assert.Equal("DinoAction/growingDino {\"dino\":{\"id\":1}}", LastCall("DinoAction/growingDino"));
             DatabaseManager db = DatabaseManager.getRuntime();
             Assert.Equal(20, db.tribeInfo.dinos[0].curLevelCap);
-            Assert.Equal(0, db.tribeInfo.backpack.Find(x => x.type == 501).amount);
+            Assert.Null(db.tribeInfo.backpack.Find(x => x.type == 501));
             Assert.True(Find(growing.TrimEnd('/')).GetComponent<DinoGrowingDialog>().isHiding());
         }
             [Fact]
