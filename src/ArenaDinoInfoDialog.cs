@@ -146,7 +146,7 @@ public class ArenaDinoInfoDialog : UIDialog
         // "DPS:200".
         dps.text = "DPS:" + (staticInfo.atkSpeed == 0f ? 0f : (float)atkValue / staticInfo.atkSpeed).ToString("0.#");
         hp.text = "HP:" + hpValue;
-        gp.text = "GP:" + dinoInfo.getGrowthPoint(dbManager.tribeInfo).ToString();
+        gp.text = "GP:" + dinoInfo.getGrowthPoint(_tribalInfoObject).ToString();
         // The shown limit is the soul level limit capped at curLevelCap and raised to at least 1.
         // Example: limit 8 with cap 5 gives "/5".
         int soulLvLimitValue = (dinoInfo.getSoulLevelLimit() >= dinoInfo.curLevelCap) ? dinoInfo.curLevelCap : dinoInfo.getSoulLevelLimit();

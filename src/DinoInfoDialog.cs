@@ -180,7 +180,7 @@ public class DinoInfoDialog : UIDialog
 		// DPS is attack divided by attack speed; a speed of 0 shows 0 instead of dividing.
 		dps.text = "DPS:" + (info.atkSpeed != 0 ? curAtk/info.atkSpeed : 0).ToString("0.#");
 		hp.text = "HP:" + curHP;
-		gp.text = "GP:" + dinoInfo.getGrowthPoint(dbManager.tribeInfo).ToString();
+		gp.text = "GP:" + dinoInfo.getGrowthPoint(curTribeInfo).ToString();
 		// The shown limit is the smaller of the soul level limit and the level cap, raised to 1 if
 		// it is 0 or below: a limit of 4 with a cap of 3 shows /3. At soul level 6 or more, (MAX)
 		// replaces the limit.
