@@ -28,6 +28,7 @@ public class DinoUIDisplay : UIIcon
 	public const float defaultDinoScale = 0.035f;
 
 	private Vector4 _cutoffArea;
+	private int buildVersion;
 
 
 	#region initialize
@@ -79,20 +80,32 @@ public class DinoUIDisplay : UIIcon
 		}
 		
 		// create new dino
+		buildVersion++;
 		StartCoroutine("createDino");
 	}
 
 	private IEnumerator createDino()
 	{
 		GameObject dinoObj = null;
+		int version = buildVersion;
 		// The skin id is padded to five digits, e.g. 7 becomes 00007.
 		yield return StartCoroutine(AssetBundleResources.createDinoObject(curSkin.ToString("00000"), new Vector3 (20, -120, -9.5f), Quaternion.identity, obj => { dinoObj = obj; }));
+		if(version != buildVersion) {
+			if(dinoObj != null) {
+				Destroy(dinoObj);
+			}
+			yield break;
+		}
 		Transform dinoTransform = dinoObj.transform;
 		dinoTransform.parent = transform;
 		int dinoType = dbManager.dinoSettings[dinoStaticID].dinoZooType;
 		
 
 		yield return null;
+		if(version != buildVersion) {
+			Destroy(dinoObj);
+			yield break;
+		}
 
 		// hide hp bar
 		dinoTransform.transform.Find("HPBar").GetComponent<HealthBar>().hide();
@@ -102,7 +115,7 @@ public class DinoUIDisplay : UIIcon
 		sAnim.state.SetAnimation(0, "idle", true);
 
 		Vector3 dinoOffset = getDinoCenter(dinoTransform.GetComponent<Dino>());
-		Bounds size = dinoTransform.GetComponent<MeshFilter>().mesh.bounds;
+		Bounds size = dinoTransform.GetComponent<MeshFilter>().sharedMesh.bounds;
 		float dinoWidth = size.size.x;
 		// Models wider than 13 units at the default scale shrink to 0.0117; e.g. mesh width 400
 		// gives 14 and is shrunk, while width 300 gives 10.5 and keeps 0.035.
@@ -202,7 +215,7 @@ public class DinoUIDisplay : UIIcon
 			pos = t2.localPosition;
 		}
 		else {
-			Bounds size = dino.GetComponent<MeshFilter>().mesh.bounds;
+			Bounds size = dino.GetComponent<MeshFilter>().sharedMesh.bounds;
 			pos = new Vector3(size.center.x - size.max.x, size.center.y - size.min.y);
 		}
 		
