@@ -8,7 +8,7 @@ using UnityEngine;
 /// <summary>
 /// Debug scene driver. Awake builds the shared Database and SFXspeaker objects, Start runs the
 /// sign-in and data-load coroutine, and OnGUI draws three buttons that each end by loading
-/// "PVPTest". The buttons are drawn from the first frame, whatever stage the coroutine has reached.
+/// "PVPTest". The buttons are drawn only once the coroutine has finished.
 /// </summary>
 public class DummyPVPManager : MonoBehaviour
 {
@@ -44,6 +44,7 @@ public class DummyPVPManager : MonoBehaviour
     private CameraControl cameraCtrl;
     private DatabaseManager dbm;
     private TribalManager tribalManager;
+    private bool startupDone = false;
 
     /// <summary>
     /// Defense entries join the enemy tribe and offence entries join the player's own tribe.
@@ -170,6 +171,8 @@ public class DummyPVPManager : MonoBehaviour
         dbm.guildSummary = new GuildSummaryInfoObject();
 
         Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+
+        startupDone = true;
     }
 
     /// <summary>
@@ -201,6 +204,8 @@ public class DummyPVPManager : MonoBehaviour
 
     void OnGUI()
     {
+        if (!startupDone)
+            return;
         // The coin rows, items and stamina choices below are fixed test values. The dummy lists
         // must be filled for the battle to have fighters.
         if (GUI.Button(new Rect(10, 10, 500, 300), "Quick Start"))
