@@ -470,8 +470,8 @@ public class BtConst
     }
 
     /// <summary>
-    /// float.Parse uses the current culture's number format; text that cannot be parsed, or null,
-    /// gives defaultValue.
+    /// A JSON number is read as it is and text in the invariant number format; text that cannot be
+    /// parsed, or null, gives defaultValue.
     /// </summary>
     public static float ToFloat(object value, float defaultValue = 0)
     {
@@ -481,7 +481,11 @@ public class BtConst
         }
         try
         {
-            return float.Parse(value.ToString());
+            if (value is LitJson.JsonData && ((LitJson.JsonData)value).IsDouble)
+            {
+                return (float)(double)(LitJson.JsonData)value;
+            }
+            return float.Parse(value.ToString(), System.Globalization.CultureInfo.InvariantCulture);
         }
         catch (Exception)
         {

@@ -264,7 +264,10 @@ public class DvdConst
 			return defaultValue;
 		}
 		try {
-			return float.Parse(value.ToString());
+			if (value is LitJson.JsonData && ((LitJson.JsonData)value).IsDouble) {
+				return (float)(double)(LitJson.JsonData)value;
+			}
+			return float.Parse(value.ToString(), System.Globalization.CultureInfo.InvariantCulture);
 		} catch (System.Exception) {
 			return defaultValue;
 		}
