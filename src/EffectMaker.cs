@@ -37,7 +37,7 @@ public class EffectMaker : MonoBehaviour {
 		// Only the event name matching effectName spawns, then sound 0 is played if a receiver
 		// exists.
 		if(effectName == name){
-			Transform instant_effect = effectPrefab;
+			Transform instant_effect = effectPrefab != null ? effectPrefab : Resources.Load<Transform>("Soldier/"+effectName);
 			Instantiate(instant_effect, transform.position, Quaternion.identity);
 			SendMessage ("playSFX", 0, SendMessageOptions.DontRequireReceiver);
 		}
