@@ -115,9 +115,9 @@ public class EnemyPeople : PVPActor, IAminationController{
 				
 			if(jumpType){
 				//從貼地彈到特定高度
-				float jumpTo = transform.position.y + (jumpHeight-transform.position.y)/2;
+				float jumpTo = transform.position.y + (startY + jumpHeight - transform.position.y)/2;
 				transform.position = new Vector3(transform.position.x, jumpTo, transform.position.z);
-				if(Mathf.Abs(jumpHeight - transform.position.y)<0.01f){
+				if(Mathf.Abs(startY + jumpHeight - transform.position.y)<0.01f){
 					jumpType = false;
 				}
 			}else{
