@@ -467,7 +467,10 @@ public class EventNaviBar : MonoBehaviour
         if (houseManager.houseOfChiefs != null)
         {
             cameraCtrl.moveTo(houseManager.houseOfChiefs.transform.position, false);
-            (houseManager.houseOfChiefs as HOCconstruction).startMission.turnOn();
+            if (houseManager.houseOfChiefs is HOCconstruction)
+            {
+                (houseManager.houseOfChiefs as HOCconstruction).startMission.turnOn();
+            }
         }
     }
 
