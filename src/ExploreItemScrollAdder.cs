@@ -11,7 +11,7 @@ public class ExploreItemScrollAdder : UIScrollFieldAdder {
 	private static readonly Vector4 x7Margin = new Vector4(0.1f, 0.04f, 0.000f, 0.000f);
 	/// <summary>
 	/// More than one row of rewards switches to 0.8-scale cells with tighter margins. Cells get
-	/// their position when created, using itemSize and margin as they are at that moment.
+	/// their position on each update, using itemSize and margin as they are at that moment.
 	/// </summary>
 	public void setItem(List<ItemInfoObject> rewardDisplays) {
 		rewardDisplys = rewardDisplays;
@@ -42,6 +42,7 @@ public class ExploreItemScrollAdder : UIScrollFieldAdder {
 				// The bubble gets the inverse scale so it keeps its on-screen size: a 0.8 cell
 				// gets a 1.25 bubble.
 				items [i].setInfoBubbleSize (Vector3.one / itemSize);
+				placeItem (i);
 				showAnItem (items [i].transform);
 			} else {
 				hideAnItem(items[i].transform);
@@ -56,7 +57,7 @@ public class ExploreItemScrollAdder : UIScrollFieldAdder {
 		} else {
 			content.height = padding.y + padding.w;	
 			content.height += items [0].height * Mathf.Ceil ((float)rewardDisplys.Count / itemInRow);
-			content.height += (margin.x + margin.z) * Mathf.Ceil ((float)rewardDisplys.Count / itemInRow);
+			content.height += (margin.y + margin.w) * Mathf.Ceil ((float)rewardDisplys.Count / itemInRow);
 		}
 	}
 
@@ -65,12 +66,16 @@ public class ExploreItemScrollAdder : UIScrollFieldAdder {
 		item.initialize (true, false);
 		items.Add (item);
 		content.addChild (item);
+		placeItem (i);
+	}
 
+	private void placeItem(int i) {
+		ItemDisplay item = items [i];
 		Vector3 pos = new Vector3 (0, 0, -0.1f);
 		float width = item.width*itemSize;
 		float height = item.height*itemSize;
 		// Cell 5 at 4 per row goes in column 1, row 1. Each cell is placed from its left neighbour
-		// or the cell above it, so cells must be created in index order.
+		// or the cell above it, so cells must be placed in index order.
 		int x = i % itemInRow;
 		int y = i / itemInRow;
 		
