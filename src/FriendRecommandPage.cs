@@ -49,7 +49,7 @@ public class FriendRecommandPage : UIIcon {
 
 		searchLabel.setText(  (isDefault)?
 							searchText:
-							"<color=#808080ff>" + dbManager.localeString("dialogs", "friendList", "recommand", "inputFriendID") + "<color>"
+							"<color=#808080ff>" + dbManager.localeString("dialogs", "friendList", "recommand", "inputFriendID") + "</color>"
 							);
 	}
 
