@@ -375,6 +375,8 @@ public class GuildHallDialog : UIDialog
 			leaveGuildBtn.enabled = false;
 
 			refreshBtn.enabled = false;
+		} else {
+			leaveGuildBtn.enabled = true;
 		}
 	}
 
