@@ -91,10 +91,12 @@ public class GuildMemberDisplay : UIIcon
             friendIconSpriteRenderer.sprite = null;
             fbFriendIconSpriteRenderer.sprite = null;
 
-            socialHub.getFBimage(data.fbImageURL,
+            string requestedURL = data.fbImageURL;
+            socialHub.getFBimage(requestedURL,
                                  (Sprite x) =>
                                  {
-                                     fbFriendIconSpriteRenderer.sprite = x;
+                                     if (data != null && data.fbImageURL == requestedURL)
+                                         fbFriendIconSpriteRenderer.sprite = x;
                                  });
         } 
         else 

@@ -59,7 +59,8 @@ public class GuildRecruitDisplay : UIIcon
 		{
 			friendIconSpriteRenderer.sprite = null;
 			fbFriendIconSpriteRenderer.sprite = null;
-			dbManager.socialHub.getFBimage(data.fbImageURL, (Sprite x) => { fbFriendIconSpriteRenderer.sprite = x; });
+			string requestedURL = data.fbImageURL;
+			dbManager.socialHub.getFBimage(requestedURL, (Sprite x) => { if (data != null && data.fbImageURL == requestedURL) fbFriendIconSpriteRenderer.sprite = x; });
 		}
 		else
 		{

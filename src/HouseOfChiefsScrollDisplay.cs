@@ -14,6 +14,7 @@ public class HouseOfChiefsScrollDisplay : UIIcon
 	public SpriteRenderer totemRender;
 	HouseOfChiefsDialog dialog;
 	HouseOfChiefsAssistInfoObject target;
+	string shownImg;
 
 	public void initialize(HouseOfChiefsDialog dialog)
 	{
@@ -48,11 +49,12 @@ public class HouseOfChiefsScrollDisplay : UIIcon
 			nameText.setText(name);
 		if (totemRender != null)
 			totemRender.sprite = Resources.Load<Sprite>("Totem/Textures/TotemTop_" + totem.ToString("000"));
+		shownImg = img;
 		if (headRender != null)
 		{
 			headRender.sprite = null;
 			if (!string.IsNullOrEmpty(img) && img.Contains("https://"))
-				DatabaseManager.getRuntime().socialHub.getFBimage(img, x => { if (headRender != null) headRender.sprite = x; });
+				DatabaseManager.getRuntime().socialHub.getFBimage(img, x => { if (headRender != null && shownImg == img) headRender.sprite = x; });
 		}
 	}
 
