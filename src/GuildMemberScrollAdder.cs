@@ -101,6 +101,7 @@ public class GuildMemberScrollAdder : UIScrollFieldAdder
         //------------------------
         Transform item = GameObject.Instantiate(guildMemberDisplayPrefab);
         item.GetComponent<GuildMemberDisplay>().initialize(guildHallDialog);
+        item.GetComponent<GuildMemberDisplay>().setDisplayIcon(type);
         items.Add(item);
         content.addChild(item.GetComponent<UIIcon>());
 
