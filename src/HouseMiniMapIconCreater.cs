@@ -382,10 +382,11 @@ public class HouseMiniMapIconCreater : UIContent {
 		icon.deleteSelf = true;
 		int houseIconIndex = houseMiniMapIcons.FindIndex((a)=>(a == icon));
 		//把被刪除房子右方的空房子刪除
-		for(int i = houseIconIndex-1;i < houseMiniMapIcons.Count && i >= 0;i++){
-			if(houseMiniMapIcons[i].hoseType == HouseType.space){
-				houseMiniMapIcons[i].deleteSelf = true;
+		for(int i = houseIconIndex+1;i < houseMiniMapIcons.Count && i >= 0;i++){
+			if(houseMiniMapIcons[i].hoseType != HouseType.space){
+				break;
 			}
+			houseMiniMapIcons[i].deleteSelf = true;
 		}
 		//把被刪除房子左方的空房子刪除
 		for(int i = houseIconIndex-1;i >= 0;i--){
