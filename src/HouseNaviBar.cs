@@ -443,7 +443,7 @@ public class HouseNaviBar : MonoBehaviour
         if(!this.curNaviSection.checkIsLeftSectionEnd() || this.curNaviSection.leftSection != null)
             this.leftBtn.show();
 
-        if (!this.curNaviSection.checkIsRightSectionEnd() || this.curNaviSection.rightSection != null)
+        if (!this.curNaviSection.checkIsRightSectionEnd() || (this.curNaviSection.rightSection != null && this.curNaviSection.rightSection.getbuildingsAmount() > 0))
             this.rightBtn.show();
     }
 
