@@ -60,6 +60,8 @@ public class ImageFloatText : ImageText {
 	/// </summary>
 	public virtual void setTextInt(int intNumber,bool addPlus,bool addPercentSign = false){
 		//加上+-符合
+		if (addSymbols != addPlus || addPercent != addPercentSign)
+			firstTimeSet = false;
 		addSymbols = addPlus;
 		addPercent = addPercentSign;
 		setTextInt(intNumber , Element.none, enumElementRelation.None, false);
