@@ -189,7 +189,7 @@ public class ImageText : MonoBehaviour
 			// A zero lossyScale would divide by zero, so the sprite goes to 0 instead.
 			float num = (base.transform.lossyScale.x) == 0 ? 0 : startPoint + (bounds.max.x - bounds.min.x)/base.transform.lossyScale.x/2;
 			tempTextImg.localPosition = new Vector3(num, tempTextImg.localPosition.y, tempTextImg.localPosition.z);
-			startPoint += (bounds.max.x - bounds.min.x)/base.transform.localScale.x;
+			startPoint += (bounds.max.x - bounds.min.x)/base.transform.lossyScale.x;
 		}
 	}
 
