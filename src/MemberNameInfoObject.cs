@@ -59,10 +59,12 @@ public class MemberNameInfoObject
     }
 
     /// <summary>
-    /// o must be a MemberNameInfoObject, otherwise the cast throws InvalidCastException.
+    /// A non-null o must be a MemberNameInfoObject, otherwise the cast throws InvalidCastException.
     /// </summary>
     public override bool Equals(object o)
     {
+        if (o == null)
+            return false;
         return name.Equals(((MemberNameInfoObject)o).name);
     }
 
