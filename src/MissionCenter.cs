@@ -614,6 +614,7 @@ public class MissionCenter : MonoBehaviour
             case MissionGroup.depositCash:
             case MissionGroup.purchaseGacha:
             case MissionGroup.craftRune:
+            case MissionGroup.craftItem:
                 MissionDynamicInfoObject m = findSequentialMissionByGroup(group);
                 if (m != null) m.count += arg01;
                 break;
@@ -1145,6 +1146,9 @@ public class MissionCenter : MonoBehaviour
             case MissionGroup.dailyOrderExplore:
             case MissionGroup.dailyOrderProducedEvoItem:
             case MissionGroup.dailyOrderExecutedHelpEvent:
+            case MissionGroup.dailyOrderHarvestFood:
+            case MissionGroup.dailyOrderHarvestGathering:
+            case MissionGroup.dailyOrderHarvestHoney:
             case MissionGroup.tutorial:
             case MissionGroup.shortTutorial:
                 current = mission.count;
