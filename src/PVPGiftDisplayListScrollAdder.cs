@@ -21,6 +21,8 @@ public class PVPGiftDisplayListScrollAdder : UIScrollFieldAdder{
 	
 	private bool usePlusAnimation;
 	
+	private Coroutine nestedPlay;
+	
 	public void initializingAdder(AbilityInfoSmall abilityInfo){
 		this.abilityInfo = abilityInfo;
 		base.initializingAdder();
@@ -50,21 +52,25 @@ public class PVPGiftDisplayListScrollAdder : UIScrollFieldAdder{
 	//갱신.
 	public override void updateInfo(){
 		// Existing rows are refilled and missing ones created. Rows beyond the new count are
-		// neither removed nor hidden, and they still count toward the height.
+		// hidden and do not count toward the height.
 		for(int anI=0; anI<this.passItemInfoObjects.Count; anI++){
 			if(anI >= this.items.Count){
 				this.createNewElement(anI);
 			}else{
+				this.items[anI].gameObject.SetActive(true);
 				PVPGiftDisplay temp = this.items[anI].GetComponent<PVPGiftDisplay>();
 				temp.setGift(this.passItemInfoObjects[anI]);
 			}
+		}
+		for(int anI=this.passItemInfoObjects.Count; anI<this.items.Count; anI++){
+			this.items[anI].gameObject.SetActive(false);
 		}
 		
 		this.content.width = this.scrollField.width;
 		// Height is the top and bottom padding plus each row's height and vertical margins, and
 		// never less than the field's height.
 		this.content.height = this.padding.y+this.padding.w;
-		for(int anI=0; anI<this.items.Count; anI++){
+		for(int anI=0; anI<this.passItemInfoObjects.Count; anI++){
 			this.content.height += this.items[anI].GetComponent<UIComponent>().height;
 			this.content.height += this.margin.y+this.margin.w;
 		}
@@ -127,6 +133,10 @@ public class PVPGiftDisplayListScrollAdder : UIScrollFieldAdder{
 			// Any mouse or touch release stops the reveal and jumps every row to its final state.
 			if(Input.GetMouseButtonUp(0)){
 				StopCoroutine(play);
+				if(this.nestedPlay != null){
+					StopCoroutine(this.nestedPlay);
+				}
+				CocosAction.StopAllActions(this.content.gameObject);
 				endDisplayAnimationPlay();
 				yield return new WaitForEndOfFrame();
 				break;
@@ -136,11 +146,12 @@ public class PVPGiftDisplayListScrollAdder : UIScrollFieldAdder{
 	}
 	
 	private IEnumerator giftDisplayAnimationPlay(System.Action<bool> finishCallBack){
-		for(int anI=0; anI<this.items.Count; anI++){
+		for(int anI=0; anI<this.passItemInfoObjects.Count; anI++){
 			// The first four rows reveal in place. From the fifth on, the content scrolls up by
 			// one row height before each reveal.
 			if(anI < 4){
-				yield return StartCoroutine(this.items[anI].GetComponent<PVPGiftDisplay>().playDisplayAnimation(0.0f));
+				this.nestedPlay = StartCoroutine(this.items[anI].GetComponent<PVPGiftDisplay>().playDisplayAnimation(0.0f));
+				yield return this.nestedPlay;
 				yield return new WaitForSeconds(0.2f);
 			}else{
 				yield return new WaitForSeconds(0.1f);
@@ -148,14 +159,16 @@ public class PVPGiftDisplayListScrollAdder : UIScrollFieldAdder{
 				
 				Vector3 movePoint = new Vector3(this.content.transform.localPosition.x, this.content.transform.localPosition.y+itemHeight, 0.0f);
 				
-				yield return StartCoroutine(
+				this.nestedPlay = StartCoroutine(
 					CocosAction.RunCoroutineAction(this.content.gameObject, 
 												   CCMoveBy.Create(content.gameObject, 0.1f, movePoint, CCCoordinate.Local)
 												   )
 				);
+				yield return this.nestedPlay;
 				
 				yield return new WaitForSeconds(0.1f);
-				yield return StartCoroutine(this.items[anI].GetComponent<PVPGiftDisplay>().playDisplayAnimation(0.0f));
+				this.nestedPlay = StartCoroutine(this.items[anI].GetComponent<PVPGiftDisplay>().playDisplayAnimation(0.0f));
+				yield return this.nestedPlay;
 			}
 		}
 
@@ -164,7 +177,7 @@ public class PVPGiftDisplayListScrollAdder : UIScrollFieldAdder{
 	
 	public void endDisplayAnimationPlay(){
 		float allItemHeight = 0.0f;
-		for(int anI=0; anI<this.items.Count; anI++){
+		for(int anI=0; anI<this.passItemInfoObjects.Count; anI++){
 			this.items[anI].GetComponent<PVPGiftDisplay>().setDisplayEndOfAnimation();
 			if(anI > 3){
 				allItemHeight += this.items[anI].GetComponent<UIComponent> ().height;
