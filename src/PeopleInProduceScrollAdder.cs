@@ -417,6 +417,8 @@ public class PeopleInProduceScrollAdder : UIScrollFieldAdder
 	{
 		// reset display to simple
 
+		foldBtn.hide ();
+		backgroundMask.hide ();
 		expandBtn.show ();
 		displayType = PeopleInfoDisplay.Type.Simple;
 		setDisplayType (displayType);
@@ -485,7 +487,7 @@ public class PeopleInProduceScrollAdder : UIScrollFieldAdder
 		for (int i = 0; i < laborItems.Count; i++) {
 			People curPeople = laborItems[i].getPeople();
 
-			if (curPeople.id == ID) {
+			if (curPeople != null && curPeople.id == ID) {
 
 				if (i < 5)
 					res (0);
@@ -504,7 +506,7 @@ public class PeopleInProduceScrollAdder : UIScrollFieldAdder
 
 	public void switchDisplayToIdle(int peopleID)
 	{
-		LaborInfoDisplay curItem = laborItems.Find (x => {return x.getPeople().id == peopleID;});
+		LaborInfoDisplay curItem = laborItems.Find (x => {return x.getPeople() != null && x.getPeople().id == peopleID;});
 
 		if (curItem != null)
 			curItem.switchToIdle();
@@ -543,7 +545,7 @@ public class PeopleInProduceScrollAdder : UIScrollFieldAdder
 	public LaborInfoDisplay getTargetProfessionLabor(People.Profession profession)
 	{
 		foreach(LaborInfoDisplay item in laborItems)
-			if (profession == item.getPeople().profession && item.getPeople ().stamina > 0)
+			if (item.getPeople() != null && profession == item.getPeople().profession && item.getPeople ().stamina > 0)
 				return item;
 
 		return null;
