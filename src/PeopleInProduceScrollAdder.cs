@@ -138,7 +138,7 @@ public class PeopleInProduceScrollAdder : UIScrollFieldAdder
 		// The order of the tests matters: villagers take the first slots, the unlock slot sits at
 		// the last target index, and the remaining places below livingAreaSize become empty slots.
 		for (int i = 0; i < laborItems.Count; i++) {
-			if (i < peopleInHouse.Count) {
+			if (i < laborList.Count) {
 				// there is someone in the house
 				laborItems [i].setDataType (PeopleInfoDisplay.DataType.People);
 				laborItems [i].setPeople (laborList [i], getWorkingArea (laborList [i].id));
@@ -241,16 +241,15 @@ public class PeopleInProduceScrollAdder : UIScrollFieldAdder
 
 	void getLaborList()
 	{
-		// With nobody in the house the previous list is left as it is; updateInfo reads no entry
-		// of it, because no slot index is below a count of zero.
+		// A villager the tribe no longer holds is left out, and its place becomes an empty slot.
+		laborList.Clear ();
 		if (peopleInHouse.Count <= 0) {
 			return;
 		}
 
-		laborList.Clear ();
-
 		for (int i = 0; i < peopleInHouse.Count; i++) {
-			laborList.Add (tribalManager.peopleManager.people [peopleInHouse [i]]);
+			if (tribalManager.peopleManager.people.ContainsKey (peopleInHouse [i]))
+				laborList.Add (tribalManager.peopleManager.people [peopleInHouse [i]]);
 		}
 
 		laborList.Sort (sortByQuality);

@@ -190,8 +190,11 @@ public class PeopleInTowerScrollAdder : UIScrollFieldAdder
 		peopleList.Clear ();
 		// Villagers are resolved by id from the tribe's people with List.Find, which gives null
 		// for an id that is not found.
-		for (int i = 0; i < tower.peopleInHouse.Count; i++)
-			peopleList.Add( dbManager.tribeInfo.people.Find (x => { return x.id == tower.peopleInHouse [i]; }));
+		for (int i = 0; i < tower.peopleInHouse.Count; i++) {
+			People found = dbManager.tribeInfo.people.Find (x => { return x.id == tower.peopleInHouse [i]; });
+			if (found != null)
+				peopleList.Add (found);
+		}
 		peopleList.Sort (sortByQuality);
 
 		for (int i = 0; i < peopleItems.Count; i++) {
