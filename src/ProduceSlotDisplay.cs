@@ -735,6 +735,7 @@ public class ProduceSlotDisplay : UIIcon {
         // isSFXPlaying records whether the harvest sound has already played in this animation.
         // skipHarvestAnim reads it so the sound is not played twice.
         isSFXPlaying.reset();
+        skipHarvestAction.reset();
 
         // With its defaults, createMoveToAction walks the villager back to x = 0 and leaves the
         // facing as it was.
@@ -801,8 +802,8 @@ public class ProduceSlotDisplay : UIIcon {
         // point cost animates over 3 s.
         int restStamina = curStamina - staminaCost;
         latestStamina = restStamina;
-        // Mathf.Abs keeps the duration positive even if the cost exceeds the current stamina.
-        float time = 0.1f * Mathf.Abs(restStamina);
+        // Mathf.Abs keeps the duration positive.
+        float time = 0.1f * Mathf.Abs(staminaCost);
         staminaDisplay.stamina.init(curStamina);
         harvestResult.text = "+0";
         CCActionInterval harvestAction = CCSequence.Create(
