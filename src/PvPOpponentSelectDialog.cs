@@ -454,6 +454,7 @@ public class PvPOpponentSelectDialog : UIDialog {
             miniMap.gameObject.SetActive(true);
         }
         base.show();
+        infoBtn.show();
         updateInfo();
     }
 

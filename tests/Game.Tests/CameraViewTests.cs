@@ -52,6 +52,12 @@ namespace Game.Tests
             Host.Wait(3);
             PvPOpponentSelectDialog dialog = BattleTests.OpenTheRaidOpponent();
             foreach (Component button in new Component[] { dialog.attackBtn, dialog.exitBtn, dialog.refreshBtn }) AssertInView(button.gameObject);
+            GameObject info = dialog.transform.Find("BottomLeft/InfoBtn").gameObject;
+            Assert.False(info.GetComponent<UIButton>().isHiding());
+            AssertInView(info);
+            PlayerHost.Player.Tap(info);
+            Assert.False(dialog.transform.Find("InfoBubble").GetComponent<UIIcon>().isHiding());
+            PlayerHost.Player.Tap(dialog.transform.Find("InfoBubble/CancelBtn").gameObject);
             PlayerHost.Player.Tap(dialog.exitBtn.gameObject);
             PlayerHost.Player.Tap("WindowManager/PvPDialogs/CombatModeSelectDialog/ButtonCancel");
             PlayerHost.Player.Tap("WindowManager/NaviBars/GuildMenuNaviBar/ReturnButton");
