@@ -149,7 +149,7 @@ public class PvPlogSummaryInfoObject
 			LitJson.JsonToValue.Int (json, "defAddRank", -1),
 			LitJson.JsonToValue.Int (json, "revengeCost", -1),
 			LitJson.JsonToValue.Bool (json, "canTryAgain", false), 
-			LitJson.JsonToValue.FloatArray (json, "ghostFires", null),
+			LitJson.JsonToValue.FloatArray (json, "ghostFires", new float[0]),
 			LitJson.JsonToValue.Bool (json, "replay", false)
 		);
 	}
