@@ -364,7 +364,10 @@ public class SLGtribalManager : MonoBehaviour
 
         currentEventType = selectEventType(currentEventReward);
         if (currentEventType < 0)
+        {
+            currentEventReward = null;
             yield break;
+        }
 
         eventIssuer = eventSettings[(TribalEventType)currentEventType].startEvent(dbManager, this, slgPeopleManager, currentEventReward); // Issue event based on type
     }
@@ -514,6 +517,7 @@ public class SLGtribalManager : MonoBehaviour
 
             return xpos.x.CompareTo(ypos.x);
         });
+        bigGhostFires.Sort((x, y) => x.transform.position.x.CompareTo(y.transform.position.x));
         // Assumes at least one big fire exists. Big fires within 0.1 of the current anchor x are
         // fanned out 0.2 to the left each, so three at x=5 end at 5, 4.8 and 4.6. Each one also
         // gets z -0.02*i so no two share a depth.
@@ -661,6 +665,8 @@ public class SLGtribalManager : MonoBehaviour
         bigGhostFires.Clear();
         ghostfires.Clear();
         dirtsAndFires.Clear();
+        ghostfireTimer = 0f;
+        harvestingGhostfire = false;
     }
     public void pauseHarvestGhostfireCountdown()
     {

@@ -486,6 +486,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEventNoVillagerIsThereToAskForIsDroppedAndTheNextOneIsStillAskedFor()
+        {
+            string tribe = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "TribalAction", "readTribalInfo.json"));
+            server = Play.StartGame(Play.Replies(("TribalAction/readTribalInfo", System.Text.RegularExpressions.Regex.Replace(tribe, "\"people\": \\[[^\\]]*\\]", "\"people\": []"))));
+            Host.Wait(51);
+            Assert.Single(Calls(server, "TribalAction/startTribalEvent"));
+            Host.Wait(60);
+            Assert.Equal(2, Calls(server, "TribalAction/startTribalEvent").Length);
+        }
+
+        [Fact]
         public void AMailWithAGiftIsReadAtThePostOfficeAndTheGiftTaken()
         {
             server = Play.StartGame();
