@@ -151,10 +151,11 @@ public class SellSoulBoneDialog : UIDialog
         else
         {
             // The price is subtracted only if an item with the same soulBoneID is in the list.
-            if (selectedSoulBoneInList.Find(x => x.soulBoneID == data.soulBoneID) != null)
+            SoulBoneInfoObject found = selectedSoulBoneInList.Find(x => x.soulBoneID == data.soulBoneID);
+            if (found != null)
             {   
-                selectedSoulBoneInList.Remove(data);
-                int amountToSubtract = -SoulBoneInfoObject.getSalePrice(data.level, data.star);
+                selectedSoulBoneInList.Remove(found);
+                int amountToSubtract = -SoulBoneInfoObject.getSalePrice(found.level, found.star);
                 salePrice += amountToSubtract;
                 salePriceLabel.setText(salePrice.ToString());
             }
