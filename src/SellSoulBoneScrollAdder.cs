@@ -68,7 +68,7 @@ public class SellSoulBoneScrollAdder : UIScrollFieldAdder
 			// more than 15 items.
 			content.height = padding.y + padding.w;
 			content.height += items[0].GetComponent<UIComponent>().height * Mathf.Ceil((float)soulBoneList.Count / (float)itemInRow);
-			content.height += (margin.x + margin.z) * Mathf.Ceil((float)soulBoneList.Count / (float)itemInRow);
+			content.height += (margin.y + margin.w) * Mathf.Ceil((float)soulBoneList.Count / (float)itemInRow);
 			
 			// The content is never shorter than the view.
 			if(content.height < scrollField.height)
