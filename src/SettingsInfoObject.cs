@@ -63,7 +63,7 @@ public class SettingsInfoObject
 
 	public override int GetHashCode ()
 	{
-		return base.GetHashCode ();
+		return (bgm ? 1 : 0) | (sfx ? 2 : 0);
 	}
 
 	/// <summary>
