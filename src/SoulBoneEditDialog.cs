@@ -180,9 +180,9 @@ public class SoulBoneEditDialog : UIDialog
 				_value1 = SoulBoneSet.getValueForSoulBoneType(SoulBoneType.stableDefend, soulBoneSet, dbManager.tribeInfo, dbManager);
 				_value2 = _dinoStatic.defense;
 				_value3 = SoulBoneSet.getValueForSoulBoneType(SoulBoneType.percentDefend, soulBoneSet, dbManager.tribeInfo, dbManager);
-				// Here the static defense is added to the flat bonus before the percent applies.
-				// For example, (10 + 50) * 0.1 gives "+6".
-				defendLabel.setText("+" + Mathf.FloorToInt( (_value1 + _value2) * _value3) );
+				// Like ATK and HP, the percent scales the static defense plus the flat bonus, which
+				// adds on top. For example, 10 + (10 + 50) * 0.1 gives "+16".
+				defendLabel.setText("+" + Mathf.FloorToInt( _value1 + (_value1 + _value2) * _value3) );
 			}
 		}else{
 			float _value1 = SoulBoneSet.getValueForSoulBoneType(SoulBoneType.stableATk, soulBoneSet, dbManager.tribeInfo, dbManager);
@@ -262,7 +262,7 @@ public class SoulBoneEditDialog : UIDialog
 		}
 		if(string.IsNullOrEmpty(setContent)){
 			yield return StartCoroutine( SystemDialog.confirmDialog(dbManager.localeString(new string[]{"dialogs","createGuild","bandAndTagNameNullOrEmpty"}),string.Empty) );
-			inputBox.content = setContent;
+			inputBox.content = name;
 			setNamedSituation = namedSituation.unpermitted;
 			yield break;
 		}
