@@ -166,6 +166,10 @@ public class StoreNavigationDisplay : UIIcon
                 lvTens.hide();
             }
         }
+        else
+        {
+            lv.hide();
+        }
     }
 
     public void setHint()
