@@ -234,6 +234,10 @@ public class StorePromotionDisplay : UIIcon {
 	/// and amount 400 gives (2 + 100/300)/3 ≈ 0.78.
 	/// </summary>
 	private float checkProgressSituation() {
+		// With every condition reached no box records an index, and the bar is full.
+		if (storeEvent.amount >= storeEventData.condictions[storeEventData.condictions.Length - 1]) {
+			return 1f;
+		}
 		int prevRewardNum = lastGotRewardNum + 1;
 		int lastRequirdNum = (lastGotRewardNum > 0) ? lastGotRewardNum : 0;
 		int nextRequirdNum = 0;

@@ -148,9 +148,9 @@ namespace Game.Tests
         }
 
         /// <summary>Starts the game, opens the store's promotions and gives the panel of the event with this title.</summary>
-        StorePromotionDisplay OpenThePromotionsAt(string title)
+        StorePromotionDisplay OpenThePromotionsAt(string title, params string[] replyFolders)
         {
-            server = Play.StartGame();
+            server = Play.StartGame(replyFolders);
             Host.Wait(10);
             WindowManager.getRuntime().open("storeDialogs", StoreDialogs.StoreDialogEntry.shop);
             Host.Wait(3);
@@ -187,6 +187,16 @@ namespace Game.Tests
             Host.Frames(5);
             Assert.True(info.isHiding());
             Assert.False(GameObject.Find("WindowManager/StoreDialogs/StoreDialog").GetComponent<StoreDialog>().isHiding());
+        }
+
+        [Fact]
+        public void APromotionWhoseOnlyConditionIsReachedShowsAFullBar()
+        {
+            string statics = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "replies", "StaticAction", "readStaticData.json"));
+            // 200 refilled of a single condition 100.
+            StorePromotionDisplay promotion = OpenThePromotionsAt("Refill bonus", Play.Replies(("StaticAction/readStaticData", statics.Replace("\"conditions\": [100, 300, 600]", "\"conditions\": [100]"))));
+            Assert.False(promotion.isHiding());
+            Assert.Equal(1f, promotion.promotionProgressBar.hp, 3);
         }
 
         [Fact]
