@@ -49,15 +49,15 @@ public class StorePromotionRewardBoxDisplay : UIIcon {
 			} else {
 				GetComponent<SpriteRenderer>().sprite = normalRewardBox;
 				// The open overlay marks the first unreached box: box 0 when nothing is reached,
-				// or a box whose previous condition is below the amount. Only that box writes
+				// or a box whose previous condition is at or below the amount. Only that box writes
 				// lastGotRewardNum.
 				if (rewardID == 0) {
 					openRewardBox.sprite = openBox;
 					storePromotionDisplay.lastGotRewardNum = rewardID;
-				} else if (storeEventData.condictions[prevRewardID] < storeEvent.amount)  {
+				} else if (storeEventData.condictions[prevRewardID] <= storeEvent.amount)  {
 					openRewardBox.sprite = openBox;
 					storePromotionDisplay.lastGotRewardNum = prevRewardID;
-				} else if (storeEvent.amount <= storeEventData.condictions[prevRewardID]) {
+				} else if (storeEvent.amount < storeEventData.condictions[prevRewardID]) {
 					openRewardBox.sprite = null;
 				}
 				getReward = false;
@@ -73,10 +73,10 @@ public class StorePromotionRewardBoxDisplay : UIIcon {
 				if (rewardID == 0) {
 					openRewardBox.sprite = openBox;
 					storePromotionDisplay.lastGotRewardNum = prevRewardID;
-				} else if (storeEventData.condictions[prevRewardID] < storeEvent.amount)  {
+				} else if (storeEventData.condictions[prevRewardID] <= storeEvent.amount)  {
 					openRewardBox.sprite = openBox;
 					storePromotionDisplay.lastGotRewardNum = prevRewardID;
-				} else if (storeEvent.amount <= storeEventData.condictions[prevRewardID]) {
+				} else if (storeEvent.amount < storeEventData.condictions[prevRewardID]) {
 					openRewardBox.sprite = null;
 				}
 				getReward = false;
