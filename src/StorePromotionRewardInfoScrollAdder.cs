@@ -57,7 +57,7 @@ public class StorePromotionRewardInfoScrollAdder : UIScrollFieldAdder
             // items[0] exists here because more than four rewards means elements were created
             // above. Rows are Ceil(count / itemInRow), so 6 rewards with itemInRow 1 gives 6 rows.
             content.height += items[0].GetComponent<UIComponent>().height * Mathf.Ceil((float)rewards.Count / (float)itemInRow);
-            content.height += (margin.x + margin.z) * Mathf.Ceil((float)rewards.Count / (float)itemInRow);
+            content.height += (margin.y + margin.w) * Mathf.Ceil((float)rewards.Count / (float)itemInRow);
         }
     }
 
