@@ -1,5 +1,5 @@
 /*
- * Sizes the scroll content to the package description: its height is padding.x plus padding.z plus
+ * Sizes the scroll content to the package description: its height is padding.y plus padding.w plus
  * the rendered text height, but never less than the scroll field's own height.
  */
 using UnityEngine;
@@ -17,7 +17,7 @@ public class StorePackageTextScrollAdder : UIScrollFieldAdder {
 		text.setText(storeEventStaticInfoObject.desc);
 
 		content.width = scrollField.width;
-		content.height = padding.x + padding.z + text.GetComponent<Renderer>().bounds.size.y;
+		content.height = padding.y + padding.w + text.GetComponent<Renderer>().bounds.size.y;
 		if (content.height < scrollField.height) {
 			content.height = scrollField.height;
 		}

@@ -47,7 +47,7 @@ public class StorePromotionTextScrollAdder : UIScrollFieldAdder
         content.width = scrollField.width;
         // Height follows the rendered text bounds, so the text must be set before this
         // measurement.
-        content.height = padding.x + padding.z + text.renderer.bounds.size.y;
+        content.height = padding.y + padding.w + text.renderer.bounds.size.y;
 
         // The content is never shorter than the field, so short text does not scroll.
         if (content.height < scrollField.height)
