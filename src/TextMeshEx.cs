@@ -242,7 +242,7 @@ public class TextMeshEx : MonoBehaviour {
                     popFormatTag (tagStart, tagEnd, inputWord.content);
                 }
                 //多行モードかつ横幅を超えた場合は改行
-                if (multiLine && currentLength + pieceLength >= width) {
+                if (multiLine && currentLength > 0 && currentLength + pieceLength >= width) {
                     result += "\n";
                     result += resultPiece;
                     currentLength = pieceLength;
@@ -286,9 +286,9 @@ public class TextMeshEx : MonoBehaviour {
 
     //タグの簡易終了
     private void popFormatTag (List<string> tagStart, List<string> tagEnd, string tag) {
-        // Removes the first open tag with this closing text, not necessarily the innermost. A
+        // Removes the innermost open tag with this closing text. A
         // closing tag with no open match is dropped.
-        int result = tagEnd.FindIndex (x => {
+        int result = tagEnd.FindLastIndex (x => {
             return x == tag;
         });
         if (result >= 0) {
