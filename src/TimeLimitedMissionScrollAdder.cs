@@ -52,10 +52,9 @@ public class TimeLimitedMissionScrollAdder : UIScrollFieldAdder
                 items[i].setMissionData(missionList[i]);
 
                 Vector3 itemOffset = new Vector3(0.02f, 0.0f, -0.1f);
-                float itemheight = items[i].GetComponent<UIComponent>().height;
 
                 // The first row sits below the top padding and margin. Each later row goes below
-                // the one before it by its own height plus both vertical margins.
+                // the one before it by that row's height plus both vertical margins.
                 if (i == 0)
                 {
                     itemOffset.y = -(padding.y + margin.y);
@@ -63,7 +62,7 @@ public class TimeLimitedMissionScrollAdder : UIScrollFieldAdder
                 else
                 {
                     itemOffset.y = items[i - 1].transform.localPosition.y;
-                    itemOffset.y -= (itemheight + margin.w + margin.y);
+                    itemOffset.y -= (items[i - 1].GetComponent<UIComponent>().height + margin.w + margin.y);
                 }
 
                 items[i].transform.localPosition = itemOffset;
@@ -83,9 +82,10 @@ public class TimeLimitedMissionScrollAdder : UIScrollFieldAdder
 
         //Resize content's height
         content.height = padding.y + padding.w;
-        // Assumes every row is as tall as row 0. With padding 0.1 and 0.1, rows of height 1,
+        // Each row adds its own height. With padding 0.1 and 0.1, rows of height 1,
         // margins 0.05 and 0.05 and 3 missions, the height is 0.2 + 3 + 0.3 = 3.5.
-        content.height += (items.Count > 0 ? items[0].GetComponent<UIComponent>().height : 0.0f) * missionList.Count;
+        for (int i = 0; i < missionList.Count; i++)
+            content.height += items[i].GetComponent<UIComponent>().height;
         content.height += (margin.y + margin.w) * missionList.Count;
 
         if (content.height < scrollField.height)
