@@ -782,7 +782,7 @@ v 1005 新增營收 1-4
 		stone.transform.position = new Vector3(1f, 0f, -5.2f);
 		stone.transform.localScale = new Vector3(-1f, 1f, 1f);
 		keen.transform.position = new Vector3(1.5f, 0f, -5.2f);
-		stone.transform.localScale = new Vector3(-1f, 1f, 1f);
+		keen.transform.localScale = new Vector3(-1f, 1f, 1f);
 		yield return this.StartCoroutine( this.moveCameraTo( new Vector3(-0.5f, 2f, 0f) , 1.5f ) );
 	}
 
