@@ -17,6 +17,6 @@ public class TypeEffectController: AbilityEffectController {
 		transform.parent = nowC;
 		Vector3 localP = new Vector3 (transform.localPosition.x, transform.localPosition.y, 0);
 		transform.localPosition = localP;
-		transform.rotation = new Quaternion ();
+		transform.rotation = Quaternion.identity;
 	}
 }
