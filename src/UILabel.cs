@@ -144,19 +144,19 @@ public class UILabel : UIComponent {
 	public static string getGMK1formatedNumber(int number, string format = "GMK1"){
 		string result = string.Empty;
 		if(format.Contains("G") && number >= 1000000000){
-			int digit = Mathf.FloorToInt (number / 1000000000f);
+			int digit = number / 1000000000;
 			result += digit.ToString() + "G";
 			number -= digit * 1000000000;
 		}
 
 		if(format.Contains("M") && number >= 1000000){
-			int digit = Mathf.FloorToInt (number / 1000000f);
+			int digit = number / 1000000;
 			result += digit.ToString() + "M";
 			number -= digit * 1000000;
 		}
 
 		if(format.Contains("K") && number >= 1000){
-			int digit = Mathf.FloorToInt (number / 1000f);
+			int digit = number / 1000;
 			result += digit.ToString() + "K";
 			number -= digit * 1000;
 		}
