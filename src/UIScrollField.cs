@@ -162,13 +162,13 @@ public class UIScrollField : UIComponent {
 			speed.y = 0f;
 		}
 		
-		float minX = (width - scrollContent.width) * (_scaledWidth / width);
+		float minX = Mathf.Min (0f, (width - scrollContent.width) * (_scaledWidth / width));
 		if (pos.x < minX) {
 			pos.x = minX;
 			speed.x = 0f;
 		}
 		
-		float maxY = (scrollContent.height - height) * (_scaledHeight / height);
+		float maxY = Mathf.Max (0f, (scrollContent.height - height) * (_scaledHeight / height));
 		if (pos.y > maxY) {
 			pos.y = maxY;
 			speed.y = 0f;
