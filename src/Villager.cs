@@ -51,7 +51,7 @@ public class Villager : MonoBehaviour {
     if (!isForUI) return;
     cutoffArea = _cutoffArea;
     MaterialPropertyBlock mpb = new MaterialPropertyBlock();
-    mpb.SetVector("_ClippingArea", _cutoffArea);
+    mpb.SetVector("_ClippingArea", _cutoff ? _cutoffArea : new Vector4(-1000, -1000, 2000, 2000));
     GetComponent<Renderer>().SetPropertyBlock(mpb);
     foreach (VillagerAccessory accessory in accessories.Values) {
       accessory.setCutoff(_cutoff, _cutoffArea);
