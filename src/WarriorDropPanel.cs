@@ -111,7 +111,9 @@ public class WarriorDropPanel : UIIcon
                 // once per frame.
                 float moveDistance = 0.1f * Mathf.Abs(lastStamina - people.stamina);
                 CocosAction.RunAction(gameObject, CCActionTween.Create(moveDistance, delegate (double value) {
-                    updateStaminaRenderer((int)value, people.maxStamina);
+                    if (people != null) {
+                        updateStaminaRenderer((int)value, people.maxStamina);
+                    }
                 }, lastStamina, people.stamina));
                 lastStamina = people.stamina;
             }
