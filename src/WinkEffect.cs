@@ -132,6 +132,7 @@ public class WinkEffect : MonoBehaviour {
 		else
 		{
 			effectSetting(fistFlashTime, flashTimes, decay, endAtHide);
+			setEffect = true;
 		}
 		
 	}
