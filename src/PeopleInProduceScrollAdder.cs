@@ -138,7 +138,7 @@ public class PeopleInProduceScrollAdder : UIScrollFieldAdder
 		// The order of the tests matters: villagers take the first slots, the unlock slot sits at
 		// the last target index, and the remaining places below livingAreaSize become empty slots.
 		for (int i = 0; i < laborItems.Count; i++) {
-			if (i < peopleInHouse.Count) {
+			if (i < laborList.Count) {
 				// there is someone in the house
 				laborItems [i].setDataType (PeopleInfoDisplay.DataType.People);
 				laborItems [i].setPeople (laborList [i], getWorkingArea (laborList [i].id));
@@ -241,16 +241,15 @@ public class PeopleInProduceScrollAdder : UIScrollFieldAdder
 
 	void getLaborList()
 	{
-		// With nobody in the house the previous list is left as it is; updateInfo reads no entry
-		// of it, because no slot index is below a count of zero.
+		// A villager the tribe no longer holds is left out, and its place becomes an empty slot.
+		laborList.Clear ();
 		if (peopleInHouse.Count <= 0) {
 			return;
 		}
 
-		laborList.Clear ();
-
 		for (int i = 0; i < peopleInHouse.Count; i++) {
-			laborList.Add (tribalManager.peopleManager.people [peopleInHouse [i]]);
+			if (tribalManager.peopleManager.people.ContainsKey (peopleInHouse [i]))
+				laborList.Add (tribalManager.peopleManager.people [peopleInHouse [i]]);
 		}
 
 		laborList.Sort (sortByQuality);
@@ -417,6 +416,8 @@ public class PeopleInProduceScrollAdder : UIScrollFieldAdder
 	{
 		// reset display to simple
 
+		foldBtn.hide ();
+		backgroundMask.hide ();
 		expandBtn.show ();
 		displayType = PeopleInfoDisplay.Type.Simple;
 		setDisplayType (displayType);
@@ -485,7 +486,7 @@ public class PeopleInProduceScrollAdder : UIScrollFieldAdder
 		for (int i = 0; i < laborItems.Count; i++) {
 			People curPeople = laborItems[i].getPeople();
 
-			if (curPeople.id == ID) {
+			if (curPeople != null && curPeople.id == ID) {
 
 				if (i < 5)
 					res (0);
@@ -504,7 +505,7 @@ public class PeopleInProduceScrollAdder : UIScrollFieldAdder
 
 	public void switchDisplayToIdle(int peopleID)
 	{
-		LaborInfoDisplay curItem = laborItems.Find (x => {return x.getPeople().id == peopleID;});
+		LaborInfoDisplay curItem = laborItems.Find (x => {return x.getPeople() != null && x.getPeople().id == peopleID;});
 
 		if (curItem != null)
 			curItem.switchToIdle();
@@ -543,7 +544,7 @@ public class PeopleInProduceScrollAdder : UIScrollFieldAdder
 	public LaborInfoDisplay getTargetProfessionLabor(People.Profession profession)
 	{
 		foreach(LaborInfoDisplay item in laborItems)
-			if (profession == item.getPeople().profession && item.getPeople ().stamina > 0)
+			if (item.getPeople() != null && profession == item.getPeople().profession && item.getPeople ().stamina > 0)
 				return item;
 
 		return null;
