@@ -101,8 +101,8 @@ public class EnemyPeople : PVPActor, IAminationController{
 					if(house.type == 1){
 						// The integer range gives 0 to 9, and 7 of those 10 values are above 2, so
 						// 70% go home.
-						bool testGohome = Random.Range(0, 10) > 2;
-						if(testGohome){
+						bool goHome = Random.Range(0, 10) > 2;
+						if(goHome){
 							this.peopleGoHome();
 						}else{
 							this.peopleFlee();

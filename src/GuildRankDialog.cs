@@ -89,7 +89,7 @@ public class GuildRankDialog : UIDialog
 		if (isRefresh) {
 			return;
 		}
-		enabledRefreshButton();
+		disableRefreshButton();
 
 		StartCoroutine(getLeaderBoardBandData());
 	}
@@ -104,7 +104,7 @@ public class GuildRankDialog : UIDialog
 		SystemDialog.hideConnectingSplash();
 	}
 
-	void enabledRefreshButton() {
+	void disableRefreshButton() {
 		refreshBtn.GetComponent<SpriteRenderer>().color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		refreshBtn.enabled = false;
 		isRefresh = true;

@@ -428,19 +428,19 @@ public class HouseMiniMapIconCreater : UIContent {
 		//虛位
 		int focusHouseId = -1;
 		//找距離相機最近的
-		float tmpCatchNum = 0f;
-		// Picks the nearest x. An exact 0 ends the search, and tmpCatchNum 0 means nothing is
+		float nearestDistance = 0f;
+		// Picks the nearest x. An exact 0 ends the search, and nearestDistance 0 means nothing is
 		// recorded yet. Ties keep the earlier, larger x. An empty list returns -1.
 		for(int i = 0;i < housePostionX.Count;i++){
-			float tmpDisNum = Mathf.Abs(housePostionX[i] - cameraTransform.position.x);
-			if(tmpDisNum == 0){
+			float distance = Mathf.Abs(housePostionX[i] - cameraTransform.position.x);
+			if(distance == 0){
 				focusHouseId = i;
 				break;
-			}else if(tmpCatchNum == 0){
-				tmpCatchNum =  tmpDisNum;
+			}else if(nearestDistance == 0){
+				nearestDistance =  distance;
 				focusHouseId = i;
-			}else if(tmpDisNum < tmpCatchNum){
-				tmpCatchNum = tmpDisNum;
+			}else if(distance < nearestDistance){
+				nearestDistance = distance;
 				focusHouseId = i;
 			}
 		}

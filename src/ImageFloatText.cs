@@ -241,14 +241,14 @@ public class ImageFloatText : ImageText {
 	public override void setTextLocalScale(Vector3 scaleSize)
 	{
 		for (int i = 0; i <textImages.Count; i++) {
-			Transform tempTextImg__ = textImages[i];
-			if (tempTextImg__ == elementIcon) {
-				tempTextImg__.localScale = new Vector3(tempTextImg__.localScale.x*scaleSize.x, tempTextImg__.localScale.y*scaleSize.y, 1);
+			Transform textImage = textImages[i];
+			if (textImage == elementIcon) {
+				textImage.localScale = new Vector3(textImage.localScale.x*scaleSize.x, textImage.localScale.y*scaleSize.y, 1);
 			}
-			else if (tempTextImg__ == criticalHitIcon) {
-				tempTextImg__.localScale = new Vector3(tempTextImg__.localScale.x*scaleSize.x, tempTextImg__.localScale.y*scaleSize.y, 1);
+			else if (textImage == criticalHitIcon) {
+				textImage.localScale = new Vector3(textImage.localScale.x*scaleSize.x, textImage.localScale.y*scaleSize.y, 1);
 			} else {
-				tempTextImg__.localScale = new Vector3(scaleSize.x, scaleSize.y, 1);
+				textImage.localScale = new Vector3(scaleSize.x, scaleSize.y, 1);
 			}
 		}
 		rearrangement();
@@ -261,10 +261,10 @@ public class ImageFloatText : ImageText {
 		{
 			if (textImages [i] == elementIcon) {
 				//元素图标不能变颜色
-				SpriteRenderer tempSr_ = textImages [i].GetComponent<SpriteRenderer>();
+				SpriteRenderer iconRenderer = textImages [i].GetComponent<SpriteRenderer>();
 				// Keeps the element colour but takes the new alpha, so fades still apply. The crit
 				// icon is left untouched, alpha included.
-				tempSr_.color = new Color(tempSr_.color.r,tempSr_.color.g,tempSr_.color.b,_color.a);
+				iconRenderer.color = new Color(iconRenderer.color.r,iconRenderer.color.g,iconRenderer.color.b,_color.a);
 				continue;
 			} else if (textImages [i] == criticalHitIcon) {
 				//严重暴击图标不能变颜色

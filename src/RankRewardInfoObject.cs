@@ -21,22 +21,22 @@ public class RankRewardInfoObject
 	/// </summary>
 	public RankRewardInfoObject(LitJson.JsonData json)
 	{
-		ItemInfoObject[] gtfs;
+		ItemInfoObject[] giftArray;
 		if (((IDictionary)json).Contains ("gifts")) {
-			gtfs = new ItemInfoObject[json ["gifts"].Count];
+			giftArray = new ItemInfoObject[json ["gifts"].Count];
 			for (int i = 0; i < json ["gifts"].Count; i++) {
-				gtfs [i] = new ItemInfoObject (
+				giftArray [i] = new ItemInfoObject (
 					LitJson.JsonToValue.Int (json ["gifts"] [i], "type", -1),
 					LitJson.JsonToValue.Int (json ["gifts"] [i], "amount", -1), 1);
 			}
 		} else {			
-			gtfs = new ItemInfoObject[0];
+			giftArray = new ItemInfoObject[0];
 		}
 		init(
 			LitJson.JsonToValue.Int(json, "rankGroup", 0), 
 			LitJson.JsonToValue.Int(json, "rank", -1), 
 			LitJson.JsonToValue.Int(json, "standingsPoint", -1), 
-			gtfs);
+			giftArray);
 	}
 
 	public int rankGroup{

@@ -5,11 +5,11 @@ public class UIScrolledInputBox : UIInputBox {
 	protected override void updateInfo (){
 		display.setText (content);
 		
-		float wwwww = display.renderer.bounds.size.x;
+		float textWidth = display.renderer.bounds.size.x;
 		// Text wider than the box less 0.12 of padding is shifted left so its end stays visible:
 		// width 3 with text 4 gives x -1.12.
-		if (wwwww > width - 0.12f) {
-			display.transform.localPosition = new Vector3 (width - wwwww - 0.12f, -0.23f, -0.1f);
+		if (textWidth > width - 0.12f) {
+			display.transform.localPosition = new Vector3 (width - textWidth - 0.12f, -0.23f, -0.1f);
 		} else {
 			display.transform.localPosition = new Vector3 (0.12f, -0.23f, -0.1f);
 		}
