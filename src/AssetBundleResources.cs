@@ -392,18 +392,14 @@ public class AssetBundleResources : MonoBehaviour {
 	{
 		string materialName = soldierID + "_Material (Default)";
 		string assetBundleName = "soldier/soldier_all";
-		var loadedObj = AssetBundleManager.GetLoadedAsset<Material>(assetBundleName,  materialName);
-
-        return loadedObj;
+		return AssetBundleManager.GetLoadedAsset<Material>(assetBundleName,  materialName);
 	}
 
 	public static Material loadSoldierCutoffMaterial(string soldierID) 
 	{
 		string materialName = soldierID + "_Material (Cutoff)";
 		string assetBundleName = "soldier/soldier_all";
-		var loadedObj = AssetBundleManager.GetLoadedAsset<Material>(assetBundleName,  materialName);
-
-        return loadedObj;
+		return AssetBundleManager.GetLoadedAsset<Material>(assetBundleName,  materialName);
 	}
 
 	public IEnumerator loadPvpBuffData ()

@@ -69,9 +69,7 @@ public class DummyPVPManager : MonoBehaviour
 
     string findData(string entry)
     {
-        string sAction = string.Empty;
-
-        return sAction;
+        return string.Empty;
     }
     void initDatabase()
     {

@@ -253,8 +253,7 @@ public class HouseMiniMapIconCreater : UIContent {
 
 	private HouseMiniMapIcon getHouseIconWithProstionID(int prostionID){
 		//用prostionID尋找需要被改變的房子
-		HouseMiniMapIcon icon = houseMiniMapIcons.Find((x)=>(x.houseID == prostionID));
-		return icon;
+		return houseMiniMapIcons.Find((x)=>(x.houseID == prostionID));
 	}
 
 	//增加生成房子

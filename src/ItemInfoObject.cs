@@ -362,9 +362,7 @@ public class ItemInfoObject
         /// <returns>Item SoulBoneInfo class</returns>
         public static ItemInfoObject.SoulBoneInfo getSoulBoneInfo(int soulBoneID)
         {
-            SoulBoneInfo info = new ItemInfoObject.SoulBoneInfo(soulBoneID);
-
-            return info;
+            return new ItemInfoObject.SoulBoneInfo(soulBoneID);
         }
 
 

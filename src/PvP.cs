@@ -229,7 +229,6 @@ public class PvPSetInfoObject {
 	}
 
 	public List<ItemInfoObject> getWinRewardsList() {
-		var ret = new List<ItemInfoObject>();
-		return ret;
+		return new List<ItemInfoObject>();
 	}
 }

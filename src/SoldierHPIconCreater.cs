@@ -314,10 +314,7 @@ public class SoldierHPIconCreater : UIContent
 		int r = soldierIndex / (columm);
 		
 		
-		Vector3 _pos = new Vector3(width/2 +(width + padding.x) * c, -(height/2 +  (height + margin.y) * r), 0);
-		
-		
-		return _pos;
+		return new Vector3(width/2 +(width + padding.x) * c, -(height/2 +  (height + margin.y) * r), 0);
 		
 	}
 	
@@ -332,9 +329,7 @@ public class SoldierHPIconCreater : UIContent
 		
 		int _soldierIndex = list.FindIndex(a=> a == icon);
 		
-		int _soldierCount = getSoldiersNumberBeforeIconList(_listIndex) + _soldierIndex;
-		
-		return _soldierCount;
+		return getSoldiersNumberBeforeIconList(_listIndex) + _soldierIndex;
 	}
 	
 	

@@ -241,8 +241,7 @@ public class UIScrollField : UIComponent {
 	}
 	
 	private Vector2 getMousePosition (){
-		Vector2 position = (Vector2)CameraControl.convertMousePositionToWorld (Input.mousePosition, 0f) - (Vector2)transform.position;
-		return position;
+		return (Vector2)CameraControl.convertMousePositionToWorld (Input.mousePosition, 0f) - (Vector2)transform.position;
 	}
 	
 	private Vector2 adjustSpeedToSnap (Vector2 speed){
