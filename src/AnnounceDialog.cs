@@ -57,7 +57,7 @@ public class AnnounceDialog : UIDialog
         // Confetti spawns 0.3 s apart, so 4 anchors add 1.2 s before the wait starts.
         for(int i = 0; i < confettiAnchors.Length; ++i)
         {
-            Transform t  = Instantiate(confettiPrefab, confettiAnchors[i].position, Quaternion.identity) as Transform;
+            Transform t  = Instantiate(confettiPrefab, confettiAnchors[i].position, Quaternion.identity);
             t.parent = confettiAnchors[i];
             yield return new WaitForSeconds(0.3f);
         }

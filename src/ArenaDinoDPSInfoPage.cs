@@ -144,7 +144,7 @@ public class ArenaDInoDPSInfoPage : UIIcon
         dpsFromLv = dps * 0.05f * dynamicData.soulLevel;
         soulLvLabel.text = "+" + dpsFromLv.ToString("0");
 
-        dpsFromSkin = (float)DinoSkinStaticInfoObject.getSkillsEffect(dynamicData, dbManager, 0, DinoSkinSkillType.ATK);
+        dpsFromSkin = DinoSkinStaticInfoObject.getSkillsEffect(dynamicData, dbManager, 0, DinoSkinSkillType.ATK);
         skinLabel.text = "+" + dpsFromSkin.ToString("0");
 
         // Find returns null when this dinosaur has no soul-bone set. Every soul-bone term below
@@ -185,7 +185,7 @@ public class ArenaDInoDPSInfoPage : UIIcon
         float chit, chitFromSoulbone, chitd, chitdFromSoulbone;
 
         // The rate is stored as a fraction. For example, 0.15 displays as "15%".
-        chit = (float)(staticData.criticalHitRate * 100f);
+        chit = staticData.criticalHitRate * 100f;
         chitFromSoulbone = 0;
 
         baseChitLabel.text = chit.ToString("0") + "%";

@@ -118,7 +118,7 @@ public class ArenaDinoHpInfoPage : UIIcon
         hpFromLv = hp * 0.05f * dynamicData.soulLevel;
         soulLvLabel.text = "+" + hpFromLv.ToString("0");
 
-        hpFromSkin = (float)DinoSkinStaticInfoObject.getSkillsEffect(dynamicData, dbManager, 0, DinoSkinSkillType.HP);
+        hpFromSkin = DinoSkinStaticInfoObject.getSkillsEffect(dynamicData, dbManager, 0, DinoSkinSkillType.HP);
         skinLabel.text = "+" + hpFromSkin.ToString("0");
 
         SoulBoneSet soulBoneSet = dbManager.tribeInfo.soulBoneSetList.Find(x => x.dinoID == dynamicData.id);

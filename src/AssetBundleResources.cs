@@ -283,7 +283,7 @@ public class AssetBundleResources : MonoBehaviour {
 		AssetBundleLoadAssetOperation request = null;
 		yield return getRuntime().StartCoroutine(loadAssetAsync(()=>AssetBundleManager.LoadAssetAsync(assetBundleName, assetName, typeof(GameObject)), (r)=> {request = r;}));
 		var backgroundObj = request.GetAsset<GameObject>();
-		setBackground (((GameObject)GameObject.Instantiate (backgroundObj, origin, Quaternion.identity)).GetComponent<Background> ());
+		setBackground (GameObject.Instantiate (backgroundObj, origin, Quaternion.identity).GetComponent<Background> ());
 	}
 	
 	public static IEnumerator loadAudioBGM(Action<AudioClip[]> setAudioClips) 
@@ -342,7 +342,7 @@ public class AssetBundleResources : MonoBehaviour {
 		string assetBundleName = dinoAssetBundleName(dinoSkinID);
 		GameObject prefab = null;
 		yield return getRuntime().StartCoroutine(loadDinoPrefab(dinoSkinID, (obj)=> {prefab = obj;}));
-		var dinoObj = (GameObject)GameObject.Instantiate(prefab, position, rotation);
+		var dinoObj = GameObject.Instantiate(prefab, position, rotation);
 		// Registers the instance so that its bundle is kept until the instance is destroyed.
 		// loadDinoPrefab alone does not track anything.
 		getRuntime().dinoResourceUsing.addUsing(assetBundleName, dinoObj);

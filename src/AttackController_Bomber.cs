@@ -10,7 +10,7 @@ public class AttackController_Bomber : AttackController {
 		PVPActor _self = (PVPActor)battleActor;
 		// The bomb effect gets copies because the base call below clears the originals. When the
 		// effect finishes, the actor destroys itself through onSlaveDestroy.
-		Transform attackEffect = GameObject.Instantiate(effectPrefab  ,transform.position,Quaternion.identity )as Transform;
+		Transform attackEffect = GameObject.Instantiate(effectPrefab  ,transform.position,Quaternion.identity );
 		AbilityEffectController aec =attackEffect.GetComponent<AbilityEffectController>();
 		aec.passOrderList = new List<IBattleOrder>( passOrderList);
 		aec.buffList  = new List<IBattleBuff> ( buffList);

@@ -64,7 +64,7 @@ public class AttackController_Striker : AttackController {
 					attackPatternGameObjects .AddRange(  attackPatternList[i].getAttackActorTransform());
 				}
 				for(int i = 0;i <attackPatternGameObjects.Count;i++){
-					Transform effectPrefab = GameObject.Instantiate( effectMakeInfoList[j].abilityEffect ,new Vector3(),Quaternion.identity )as Transform;
+					Transform effectPrefab = GameObject.Instantiate( effectMakeInfoList[j].abilityEffect ,new Vector3(),Quaternion.identity );
 					AbilityEffectController aec =effectPrefab.GetComponent<AbilityEffectController>();
 					aec.setHitTarget( attackPatternGameObjects[i]  );
 				}

@@ -57,7 +57,7 @@ public class Background : MonoBehaviour
 		p.x = from;
 		tile.position = p;
 		for (float x = from + width; x < to; x += width) {
-			Transform copy = (Transform)Instantiate(tile, new Vector3(x, p.y, p.z), tile.rotation);
+			Transform copy = Instantiate(tile, new Vector3(x, p.y, p.z), tile.rotation);
 			copy.SetParent(layer, true);
 		}
 	}

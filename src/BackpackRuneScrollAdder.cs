@@ -92,7 +92,7 @@ public class BackpackRuneScrollAdder : UIScrollFieldAdder
 
 	protected override void createNewElement(int i)
 	{
-		Transform newItem = (Instantiate(runeDisplayPrefab) as Transform);
+		Transform newItem = Instantiate(runeDisplayPrefab);
 		newItem.GetComponent<BackpackRuneDisplay>().initialize();
 		items.Add(newItem);
 
@@ -102,7 +102,7 @@ public class BackpackRuneScrollAdder : UIScrollFieldAdder
 		{
 			// The drag handle is loaded from resources and sits slightly in front of its row (z
 			// -0.1).
-			Transform drager = Instantiate(Resources.Load<Transform>("UI/HouseDialog/RuneDrager")) as Transform;
+			Transform drager = Instantiate(Resources.Load<Transform>("UI/HouseDialog/RuneDrager"));
 			newItem.GetComponent<UIIcon>().addChild(drager.GetComponent<UIIcon>());
 			drager.parent = newItem;
 			drager.localPosition = new Vector3(0, 0, -0.1f);

@@ -93,7 +93,7 @@ public class BackpackSoulBoneScrollAdder : UIScrollFieldAdder
 
 	protected override void createNewElement(int i)
 	{
-		Transform newItem = (Instantiate(soulBoneDisplayPrefab) as Transform);
+		Transform newItem = Instantiate(soulBoneDisplayPrefab);
 		newItem.GetComponent<SoulBoneDisplay>().initialize(true, false);
 		newItem.GetComponent<SoulBoneDisplay>().selectEvent += dragCtrl.selectSoulBone;
 

@@ -49,7 +49,7 @@ public class BattleEffectCreateManager : MonoBehaviour
 		if (prefab == null) {
 			return null;
 		}
-		Transform effect = GameObject.Instantiate(prefab, position, Quaternion.identity) as Transform;
+		Transform effect = GameObject.Instantiate(prefab, position, Quaternion.identity);
 		EffectEntry entry = new EffectEntry();
 		entry.effect = effect;
 		entry.remainFrames = effectLifeFrames;

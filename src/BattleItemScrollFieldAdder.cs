@@ -99,7 +99,7 @@ public class BattleItemScrollFieldAdder : UIScrollFieldAdder
 
     protected override void createNewElement(int i)
     {
-        Transform go = Object.Instantiate(backpackItemDisplayPrefab) as Transform;
+        Transform go = Object.Instantiate(backpackItemDisplayPrefab);
         go.GetComponent<ItemDisplay>().initialize(true, false);
         go.GetComponent<UIEventListener>().OnDragStartDelegateList += battleItemDialog.startDrag;
         items.Add(go);

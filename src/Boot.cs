@@ -45,7 +45,7 @@ public class Boot : MonoBehaviour
 	/// <summary>A view kept across scenes, under the name the code finds it by.</summary>
 	public static Transform createPersistent (string view, string name)
 	{
-		Transform t = (Transform)Instantiate (Resources.Load<Transform> (view));
+		Transform t = Instantiate (Resources.Load<Transform> (view));
 		t.name = name;
 		DontDestroyOnLoad (t.gameObject);
 		return t;

@@ -100,7 +100,7 @@ public class CameraControl : MonoBehaviour
 		fader.initialize ();
 		// One filter for the rig, however often a scene initializes it again.
 		if (filter == null) {
-			filter = ((Transform)Instantiate (Resources.Load<Transform> ("Camera/CameraFilter"))).GetComponent<CameraFilter> ();
+			filter = Instantiate (Resources.Load<Transform> ("Camera/CameraFilter")).GetComponent<CameraFilter> ();
 			DontDestroyOnLoad (filter.gameObject);
 			filter.initialize ();
 		}

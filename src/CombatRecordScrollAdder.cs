@@ -90,7 +90,7 @@ public class CombatRecordScrollAdder : UIScrollFieldAdder
 
 	protected override void createNewElement(int i)
 	{
-		Transform row = (Transform)Instantiate(recordPrefab);
+		Transform row = Instantiate(recordPrefab);
 		items.Add(row);
 		content.addChild(row.GetComponent<UIComponent>());
 		float itemHeight = row.GetComponent<UIComponent>().height;

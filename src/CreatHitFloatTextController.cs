@@ -166,7 +166,7 @@ public class CreatHitFloatTextController : MonoBehaviour {
 			// the offset wraps to 0 at 5, after 5000 texts.
 			postionZ += 0.001f;
 			postionZ = postionZ >= 5 ? 0 : postionZ;
-			defenseFloatTextClone = (Transform)Instantiate (defenseFloatText, creatPosition, Quaternion.identity);
+			defenseFloatTextClone = Instantiate (defenseFloatText, creatPosition, Quaternion.identity);
 		}
 		//設定判定文字與詠唱
 		if (imageFloatTextInfos.Count != 0) {
@@ -261,7 +261,7 @@ public class CreatHitFloatTextController : MonoBehaviour {
 		if (pvpFloatText != null) {
 			// Spawns at this actor's x and y, on the float text layer's depth.
 			Vector3 creatPosition = new Vector3 (transform.position.x, transform.position.y, floatTextLayer.position.z);
-			pvpFloatTextClone = (Transform) Instantiate (pvpFloatText, creatPosition, Quaternion.identity);
+			pvpFloatTextClone = Instantiate (pvpFloatText, creatPosition, Quaternion.identity);
 		}
 
 		return pvpFloatTextClone;

@@ -23,7 +23,7 @@ public class CreatSummonGemController : MonoBehaviour {
 		GameObject highLightLayer = GameObject.Find ("HightLightLayer");
 		// The layer z is added to this object's z, not put in its place.
 		float zPostion = highLightLayer != null ? highLightLayer.transform.position.z : this.transform.position.z;
-		Transform summonGemClone = (Transform) Instantiate(summonGemPrefab, transform.position + new Vector3(0.0f, 0.0f, zPostion - 0.5f), Quaternion.identity);
+		Transform summonGemClone = Instantiate(summonGemPrefab, transform.position + new Vector3(0.0f, 0.0f, zPostion - 0.5f), Quaternion.identity);
 		
 		//輸出力量比
 		float direction = Random.Range (directionMin, directionMax);

@@ -42,7 +42,7 @@ public class CreateTreasureController : MonoBehaviour {
 		//try to get layer
 		GameObject highLightLayer = GameObject.Find ("HightLightLayer");
 		float zPostion = highLightLayer != null ? highLightLayer.transform.position.z : this.transform.position.z;
-		Transform treasureClone = (Transform) Instantiate(treasurePrefab, transform.position + new Vector3(0.0f, 0.0f, zPostion - 0.5f), Quaternion.identity);
+		Transform treasureClone = Instantiate(treasurePrefab, transform.position + new Vector3(0.0f, 0.0f, zPostion - 0.5f), Quaternion.identity);
 		
 		//輸出力量比
 		float direction = Random.Range (directionMin, directionMax);

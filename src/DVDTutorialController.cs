@@ -24,7 +24,7 @@ public class DVDTutorialController : MonoBehaviour
 		}
 		yield return new WaitForSeconds(1f);
 		dvdGameManager.pause = true;
-		Transform bubbleObject = Instantiate(Resources.Load<Transform>("PvE/Tutorial/TalkBubble_Small")) as Transform;
+		Transform bubbleObject = Instantiate(Resources.Load<Transform>("PvE/Tutorial/TalkBubble_Small"));
 		CutsceneTalkBubble talkBubble = bubbleObject.GetComponent<CutsceneTalkBubble>();
 		talkBubble.initialize(null);
 		Transform battlePoint = dvdGameManager.uiController.battlePointUI.transform;

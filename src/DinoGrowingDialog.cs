@@ -74,7 +74,7 @@ public class DinoGrowingDialog : UIDialog
 		itemGray = new SpriteSheet("UI/MenuDialog/Textures/LevelUp_gray");	
 	
 		transform.Find("Title").GetComponent<TextMeshEx>().setText(dbManager.localeString(new object[]{"dialogs", "growing", "title"}));
-		((TextMeshEx)confirm.transform.Find ("Label").GetComponent<TextMeshEx> ()).setText (dbManager.localeString(new object[]{"dialogs", "growing"}));
+		confirm.transform.Find ("Label").GetComponent<TextMeshEx> ().setText (dbManager.localeString(new object[]{"dialogs", "growing"}));
 	
 		UIEventListener listener;
 	
@@ -142,7 +142,7 @@ public class DinoGrowingDialog : UIDialog
 		if(requiredItem != null && requiredItem.amount > 0)
 		{
 			confirm.enabled = true;
-			((UILabel)confirm.transform.Find ("Label").GetComponent<UILabel> ()).color = new Color(1f, 1f, 1f, 1f);
+			confirm.transform.Find ("Label").GetComponent<UILabel> ().color = new Color(1f, 1f, 1f, 1f);
 			
 			itemIcon.sprite = dbManager.getItemIcon (requiredItem.type);
 			
@@ -154,7 +154,7 @@ public class DinoGrowingDialog : UIDialog
 			// hint then names the item and the zone, which is the same cap/10 value used in the
 			// id.
 			confirm.enabled = false;
-			((UILabel)confirm.transform.Find ("Label").GetComponent<UILabel> ()).color = new Color(0.5f, 0.5f, 0.5f, 1f);
+			confirm.transform.Find ("Label").GetComponent<UILabel> ().color = new Color(0.5f, 0.5f, 0.5f, 1f);
 			
 			itemIcon.sprite = itemGray.get(((DatabaseManager.ItemType)requiredItemID).ToString());
 			hint.setText(string.Format(dbManager.localeString(new object[]{"dialogs", "growing", "needItem"}), "<color=#8effb6ff>[" + dbManager.localeString(new object[]{"items", ((DatabaseManager.ItemType)requiredItemID).ToString(), "name"}) + "]</color>" , "<color=#9FFFFFFF>[zone " + levelCap/10 + "]</color>"));

@@ -14,7 +14,7 @@ public class DinoSkillActor : MonoBehaviour
 		if (target == null || highlightPrefab == null) {
 			return;
 		}
-		Transform mark = GameObject.Instantiate(highlightPrefab, target.position, Quaternion.identity) as Transform;
+		Transform mark = GameObject.Instantiate(highlightPrefab, target.position, Quaternion.identity);
 		mark.parent = target;
 		Destroy(mark.gameObject, highlightTime);
 	}

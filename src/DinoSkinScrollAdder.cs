@@ -138,7 +138,7 @@ public class DinoSkinScrollAdder : UIScrollFieldAdder
 	}
 
 	private DinoSkinListDisplay createNewElement (int skinID, int[] seriesArray) {
-		DinoSkinListDisplay newItem = (GameObject.Instantiate(skinDisplayPrefab)as Transform).GetComponent<DinoSkinListDisplay>();
+		DinoSkinListDisplay newItem = GameObject.Instantiate(skinDisplayPrefab).GetComponent<DinoSkinListDisplay>();
 		newItem.initialize(dinoLabDialog);
 		newItem.setSkin(dbManager.dinoSkinsStatic[skinID], seriesArray);
 		content.addChild(newItem);
@@ -148,7 +148,7 @@ public class DinoSkinScrollAdder : UIScrollFieldAdder
 	}
 
 	private Transform createNewLabel (int seriesID) {
-		Transform title = (GameObject.Instantiate(seriesLabelPrefab) as Transform);
+		Transform title = GameObject.Instantiate(seriesLabelPrefab);
 		title.GetComponent<TextMeshEx>().setText(dbManager.localeString("dinoSkins","series",seriesID.ToString()));
 		content.addChild(title.GetComponent<UIComponent>());
 		title.localPosition = new Vector3(0, 0, 50);

@@ -168,7 +168,7 @@ public class DummyPVPManager : MonoBehaviour
         // Quick Start builds the offence People with this empty summary.
         dbm.guildSummary = new GuildSummaryInfoObject();
 
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         startupDone = true;
     }

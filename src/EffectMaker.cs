@@ -18,7 +18,7 @@ public class EffectMaker : MonoBehaviour {
 		if(make){
 			// The inspector prefab wins; otherwise the effect is loaded from Resources under
 			// Soldier/ by effectName.
-			Transform instant_effect = effectPrefab != null ? effectPrefab : (Transform) Resources.Load<Transform>("Soldier/"+effectName);
+			Transform instant_effect = effectPrefab != null ? effectPrefab : Resources.Load<Transform>("Soldier/"+effectName);
 			Instantiate (instant_effect, transform.position, Quaternion.identity);
 			// Cleared so each toggle spawns exactly one effect.
 			make = false;

@@ -232,7 +232,7 @@ public class EnemyPeople : PVPActor, IAminationController{
 
 		transform.localScale = new Vector3(-1, 1, 1);
 
-		eventIssuer = (Transform) Object.Instantiate (Resources.Load<Transform> ("UI/DialogBubbles/EventIssuer"), //src
+		eventIssuer = Object.Instantiate (Resources.Load<Transform> ("UI/DialogBubbles/EventIssuer"), //src
 		                                              new Vector3(transform.position.x, transform.position.y + 1.0f, transform.position.z), //pos
 		                                              Quaternion.identity); //rotation
 

@@ -59,7 +59,7 @@ public class FormulaScrollAdder : UIScrollFieldAdder
 		}
 
 		foreach(var item in dbManager.formulaSettings) {
-			if ((int)manufacturePage.sortingOption <= item.Value.formulaId && item.Value.formulaId < (int)manufacturePage.sortingOption + 5) {
+			if (manufacturePage.sortingOption <= item.Value.formulaId && item.Value.formulaId < manufacturePage.sortingOption + 5) {
 				recipeList.Add (item.Value);
 			}
 		}

@@ -183,7 +183,7 @@ public class FriendListScrollAdder : UIScrollFieldAdder {
 	}
 
 	protected override void createNewElement(int i){
-		Transform newFriendDisplay = (Transform)Object.Instantiate(friendDisplayPrefab);
+		Transform newFriendDisplay = Object.Instantiate(friendDisplayPrefab);
 		newFriendDisplay.GetComponent<FriendDisplay>().initialize(FriendDialog.FriendPages.list, friendListPage, null);
 		items.Add(newFriendDisplay);
 		content.addChild(newFriendDisplay.GetComponent<UIIcon>());

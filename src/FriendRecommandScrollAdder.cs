@@ -118,7 +118,7 @@ public class FriendRecommandScrollAdder : UIScrollFieldAdder {
 	}
 
 	protected override void createNewElement(int i){
-		Transform newFriendDisplay = (Transform)Object.Instantiate(friendDisplayPrefab);
+		Transform newFriendDisplay = Object.Instantiate(friendDisplayPrefab);
 		newFriendDisplay.GetComponent<FriendDisplay>().initialize(FriendDialog.FriendPages.recommand, null, friendRecommandPage);
 		items.Add(newFriendDisplay);
 		content.addChild(newFriendDisplay.GetComponent<UIIcon>());

@@ -45,10 +45,10 @@ public class GuildRankDisplay : UIIcon
 		iconCup = transform.Find("IconCup").GetComponent<UIIcon>();
 		guildRanking = transform.Find("GuildRanking").GetComponent<UILabel>();
 
-		goldMedal = (Sprite)Resources.Load<Sprite>("UI/RankingDialog/Textures/icon_NO1");
-		silverMedal = (Sprite)Resources.Load<Sprite>("UI/RankingDialog/Textures/icon_NO2");
-		bronzeMedal = (Sprite)Resources.Load<Sprite>("UI/RankingDialog/Textures/icon_NO3");
-		normalMedal = (Sprite)Resources.Load<Sprite>("UI/RankingDialog/Textures/icon_RankAfter4");
+		goldMedal = Resources.Load<Sprite>("UI/RankingDialog/Textures/icon_NO1");
+		silverMedal = Resources.Load<Sprite>("UI/RankingDialog/Textures/icon_NO2");
+		bronzeMedal = Resources.Load<Sprite>("UI/RankingDialog/Textures/icon_NO3");
+		normalMedal = Resources.Load<Sprite>("UI/RankingDialog/Textures/icon_RankAfter4");
 
 		transform.Find("TotalLVTitle").GetComponent<TextMeshEx>().setText(dbManager.localeString("dialogs", "createGuild", "totalBandSkillLv"));
 

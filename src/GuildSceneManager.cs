@@ -79,7 +79,7 @@ public class GuildSceneManager : MonoBehaviour
 		bgm.initialize();
 		bgm.play(new []{"bg_village_v1.0", "bg_pvedrama_v1.0", "bg_village_v1.1"}, BGMspeaker.BGMplayMode.shuffle);
 
-		var bg = (GameObject)Instantiate(Resources.Load<GameObject>("Background/Background_06"),
+		var bg = Instantiate(Resources.Load<GameObject>("Background/Background_06"),
 			new Vector3(0f, 3.5f, 10f), Quaternion.identity);
 		background = bg.GetComponent<Background>();
 		background.initialize(false, boundary.xMin - CameraControl.screenBoundary.width,

@@ -126,7 +126,7 @@ public class HealingShrineScrollAdder : UIScrollFieldAdder
 	protected override void createNewElement (int i)
 	{
 		// Create new prefab, init reference and add to list
-		Transform temp = Instantiate (healingShrineDisplayPrefab) as Transform;
+		Transform temp = Instantiate (healingShrineDisplayPrefab);
         temp.GetComponent<HealingShrineDisplay> ().initialize (healingShrineDialog);
 		items.Add (temp);
 

@@ -161,7 +161,7 @@ public class HouseManager : MonoBehaviour
 		{
 			if(tower.profitType != (int)HouseProfitType.NONE && tower.type !=(int)HouseType.space && tower.type !=(int)HouseType.eggTower)
 			{
-				UnityEngine.Transform tmpTransfor = (UnityEngine.Transform) Instantiate(abilityHintPrefab);
+				UnityEngine.Transform tmpTransfor = Instantiate(abilityHintPrefab);
 				tmpTransfor.GetComponent<HouseAbilityHint>().initialize(tower, tribalManager);
 				tower.showDamagedAnime(Tower.getDamagedLevel(tower.dynamicData, tower.dbManager));
 
@@ -194,7 +194,7 @@ public class HouseManager : MonoBehaviour
 			{
 				Transform comp = Resources.Load<Transform>("Totem/Blessings/" + bs.component);
 
-				Transform tmpTransform = Instantiate(comp, totem.avatar.position, Quaternion.identity) as Transform;
+				Transform tmpTransform = Instantiate(comp, totem.avatar.position, Quaternion.identity);
 				tmpTransform.parent = transform;
 				instantiated.Add(bs.component);
 
@@ -254,7 +254,7 @@ public class HouseManager : MonoBehaviour
 	{
 		if(condition)
 		{
-			Transform tmpTransform = Instantiate(Resources.Load<Transform>("Houses/Ruin")) as Transform;
+			Transform tmpTransform = Instantiate(Resources.Load<Transform>("Houses/Ruin"));
 			tmpTransform.position = t.position;
 			tmpTransform.gameObject.name = "Ruin(" + t.gameObject.name + ")";
 			// The component is pushed 200 units back on z and the ruin takes its old spot.

@@ -115,7 +115,7 @@ public class HouseMiniMapIconCreater : UIContent {
 		for(int i = 0; i < tribalInfo.houses.Count; i++){
 			HouseDynamicInfoObject house = tribalInfo.houses[i];
 			if(house.type != (int)HouseType.door && house.type != (int)HouseType.empty && house.profitType != (int)HouseProfitType.Rock){
-				setHouseIconTypeWithProstionID((int)house.type,house.positionID,Tower.getElement(house.defendedAreaPeopleSequence,tribalInfo));
+				setHouseIconTypeWithProstionID(house.type,house.positionID,Tower.getElement(house.defendedAreaPeopleSequence,tribalInfo));
 			}
 		}
 		// Slot 0 is marked as the dino type.
@@ -268,7 +268,7 @@ public class HouseMiniMapIconCreater : UIContent {
 	private HouseMiniMapIcon creatIcon(string nameIcon){
 		// The z offset puts icons just in front of the creator. setFocusHouse uses -0.002 for the
 		// focused icon and -0.001 for the rest.
-		GameObject hosueIcon = Instantiate(houseMinoMapIconPrefab,new Vector3(this.transform.position.x,this.transform.position.y,this.transform.position.z-0.001f),Quaternion.identity) as GameObject;
+		GameObject hosueIcon = Instantiate(houseMinoMapIconPrefab,new Vector3(this.transform.position.x,this.transform.position.y,this.transform.position.z-0.001f),Quaternion.identity);
 		HouseMiniMapIcon houseMiniMap = hosueIcon.GetComponent<HouseMiniMapIcon>();
 		houseMiniMap.setHouseIcon(houseMiniMapIconSpriteSheet.get(nameIcon),new Color(1f,1f,1f));
 		hosueIcon.transform.parent = this.transform;

@@ -136,7 +136,7 @@ public class HouseOfChiefsScrollAdder : UIScrollFieldAdder
 
 	protected override void createNewElement(int i)
 	{
-		GameObject member = (GameObject)UnityEngine.Object.Instantiate(houseOfChiefsMemberDisplayPrefab);
+		GameObject member = UnityEngine.Object.Instantiate(houseOfChiefsMemberDisplayPrefab);
 		
 		member.GetComponent<HouseOfChiefsScrollDisplay>().initialize (houseOfChiefsDialog);
 		

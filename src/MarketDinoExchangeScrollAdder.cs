@@ -118,7 +118,7 @@ public class MarketDinoExchangeScrollAdder : UIScrollFieldAdder
 
     protected override void createNewElement(int i)
     {
-        Transform newItem = (Transform)Instantiate(dinoExchangeDisplayPrefab);
+        Transform newItem = Instantiate(dinoExchangeDisplayPrefab);
 
         // Binding to the page lets the row's button and icon reach exchangeDino and the name
         // bubble.

@@ -79,8 +79,8 @@ public class PVPGiftDisplayListScrollAdder : UIScrollFieldAdder{
 	
 	protected override void createNewElement(int i){
 
-		Transform newBattleItemIconPrefab = (Transform)Instantiate(this.pvpGiftDisplayPrefab);
-		Transform tempItemInfoSmall = (Transform)Instantiate(this.abilityInfo.transform);
+		Transform newBattleItemIconPrefab = Instantiate(this.pvpGiftDisplayPrefab);
+		Transform tempItemInfoSmall = Instantiate(this.abilityInfo.transform);
 		tempItemInfoSmall.parent = newBattleItemIconPrefab;
 
         PVPGiftDisplay giftDisplay = newBattleItemIconPrefab.GetComponent<PVPGiftDisplay>();

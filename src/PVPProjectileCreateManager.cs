@@ -12,7 +12,7 @@ public class PVPProjectileCreateManager : MonoBehaviour
 		if (prefab == null || target == null) {
 			return null;
 		}
-		Transform shot = GameObject.Instantiate(prefab, position, Quaternion.identity) as Transform;
+		Transform shot = GameObject.Instantiate(prefab, position, Quaternion.identity);
 		Projectile projectile = shot.GetComponent<Projectile>();
 		if (projectile == null) {
 			projectile = shot.gameObject.AddComponent<Projectile>();

@@ -40,7 +40,7 @@ public class PVPSoldierCreateManager : MonoBehaviour
 			Vector3 position = dino.transform.position + new Vector3(-1f - i, 0f, 0f);
 			GameObject creatPoint = new GameObject("SoldierCreatPoint" + (i + 1));
 			creatPoint.transform.position = position;
-			Transform t = (Transform)Instantiate(prefab, position, Quaternion.identity);
+			Transform t = Instantiate(prefab, position, Quaternion.identity);
 			t.name = "Soldier" + (i + 1);
 			Soldier soldier = t.GetComponent<Soldier>();
 			soldier.soldierID = people.id;

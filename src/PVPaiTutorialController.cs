@@ -29,7 +29,7 @@ public class PVPaiTutorialController : MonoBehaviour {
 		
 		
 		pointStill = Resources.Load<Transform> ("PVP/PVPPointerStill");
-		uiBlocker = (Instantiate(Resources.Load<Transform>("PVP/PVPUIBlocker"),new Vector3(0,0,0),Quaternion.identity) as Transform);
+		uiBlocker = Instantiate(Resources.Load<Transform>("PVP/PVPUIBlocker"),new Vector3(0,0,0),Quaternion.identity);
 		Transform standardAnchor = cameraCtrl.transform.Find("UIAnchors/Center");
 		uiBlocker.position = standardAnchor.position + new Vector3(0,0,-2.5f);
 		uiBlocker.parent = standardAnchor;
@@ -41,7 +41,7 @@ public class PVPaiTutorialController : MonoBehaviour {
 		uiBlocker.GetComponent<BoxCollider2D>().size = new Vector2(scale * Screen.width, scale*Screen.height);
 		uiBlocker.gameObject.SetActive(false);
 		
-		Transform _talkBubbleObj = (Instantiate(Resources.Load<Transform>("PvE/Tutorial/TalkBubble_Small")) as Transform);
+		Transform _talkBubbleObj = Instantiate(Resources.Load<Transform>("PvE/Tutorial/TalkBubble_Small"));
 		_talkBubbleObj.parent = cameraCtrl.transform;
 		talkBubble = _talkBubbleObj.GetComponent<CutsceneTalkBubble>();
 		talkBubble.initialize(null);
@@ -87,7 +87,7 @@ public class PVPaiTutorialController : MonoBehaviour {
 		ui.aiBtn.transform.position += Vector3.back * 2f ;
 		
 		// The pointer is parented to the button so it follows the button's moves.
-		Transform aiBtnPointClick = Instantiate(pointStill, ui.aiBtn.transform.position + new Vector3(-0.1f,0.8f, -0.1f), new Quaternion(0,0,180,0)) as Transform;
+		Transform aiBtnPointClick = Instantiate(pointStill, ui.aiBtn.transform.position + new Vector3(-0.1f,0.8f, -0.1f), new Quaternion(0,0,180,0));
 		aiBtnPointClick.parent = ui.aiBtn.transform;
 		yield return StartCoroutine (showTalkBubble(talkBubble,new Vector3(ui.aiBtn.transform.position.x + 2.9f,ui.aiBtn.transform.position.y + 0.21f,ui.aiBtn.transform.position.z + -2.4f), new CutsceneLine("Stone",dbManager.localeString("tutorial","ins3-d-3"),"StoneHead")));
 		yield return StartCoroutine (showTalkBubble(talkBubble,new Vector3(ui.aiBtn.transform.position.x + 2.9f,ui.aiBtn.transform.position.y + 0.21f,ui.aiBtn.transform.position.z + -2.4f), new CutsceneLine("Stone",dbManager.localeString("tutorial","ins3-d-4"),"StoneHead")));

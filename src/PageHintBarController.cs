@@ -56,7 +56,7 @@ public class PageHintBarController : MonoBehaviour
 	
 	private void createNewDisplay()
 	{
-		Transform tmp = Instantiate(hintPoint) as Transform;
+		Transform tmp = Instantiate(hintPoint);
 		hintPointList.Add(tmp);
 		tmp.parent = transform;
 		tmp.localPosition = Vector3.zero;

@@ -127,7 +127,7 @@ public class PeopleListScrollAdder : UIScrollFieldAdder
 	
 	protected override void createNewElement(int i)
 	{
-		Transform newElementT = Instantiate(peopleListDisplayPrefab) as Transform;
+		Transform newElementT = Instantiate(peopleListDisplayPrefab);
 		newElementT.GetComponent<PeopleListDisplay>().initialize(peopleListDialog);
 		items.Add(newElementT);
 		content.addChild(newElementT.GetComponent<UIComponent>());

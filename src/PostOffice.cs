@@ -290,7 +290,7 @@ public class PostOffice : MonoBehaviour
     {
         // Expects the prefab to have a child named SLGPeople whose parent holds the Villager
         // component.
-        this.john = (Instantiate(this.johnPrefab, startPos, Quaternion.identity).Find("SLGPeople") as Transform).GetComponent<SLGpeople>();
+        this.john = Instantiate(this.johnPrefab, startPos, Quaternion.identity).Find("SLGPeople").GetComponent<SLGpeople>();
         this.john.initialize(this.john.transform.parent.GetComponent<Villager>(), this.tribalManager);
     }
 

@@ -643,7 +643,7 @@ public class ProduceSlotDisplay : UIIcon {
         // produceEndTime and DatabaseManager.now are in milliseconds, so the difference is scaled
         // to ticks. Days are folded into the hour field so the clock does not wrap at 24 hours:
         // 90,061,000 ms left gives 1 day 1:01:01 and shows "25:01:01".
-        TimeSpan ts = new TimeSpan((produceEndTime - DatabaseManager.now) * (long)TimeSpan.TicksPerMillisecond);
+        TimeSpan ts = new TimeSpan((produceEndTime - DatabaseManager.now) * TimeSpan.TicksPerMillisecond);
         timeLabel.setText((ts.Hours + (ts.Days * 24)).ToString("0") + ":" + ts.Minutes.ToString("00") + ":" + ts.Seconds.ToString("00"));
         // This is the elapsed fraction, with produceTime in the same milliseconds. For produceTime
         // 3,600,000 with 900,000 left, the bar shows 0.75.
@@ -1081,7 +1081,7 @@ public class ProduceSlotDisplay : UIIcon {
             return;
 
         // This uses the same millisecond-to-clock format as onExcuteProcessing.
-        TimeSpan ts = new TimeSpan((multipleSetting.endTime - DatabaseManager.now) * (long)TimeSpan.TicksPerMillisecond);
+        TimeSpan ts = new TimeSpan((multipleSetting.endTime - DatabaseManager.now) * TimeSpan.TicksPerMillisecond);
         bonusTimeLabel.textEx = (ts.Hours + (ts.Days * 24)).ToString("0") + ":" + ts.Minutes.ToString("00") + ":" + ts.Seconds.ToString("00");
     }
 

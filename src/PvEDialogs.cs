@@ -122,7 +122,7 @@ public class PvEDialogs : DialogEntries
 		for (int i = 0; i < dinos.Count; i++)
 		{
 			DinoDynamicInfoObject dino = dinos[i];
-			UIComponent cell = ((GameObject)Instantiate(Resources.Load<GameObject>("UI/DinoDialog/DinoCell"))).GetComponent<UIComponent>();
+			UIComponent cell = Instantiate(Resources.Load<GameObject>("UI/DinoDialog/DinoCell")).GetComponent<UIComponent>();
 			cell.name = "Dino" + dino.id;
 			dinoSelectDialog.addChild(cell);
 			cell.transform.localPosition = new Vector3(-2.1f + (i % 4) * 1.4f, 0.9f - (i / 4) * 1.4f, -0.1f);

@@ -44,7 +44,7 @@ public class PvEcaveScene : MonoBehaviour
 		windowManager = WindowManager.getRuntime();
 		dbManager = DatabaseManager.getRuntime();
 		windowManager.initialize();
-		Transform player = (Transform)Instantiate(Resources.Load<Transform>("PvE/CutscenePlayer"));
+		Transform player = Instantiate(Resources.Load<Transform>("PvE/CutscenePlayer"));
 		player.parent = transform;
 		player.GetComponent<CutscenePlayer>().initialize(windowManager);
 

@@ -218,7 +218,7 @@ public class PvPOpponentSelectDialog : UIDialog {
                  
                 // The remaining milliseconds are converted to ticks at 10,000 ticks per ms.
                 span = new TimeSpan(
-                            (due - DatabaseManager.now) * (long)TimeSpan.TicksPerMillisecond
+                            (due - DatabaseManager.now) * TimeSpan.TicksPerMillisecond
                             );
             }
 

@@ -85,7 +85,7 @@ public class RankingRewardScrollAdder : UIScrollFieldAdder {
 	}
 
 	protected override void createNewElement(int i) {
-		Transform newTransform = (Transform)Instantiate(rankRewardDisplayPrefab);
+		Transform newTransform = Instantiate(rankRewardDisplayPrefab);
 		newTransform.GetComponent<RankingRewardDisplay>().initialize();
 		items.Add(newTransform);
 		content.addChild(newTransform.GetComponent<UIIcon>());

@@ -81,7 +81,7 @@ public class SLGpeopleManager : MonoBehaviour {
     _currentZlayer = 0;
 
     // Spawned at z=25 and moved along with the crowd when it is shown or hidden.
-    maiasura = ((Transform)Instantiate(Resources.Load<Transform>("Dino/Maiasaura"), Vector3.forward * 25, Quaternion.identity)).GetComponent<Maiasaura>();
+    maiasura = Instantiate(Resources.Load<Transform>("Dino/Maiasaura"), Vector3.forward * 25, Quaternion.identity).GetComponent<Maiasaura>();
     maiasura.initialize(tribalManager);
 
     // pauseMoveIn starts true, so no newcomer arrives until resumeMoveInPeople is called.
@@ -225,9 +225,9 @@ public class SLGpeopleManager : MonoBehaviour {
 
   public Villager instantiateSLGPeople(People pio, float posX, int country) {
     Vector3 pos = new Vector3(posX, ground, currentZlayer);
-    Villager villager = ((Transform)Instantiate(Resources.Load<Transform>("People/People"), pos, Quaternion.identity)).GetComponent<Villager>();
+    Villager villager = Instantiate(Resources.Load<Transform>("People/People"), pos, Quaternion.identity).GetComponent<Villager>();
     villager.initialize(pio, country, false);
-    Transform slgPeople = (Transform)Instantiate(Resources.Load<Transform>("People/SLGPeople"), villager.transform.position, Quaternion.identity);
+    Transform slgPeople = Instantiate(Resources.Load<Transform>("People/SLGPeople"), villager.transform.position, Quaternion.identity);
     slgPeople.GetComponent<SLGpeople>().initialize(villager, tribalManager);
     return villager;
   }

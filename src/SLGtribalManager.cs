@@ -253,7 +253,7 @@ public class SLGtribalManager : MonoBehaviour
                 slgPeopleManager.currentZlayer);
 	        pos = CameraControl.nearestOffscreenPosition( pos, 1f );
 
-			dog = ((Transform)Instantiate(dogPrefab, pos, Quaternion.identity)).GetComponent<Dog>();
+			dog = Instantiate(dogPrefab, pos, Quaternion.identity).GetComponent<Dog>();
 			dog.initialize ();
 
         }
@@ -269,7 +269,7 @@ public class SLGtribalManager : MonoBehaviour
 	        pos = CameraControl.nearestOffscreenPosition( pos, 1f );
                 
 			// The int Range returns 0 or 1, so each cat prefab has even odds.
-			cat = ((Transform)Instantiate(UnityEngine.Random.Range(0,2) == 0 ? catPrefab1: catPrefab2, pos, Quaternion.identity)).GetComponent<Cat>();
+			cat = Instantiate(UnityEngine.Random.Range(0,2) == 0 ? catPrefab1: catPrefab2, pos, Quaternion.identity).GetComponent<Cat>();
 		    cat.initialize ();
 
         }
@@ -286,7 +286,7 @@ public class SLGtribalManager : MonoBehaviour
 
             // The SLGpeople sits on the "SLGPeople" child, while its Villager sits on the prefab
             // root.
-            stone = ((Transform)Instantiate(stonePrefab, pos, Quaternion.identity).Find("SLGPeople") ).GetComponent<SLGpeople>();
+            stone = Instantiate(stonePrefab, pos, Quaternion.identity).Find("SLGPeople").GetComponent<SLGpeople>();
             stone.initialize(stone.transform.parent.GetComponent<Villager>(), tribalManager);
 
 
@@ -309,7 +309,7 @@ public class SLGtribalManager : MonoBehaviour
                 slgPeopleManager.currentZlayer);
             pos = CameraControl.nearestOffscreenPosition(pos, 1.6f);
 
-            sandwichman = ((Transform)Instantiate(sandwichmanPrefab, pos, Quaternion.identity)).GetComponent<Sandwichman>();
+            sandwichman = Instantiate(sandwichmanPrefab, pos, Quaternion.identity).GetComponent<Sandwichman>();
             sandwichman.initialize();
 
         }
@@ -471,7 +471,7 @@ public class SLGtribalManager : MonoBehaviour
                 // The first position becomes the big ghost fire with the opponent portrait, and
                 // every remaining position becomes a small fire.
                 float ghostfirePosX = plog.ghostfires[0];
-                Transform theGhostfire = (Transform)Instantiate(bigGhostFirePrefab, new Vector3(ghostfirePosX, tribalManager.ground, -3f), Quaternion.identity);
+                Transform theGhostfire = Instantiate(bigGhostFirePrefab, new Vector3(ghostfirePosX, tribalManager.ground, -3f), Quaternion.identity);
                 SLGBigGhostFire bigFire = theGhostfire.GetComponent<SLGBigGhostFire>();
 			    bigFire.initialize( plog.result == 1 ? 1 : 2);
                 // Web images arrive through a callback, so the sprite is set some time after this
@@ -497,7 +497,7 @@ public class SLGtribalManager : MonoBehaviour
                 for (int j = 1; j < plog.ghostfires.Count; j++)
                 {
                     float posX = plog.ghostfires[j];
-                    theGhostfire = (Transform)Instantiate(ghostfirePrefab, new Vector3(posX, tribalManager.ground, -3f), Quaternion.identity);
+                    theGhostfire = Instantiate(ghostfirePrefab, new Vector3(posX, tribalManager.ground, -3f), Quaternion.identity);
                     SLGghostfire littleGhostFire = theGhostfire.GetComponent<SLGghostfire>();
                     littleGhostFire.initialize();
 
@@ -555,8 +555,8 @@ public class SLGtribalManager : MonoBehaviour
         //bottom dirts generation
         for (float posX = beginX; posX < endX; posX += 3.4f)
         {
-            dirtsAndFires.Add(((Transform)Instantiate(dirtsPrefab[UnityEngine.Random.Range(0, dirtsPrefab.Length)],
-                new Vector3(posX, tribalManager.ground - 0.04f, -2.95f), Quaternion.identity)).GetComponent< SLGfireAndDirt >());
+            dirtsAndFires.Add(Instantiate(dirtsPrefab[UnityEngine.Random.Range(0, dirtsPrefab.Length)],
+                new Vector3(posX, tribalManager.ground - 0.04f, -2.95f), Quaternion.identity).GetComponent< SLGfireAndDirt >());
         }
 
         //calculate ghostfire begin
@@ -592,8 +592,8 @@ public class SLGtribalManager : MonoBehaviour
                 dirtPos = new Vector3(UnityEngine.Random.Range(houseBound.min.x + 0.1f, houseBound.max.x - 0.1f) + 1f,
                      UnityEngine.Random.Range(houseBound.min.y, houseBound.max.y * 0.8f),
                     tribalManager.houseManager.houseLayer.position.z - 0.2f);
-                dirtsAndFires.Add(((Transform)Instantiate(housefirePrefab[UnityEngine.Random.Range(0, housefirePrefab.Length)],
-                    dirtPos, Quaternion.identity)).GetComponent<SLGfireAndDirt>());
+                dirtsAndFires.Add(Instantiate(housefirePrefab[UnityEngine.Random.Range(0, housefirePrefab.Length)],
+                    dirtPos, Quaternion.identity).GetComponent<SLGfireAndDirt>());
             }
         }
 

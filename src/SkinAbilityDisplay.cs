@@ -35,7 +35,7 @@ public class SkinAbilityDisplay : UIIcon
 		}
 		else
         {
-            targetIcon.sprite = soldierHeads.get(((int)data.target).ToString("00") + "_green_l");
+            targetIcon.sprite = soldierHeads.get(data.target.ToString("00") + "_green_l");
             targetIcon.transform.localScale = new Vector3(1.2f, 1.2f, 1f);
         }
 

@@ -32,8 +32,8 @@ public class SkinAbilityList : UIIcon
         // values stay below 10.
         data.Sort((a, b) => 
         {
-            float aa = ((int)a.target) + ((int)a.type) * 0.1f;
-            float bb = ((int)b.target) + ((int)b.type) * 0.1f;
+            float aa = a.target + ((int)a.type) * 0.1f;
+            float bb = b.target + ((int)b.type) * 0.1f;
             return aa.CompareTo(bb);
         });
 

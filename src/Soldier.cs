@@ -273,7 +273,7 @@ public class Soldier : PVPActor ,IHitTarget {
 		state = AttackerState.retreat;
 		isKnocked = false;
 		Transform prefab = Resources.Load<Transform> ("Soldier/retreat");
-		retreatTransform = GameObject.Instantiate( prefab  ,base.transform.position,Quaternion.identity )as Transform;
+		retreatTransform = GameObject.Instantiate( prefab  ,base.transform.position,Quaternion.identity );
 	
 		retreatTransform.GetComponent<RetreatEffectController>().init( base.transform,new VoidDelegate( retreatDelegate ));
 	}
@@ -346,7 +346,7 @@ public class Soldier : PVPActor ,IHitTarget {
 					if (this.state != AttackerState.retreat) {
 						this.state = AttackerState.boomerRetreat;
 						Transform prefab = Resources.Load<Transform> ("Soldier/retreat");
-						retreatTransform = GameObject.Instantiate (prefab, base.transform.position, Quaternion.identity)as Transform;
+						retreatTransform = GameObject.Instantiate (prefab, base.transform.position, Quaternion.identity);
 						retreatTransform.GetComponent<RetreatEffectController> ().init (base.transform, new VoidDelegate (boomerReteatDelegate));
 					}
 				}

@@ -120,7 +120,7 @@ public class SoldierHPIconCreater : UIContent
 		Vector3 _pos = getIconPostion(iconID);
 			
 			
-		Transform icon = (Transform)Instantiate(soldierHpItem, _pos,Quaternion.identity);
+		Transform icon = Instantiate(soldierHpItem, _pos,Quaternion.identity);
 			
 		
 		SoldierHPIcon soldierIcon = icon.GetComponent<SoldierHPIcon>();

@@ -68,7 +68,7 @@ public class SoulStoneShopScrollAdder : UIScrollFieldAdder
 
 	protected override void createNewElement(int i)
 	{
-		Transform item = Object.Instantiate(soulStoneShopDisplayPrefab) as Transform;
+		Transform item = Object.Instantiate(soulStoneShopDisplayPrefab);
 		item.GetComponent<SoulStoneShopDisplay>().initialize(storeDialog, page);
 		items.Add(item);
 		content.addChild(item.GetComponent<UIIcon>());

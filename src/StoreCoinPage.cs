@@ -31,7 +31,7 @@ public class StoreCoinPage : UIIcon, IStorePage
     {
         List<CashItemInfoObject> list = dbManager.shop.soulGemToCoinItemList;
         for (int i = items.Count; i < list.Count; i++) {
-            Transform item = Instantiate(coinShopDisplayPrefab) as Transform;
+            Transform item = Instantiate(coinShopDisplayPrefab);
             UIEventListener listener = item.GetComponent<UIEventListener>();
             listener.OnTapDelegateList += buttonDelegate;
             listener.OnPressEndDelegateList += buttonDelegate;

@@ -68,7 +68,7 @@ public class StoreNavigationScrollAdder : UIScrollFieldAdder
 
     protected override void createNewElement(int i)
     {
-        Transform element = Object.Instantiate(storeNavigationDisplayPrefab) as Transform;
+        Transform element = Object.Instantiate(storeNavigationDisplayPrefab);
         element.GetComponent<StoreNavigationDisplay>().initialize(storeDialog);
         items.Add(element);
         content.addChild(element.GetComponent<UIIcon>());

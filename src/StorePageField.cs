@@ -49,13 +49,13 @@ public class StorePageField : UIIcon {
 				// groupId 1, 2 and 8 pick the soul gem, coin and monthly prefabs; any other value
 				// falls back to the package page.
 				if (storeEventData.groupId == 1) {
-					newEventPage = Instantiate(storeSoulGemPagePrefab) as Transform;
+					newEventPage = Instantiate(storeSoulGemPagePrefab);
 				} else if (storeEventData.groupId == 2) {
-					newEventPage = Instantiate(storeCoinPagePrefab) as Transform;
+					newEventPage = Instantiate(storeCoinPagePrefab);
 				} else if (storeEventData.groupId == 8) {
-					newEventPage = Instantiate(storeMonthlyPagePrefab) as Transform;
+					newEventPage = Instantiate(storeMonthlyPagePrefab);
 				} else {
-					newEventPage = Instantiate(storePackagePagePrefab) as Transform;
+					newEventPage = Instantiate(storePackagePagePrefab);
 				}
 
 				addChild(newEventPage.GetComponent<UIIcon>());

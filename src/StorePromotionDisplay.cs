@@ -197,7 +197,7 @@ public class StorePromotionDisplay : UIIcon {
 	}
 
 	protected void createNewElement(int i) {
-		Transform newRewardBox = Instantiate(rewardBoxPrefab) as Transform;
+		Transform newRewardBox = Instantiate(rewardBoxPrefab);
 		newRewardBox.GetComponent<StorePromotionRewardBoxDisplay>().initialize(i, this);
 		items.Add(newRewardBox);
 		promotionProgressBar.transform.GetComponent<UIIcon>().addChild(newRewardBox.GetComponent<UIIcon>());

@@ -72,7 +72,7 @@ public class StorePromotionRewardInfoScrollAdder : UIScrollFieldAdder
 
     protected override void createNewElement(int i)
     {
-        Transform newItem = GameObject.Instantiate(rewardPrefab) as Transform;
+        Transform newItem = GameObject.Instantiate(rewardPrefab);
 
         newItem.GetComponent<PvEGiftDisplay>().initialize ();
 

@@ -106,7 +106,7 @@ public class StorePromotionScrollAdder : UIScrollFieldAdder
 
     protected override void createNewElement(int i)
     {
-        Transform newItem = GameObject.Instantiate(storePromotionDisplayPrefab) as Transform;
+        Transform newItem = GameObject.Instantiate(storePromotionDisplayPrefab);
         newItem.GetComponent<StorePromotionDisplay>().initialize ();
 
         // add reference to list

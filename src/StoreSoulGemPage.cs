@@ -103,7 +103,7 @@ public class StoreSoulGemPage : UIIcon, IStorePage
 
             dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.depositCash, 1);
             // The amount is floored to an int for mission progress, so 4.9 counts as 4.
-            dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.limitedDepositSoulgem, (int)Mathf.FloorToInt(info.amount));
+            dbManager.missionCenter.updateMissionProgress(MissionCenter.MissionGroup.limitedDepositSoulgem, Mathf.FloorToInt(info.amount));
         }
         else if (orderResult == 4)
         {

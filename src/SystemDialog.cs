@@ -54,7 +54,7 @@ public class SystemDialog : MonoBehaviour
 
 	static void createCameraFilter()
 	{
-		cameraFilter = ((Transform)Instantiate(Resources.Load<Transform>("Camera/CameraFilter"))).GetComponent<CameraFilter>();
+		cameraFilter = Instantiate(Resources.Load<Transform>("Camera/CameraFilter")).GetComponent<CameraFilter>();
 		cameraFilter.initialize();
 	}
 
@@ -106,7 +106,7 @@ public class SystemDialog : MonoBehaviour
 
 	static void createYesNoDialog()
 	{
-		yesNoDialogTransform = ((Transform)Instantiate(Resources.Load<Transform>("UI/SystemDialog/YesNoDialog"))).GetComponent<YesNoDialog>();
+		yesNoDialogTransform = Instantiate(Resources.Load<Transform>("UI/SystemDialog/YesNoDialog")).GetComponent<YesNoDialog>();
 		yesNoDialogTransform.initialize();
 	}
 
@@ -153,7 +153,7 @@ public class SystemDialog : MonoBehaviour
 
 	static void createYesNoCancelDialog()
 	{
-		yesNoCancelDialogTransform = ((Transform)Instantiate(Resources.Load<Transform>("UI/SystemDialog/YesNoCancelDialog"))).GetComponent<YesNoCancelDialog>();
+		yesNoCancelDialogTransform = Instantiate(Resources.Load<Transform>("UI/SystemDialog/YesNoCancelDialog")).GetComponent<YesNoCancelDialog>();
 		yesNoCancelDialogTransform.initialize();
 	}
 
@@ -187,14 +187,14 @@ public class SystemDialog : MonoBehaviour
 
 	static void createConfirmDialog()
 	{
-		confirmDialogTransform = ((Transform)Instantiate(Resources.Load<Transform>("UI/SystemDialog/ConfirmDialog"))).GetComponent<ConfirmDialog>();
+		confirmDialogTransform = Instantiate(Resources.Load<Transform>("UI/SystemDialog/ConfirmDialog")).GetComponent<ConfirmDialog>();
 		confirmDialogTransform.initialize();
 	}
 
 	public static IEnumerator announceDialog(string text, string btnText = "")
 	{
 		// create a new one every time
-		AnnounceDialog dlg = ((Transform)Instantiate(Resources.Load<Transform>("UI/SystemDialog/AnnounceDialog"))).GetComponent<AnnounceDialog>();
+		AnnounceDialog dlg = Instantiate(Resources.Load<Transform>("UI/SystemDialog/AnnounceDialog")).GetComponent<AnnounceDialog>();
 		dlg.initialize();
 
 		//btnTextを初期化
@@ -244,7 +244,7 @@ public class SystemDialog : MonoBehaviour
 	static void createInputDialog()
 	{
 		
-		inputDialogTransform = ((Transform)Instantiate(Resources.Load<Transform>("UI/SystemDialog/InputDialog"))).GetComponent<InputDialog>();
+		inputDialogTransform = Instantiate(Resources.Load<Transform>("UI/SystemDialog/InputDialog")).GetComponent<InputDialog>();
 		inputDialogTransform.initialize();
 	}
 
@@ -268,7 +268,7 @@ public class SystemDialog : MonoBehaviour
 
 	static void createConfirmSpendSoulgemDialog()
 	{
-		confirmSpendSoulgemDialogTransform = ((Transform)Instantiate(Resources.Load<Transform>("UI/SystemDialog/ConfirmSpendSoulgemDialog"))).GetComponent<ConfirmSpendSoulgemDialog>();
+		confirmSpendSoulgemDialogTransform = Instantiate(Resources.Load<Transform>("UI/SystemDialog/ConfirmSpendSoulgemDialog")).GetComponent<ConfirmSpendSoulgemDialog>();
 		confirmSpendSoulgemDialogTransform.initialize();
 	}
 
@@ -287,7 +287,7 @@ public class SystemDialog : MonoBehaviour
 
 	static void createTribalLevelUpDialog()
 	{
-		tribalLevelUpDialogTransform = ((Transform)Instantiate(Resources.Load<Transform>("UI/SystemDialog/TribeLevelUpDialog"))).GetComponent<TribeLevelUpDialog>();
+		tribalLevelUpDialogTransform = Instantiate(Resources.Load<Transform>("UI/SystemDialog/TribeLevelUpDialog")).GetComponent<TribeLevelUpDialog>();
 		tribalLevelUpDialogTransform.initialize();
 	}
 
@@ -309,7 +309,7 @@ public class SystemDialog : MonoBehaviour
 
 	static void createConnectingSplash()
 	{
-		connectingTransform = ((Transform)Instantiate(Resources.Load<Transform>("UI/SystemDialog/ConnectingSplash"))).GetComponent<ConnectingSplash>();
+		connectingTransform = Instantiate(Resources.Load<Transform>("UI/SystemDialog/ConnectingSplash")).GetComponent<ConnectingSplash>();
 		connectingTransform.initialize();
 	}
 
@@ -356,7 +356,7 @@ public class SystemDialog : MonoBehaviour
 	}
 	static void createStoreLevelUpDialog()
 	{
-		storeLevelUpDialogTransform = ((Transform)Instantiate(Resources.Load<Transform>("UI/SystemDialog/StoreLevelUpDialog"))).GetComponent<StoreLevelUpDialog>();
+		storeLevelUpDialogTransform = Instantiate(Resources.Load<Transform>("UI/SystemDialog/StoreLevelUpDialog")).GetComponent<StoreLevelUpDialog>();
 		storeLevelUpDialogTransform.initialize();
 	}
 
@@ -452,7 +452,7 @@ public class SystemDialog : MonoBehaviour
 
 	static void createRankLevelDialog()
 	{
-		rankLevelDialogTransform = ((Transform)Instantiate(Resources.Load<Transform>("UI/SystemDialog/RankLevelDialog"))).GetComponent<RankLevelDialog>();
+		rankLevelDialogTransform = Instantiate(Resources.Load<Transform>("UI/SystemDialog/RankLevelDialog")).GetComponent<RankLevelDialog>();
 		rankLevelDialogTransform.initialize();
 	}
 
@@ -590,7 +590,7 @@ public class SystemDialog : MonoBehaviour
 
 	static void createTextInfoDialog()
 	{
-		textInfoDialogTransform = ((Transform)Instantiate(Resources.Load<Transform>("UI/SystemDialog/TextInfoDialog"))).GetComponent<TextInfoDialog>();
+		textInfoDialogTransform = Instantiate(Resources.Load<Transform>("UI/SystemDialog/TextInfoDialog")).GetComponent<TextInfoDialog>();
 		textInfoDialogTransform.initialize();
 	}
 
@@ -620,7 +620,7 @@ public class SystemDialog : MonoBehaviour
 	
 	static void createBindAccountDialog()
 	{
-		bindAccountDialogTransform = ((Transform)Instantiate(Resources.Load<Transform>("UI/SystemDialog/BindAccountDialog"))).GetComponent<BindAccountDialog>();
+		bindAccountDialogTransform = Instantiate(Resources.Load<Transform>("UI/SystemDialog/BindAccountDialog")).GetComponent<BindAccountDialog>();
 		bindAccountDialogTransform.initialize();
 	}
 }

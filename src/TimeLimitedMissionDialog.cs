@@ -275,7 +275,7 @@ public class TimeLimitedMissionDialog : UIDialog
 				if (categoryIndex < categoryDisplays.Count) {
 					tab = categoryDisplays [categoryIndex];
 				} else {
-					GameObject newDisplay = (GameObject)GameObject.Instantiate (categoryDisplayPrototype.gameObject);
+					GameObject newDisplay = GameObject.Instantiate (categoryDisplayPrototype.gameObject);
 					tab = newDisplay.GetComponent <TimeLimitedMissionTabDisplay> ();
 					categoryDisplays.Add (tab);
 					categoryDisplayScrollField.scrollContent.addChild(tab.GetComponent<UIIcon>());

@@ -97,7 +97,7 @@ public class TimeLimitedMissionScrollAdder : UIScrollFieldAdder
 
     protected override void createNewElement(int i)
     {
-        GameObject newDisplayObj = (GameObject)Instantiate(missionDisplayPrefab.gameObject);
+        GameObject newDisplayObj = Instantiate(missionDisplayPrefab.gameObject);
         TimeLimitedMissionDisplay newMissionDisplay = newDisplayObj.GetComponent<TimeLimitedMissionDisplay>();
         newMissionDisplay.initialize(missionDialog);
         items.Add(newMissionDisplay);

@@ -50,7 +50,7 @@ public class TutorialTutor : MonoBehaviour {
 	public static TutorialTutor resume() {
 		if( DatabaseManager.getRuntime().missionCenter.isTutorialFinished() )
 			return null;
-		TutorialTutor tutor = ((Transform)Instantiate (Resources.Load<Transform> ("PvE/Tutorial/TutorialTutor"))).GetComponent<TutorialTutor> ();
+		TutorialTutor tutor = Instantiate (Resources.Load<Transform> ("PvE/Tutorial/TutorialTutor")).GetComponent<TutorialTutor> ();
 		tutor.initialize ();
 		tutor.StartCoroutine (tutor.start ());
 		return tutor;
@@ -75,7 +75,7 @@ public class TutorialTutor : MonoBehaviour {
 		// In the PvE cave scene the existing cutscene player is reused. Elsewhere a new one is
 		// created under this object.
 		if (GameObject.Find ("PvEcaveScene") == null) {
-			this.cutscenePlayer = ((Transform)Instantiate (Resources.Load<Transform> ("PvE/CutscenePlayer"), this.transform.position, Quaternion.identity)).GetComponent<CutscenePlayer> ();
+			this.cutscenePlayer = Instantiate (Resources.Load<Transform> ("PvE/CutscenePlayer"), this.transform.position, Quaternion.identity).GetComponent<CutscenePlayer> ();
 			this.cutscenePlayer.transform.parent = this.transform;
 			this.cutscenePlayer.initialize (this.windowManager);
 		} else
@@ -252,7 +252,7 @@ v 1002 起始服务大厅危机 1-2
 *****************************/
 	private IEnumerator buildArrowTowerSequence() {
 		// create the stone NPC as the person to speak to(part of the designed meeting, SLG->Pass this to the meeting scene)
-		SLGpeople stone = ((Transform)Instantiate (Resources.Load<Transform>("Tribe/Tutorial_stone"), new Vector3 (1f, 0f, -5.2f), Quaternion.identity).Find ("SLGPeople")).GetComponent<SLGpeople> ();
+		SLGpeople stone = Instantiate (Resources.Load<Transform>("Tribe/Tutorial_stone"), new Vector3 (1f, 0f, -5.2f), Quaternion.identity).Find ("SLGPeople").GetComponent<SLGpeople> ();
 		stone.initialize (stone.transform.parent.GetComponent<Villager>(), this.tribalManager);
 		
 		stone.villager.transform.localScale = new Vector3 (-1f, 1f, 1f);
@@ -307,7 +307,7 @@ v 1002 起始服务大厅危机 1-2
 		
 		// Create the Keen
 		Vector3 startingPos = new Vector3(HouseManager.getPositionX(1f) + 1f, 2f, 0f);
-		SLGpeople keen = ((Transform)Instantiate(Resources.Load<Transform>("Tribe/HOC_keen"), startingPos + new Vector3(-2f, -2f, -1f), Quaternion.identity).Find("SLGPeople")).GetComponent<SLGpeople>();
+		SLGpeople keen = Instantiate(Resources.Load<Transform>("Tribe/HOC_keen"), startingPos + new Vector3(-2f, -2f, -1f), Quaternion.identity).Find("SLGPeople").GetComponent<SLGpeople>();
 		keen.initialize(keen.transform.parent.GetComponent<Villager>(), this.tribalManager);
 		keen.aiCtrl.setAI ("AIfadein", -1f);
 		keen.aiCtrl.addAI ("AItutorialNPC", -1f, this);
@@ -493,7 +493,7 @@ v 1003 服务大厅搬了新居民来
 *****************************/
 	private IEnumerator moveInFirstDefenderSequence() {
 		// init the stone action for remaining
-		SLGpeople stone = ((Transform)Instantiate (Resources.Load<Transform>("Tribe/Tutorial_stone"), new Vector3 (1f, 0f, -5.2f), Quaternion.identity).Find ("SLGPeople")).GetComponent<SLGpeople> ();
+		SLGpeople stone = Instantiate (Resources.Load<Transform>("Tribe/Tutorial_stone"), new Vector3 (1f, 0f, -5.2f), Quaternion.identity).Find ("SLGPeople").GetComponent<SLGpeople> ();
 		stone.initialize (stone.transform.parent.GetComponent<Villager>(), this.tribalManager);
 		
 		stone.villager.transform.localScale = new Vector3 (-1f, 1f, 1f);
@@ -671,7 +671,7 @@ v 1004 都市開發計畫 1-3
 		this.instructionText.setText (this.dbManager.localeString ("tutorial", "ins2-c-12"));
 		// Takes the first person in the tower. Step 1003 finishes only once the tower holds at
 		// least one person, so on the normal path this list is not empty.
-		Transform startDragArea = ((UIComponent)towerEditPage.peopleInTowerScrollAdder.transform.Find ("Content").GetComponent<UIComponent>().children [0]).GetComponent<PeopleInTowerDisplay>().infoDisplay.simpleVillagerEventListener.transform;
+		Transform startDragArea = towerEditPage.peopleInTowerScrollAdder.transform.Find ("Content").GetComponent<UIComponent>().children [0].GetComponent<PeopleInTowerDisplay>().infoDisplay.simpleVillagerEventListener.transform;
 		this.highlight (startDragArea, -8f);
 		while (true) {
 			// Ends as soon as any slot shows an ability icon, whichever ability it is.
@@ -968,7 +968,7 @@ v 1007 第一隻恐龍來了 1-6
 		this.windowManager.hideNaviBars();
 		
 		// init the maya action for remaining
-		SLGpeople maya = ((Transform)Instantiate (Resources.Load<Transform>("Tribe/Tutorial_maya"), startingPos + new Vector3 (2f, -2f, -2f), Quaternion.identity).Find ("SLGPeople")).GetComponent<SLGpeople> ();
+		SLGpeople maya = Instantiate (Resources.Load<Transform>("Tribe/Tutorial_maya"), startingPos + new Vector3 (2f, -2f, -2f), Quaternion.identity).Find ("SLGPeople").GetComponent<SLGpeople> ();
 		maya.initialize (maya.transform.parent.GetComponent<Villager>(), this.tribalManager);
 		
 		maya.villager.transform.localScale = new Vector3 (-1f, 1f, 1f);

@@ -67,7 +67,7 @@ public class Villager : MonoBehaviour {
       Debug.LogWarning("Villager: accessory " + name + " not found");
       return;
     }
-    var accessory = ((Transform)Instantiate(obj)).GetComponent<VillagerAccessory>();
+    var accessory = Instantiate(obj).GetComponent<VillagerAccessory>();
     accessories.Add(name, accessory);
     accessory.initialize(this);
   }
