@@ -141,7 +141,7 @@ public class ArenaDInoDPSInfoPage : UIIcon
 
         // Each soul level adds 5% of the level-scaled base. Example: soul level 3 on 296 gives
         // 44.4.
-        dpsFromLv = dps * 0.05f * dynamicData.soulLevel;
+        dpsFromLv = dps * Dino.soulLevelBonusRate * dynamicData.soulLevel;
         soulLvLabel.text = "+" + dpsFromLv.ToString("0");
 
         dpsFromSkin = DinoSkinStaticInfoObject.getSkillsEffect(dynamicData, dbManager, 0, DinoSkinSkillType.ATK);

@@ -115,7 +115,7 @@ public class ArenaDinoHpInfoPage : UIIcon
         baseHpLabel.text = hp.ToString("0");
 
         // Each soul level adds 5% of the level-scaled base HP.
-        hpFromLv = hp * 0.05f * dynamicData.soulLevel;
+        hpFromLv = hp * Dino.soulLevelBonusRate * dynamicData.soulLevel;
         soulLvLabel.text = "+" + hpFromLv.ToString("0");
 
         hpFromSkin = DinoSkinStaticInfoObject.getSkillsEffect(dynamicData, dbManager, 0, DinoSkinSkillType.HP);

@@ -120,7 +120,7 @@ public class AssetBundleResources : MonoBehaviour {
 		}
 		// Stages strictly between 1000 and 1111 preload only these fixed tutorial skins instead of
 		// every dino bundle.
-		if (dbManager.missionCenter.getTutorialStage() > 1000 && dbManager.missionCenter.getTutorialStage() < 1111)
+		if (dbManager.missionCenter.getTutorialStage() > 1000 && dbManager.missionCenter.getTutorialStage() < MissionCenter.tutorialEnded)
         {
 			// tutorial dino
             result.Add("dino/dinoskin_10770");

@@ -84,13 +84,13 @@ public class ChooseBuildingDisplay : UIIcon
 		int available = 0;
 		
 		if(maxCount == 0)
-			available = 4;
+			available = locked;
 		else if(currentBuiltCount>=maxCount && nextLevelCount>=0)
-			available = 3;
+			available = buildLimitReached;
 		else if(currentBuiltCount>=maxCount && nextLevelCount<0)
-			available = 2;
+			available = levelLimitReached;
 		else if(dbManager.tribeInfo.wood < requiredWood || dbManager.tribeInfo.stone < requiredStone)
-			available = 1;
+			available = notEnoughResources;
 		
 		
 		return available;

@@ -148,7 +148,7 @@ public partial class DatabaseManager
 	/// <summary>Exp for each EventType.</summary>
 	public int[] eventExp = new int[0];
 	/// <summary>How long a villager without stamina stays before leaving, in ms.</summary>
-	public long peopleStaminaExhaustedKeepTime = 86400000L;
+	public long peopleStaminaExhaustedKeepTime = millisecondsPerDay;
 	public int dinoMaxStamina;
 	/// <summary>Honey for filling a villager's stamina.</summary>
 	public int peopleFullStaminaHoneyCost;

@@ -74,7 +74,7 @@ public class DinoDpsInfoPage : UIIcon
       * ((dynamicData.level - 1.0f) / (staticData.maxLevel - 1.0f));
     baseDpsLabel.text = baseDps.ToString("0");
     // soul level
-    var soulLvDps = baseDps * 0.05f * dynamicData.soulLevel;
+    var soulLvDps = baseDps * Dino.soulLevelBonusRate * dynamicData.soulLevel;
     soulLvLabel.text = '+' + soulLvDps.ToString("0");
     // rune
     var runeDps = 0.0f;

@@ -82,7 +82,7 @@ public class DinoHpInfoPage : UIIcon
 		baseHpLabel.text = baseHpValue.ToString("0");
 		
 		// Each soul level adds 5% of base HP, so a base of 400 at soul level 2 adds 40.
-		float soulLvValue = baseHpValue * 0.05f * dynamicData.soulLevel;
+		float soulLvValue = baseHpValue * Dino.soulLevelBonusRate * dynamicData.soulLevel;
 		soulLvLabel.text = "+" +soulLvValue.ToString("0");
 		
 		float runeValue = 0;
@@ -94,7 +94,7 @@ public class DinoHpInfoPage : UIIcon
 				continue;
 
 			int type = dbManager.itemSettings[dynamicData.runeID[i]].type;
-			if (type == 110)
+			if (type == (int)EquipmentType.DinoHp)
 				runeValue += dbManager.itemSettings[dynamicData.runeID[i]].parameter;
 		}
 		runeLabel.text = "+" +runeValue.ToString("0");

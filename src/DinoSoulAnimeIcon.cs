@@ -34,8 +34,8 @@ public class DinoSoulAnimeIcon : MonoBehaviour {
     /// Selects the suits variant of each animation index: 4, 5 and 6 instead of 0, 1 and 2.
     /// </summary>
     private bool isSuits = false;
-    private int personalPlay = 0;
-    private int suitsPlay = 0;
+    private int personalPlay = PLAY_IDLE;
+    private int suitsPlay = PLAY_IDLE;
     
     public void setAnimeSystem( DinoSoulAnimeSystem animeSystem )
     {

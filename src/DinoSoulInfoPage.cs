@@ -91,8 +91,8 @@ public class DinoSoulInfoPage : UIIcon
 		textDesc += "</color><p><p>";
 
 		// HP and attack lines are formatted with 0.05 per level, e.g. level 3 gives 0.15.
-		textDesc += string.Format(dbManager.localeString("dialogs", "dinoInfo", "soulHP"), 0.05f * soulLv) + "<p>";
-		textDesc += string.Format(dbManager.localeString("dialogs", "dinoInfo", "soulAtk"), 0.05f * soulLv) + "<p><p><p>";
+		textDesc += string.Format(dbManager.localeString("dialogs", "dinoInfo", "soulHP"), Dino.soulLevelBonusRate * soulLv) + "<p>";
+		textDesc += string.Format(dbManager.localeString("dialogs", "dinoInfo", "soulAtk"), Dino.soulLevelBonusRate * soulLv) + "<p><p><p>";
 
 		if(dSetting.dinoAbilityId > 0 || dSetting.discoverAbilityId > 0)
 		{

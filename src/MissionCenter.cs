@@ -1181,8 +1181,8 @@ public class MissionCenter : MonoBehaviour
     {
         foreach (HouseDynamicInfoObject house in dbManager.tribeInfo.houses)
         {
-            if (house.type != 4) continue;      // wall type = 4
-            if (house.profitType == 6) continue;    // wall upgrade profit type
+            if (house.type != (int)HouseType.wall) continue;      // wall type = 4
+            if (house.profitType == (int)HouseProfitType.Upgrading) continue;    // wall upgrade profit type
             if (house.level >= settings[mission.taskID].maxCount) return true;
         }
         return false;
@@ -1195,8 +1195,8 @@ public class MissionCenter : MonoBehaviour
     {
         foreach (HouseDynamicInfoObject house in dbManager.tribeInfo.houses)
         {
-            if (house.type != 2) continue;      // arrow tower type = 2
-            if (house.profitType == 6) continue;    // arrow tower upgrade profit type
+            if (house.type != (int)HouseType.arrowTower) continue;      // arrow tower type = 2
+            if (house.profitType == (int)HouseProfitType.Upgrading) continue;    // arrow tower upgrade profit type
             if (house.level >= settings[mission.taskID].maxCount) return true;
         }
         return false;
@@ -1209,8 +1209,8 @@ public class MissionCenter : MonoBehaviour
     {
         foreach (HouseDynamicInfoObject house in dbManager.tribeInfo.houses)
         {
-            if (house.type != 3) continue;      // egg tower type = 3
-            if (house.profitType == 6) continue;    // egg tower upgrade profit type
+            if (house.type != (int)HouseType.eggTower) continue;      // egg tower type = 3
+            if (house.profitType == (int)HouseProfitType.Upgrading) continue;    // egg tower upgrade profit type
             if (house.level >= settings[mission.taskID].maxCount) return true;
         }
         return false;
@@ -1310,8 +1310,8 @@ public class MissionCenter : MonoBehaviour
     {
         int current = settings[mission.taskID].maxCount;
         int count = 0;
-        int offset = (current - 1) * 5;     // 5 集數
-        for (int i = offset; i < offset + 5; ++i)
+        int offset = (current - 1) * Stage.stagesPerChapter;     // 5 集數
+        for (int i = offset; i < offset + Stage.stagesPerChapter; ++i)
             if (dbManager.tribeInfo.pveProgress[i] == 4) count++;               // 4代表已完美通關
         return count;
     }
@@ -1333,8 +1333,8 @@ public class MissionCenter : MonoBehaviour
     {
         foreach (HouseDynamicInfoObject house in dbManager.tribeInfo.houses)
         {
-            if (house.type != 1) continue;      // voodoo tower type = 1
-            if (house.profitType == 6) continue;    // voodoo tower upgrade profit type
+            if (house.type != (int)HouseType.voodooTower) continue;      // voodoo tower type = 1
+            if (house.profitType == (int)HouseProfitType.Upgrading) continue;    // voodoo tower upgrade profit type
             if (house.level >= settings[mission.taskID].maxCount) return true;
         }
         return false;

@@ -126,7 +126,7 @@ public class PVPGameManager : MonoBehaviour
 		}
 		PVPEnvironment.reset(gamePlaySeed(), 0);
 		// The tutorial's first fight (its stage 1009) teaches the auto-combat switch.
-		if (isPvE() && dbManager.missionCenter.getTutorialStage() == 1009) {
+		if (isPvE() && dbManager.missionCenter.getTutorialStage() == (int)TutorialMissionIDs.gotoPvE1_1) {
 			gameObject.AddComponent<PVPaiTutorialController>().initiailze(this);
 		}
 		StartCoroutine(gameStepCheck());

@@ -415,7 +415,7 @@ public class PvPOpponentSelectDialog : UIDialog {
         Pair<int, int> howManyStoneAndWood = new Pair<int, int>(0, 0);
         foreach (HouseDynamicInfoObject house in dbManager.enemyTribeInfo.houses)
         {
-            if (house.type == 4 || house.type == 2 || house.type == 3 || house.type == 1)
+            if (house.type == (int)HouseType.wall || house.type == (int)HouseType.arrowTower || house.type == (int)HouseType.eggTower || house.type == (int)HouseType.voodooTower)
             {
                 // The reward table is indexed by type - 1, so it needs at least four entries.
                 PVPDestoryTowerReward destroyReward = dbManager.destoryTowerRewards[house.type - 1];

@@ -413,7 +413,7 @@ public class SLGHouseManager : MonoBehaviour
                 slgTower.tower.type == (int)HouseType.gatherCamp ||
                 slgTower.tower.type == (int)HouseType.barrack)
             {
-                if (slgTower.tower.profitType == 1)
+                if (slgTower.tower.profitType == (int)HouseProfitType.Coin)
                 {
                     slgTower.changeProfitSpeed();
                 }
@@ -445,7 +445,7 @@ public class SLGHouseManager : MonoBehaviour
     {
         foreach (Tower t in tribalManager.houseManager.towers)
         {
-            if (t.profitType == 6 || t.type == (int)HouseType.zoo || isMaxLevel(t.type, t.level))
+            if (t.profitType == (int)HouseProfitType.Upgrading || t.type == (int)HouseType.zoo || isMaxLevel(t.type, t.level))
             {
                 continue;
             }
@@ -516,7 +516,7 @@ public class SLGHouseManager : MonoBehaviour
     /// </summary>
     public bool isUpgradable(Tower house)
     {
-        if (house.profitType == 6 || isMaxLevel(house.type, house.level))
+        if (house.profitType == (int)HouseProfitType.Upgrading || isMaxLevel(house.type, house.level))
         {
             return false;
         }

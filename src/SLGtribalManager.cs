@@ -574,7 +574,7 @@ public class SLGtribalManager : MonoBehaviour
             Bounds houseBound;
             // Houses of these types take their bounds from the "building/pivot" child instead of
             // the avatar root.
-            if (theHouse.type == 1 || theHouse.type == 4 || theHouse.type == 2 || theHouse.type == 6)
+            if (theHouse.type == (int)HouseType.voodooTower || theHouse.type == (int)HouseType.wall || theHouse.type == (int)HouseType.arrowTower || theHouse.type == (int)HouseType.totem)
             {
                 //for leader
                 houseBound = theHouse.avatar.Find("building/pivot").GetComponent<Renderer>().bounds;

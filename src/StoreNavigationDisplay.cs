@@ -151,7 +151,7 @@ public class StoreNavigationDisplay : UIIcon
         setHint();
         // The level badge appears only for group 7 events with a positive required level. Level 23
         // shows tens "2" and digit "3". Levels 1 to 9 use the single-digit sprite.
-        if (staticInfo.groupId == 7 && staticInfo.requiredLevel > 0)
+        if (staticInfo.groupId == Shop.levelPackageGroup && staticInfo.requiredLevel > 0)
         {
             lv.show();
             if (staticInfo.requiredLevel > 9)

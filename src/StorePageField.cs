@@ -48,11 +48,11 @@ public class StorePageField : UIIcon {
 				Transform newEventPage;
 				// groupId 1, 2 and 8 pick the soul gem, coin and monthly prefabs; any other value
 				// falls back to the package page.
-				if (storeEventData.groupId == 1) {
+				if (storeEventData.groupId == Shop.soulGemGroup) {
 					newEventPage = Instantiate(storeSoulGemPagePrefab);
-				} else if (storeEventData.groupId == 2) {
+				} else if (storeEventData.groupId == Shop.coinGroup) {
 					newEventPage = Instantiate(storeCoinPagePrefab);
-				} else if (storeEventData.groupId == 8) {
+				} else if (storeEventData.groupId == Shop.monthlyGroup) {
 					newEventPage = Instantiate(storeMonthlyPagePrefab);
 				} else {
 					newEventPage = Instantiate(storePackagePagePrefab);

@@ -156,63 +156,63 @@ public class TutorialTutor : MonoBehaviour {
 		// step.
 		int tutorialStage = this.missionCenter.getTutorialStage();
 
-		if( tutorialStage <= 1001 )
+		if( tutorialStage <= (int)TutorialMissionIDs.naming )
 		{
 			this.logTutorialStage();
 			yield return this.StartCoroutine( this.namingSequence() );
 			this.missionCenter.upgradeTutorialProgress();
 		}
 		
-		if( tutorialStage <= 1002 )
+		if( tutorialStage <= (int)TutorialMissionIDs.buildArrowTower )
 		{
 			this.logTutorialStage();
 			yield return this.StartCoroutine( this.buildArrowTowerSequence() );
 			this.missionCenter.upgradeTutorialProgress();
 		}
 		
-		if( tutorialStage <= 1003 )
+		if( tutorialStage <= (int)TutorialMissionIDs.moveInFirstDefender )
 		{
 			this.logTutorialStage();
 			yield return this.StartCoroutine( this.moveInFirstDefenderSequence() );
 			this.missionCenter.upgradeTutorialProgress();
 		}
 
-		if( tutorialStage <= 1004 )
+		if( tutorialStage <= (int)TutorialMissionIDs.setTowerAbility )
 		{
 			this.logTutorialStage();
 			yield return this.StartCoroutine( this.setTowerAbilitySequence() );
 			this.missionCenter.upgradeTutorialProgress();
 		}
 
-		if( tutorialStage <= 1005 )
+		if( tutorialStage <= (int)TutorialMissionIDs.collectCoins )
 		{
 			this.logTutorialStage();
 			yield return this.StartCoroutine( this.collectCoinsSequence() );
 			this.missionCenter.upgradeTutorialProgress();
 		}
 
-		if( tutorialStage <= 1006 )
+		if( tutorialStage <= (int)TutorialMissionIDs.purchaseGacha )
 		{
 			this.logTutorialStage();
 			yield return this.StartCoroutine( this.purchaseGachaSequence() );
 			this.missionCenter.upgradeTutorialProgress();
 		}
 
-		if( tutorialStage <= 1007 )
+		if( tutorialStage <= (int)TutorialMissionIDs.putFirstDinoIntoZoo )
 		{
 			this.logTutorialStage();
 			yield return this.StartCoroutine( this.putFirstDinoIntoZooSequence() );
 			this.missionCenter.upgradeTutorialProgress();
 		}
 			
-		if( tutorialStage <= 1008 )
+		if( tutorialStage <= (int)TutorialMissionIDs.levelingDino )
 		{
 			this.logTutorialStage();
 			yield return this.StartCoroutine( this.levelingDinoSequence() );
 			this.missionCenter.upgradeTutorialProgress();
 		}
 		
-		if( tutorialStage <= 1009 )
+		if( tutorialStage <= (int)TutorialMissionIDs.gotoPvE1_1 )
 		{
 			this.logTutorialStage();
 			yield return this.StartCoroutine( this.gotoPvE1_1Sequence() );
@@ -293,7 +293,7 @@ v 1002 起始服务大厅危机 1-2
 		targetSpaceButton.OnPressEndDelegateList += this.acceptTutorialMission.turnOn;
 		
 		// show mission guide bar
-		this.missionCenter.insertGuideMission (1002);
+		this.missionCenter.insertGuideMission ((int)TutorialMissionIDs.buildArrowTower);
 		
 		MissionGuideBar bar = this.windowManager.naviBars.missionGuideBar;
 		// Shifted left while shown. The same 0.68 and 0.9 are added back after the event so the
