@@ -429,7 +429,7 @@ public class DinoDialogs : DialogEntries
 					yield return StartCoroutine (SystemDialog.yesNoDialog (string.Format (dbManager.localeString ("dialogs", "dinoInfo", "release", "confirm2"), dinoName), x => ok = x));
 				}
 
-				if (ok == 1) {
+				if (ok == YesNoDialog.yes) {
 					// Local state is cleared first: the zoo slot, then the equipped souls, then
 					// the villager, then the tribe list. The server request is then started
 					// without being awaited, and the selection is cleared because the removed dino
@@ -517,7 +517,7 @@ public class DinoDialogs : DialogEntries
 				} else if (dbManager.tribeInfo.soulGem < dbManager.dinoSpaceCost) {
 					int ok = -1;
 					yield return StartCoroutine (SystemDialog.yesNoDialog (string.Format (dbManager.localeString ("dialogs", "notEnoughSoulGem"), dbManager.dinoSpaceCost, dbManager.tribeInfo.soulGem), x => ok = x));
-					if (ok == 1) {
+					if (ok == YesNoDialog.yes) {
 						windowManager.Add ("storeDialogs", StoreDialogs.StoreDialogEntry.cashStore);
 						next.turnOn ();
 						break;
@@ -593,7 +593,7 @@ public class DinoDialogs : DialogEntries
 				// cost. Declining any of them returns to the loop with nothing spent.
 				if (isEquippingRuneBattleItem) {
 					yield return StartCoroutine (SystemDialog.yesNoDialog (dbManager.localeString ("dialogs", "leveling", "hint6"), x => ok = x));
-					if (ok == 0) {
+					if (ok == YesNoDialog.no) {
 						continue;
 					}
 				}
@@ -601,22 +601,22 @@ public class DinoDialogs : DialogEntries
 				if (dbManager.missionCenter.isTutorialFinished ()) {
 					if (dinoLevelingDialog.expGain <= 0) {
 						yield return StartCoroutine (SystemDialog.yesNoDialog (dbManager.localeString ("dialogs", "leveling", "noLevelingWarning"), x => ok = x));
-						if (ok == 0) {
+						if (ok == YesNoDialog.no) {
 							continue;
 						}
 					} else if (dinoLevelingDialog.expGain > 0 && dinoLevelingDialog.soulExpGain > 0 && dbManager.dinoSettings [dinoLevelingDialog.targetDino.staticDataID].starLevel == dinoLevelingDialog.targetDino.soulLevel) {
 						yield return StartCoroutine (SystemDialog.yesNoDialog (dbManager.localeString ("dialogs", "leveling", "noSoulLevelingWarning"), x => ok = x));
-						if (ok == 0) {
+						if (ok == YesNoDialog.no) {
 							continue;
 						}
 					} else if (dinoLevelingDialog.expGain > 0 && dinoLevelingDialog.alteredDino.wasteExp > 0) {
 						yield return StartCoroutine (SystemDialog.yesNoDialog (dbManager.localeString ("dialogs", "leveling", "wasteLevelingWarning"), x => ok = x));
-						if (ok == 0) {
+						if (ok == YesNoDialog.no) {
 							continue;
 						}
 					} else if (dinoLevelingDialog.soulExpGain > 0 && dinoLevelingDialog.alteredDino.wasteSoulExp > 0) {
 						yield return StartCoroutine (SystemDialog.yesNoDialog (dbManager.localeString ("dialogs", "leveling", "wasteSoulLevelingWarning"), x => ok = x));
-						if (ok == 0) {
+						if (ok == YesNoDialog.no) {
 							continue;
 						}
 					}
@@ -625,17 +625,17 @@ public class DinoDialogs : DialogEntries
 				int result = -1;
 				if (tributeZoos.Count > 0 && isEquippingSoul) {
 					yield return StartCoroutine (SystemDialog.yesNoDialog (dbManager.localeString ("dialogs", "leveling", "hint5"), r => result = r));
-					if (result == 0) {
+					if (result == YesNoDialog.no) {
 						continue;
 					}
 				} else if (isEquippingSoul) {
 					yield return StartCoroutine (SystemDialog.yesNoDialog (dbManager.localeString ("dialogs", "leveling", "hint4"), r => result = r));
-					if (result == 0) {
+					if (result == YesNoDialog.no) {
 						continue;
 					}
 				} else if (tributeZoos.Count > 0) {
 					yield return StartCoroutine (SystemDialog.yesNoDialog (dbManager.localeString ("dialogs", "leveling", "hint3"), r => result = r));
-					if (result == 0) {
+					if (result == YesNoDialog.no) {
 						continue;
 					}
 				}
@@ -647,7 +647,7 @@ public class DinoDialogs : DialogEntries
 				// resourcesType tells the server which was chosen.
 				if (dbManager.tribeInfo.coin < cost && dbManager.tribeInfo.soulGem < soulgemCost) {
 					yield return StartCoroutine (SystemDialog.yesNoDialog (string.Format (dbManager.localeString ("dialogs", "notEnoughCoinNorSoulgem"), soulgemCost, dbManager.tribeInfo.soulGem), x => ok = x));
-					if (ok == 1) {
+					if (ok == YesNoDialog.yes) {
 						windowManager.Add ("storeDialogs", StoreDialogs.StoreDialogEntry.cashStore);
 						next.turnOn ();
 						break;
@@ -948,7 +948,7 @@ public class DinoDialogs : DialogEntries
 				int cost = dbManager.dinoBackpackSlotCost [3 - lockedCount];
 				if (dbManager.tribeInfo.soulGem < cost) {
 					yield return StartCoroutine (SystemDialog.yesNoDialog (string.Format (dbManager.localeString ("dialogs", "notEnoughSoulGem"), cost, dbManager.tribeInfo.soulGem), x => ok = x));
-					if (ok == 1) {
+					if (ok == YesNoDialog.yes) {
 						windowManager.Add ("storeDialogs", StoreDialogs.StoreDialogEntry.cashStore);
 						next.turnOn ();
 						break;
@@ -999,7 +999,7 @@ public class DinoDialogs : DialogEntries
 				if (dbManager.tribeInfo.soulGem < cost) {
 					int ok = -1;
 					yield return StartCoroutine (SystemDialog.yesNoDialog (string.Format (dbManager.localeString ("dialogs", "notEnoughSoulGem"), cost, dbManager.tribeInfo.soulGem), x => ok = x));
-					if (ok == 1) {
+					if (ok == YesNoDialog.yes) {
 						windowManager.Add ("storeDialogs", StoreDialogs.StoreDialogEntry.cashStore);
 						next.turnOn ();
 						break;
@@ -1082,7 +1082,7 @@ public class DinoDialogs : DialogEntries
 				if (dbManager.tribeInfo.soulGem < cost) {
 					int ok = -1;
 					yield return StartCoroutine (SystemDialog.yesNoDialog (string.Format (dbManager.localeString ("dialogs", "notEnoughSoulGem"), cost, dbManager.tribeInfo.soulGem), x => ok = x));
-					if (ok == 1) {
+					if (ok == YesNoDialog.yes) {
 						windowManager.Add ("storeDialogs", StoreDialogs.StoreDialogEntry.cashStore);
 						next.turnOn ();
 						break;
@@ -1119,7 +1119,7 @@ public class DinoDialogs : DialogEntries
 				if (dbManager.tribeInfo.soulGem < cost) {
 					int ok = -1;
 					yield return StartCoroutine (SystemDialog.yesNoDialog (string.Format (dbManager.localeString ("dialogs", "notEnoughSoulGem"), cost, dbManager.tribeInfo.soulGem), x => ok = x));
-					if (ok == 1) {
+					if (ok == YesNoDialog.yes) {
 						windowManager.Add ("storeDialogs", StoreDialogs.StoreDialogEntry.cashStore);
 						next.turnOn ();
 						break;
@@ -1199,7 +1199,7 @@ public class DinoDialogs : DialogEntries
 				string elementDes = dbManager.localeString ("dialogs", "element", dinoInfo.element.ToString ());
 				int ok = -1;
 				yield return StartCoroutine (SystemDialog.yesNoDialog (string.Format (dbManager.localeString ("dialogs", "barrack", (dinoInfo.dinoZooID > 0) ? "recallFromZoo" : "recallFromBackpack"), dinoInfo.level, elementDes, dinoName), x => ok = x));
-				if (ok == 1) {
+				if (ok == YesNoDialog.yes) {
 					// Clears the dino's reference to this villager and unlinks the villager
 					// locally before the server request.
 					int index = dinoInfo.equipPeopleIds.FindIndex (x => x == warriorSelectionDialog.activatedPeople.id);
@@ -1275,7 +1275,7 @@ public class DinoDialogs : DialogEntries
 				int cost = selectSoulBoneSetDialog.cost;
 				if (cost > dbManager.tribeInfo.soulGem) {
 					yield return StartCoroutine (SystemDialog.yesNoDialog (string.Format (dbManager.localeString ("dialogs", "notEnoughSoulGem"), cost, dbManager.tribeInfo.soulGem), x => ok = x));
-					if (ok == 1) {
+					if (ok == YesNoDialog.yes) {
 						// The store is handled on the next pass of the loop, which pops this entry
 						// before adding the store.
 						shop.turnOn ();
@@ -1285,7 +1285,7 @@ public class DinoDialogs : DialogEntries
 				
 				ok = -1;
 				yield return StartCoroutine (SystemDialog.yesNoDialog (string.Format (dbManager.localeString ("dialogs", "confirmPurchaseAddSoulBoneSet"), cost), x => ok = x));
-				if (ok != 1) {
+				if (ok != YesNoDialog.yes) {
 					continue;
 				}
 				
@@ -1368,7 +1368,7 @@ public class DinoDialogs : DialogEntries
 				if (dbManager.tribeInfo.coin < cost) {
 					if (dbManager.tribeInfo.soulGem < soulgemCost) {
 						yield return StartCoroutine (SystemDialog.yesNoDialog (string.Format (dbManager.localeString ("dialogs", "notEnoughCoinNorSoulgem"), soulgemCost, dbManager.tribeInfo.soulGem), x => ok = x));
-						if (ok == 1) {
+						if (ok == YesNoDialog.yes) {
 							windowManager.Add ("storeDialogs", StoreDialogs.StoreDialogEntry.cashStore);
 							next.turnOn ();
 							break;
@@ -1469,7 +1469,7 @@ public class DinoDialogs : DialogEntries
 			} else if (sell.isOn ()) {
 				int ok = -1;
 				yield return StartCoroutine (SystemDialog.yesNoDialog (dbManager.localeString ("dialogs", "soulBone", "sellSoulBoneConfirm"), x => ok = x));
-				if (ok == 1) {
+				if (ok == YesNoDialog.yes) {
 					SystemDialog.showConnectingSplash (0.1f);
 					yield return StartCoroutine (DBCsellSoulBoneExt.sellSoulBone (dbManager, sellSoulBoneDialog.selectedSoulBoneInList));
 					SystemDialog.hideConnectingSplash ();

@@ -234,7 +234,7 @@ public class GuildAltarDialog : UIDialog
 				int ok = -1;
 				yield return StartCoroutine(SystemDialog.yesNoDialog(string.Format(dbManager.localeString("dialogs", "altarDevote", "devoteConfirm"),
 					dbManager.localeString("dinos", item.dinoId, "name")), x => ok = x));
-				if (ok == 1) {
+				if (ok == YesNoDialog.yes) {
 					bool success = false;
 					SystemDialog.showConnectingSplash(0.1f);
 					yield return StartCoroutine(dbManager.addAltarDevote(item.sn, dino.id, x => success = x));

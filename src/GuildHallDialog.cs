@@ -603,7 +603,7 @@ public class GuildHallDialog : UIDialog
 		yield return StartCoroutine(SystemDialog.yesNoDialog(
 			dbManager.localeString("dialogs", "guildHall", "quitConfirm"), x => { ok = x; }, string.Empty, string.Empty));
 
-		if (ok == 1)
+		if (ok == YesNoDialog.yes)
 		{
 			// The quit request is not awaited. Local guild state is reset right away, whatever the
 			// server answers.
@@ -659,7 +659,7 @@ public class GuildHallDialog : UIDialog
 			string.Format(dbManager.localeString("dialogs", "guildHall", "kickConfirm"), activated.name),
 			x => { ok = x; }, string.Empty, string.Empty));
 
-			if (ok == 1)
+			if (ok == YesNoDialog.yes)
 			{
 				// The kick request is not awaited. The member is removed from the local list
 				// immediately. This must happen before hideActionBubble clears activated.

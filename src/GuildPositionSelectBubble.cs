@@ -316,7 +316,7 @@ public class GuildPositionSelectBubble : UIIcon
                                                                     ok = x;
                                                                  })); 
         }
-        if (ok == 1)
+        if (ok == YesNoDialog.yes)
         {
             // The local entry changes only after changeClansManType has finished.
             yield return StartCoroutine(dbManager.changeClansManType(data.memberId, (int)guildIdentity));

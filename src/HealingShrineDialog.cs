@@ -436,7 +436,7 @@ public class HealingShrineDialog : UIDialog {
 			// soulgemCost; otherwise coins are spent without asking.
 			if((dbManager.tribeInfo.coin < cost) && (dbManager.tribeInfo.soulGem < soulgemCost)){
 				yield return StartCoroutine(SystemDialog.yesNoDialog(string.Format(dbManager.localeString(new object[]{"dialogs", "notEnoughCoinNorSoulgem"}), soulgemCost, dbManager.tribeInfo.soulGem),(x) => {ok = x;}));
-				if(ok == 1){
+				if(ok == YesNoDialog.yes){
 					houseDialogs.gotoShop.turnOn();
 				}
 			} else if (dbManager.tribeInfo.coin < cost) {

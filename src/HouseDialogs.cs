@@ -280,7 +280,7 @@ public class HouseDialogs : DialogEntries
 		{
 			// Short of soul gems, a yes leads to the store's soul gem page.
 			yield return StartCoroutine(SystemDialog.yesNoDialog(string.Format(dbManager.localeString("dialogs", "notEnoughSoulGem"), cost, dbManager.tribeInfo.soulGem), x => { ok = x; }));
-			if (ok == 1)
+			if (ok == YesNoDialog.yes)
 			{
 				windowManager.Add("storeDialogs", StoreDialogs.StoreDialogEntry.cashStore);
 				next.turnOn();
@@ -839,7 +839,7 @@ public class HouseDialogs : DialogEntries
 	{
 		int ok = -1;
 		yield return StartCoroutine(SystemDialog.yesNoDialog(string.Format(dbManager.localeString("dialogs", "barrack", "kickOutConfirm"), people.nickname), x => ok = x));
-		if (ok != 1)
+		if (ok != YesNoDialog.yes)
 			yield break;
 		SLGHouseManager slgHouseManager = tribalManager.GetComponent<SLGHouseManager>();
 		slgHouseManager.movePeople(people, null);

@@ -313,7 +313,7 @@ public class MenuDialogs : DialogEntries
 				int ok = -1;
 				yield return StartCoroutine(SystemDialog.yesNoDialog(string.Format(dbManager.localeString("dialogs", "guildRecommand", "joinConfirm"), guildToJoin.name), x => { ok = x; }));
 				bool asked = false;
-				if (ok == 1) {
+				if (ok == YesNoDialog.yes) {
 					SystemDialog.showConnectingSplash();
 					yield return StartCoroutine(dbManager.addBand(guildToJoin.id, x => { asked = x; }));
 					SystemDialog.hideConnectingSplash();
@@ -400,7 +400,7 @@ public class MenuDialogs : DialogEntries
 				FriendInfoObject target = friendDialog.friendRecommandPage.target;
 				int ok = -1;
 				yield return StartCoroutine(SystemDialog.yesNoDialog(string.Format(dbManager.localeString("dialogs", "friendList", "addFriendConfirm"), target.name), x => { ok = x; }));
-				if (ok == 1) {
+				if (ok == YesNoDialog.yes) {
 					SystemDialog.showConnectingSplash();
 					yield return StartCoroutine(dbManager.addFriend(target.showId));
 					SystemDialog.hideConnectingSplash();
@@ -411,7 +411,7 @@ public class MenuDialogs : DialogEntries
 				FriendInfoObject target = friendDialog.friendListPage.target;
 				int ok = -1;
 				yield return StartCoroutine(SystemDialog.yesNoDialog(string.Format(dbManager.localeString("dialogs", "friendList", "deleteFriendConfirm"), target.name), x => { ok = x; }));
-				if (ok == 1) {
+				if (ok == YesNoDialog.yes) {
 					SystemDialog.showConnectingSplash();
 					yield return StartCoroutine(dbManager.deleteFriend(target.showId));
 					yield return StartCoroutine(dbManager.readFriendList());
@@ -453,7 +453,7 @@ public class MenuDialogs : DialogEntries
 				ItemInfoObject piece = marketDialog.dinoPieceReadyToExchange;
 				int ok = -1;
 				yield return StartCoroutine(SystemDialog.yesNoDialog(string.Format(dbManager.localeString("dialogs", "market", "exchangeConfirm"), dbManager.getItemName(piece.type)), x => { ok = x; }));
-				if (ok == 1) {
+				if (ok == YesNoDialog.yes) {
 					marketDialog.enableBlocker();
 					SystemDialog.showConnectingSplash();
 					bool done = false;
@@ -476,7 +476,7 @@ public class MenuDialogs : DialogEntries
 				MarketItemInfoObject item = marketDialog.marketItemToPurchase;
 				int ok = -1;
 				yield return StartCoroutine(SystemDialog.yesNoDialog(string.Format(dbManager.localeString("dialogs", "market", "buyConfirm"), dbManager.getItemName(item.item.type), item.resourceAmount), x => { ok = x; }));
-				if (ok == 1) {
+				if (ok == YesNoDialog.yes) {
 					SystemDialog.showConnectingSplash();
 					yield return StartCoroutine(dbManager.buyMarketItem(item));
 					SystemDialog.hideConnectingSplash();

@@ -109,7 +109,7 @@ public class PeopleListDialog : UIDialog
 	{
 		int ok = -1;
 		yield return StartCoroutine(SystemDialog.yesNoDialog(string.Format(dbManager.localeString("dialogs", "peopleList", "refillConfirm"), dbManager.peopleFullStaminaHoneyCost), x => { ok = x; }));
-		if (ok != 1) {
+		if (ok != YesNoDialog.yes) {
 			yield break;
 		}
 		yield return StartCoroutine(dbManager.refillStamina(people));

@@ -164,7 +164,7 @@ public class ProduceEditPage : UIIcon
 		if (dbManager.tribeInfo.coin < cost && dbManager.tribeInfo.soulGem < soulgemCost)
 		{
 			yield return StartCoroutine(SystemDialog.yesNoDialog(string.Format(dbManager.localeString("dialogs", "notEnoughCoinNorSoulgem"), soulgemCost, dbManager.tribeInfo.soulGem), x => ok = x));
-			if (ok == 1)
+			if (ok == YesNoDialog.yes)
 				houseDialogs.gotoShop.turnOn();
 		}
 		else if (dbManager.tribeInfo.coin < cost)

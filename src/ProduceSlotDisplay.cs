@@ -1144,7 +1144,7 @@ public class ProduceSlotDisplay : UIIcon {
                 }, string.Empty, string.Empty));
             // A 0 answer cancels the harvest. The collect collider, disabled in
             // onCollectBtnPressed, is turned back on so the player can try again.
-            if (ok == 0) {
+            if (ok == YesNoDialog.no) {
                 collectCollider.GetComponent<BoxCollider2D>().enabled = true;
                 yield break;
             }
@@ -1232,7 +1232,7 @@ public class ProduceSlotDisplay : UIIcon {
                     result = x;
                 }, string.Empty, string.Empty));
 
-            if (result == 1) {
+            if (result == YesNoDialog.yes) {
                 editPage.houseDialogs.gotoShop.turnOn();
             }
         }

@@ -555,7 +555,7 @@ public class SystemDialog : MonoBehaviour
 		SystemDialog.hideCameraFilter();
 
 		// 1 is the "goToBuy" button.
-		if (result == 1) {
+		if (result == YesNoDialog.yes) {
 			WindowManager.getRuntime().open("storeDialogs", new System.Object[] { StoreDialogs.StoreDialogEntry.hocStore});
 		}
 

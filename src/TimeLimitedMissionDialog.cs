@@ -190,7 +190,7 @@ public class TimeLimitedMissionDialog : UIDialog
 					ok = y;
 				}));
 				
-				if (ok == 0) yield break;
+				if (ok == YesNoDialog.no) yield break;
 			}
 			
 			yield return StartCoroutine(missionCenter.completeMission (missionInfoObject));
