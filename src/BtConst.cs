@@ -481,9 +481,9 @@ public class BtConst
         }
         try
         {
-            if (value is LitJson.JsonData && ((LitJson.JsonData)value).IsDouble)
+            if (value is LitJson.JsonData)
             {
-                return (float)(double)(LitJson.JsonData)value;
+                return LitJson.JsonToValue.toFloat((LitJson.JsonData)value, defaultValue);
             }
             return float.Parse(value.ToString(), System.Globalization.CultureInfo.InvariantCulture);
         }

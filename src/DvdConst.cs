@@ -264,8 +264,8 @@ public class DvdConst
 			return defaultValue;
 		}
 		try {
-			if (value is LitJson.JsonData && ((LitJson.JsonData)value).IsDouble) {
-				return (float)(double)(LitJson.JsonData)value;
+			if (value is LitJson.JsonData) {
+				return LitJson.JsonToValue.toFloat((LitJson.JsonData)value, defaultValue);
 			}
 			return float.Parse(value.ToString(), System.Globalization.CultureInfo.InvariantCulture);
 		} catch (System.Exception) {

@@ -101,7 +101,8 @@ namespace LitJson
 			return v.IsString && int.TryParse((string)v, NumberStyles.Integer, CultureInfo.InvariantCulture, out i) ? i : defaultValue;
 		}
 
-		static float toFloat(JsonData v, float defaultValue)
+		/// <summary>A JSON number as it is, text in the invariant number format, else the default.</summary>
+		internal static float toFloat(JsonData v, float defaultValue)
 		{
 			if (v == null) return defaultValue;
 			if (v.IsDouble) return (float)(double)v;
