@@ -243,10 +243,6 @@ public class PeopleInProduceScrollAdder : UIScrollFieldAdder
 	{
 		// A villager the tribe no longer holds is left out, and its place becomes an empty slot.
 		laborList.Clear ();
-		if (peopleInHouse.Count <= 0) {
-			return;
-		}
-
 		for (int i = 0; i < peopleInHouse.Count; i++) {
 			if (tribalManager.peopleManager.people.ContainsKey (peopleInHouse [i]))
 				laborList.Add (tribalManager.peopleManager.people [peopleInHouse [i]]);
