@@ -140,14 +140,14 @@ public class WarriorSelectionScrollAdder : UIScrollFieldAdder
     }
 
     /// <summary>
-    /// value is tween progress from 0 to 1, and arg is the type being switched to. Simple moves
-    /// from simpleScrollSize toward completeScrollSize; Complete moves the other way.
+    /// value is tween progress from 0 to 1, and arg is the type being switched to. Complete moves
+    /// from simpleScrollSize toward completeScrollSize; Simple moves the other way.
     /// </summary>
     public void sizeAnimation(double value, object arg) {
         float moveTime = (float)value;
         PeopleInfoDisplay.Type displayType = (PeopleInfoDisplay.Type)arg;
         Rect from, to;
-        if (displayType == PeopleInfoDisplay.Type.Complete) {
+        if (displayType == PeopleInfoDisplay.Type.Simple) {
             from = completeScrollSize;
             to = simpleScrollSize;
         } else {

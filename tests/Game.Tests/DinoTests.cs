@@ -430,6 +430,8 @@ namespace Game.Tests
             OpenWarriors();
             Tap(Warriors + "WarriorListDownButton");
             Host.Wait(1);
+            // The list grows to the complete layout's height, its touch area with it.
+            Assert.Equal(3f, Find(Warriors + "WarriorList").GetComponent<BoxCollider2D>().size.y, 3);
             Tap(Warriors + Ayla.Replace("Simple", "Complete") + "EquipBtn");
             Assert.Equal("Ayla", Text("WindowManager/MenuDialogs/VillagerStatusDialog/Name"));
             Tap("WindowManager/MenuDialogs/VillagerStatusDialog/ButtonCancel");
